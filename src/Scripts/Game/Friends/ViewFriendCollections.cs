@@ -1,0 +1,29 @@
+using Assets.Scripts.Game.Data;
+using Assets.Scripts.Game.Interfaces;
+
+namespace Assets.Scripts.Game.Friends
+{
+	/// <summary>
+	/// Response type that only supplies CreateInstance. The empty Start and Update methods do
+	/// nothing.
+	/// </summary>
+	public class ViewFriendCollections : BaseResponse
+	{
+		public ViewFriendCollections() : base()
+		{
+		}
+
+		private void Start()
+		{
+		}
+
+		private void Update()
+		{
+		}
+
+		public override IResponse CreateInstance()
+		{
+			return new ViewFriendCollections();
+		}
+	}
+}
