@@ -1,0 +1,214 @@
+// Stand-in for Unity's UnityEngine.SceneManagement: scenes are a registered table of root component types, loaded
+// and unloaded on the frame loop (the scene files themselves are not part of the project).
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine.SceneManagement
+{
+    public enum LoadSceneMode
+    {
+        Single,
+        Additive
+    }
+
+    public struct Scene
+    {
+        private readonly string _name;
+
+        internal Scene(string name)
+        {
+            _name = name;
+        }
+
+        public string name
+        {
+            get { return _name; }
+        }
+
+        public bool isLoaded
+        {
+            get { return _name != null && SceneManager.Loaded.Contains(_name); }
+        }
+
+        public bool IsValid()
+        {
+            return _name != null && (SceneManager.Loaded.Contains(_name) || _name == SceneManager.DontDestroyOnLoadScene);
+        }
+
+        public GameObject[] GetRootGameObjects()
+        {
+            List<GameObject> roots = new List<GameObject>();
+            foreach (GameObject go in EngineLoop.LiveGameObjects())
+            {
+                if (ReferenceEquals(go.transform.parent, null) && go.SceneName == _name)
+                {
+                    roots.Add(go);
+                }
+            }
+            return roots.ToArray();
+        }
+    }
+
+    public static class SceneManager
+    {
+        internal const string DontDestroyOnLoadScene = "DontDestroyOnLoad";
+        internal static readonly List<string> Loaded = new List<string>();
+        private static readonly Dictionary<string, Type[]> Table = new Dictionary<string, Type[]>();
+        private static readonly List<KeyValuePair<AsyncOperation, Action>> Pending = new List<KeyValuePair<AsyncOperation, Action>>();
+        private static string _active = "";
+
+        public static event Action<Scene, LoadSceneMode> sceneLoaded;
+
+        public static int sceneCount
+        {
+            get { return Loaded.Count; }
+        }
+
+        internal static void Register(string name, Type[] rootTypes)
+        {
+            Table[name] = rootTypes;
+        }
+
+        internal static void Reset()
+        {
+            Loaded.Clear();
+            Pending.Clear();
+            _active = "";
+        }
+
+        public static Scene GetActiveScene()
+        {
+            return new Scene(_active);
+        }
+
+        public static Scene GetSceneByName(string name)
+        {
+            return Loaded.Contains(name) ? new Scene(name) : new Scene(null);
+        }
+
+        public static Scene GetSceneAt(int index)
+        {
+            return new Scene(Loaded[index]);
+        }
+
+        public static bool SetActiveScene(Scene scene)
+        {
+            if (!scene.isLoaded)
+            {
+                return false;
+            }
+            _active = scene.name;
+            return true;
+        }
+
+        /// <summary>Loads at the start of the next frame, as Unity does.</summary>
+        public static void LoadScene(string sceneName)
+        {
+            LoadScene(sceneName, LoadSceneMode.Single);
+        }
+
+        public static void LoadScene(string sceneName, LoadSceneMode mode)
+        {
+            Queue(sceneName, mode);
+        }
+
+        public static AsyncOperation LoadSceneAsync(string sceneName)
+        {
+            return LoadSceneAsync(sceneName, LoadSceneMode.Single);
+        }
+
+        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
+        {
+            return Queue(sceneName, mode);
+        }
+
+        [Obsolete("Use SceneManager.UnloadSceneAsync.")]
+        public static bool UnloadScene(string sceneName)
+        {
+            if (!Loaded.Contains(sceneName))
+            {
+                return false;
+            }
+            Unload(sceneName);
+            return true;
+        }
+
+        public static AsyncOperation UnloadSceneAsync(string sceneName)
+        {
+            AsyncOperation operation = new AsyncOperation();
+            Pending.Add(new KeyValuePair<AsyncOperation, Action>(operation, () => Unload(sceneName)));
+            return operation;
+        }
+
+        private static AsyncOperation Queue(string sceneName, LoadSceneMode mode)
+        {
+            if (!Table.ContainsKey(sceneName))
+            {
+                Debug.LogError("Scene '" + sceneName + "' couldn't be loaded because it has not been added to the build settings.");
+                return null;
+            }
+            AsyncOperation operation = new AsyncOperation();
+            Pending.Add(new KeyValuePair<AsyncOperation, Action>(operation, () => LoadNow(sceneName, mode)));
+            return operation;
+        }
+
+        internal static void ProcessPending()
+        {
+            while (Pending.Count > 0)
+            {
+                KeyValuePair<AsyncOperation, Action> next = Pending[0];
+                Pending.RemoveAt(0);
+                next.Value();
+                next.Key.Complete();
+            }
+        }
+
+        /// <summary>Loads a registered scene at once: the start program uses it for the first scene.</summary>
+        public static void LoadNow(string sceneName, LoadSceneMode mode)
+        {
+            if (mode == LoadSceneMode.Single)
+            {
+                foreach (string loaded in Loaded.ToArray())
+                {
+                    Unload(loaded);
+                }
+            }
+            if (!Loaded.Contains(sceneName))
+            {
+                Loaded.Add(sceneName);
+            }
+            if (mode == LoadSceneMode.Single || _active == "")
+            {
+                _active = sceneName;
+                Time.LevelLoadTime = Time.time;
+            }
+            foreach (Type rootType in Table[sceneName])
+            {
+                GameObject root = new GameObject(rootType.Name, false);
+                root.SceneName = sceneName;
+                root.AddComponent(rootType);
+            }
+            Action<Scene, LoadSceneMode> handler = sceneLoaded;
+            if (handler != null)
+            {
+                handler(new Scene(sceneName), mode);
+            }
+        }
+
+        private static void Unload(string sceneName)
+        {
+            foreach (GameObject go in EngineLoop.LiveGameObjects())
+            {
+                if (ReferenceEquals(go.transform.parent, null) && go.SceneName == sceneName)
+                {
+                    Object.DestroyImmediate(go);
+                }
+            }
+            Loaded.Remove(sceneName);
+            if (_active == sceneName)
+            {
+                _active = Loaded.Count > 0 ? Loaded[0] : "";
+            }
+        }
+    }
+}
