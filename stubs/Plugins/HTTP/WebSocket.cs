@@ -239,7 +239,8 @@ namespace HTTP
             }
             catch (Exception ex)
             {
-                Console.Error.WriteLine("HTTP.WebSocket: an event handler threw: " + ex);
+                // Logged like an exception in a coroutine; the remaining events are still raised.
+                Debug.LogException(ex);
             }
         }
 
@@ -265,7 +266,7 @@ namespace HTTP
                 _events.Enqueue(new QueuedEvent { Kind = EventKind.Connect });
             }
             _connecting = false;
-            EngineLoop.Post(EngineLoop.EndRequest);
+            EngineLoop.EndRequest();
 
             if (opened)
             {
