@@ -60,7 +60,7 @@ namespace Holoville.HOTween
                 return;
             }
             _live.Add(tween);
-            TweenDriver.Ensure();
+            HOTweenDriver.Ensure();
         }
 
         internal static void Unregister(ABSTweenComponent tween)

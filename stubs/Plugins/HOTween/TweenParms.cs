@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using Holoville.HOTween.Core;
+using UnityEngine;
 
 namespace Holoville.HOTween
 {
@@ -15,6 +16,8 @@ namespace Holoville.HOTween
         private int _loops = 1;
         private LoopType _loopType = LoopType.Restart;
         private CallbackSlot _onComplete;
+        private readonly List<GameObject> _keepEnabled = new List<GameObject>();
+        private readonly List<GameObject> _keepDisabled = new List<GameObject>();
 
         /// <summary>Tweens the field or property named p_propName to p_endVal.</summary>
         public TweenParms Prop(string p_propName, object p_endVal)
@@ -34,6 +37,21 @@ namespace Holoville.HOTween
         {
             _easeType = p_easeType;
             _curveEase = null;
+            return this;
+        }
+
+        /// <summary>Eases by an animation curve evaluated over 0..1 (a curve without keys eases linearly).</summary>
+        public TweenParms Ease(AnimationCurve p_animCurve)
+        {
+            _easeType = EaseType.AnimationCurve;
+            if (p_animCurve == null || p_animCurve.length == 0)
+            {
+                _curveEase = null;
+            }
+            else
+            {
+                _curveEase = p_animCurve.Evaluate;
+            }
             return this;
         }
 
@@ -69,6 +87,28 @@ namespace Holoville.HOTween
         public TweenParms OnComplete(TweenDelegate.TweenCallbackWParms p_function, params object[] p_funcParms)
         {
             _onComplete = new CallbackSlot(p_function, p_funcParms);
+            return this;
+        }
+
+        /// <summary>Keeps p_gameObject active while the tween plays.</summary>
+        public TweenParms KeepEnabled(GameObject p_gameObject)
+        {
+            if (p_gameObject != null)
+            {
+                _keepDisabled.Remove(p_gameObject);
+                _keepEnabled.Add(p_gameObject);
+            }
+            return this;
+        }
+
+        /// <summary>Keeps p_gameObject inactive while the tween plays.</summary>
+        public TweenParms KeepDisabled(GameObject p_gameObject)
+        {
+            if (p_gameObject != null)
+            {
+                _keepEnabled.Remove(p_gameObject);
+                _keepDisabled.Add(p_gameObject);
+            }
             return this;
         }
 
@@ -129,6 +169,20 @@ namespace Holoville.HOTween
         /// <summary>Keeps the objects given to KeepEnabled / KeepDisabled in that state while the tween plays.</summary>
         internal void EnforceKeepStates()
         {
+            foreach (GameObject go in _keepEnabled)
+            {
+                if (go != null && !go.activeSelf)
+                {
+                    go.SetActive(true);
+                }
+            }
+            foreach (GameObject go in _keepDisabled)
+            {
+                if (go != null && go.activeSelf)
+                {
+                    go.SetActive(false);
+                }
+            }
         }
     }
 }
