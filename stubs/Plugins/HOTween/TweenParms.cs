@@ -84,7 +84,7 @@ namespace Holoville.HOTween
         }
 
         /// <summary>Called once every loop has played, with a TweenEvent carrying p_funcParms.</summary>
-        public TweenParms OnComplete(TweenDelegate.TweenCallbackWParms p_function, params object[] p_funcParms)
+        public TweenParms OnComplete(TweenDelegate.TweenCallbackWParms p_function, object[] p_funcParms)
         {
             _onComplete = new CallbackSlot(p_function, p_funcParms);
             return this;
