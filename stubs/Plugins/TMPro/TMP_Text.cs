@@ -16,7 +16,7 @@ namespace TMPro
         private const float GlyphWidthRatio = 0.5f;
         private const float LineHeightRatio = 1.2f;
 
-        private static readonly HashSet<string> TagNames = new HashSet<string>
+        private static readonly HashSet<string> _tagNames = new HashSet<string>
         {
             "b", "i", "u", "s", "color", "size", "link", "font", "sprite", "sub", "sup", "mark", "align",
             "alpha", "br", "nobr", "lowercase", "uppercase", "smallcaps", "allcaps", "style", "cspace",
@@ -250,7 +250,7 @@ namespace TMPro
             }
             int cut = body.IndexOfAny(new[] { '=', ' ' });
             string tag = (cut < 0 ? body : body.Substring(0, cut)).ToLowerInvariant();
-            if (!TagNames.Contains(tag))
+            if (!_tagNames.Contains(tag))
             {
                 return start;
             }
