@@ -19,6 +19,22 @@ namespace UnityEngine
             get { return Owner == null ? null : Owner.transform; }
         }
 
+        public override string name
+        {
+            get { return Owner == null ? base.name : Owner.name; }
+            set
+            {
+                if (Owner == null)
+                {
+                    base.name = value;
+                }
+                else
+                {
+                    Owner.name = value;
+                }
+            }
+        }
+
         public string tag
         {
             get { return Owner.tag; }

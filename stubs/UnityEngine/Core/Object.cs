@@ -10,7 +10,13 @@ namespace UnityEngine
         private readonly int _instanceId = _nextId++;
         internal bool IsDestroyed;
 
-        public string name { get; set; }
+        private string _name;
+
+        public virtual string name
+        {
+            get { return _name; }
+            set { _name = value; }
+        }
 
         public int GetInstanceID()
         {
