@@ -1,12 +1,4 @@
-// Stand-in for the namespaces the game only imports and never takes a type from (UniLinq, JsonFx.Json, CodeStage.AntiCheat.ObscuredTypes, P31RestKit, DigitalRuby.SoundManagerNamespace, UnityEngine.UI.Extensions, HoloUtils, tk2dRuntime.TileMap): one placeholder each so the using directives compile.
-
-// Unity's copy of System.Linq; the game project imports System.Linq itself, so nothing is declared here.
-namespace UniLinq
-{
-    internal static class UniLinqNamespacePlaceholder
-    {
-    }
-}
+// Stand-in for the namespaces the game only imports and never takes a type from (JsonFx.Json, CodeStage.AntiCheat.ObscuredTypes, P31RestKit, DigitalRuby.SoundManagerNamespace, UnityEngine.UI.Extensions, HoloUtils, tk2dRuntime.TileMap): one placeholder each so the using directives compile.
 
 // The JsonFx serializer: imported by the analytics code, no type used.
 namespace JsonFx.Json
