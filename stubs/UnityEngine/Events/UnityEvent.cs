@@ -1,0 +1,130 @@
+// Stand-in for Unity's UnityEngine.Events: UnityEvent and UnityAction, lists of runtime listeners invoked in order.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine.Events
+{
+    public delegate void UnityAction();
+
+    public delegate void UnityAction<T0>(T0 arg0);
+
+    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
+
+    /// <summary>Holds the runtime listeners. Invoking runs a snapshot, so a listener may add or remove listeners;
+    /// a listener's exception goes to the caller (the event dispatch logs it, as in Unity).</summary>
+    [Serializable]
+    public abstract class UnityEventBase
+    {
+        private readonly List<Delegate> _listeners = new List<Delegate>();
+
+        protected void AddDelegate(Delegate call)
+        {
+            if (call != null)
+            {
+                _listeners.Add(call);
+            }
+        }
+
+        protected void RemoveDelegate(Delegate call)
+        {
+            int index = _listeners.IndexOf(call);
+            if (index >= 0)
+            {
+                _listeners.RemoveAt(index);
+            }
+        }
+
+        protected Delegate[] Snapshot()
+        {
+            return _listeners.ToArray();
+        }
+
+        public void RemoveAllListeners()
+        {
+            _listeners.Clear();
+        }
+
+        public int GetPersistentEventCount()
+        {
+            return 0;
+        }
+    }
+
+    [Serializable]
+    public class UnityEvent : UnityEventBase
+    {
+        public UnityEvent()
+        {
+        }
+
+        public void AddListener(UnityAction call)
+        {
+            AddDelegate(call);
+        }
+
+        public void RemoveListener(UnityAction call)
+        {
+            RemoveDelegate(call);
+        }
+
+        public void Invoke()
+        {
+            foreach (Delegate call in Snapshot())
+            {
+                ((UnityAction)call)();
+            }
+        }
+    }
+
+    [Serializable]
+    public class UnityEvent<T0> : UnityEventBase
+    {
+        public UnityEvent()
+        {
+        }
+
+        public void AddListener(UnityAction<T0> call)
+        {
+            AddDelegate(call);
+        }
+
+        public void RemoveListener(UnityAction<T0> call)
+        {
+            RemoveDelegate(call);
+        }
+
+        public void Invoke(T0 arg0)
+        {
+            foreach (Delegate call in Snapshot())
+            {
+                ((UnityAction<T0>)call)(arg0);
+            }
+        }
+    }
+
+    [Serializable]
+    public class UnityEvent<T0, T1> : UnityEventBase
+    {
+        public UnityEvent()
+        {
+        }
+
+        public void AddListener(UnityAction<T0, T1> call)
+        {
+            AddDelegate(call);
+        }
+
+        public void RemoveListener(UnityAction<T0, T1> call)
+        {
+            RemoveDelegate(call);
+        }
+
+        public void Invoke(T0 arg0, T1 arg1)
+        {
+            foreach (Delegate call in Snapshot())
+            {
+                ((UnityAction<T0, T1>)call)(arg0, arg1);
+            }
+        }
+    }
+}
