@@ -114,38 +114,40 @@ namespace UnityEngine.UI
             _onEndEdit.Invoke(_text);
         }
 
-        /// <summary>Adds one typed character at the end, as the keyboard would; returns whether it was taken.</summary>
-        internal bool Append(char input)
+        /// <summary>Takes one typed character, as the keyboard would: it goes at the end, or replaces the whole text when
+        /// replace is set (a newly focused field has all its text selected). Returns whether the character was taken.</summary>
+        internal bool Append(char input, bool replace)
         {
             if (!_focused || readOnly)
             {
                 return false;
             }
-            if (characterLimit > 0 && _text.Length >= characterLimit)
+            string before = replace ? "" : _text;
+            if (characterLimit > 0 && before.Length >= characterLimit)
             {
                 return false;
             }
-            char c = ValidateForContentType(input);
+            char c = ValidateForContentType(before, input);
             if (c != '\0' && onValidateInput != null)
             {
-                c = onValidateInput(_text, _text.Length, c);
+                c = onValidateInput(before, before.Length, c);
             }
             if (c == '\0')
             {
                 return false;
             }
-            text = _text + c;
+            text = before + c;
             return true;
         }
 
-        private char ValidateForContentType(char c)
+        private char ValidateForContentType(string before, char c)
         {
             switch (contentType)
             {
                 case ContentType.IntegerNumber:
-                    return char.IsDigit(c) || (c == '-' && _text.Length == 0) ? c : '\0';
+                    return char.IsDigit(c) || (c == '-' && before.Length == 0) ? c : '\0';
                 case ContentType.DecimalNumber:
-                    return char.IsDigit(c) || (c == '-' && _text.Length == 0) || (c == '.' && _text.IndexOf('.') < 0) ? c : '\0';
+                    return char.IsDigit(c) || (c == '-' && before.Length == 0) || (c == '.' && before.IndexOf('.') < 0) ? c : '\0';
                 case ContentType.Alphanumeric:
                     return char.IsLetterOrDigit(c) && c < 128 ? c : '\0';
                 case ContentType.Pin:
