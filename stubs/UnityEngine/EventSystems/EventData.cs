@@ -54,14 +54,6 @@ namespace UnityEngine.EventSystems
             Middle = 2
         }
 
-        public enum FramePressState
-        {
-            Pressed,
-            Released,
-            PressedAndReleased,
-            NotChanged
-        }
-
         public PointerEventData(EventSystem eventSystem) : base(eventSystem)
         {
             pointerId = -1;
@@ -72,7 +64,6 @@ namespace UnityEngine.EventSystems
         public GameObject pointerPress { get; set; }
         public GameObject rawPointerPress { get; set; }
         public GameObject pointerDrag { get; set; }
-        public GameObject lastPress { get; private set; }
         public List<GameObject> hovered;
         public RaycastResult pointerCurrentRaycast { get; set; }
         public RaycastResult pointerPressRaycast { get; set; }
@@ -96,15 +87,6 @@ namespace UnityEngine.EventSystems
         public bool IsScrolling()
         {
             return scrollDelta.sqrMagnitude > 0f;
-        }
-
-        internal void SetPress(GameObject press)
-        {
-            if (press != pointerPress && pointerPress != null)
-            {
-                lastPress = pointerPress;
-            }
-            pointerPress = press;
         }
     }
 

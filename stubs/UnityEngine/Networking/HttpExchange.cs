@@ -59,7 +59,7 @@ namespace UnityEngine
                 catch (Exception e)
                 {
                     result.NetworkError = true;
-                    result.Error = e is OperationCanceledException && cancel.IsCancellationRequested ? "Request aborted" : Message(e);
+                    result.Error = e is OperationCanceledException && cancel.IsCancellationRequested ? "Request aborted" : e.Message;
                 }
                 finally
                 {
@@ -71,11 +71,6 @@ namespace UnityEngine
                 }
             });
             return cancel;
-        }
-
-        private static string Message(Exception e)
-        {
-            return e.InnerException != null ? e.Message + " (" + e.InnerException.Message + ")" : e.Message;
         }
 
         private static HttpRequestMessage Build(string method, string url, byte[] body, Dictionary<string, string> headers)
