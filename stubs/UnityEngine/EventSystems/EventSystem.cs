@@ -1,10 +1,10 @@
-// Stand-in for Unity's UnityEngine.EventSystems.EventSystem and raycasters: the current event system, the selected object
-// and UI raycasts. Nothing is drawn, so a UI raycast hits the object the pointer is over (Input.PointAt) and those of its
-// parents that carry a raycast-target Graphic, topmost first, unless a CanvasGroup or an ICanvasRaycastFilter blocks them.
+// Stand-in for Unity's UnityEngine.EventSystems.EventSystem: the current event system, the selected object, UI raycasts.
 using System;
 using System.Collections.Generic;
 using UnityEngine.UI;
 
+// Nothing is drawn, so a UI raycast hits the object the pointer is over (Input.PointAt) and those of its parents that
+// carry a raycast-target Graphic, topmost first, unless a CanvasGroup or an ICanvasRaycastFilter blocks them.
 namespace UnityEngine.EventSystems
 {
     public class EventSystem : UIBehaviour

@@ -1,5 +1,4 @@
-// Stand-in for Unity's UnityEngine.EventSystems.EventTrigger: forwards each UI event it receives to the entries
-// registered for that event type.
+// Stand-in for Unity's UnityEngine.EventSystems.EventTrigger: forwards each UI event to the entries registered for it.
 using System;
 using System.Collections.Generic;
 using UnityEngine.Events;

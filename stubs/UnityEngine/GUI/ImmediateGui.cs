@@ -1,7 +1,7 @@
-// Stand-in for Unity's immediate-mode GUI (GUI, GUILayout, GUILayoutOption, Event, EventType): nothing is drawn and no
-// OnGUI pass runs, so controls report no interaction: buttons return false, text fields their text, windows their rect.
+// Stand-in for Unity's UnityEngine.GUI, GUILayout, Event and EventType: nothing is drawn and no OnGUI pass runs.
 using System;
 
+// Controls report no interaction: buttons return false, text fields their text, windows their rect.
 namespace UnityEngine
 {
     public enum EventType

@@ -1,5 +1,4 @@
-// Stand-in for Unity's UnityEngine.Animator, Animation, AnimationClip, RuntimeAnimatorController and AnimatorClipInfo:
-// they record what was asked of them (states entered, triggers, clips played); nothing moves.
+// Stand-in for Unity's UnityEngine.Animator, Animation and AnimationClip: they record what was asked of them; nothing moves.
 using System.Collections.Generic;
 
 namespace UnityEngine

@@ -1,5 +1,4 @@
-// Stand-in for Unity's UnityEngine.AudioSource and AudioClip: no sound is made; a source plays its clip from Play until
-// Stop (or Pause) and keeps its volume and flags.
+// Stand-in for Unity's UnityEngine.AudioSource and AudioClip: no sound; a source plays from Play until Stop or Pause.
 namespace UnityEngine
 {
     public sealed class AudioClip : Object

@@ -1,10 +1,10 @@
-// Stand-in for Unity's UnityEngine.SystemInfo, QualitySettings, Cursor, TouchScreenKeyboard and CrashReport, as on a
-// desktop player: a stable device id kept in a file under persistentDataPath, stored quality level and cursor settings,
-// no on-screen keyboard and no crash reports.
+// Stand-in for Unity's UnityEngine.SystemInfo, QualitySettings, Cursor, TouchScreenKeyboard, CrashReport: a desktop player.
 using System;
 using System.Collections.Generic;
 using System.IO;
 
+// A stable device id kept in a file under persistentDataPath, a stored quality level and cursor settings, no on-screen
+// keyboard and no crash reports.
 namespace UnityEngine
 {
     public static class SystemInfo

@@ -1,11 +1,12 @@
-// Stand-in for the HTTP transport under Unity's WWW and UnityWebRequest: real requests with one shared HttpClient, run
-// on a background task and delivered on the main loop (EngineLoop.Post), each URL rewritten for the GAME_SERVER setting.
+// Stand-in for Unity's UnityEngine.WWW and UnityWebRequest transport: real HTTP with one shared HttpClient.
 using System;
 using System.Collections.Generic;
 using System.Net.Http;
 using System.Threading;
 using System.Threading.Tasks;
 
+// Requests run on a background task and are delivered on the main loop (EngineLoop.Post); each URL is rewritten for
+// the GAME_SERVER setting first.
 namespace UnityEngine
 {
     /// <summary>What came back from one request.</summary>

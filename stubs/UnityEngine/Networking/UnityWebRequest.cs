@@ -1,5 +1,4 @@
-// Stand-in for Unity's UnityEngine.Networking.UnityWebRequest: a real HTTP request sent with SendWebRequest, whose
-// operation completes on a later frame of the main loop with the response code, body and error.
+// Stand-in for Unity's UnityEngine.Networking.UnityWebRequest: real HTTP whose operation completes on the main loop.
 using System;
 using System.Collections.Generic;
 using System.Text;

@@ -1,11 +1,11 @@
-// Stand-in for Unity's UnityEngine.WWW and WWWForm: a real HTTP request that starts at once and whose result (text,
-// bytes, error, headers) becomes visible on a later frame of the main loop; yield it in a coroutine to wait for it.
+// Stand-in for Unity's UnityEngine.WWW and WWWForm: real HTTP started at once, its result shown on a later frame.
 using System;
 using System.Collections.Generic;
 using System.Net;
 using System.Text;
 using System.Threading;
 
+// Yield a WWW in a coroutine to wait for it.
 namespace UnityEngine
 {
     public class WWW : CustomYieldInstruction, IDisposable

@@ -1,7 +1,7 @@
-// Stand-in for Unity's art assets UnityEngine.Texture, Texture2D, Sprite, Mesh, Font and Shader: blank named objects
-// that hold the values set on them (Resources.Load makes them as placeholders).
+// Stand-in for Unity's UnityEngine.Texture, Texture2D, Sprite, Mesh, Font and Shader: blank named assets holding values.
 using System.Collections.Generic;
 
+// Resources.Load makes them as placeholders.
 namespace UnityEngine
 {
     public class Texture : Object

@@ -1,5 +1,6 @@
-// Stand-in for Unity's UnityEngine.Canvas, CanvasGroup, CanvasRenderer, RenderMode and ICanvasRaycastFilter: the settings
-// of the UI's canvases; a CanvasGroup's interactable and blocksRaycasts flags act on the controls below it.
+// Stand-in for Unity's UnityEngine.Canvas, CanvasGroup, CanvasRenderer and RenderMode: the UI canvases' settings.
+
+// A CanvasGroup's interactable and blocksRaycasts flags act on the controls below it.
 namespace UnityEngine
 {
     public enum RenderMode

@@ -1,8 +1,8 @@
-// Stand-in for Unity's UnityEngine.Material: per-property colors, floats, textures and texture offsets/scales stored by
-// name. HasProperty is true for a property set on the material and for the ones the game's shaders all have (_Color,
-// _MainTex, _TintColor); an unset _Color reads white, an unset _TintColor reads half grey (the particle shaders' default).
+// Stand-in for Unity's UnityEngine.Material: per-property colors, floats, textures, offsets and scales stored by name.
 using System.Collections.Generic;
 
+// HasProperty is true for a property set on the material and for the ones the game's shaders all have (_Color,
+// _MainTex, _TintColor); an unset _Color reads white, an unset _TintColor reads half grey (the particle shaders' default).
 namespace UnityEngine
 {
     public class Material : Object

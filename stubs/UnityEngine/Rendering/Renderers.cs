@@ -1,5 +1,6 @@
-// Stand-in for Unity's UnityEngine.Renderer, MeshRenderer, SpriteRenderer and MeshFilter: the values that say what would
-// be drawn. Reading Renderer.material (or MeshFilter.mesh) gives this renderer its own copy of the shared one first.
+// Stand-in for Unity's UnityEngine.Renderer, MeshRenderer, SpriteRenderer and MeshFilter: what would be drawn.
+
+// Reading Renderer.material (or MeshFilter.mesh) gives the component its own copy of the shared one first.
 namespace UnityEngine
 {
     public class Renderer : Component

@@ -1,5 +1,4 @@
-// Stand-in for Unity's UnityEngine.UI.Graphic and MaskableGraphic: a UI element's color, material and raycast flag;
-// nothing is drawn.
+// Stand-in for Unity's UnityEngine.UI.Graphic and MaskableGraphic: color, material and raycast flag; nothing is drawn.
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI

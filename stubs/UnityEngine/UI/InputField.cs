@@ -1,9 +1,9 @@
-// Stand-in for Unity's UnityEngine.UI.InputField: the text with its change and end-edit events, the focus, and typed
-// characters passed through the content type, onValidateInput and the character limit (see UiInput.Type).
+// Stand-in for Unity's UnityEngine.UI.InputField: the text, its change and end-edit events, focus and typed characters.
 using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
+// Typed characters (see UiInput.Type) pass through the content type, onValidateInput and the character limit.
 namespace UnityEngine.UI
 {
     public class InputField : Selectable, IPointerClickHandler, ISubmitHandler

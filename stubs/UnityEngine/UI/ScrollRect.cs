@@ -1,9 +1,9 @@
-// Stand-in for Unity's UnityEngine.UI.ScrollRect: the content, the scroll flags and the normalized scroll position as a
-// stored value (kept within 0..1) that raises onValueChanged; a drag moves it by the drag over the scrollable extent.
+// Stand-in for Unity's UnityEngine.UI.ScrollRect: content, scroll flags and a stored normalized position (0..1).
 using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
+// Setting the position raises onValueChanged; a drag moves it by the drag over the scrollable extent.
 namespace UnityEngine.UI
 {
     [RequireComponent(typeof(RectTransform))]

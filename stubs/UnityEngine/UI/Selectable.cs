@@ -1,5 +1,4 @@
-// Stand-in for Unity's UnityEngine.UI.Selectable: the interactable flag (also switched off by a parent CanvasGroup), the
-// transition setting and selection through the event system.
+// Stand-in for Unity's UnityEngine.UI.Selectable: interactable (also off under a CanvasGroup), transition, selection.
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI

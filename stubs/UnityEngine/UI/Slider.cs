@@ -1,5 +1,4 @@
-// Stand-in for Unity's UnityEngine.UI.Slider and Scrollbar: a value kept within its range that raises onValueChanged
-// when it changes.
+// Stand-in for Unity's UnityEngine.UI.Slider and Scrollbar: a value kept in range that raises onValueChanged on change.
 using System;
 using UnityEngine.Events;
 

@@ -1,7 +1,8 @@
-// Stand-in for Unity's UnityEngine.UI.Text and TextAnchor: holds the string and its settings; the preferred size is
-// estimated plainly from the visible characters and the font size (half an em per character, one line height per line).
+// Stand-in for Unity's UnityEngine.UI.Text and TextAnchor: holds the string and its settings; nothing is drawn.
 using System.Text;
 
+// The preferred size is estimated plainly from the visible characters and the font size (half an em per character,
+// one line height per line).
 namespace UnityEngine
 {
     public enum TextAnchor

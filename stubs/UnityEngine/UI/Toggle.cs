@@ -1,10 +1,10 @@
-// Stand-in for Unity's UnityEngine.UI.Toggle and ToggleGroup: isOn raises onValueChanged when it changes; turning a
-// grouped toggle on turns the group's others off, and a group that disallows switching off keeps its last toggle on.
+// Stand-in for Unity's UnityEngine.UI.Toggle and ToggleGroup: isOn raises onValueChanged; a group keeps one toggle on.
 using System;
 using System.Collections.Generic;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
+// Turning a grouped toggle on turns the group's others off; a group that disallows switching off keeps its last one on.
 namespace UnityEngine.UI
 {
     public class Toggle : Selectable, IPointerClickHandler, ISubmitHandler

@@ -1,7 +1,8 @@
-// Stand-in helper (not a Unity type) for the start program and tests: clicks and typing on UI objects, delivered the way
-// Unity's event system delivers them to Buttons, Toggles, InputFields, EventTriggers and scripts' pointer handlers.
+// Stand-in for Unity's UnityEngine.UI input path: UiInput clicks and types on UI objects for the start program and tests.
 using UnityEngine.EventSystems;
 
+// Events are delivered the way Unity's event system delivers them to Buttons, Toggles, InputFields, EventTriggers and
+// scripts' pointer handlers. UiInput itself is not a Unity type.
 namespace UnityEngine.UI
 {
     public static class UiInput
