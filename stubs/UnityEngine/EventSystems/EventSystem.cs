@@ -13,9 +13,7 @@ namespace UnityEngine.EventSystems
 
         private GameObject _selected;
         private bool _selecting;
-
-        [SerializeField]
-        private GameObject m_FirstSelected;
+        private GameObject _firstSelected;
 
         public static EventSystem current
         {
@@ -40,8 +38,8 @@ namespace UnityEngine.EventSystems
 
         public GameObject firstSelectedGameObject
         {
-            get { return m_FirstSelected; }
-            set { m_FirstSelected = value; }
+            get { return _firstSelected; }
+            set { _firstSelected = value; }
         }
 
         public GameObject currentSelectedGameObject
