@@ -10,7 +10,7 @@ namespace TMPro
     /// Nothing is drawn: sizes come from a plain layout in which every character is half the font
     /// size wide and every line 1.2 font sizes high, lines broken only at line breaks.
     /// </summary>
-    public abstract class TMP_Text : MonoBehaviour
+    public abstract class TMP_Text : UnityEngine.UI.MaskableGraphic
     {
         private const float DefaultFontSize = 36f;
         private const float GlyphWidthRatio = 0.5f;
@@ -46,7 +46,7 @@ namespace TMPro
         }
 
         /// <summary>The vertex colour of the whole text.</summary>
-        public Color color
+        public override Color color
         {
             get { return _color; }
             set

@@ -156,19 +156,20 @@ namespace UnityEngine
                 }
                 return copy;
             }
-            if (engine && type.Assembly == typeof(Cloner).Assembly && type.GetConstructor(Type.EmptyTypes) != null)
+            if (value is Events.UnityEventBase && type.GetConstructor(Type.EmptyTypes) != null)
             {
-                // Engine-side helpers such as UnityEvent: runtime listeners are not copied, as in Unity.
+                // Runtime listeners are not copied, as in Unity.
                 return Activator.CreateInstance(type);
             }
             if (type.IsDefined(typeof(SerializableAttribute), false) && type.GetConstructor(Type.EmptyTypes) != null)
             {
+                bool engineType = type.Assembly == typeof(Cloner).Assembly;
                 object copy = Activator.CreateInstance(type);
                 for (Type t = type; t != null && t != typeof(object); t = t.BaseType)
                 {
                     foreach (FieldInfo f in t.GetFields(InstanceMembers))
                     {
-                        if (EngineLoop.IsSerialized(f))
+                        if (!f.IsStatic && !f.IsLiteral && (engineType || EngineLoop.IsSerialized(f)))
                         {
                             f.SetValue(copy, CopyValue(f.GetValue(value), map, false, depth + 1));
                         }

@@ -79,7 +79,6 @@ namespace UnityEngine
             while (Posted.TryDequeue(out ignored))
             {
             }
-            _pendingRequests = 0;
             QuitRequested = false;
             Time.Reset();
             Input.Reset();

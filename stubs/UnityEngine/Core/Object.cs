@@ -7,7 +7,7 @@ namespace UnityEngine
     public class Object
     {
         private static int _nextId = 1;
-        private readonly int _instanceId = _nextId++;
+        private int _instanceId = _nextId++;
         internal bool IsDestroyed;
 
         private string _name;
@@ -61,7 +61,9 @@ namespace UnityEngine
 
         internal Object ShallowCopy()
         {
-            return (Object)MemberwiseClone();
+            Object copy = (Object)MemberwiseClone();
+            copy._instanceId = _nextId++;
+            return copy;
         }
 
         public static Object Instantiate(Object original)

@@ -35,6 +35,26 @@ namespace UnityEngine.SceneManagement
             return _name != null && (SceneManager.Loaded.Contains(_name) || _name == SceneManager.DontDestroyOnLoadScene);
         }
 
+        public static bool operator ==(Scene a, Scene b)
+        {
+            return a._name == b._name;
+        }
+
+        public static bool operator !=(Scene a, Scene b)
+        {
+            return a._name != b._name;
+        }
+
+        public override bool Equals(object other)
+        {
+            return other is Scene && this == (Scene)other;
+        }
+
+        public override int GetHashCode()
+        {
+            return _name == null ? 0 : _name.GetHashCode();
+        }
+
         public GameObject[] GetRootGameObjects()
         {
             List<GameObject> roots = new List<GameObject>();
