@@ -1,0 +1,8 @@
+namespace Assets.Scripts.Engine.InputHandlers
+{
+    public enum MouseButtonTypes
+    {
+        Left,
+        Right
+    }
+}
