@@ -1,0 +1,68 @@
+using System.Collections.Generic;
+using System.Linq;
+using Assets.Scripts.Game.Data;
+using Assets.Scripts.Game.Data.DailyQuests;
+using Assets.Scripts.UI.Core;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Assets.Scripts.UI.SceneContollers.Home
+{
+    /// <summary>
+    /// The daily missions block of the home screen: one line per active daily quest with its
+    /// progress and reward, the number of finished quests, and a placeholder object while there is
+    /// no active quest. It follows the quests list every frame.
+    /// </summary>
+    public class MissionContainer : MonoBehaviour
+    {
+        [SerializeField]
+        private Text _missionsText;
+
+        [SerializeField]
+        private Text _finishedMissionsText;
+
+        [SerializeField]
+        private GameObject _noMissionsObject;
+
+        private AllQuests _quests;
+        private AllQuests _dailyQuests;
+
+        public void Init(IUserActionsBinder userActionsBinder, AllQuests quests, AllQuests dailyQuests)
+        {
+            _quests = quests;
+            _dailyQuests = dailyQuests;
+            Update();
+        }
+
+        private void Update()
+        {
+            if (_quests == null || _dailyQuests == null)
+            {
+                return;
+            }
+
+            List<Quest> active = _dailyQuests.DailyQuests;
+
+            var missions = string.Join("\n", active.Select(q => q.Description + " " + q.Progress + "/" + q.Target + " (" + q.Reward + ")").ToArray());
+            if (_missionsText != null && _missionsText.text != missions)
+            {
+                _missionsText.text = missions;
+            }
+
+            var finished = _dailyQuests.DailyFinishedQuests.Count.ToString();
+            if (_finishedMissionsText != null && _finishedMissionsText.text != finished)
+            {
+                _finishedMissionsText.text = finished;
+            }
+
+            if (_noMissionsObject != null)
+            {
+                var noMissions = _quests.ListReceived && active.Count == 0;
+                if (_noMissionsObject.activeSelf != noMissions)
+                {
+                    _noMissionsObject.SetActive(noMissions);
+                }
+            }
+        }
+    }
+}
