@@ -101,7 +101,7 @@ namespace Assets.Scripts.AssetManagement
             }
         }
 
-        public IEnumerator ValidateBundles(GameObject loadingObj, bool getAllHidden)
+        public IEnumerator ValidateBundles(GameObject loadingObj = null, bool getAllHidden = false)
         {
             // getAllHidden forces the full download even while the selection is still Tutorial.
             if (getAllHidden || m_BundleSet == BundleSetEnum.All)

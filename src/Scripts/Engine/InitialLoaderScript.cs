@@ -1,18 +1,24 @@
 namespace Assets.Scripts.Engine
 {
+    using Assets.Scripts.AssetManagement;
+    using Assets.Scripts.Engine.Scenes;
     using UnityEngine;
 
     /// <summary>
-    /// Lifecycle hooks with no behaviour.
+    /// The launcher scene's root: prepares the resource database and the asset manager, then loads the
+    /// splash scene.
     /// </summary>
     public class InitialLoaderScript : MonoBehaviour
     {
         private void Awake()
         {
+            SimpleSingleton<ResourceManager>.Instance.InitDataBase();
+            UnitySingleton<AssetManager>.Instance.Init();
         }
 
         private void Start()
         {
+            SimpleSingleton<ResourceManager>.Instance.LoadScene(ScenesList.SPLASH_SCENE);
         }
     }
 }

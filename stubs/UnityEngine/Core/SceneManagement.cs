@@ -103,6 +103,7 @@ namespace UnityEngine.SceneManagement
 
         public static Scene GetSceneByName(string name)
         {
+            name = NameOf(name);
             return Loaded.Contains(name) ? new Scene(name) : new Scene(null);
         }
 
@@ -145,6 +146,7 @@ namespace UnityEngine.SceneManagement
         [Obsolete("Use SceneManager.UnloadSceneAsync.")]
         public static bool UnloadScene(string sceneName)
         {
+            sceneName = NameOf(sceneName);
             if (!Loaded.Contains(sceneName))
             {
                 return false;
@@ -155,13 +157,25 @@ namespace UnityEngine.SceneManagement
 
         public static AsyncOperation UnloadSceneAsync(string sceneName)
         {
+            sceneName = NameOf(sceneName);
             AsyncOperation operation = new AsyncOperation();
             Pending.Add(new KeyValuePair<AsyncOperation, Action>(operation, () => Unload(sceneName)));
             return operation;
         }
 
+        /// <summary>
+        /// A scene is named by its name or by its asset path ("Assets/Scenes/X.unity"), as in Unity.
+        /// </summary>
+        private static string NameOf(string sceneNameOrPath)
+        {
+            string name = sceneNameOrPath ?? "";
+            name = name.Substring(name.LastIndexOf('/') + 1);
+            return name.EndsWith(".unity", StringComparison.Ordinal) ? name.Substring(0, name.Length - 6) : name;
+        }
+
         private static AsyncOperation Queue(string sceneName, LoadSceneMode mode)
         {
+            sceneName = NameOf(sceneName);
             if (!Table.ContainsKey(sceneName))
             {
                 Debug.LogError("Scene '" + sceneName + "' couldn't be loaded because it has not been added to the build settings.");
@@ -186,6 +200,7 @@ namespace UnityEngine.SceneManagement
         /// <summary>Loads a registered scene at once: the start program uses it for the first scene.</summary>
         public static void LoadNow(string sceneName, LoadSceneMode mode)
         {
+            sceneName = NameOf(sceneName);
             if (mode == LoadSceneMode.Single)
             {
                 foreach (string loaded in Loaded.ToArray())

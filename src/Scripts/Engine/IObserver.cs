@@ -1,0 +1,7 @@
+namespace Assets.Scripts.Engine
+{
+    public interface IObserver
+    {
+        void Notify();
+    }
+}

@@ -1,0 +1,7 @@
+namespace Assets.Scripts.Engine.Scenes
+{
+    public interface IProgressSetter
+    {
+        void SetProgress(float progress);
+    }
+}
