@@ -6,7 +6,7 @@ using Assets.Dependencies;
 using Assets.Plugins;
 using Assets.Scripts.Achievements;
 using Assets.Scripts.AssetManagement;
-using Assets.Scripts.ClientServerInteraction.AuthorizationHandler;
+using Assets.Scripts.ClientServerInteraction;
 using Assets.Scripts.Dispersion;
 using Assets.Scripts.Engine;
 using Assets.Scripts.Engine.MonoBehaviourSimulation;
