@@ -249,10 +249,6 @@ namespace Assets.Scripts.Platforms.Deeplink
 {
 }
 
-namespace Assets.Scripts.Quest
-{
-}
-
 namespace Assets.Scripts.Quests
 {
 }

@@ -1,7 +1,6 @@
 using UnityEngine;
 using Assets.Scripts.Engine;
 using Assets.Scripts.Game.Data;
-using Assets.Scripts.Quest;
 using Assets.Scripts.Thread;
 using Assets.Scripts.UI.Screens;
 using Assets.Scripts.UI.Tutorial;

@@ -2,7 +2,6 @@ using Assets.Dependencies;
 using Assets.Scripts.Analytics;
 using Assets.Scripts.Engine;
 using Assets.Scripts.Events;
-using Assets.Scripts.Quest;
 using Assets.Scripts.Serialization;
 using Assets.Scripts.UI.Windows.Popups;
 using Assets.Scripts.Utils;

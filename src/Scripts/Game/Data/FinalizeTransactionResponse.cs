@@ -3,7 +3,6 @@ using Assets.Dependencies;
 using Assets.Scripts.Analytics;
 using Assets.Scripts.Engine;
 using Assets.Scripts.Events;
-using Assets.Scripts.Quest;
 using Assets.Scripts.Serialization;
 using Assets.Scripts.Steam;
 using Assets.Scripts.UI.Windows.Popups;

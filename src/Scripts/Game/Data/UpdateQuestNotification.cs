@@ -1,3 +1,4 @@
+using Assets.Scripts.Game.Interfaces;
 using Assets.Scripts.Engine;
 using Assets.Scripts.Game.Data.DailyQuests;
 using Assets.Scripts.Localization;

@@ -1,3 +1,4 @@
+using Assets.Scripts.Game.Interfaces;
 using System.Collections.Generic;
 using System.Linq;
 using Assets.Scripts.Analytics;

@@ -1,3 +1,4 @@
+using Assets.Scripts.Game.Interfaces;
 namespace Assets.Scripts.Game.Data.DailyQuests
 {
 	/// <summary>
