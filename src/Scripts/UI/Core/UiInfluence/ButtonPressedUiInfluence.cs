@@ -2,10 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine.Events;
-using UnityEngine.UI;
 
 namespace Assets.Scripts.UI.Core.UiInfluence
 {
+    // Assets.Scripts.UI.Core.Button is a namespace, which would hide the control type here.
+    using Button = UnityEngine.UI.Button;
+
     /// <summary>
     /// A button click. The listener added through this class is remembered per button, so a new
     /// registration for the same button replaces the old one and leaves other listeners alone.
