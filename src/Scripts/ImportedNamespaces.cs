@@ -9,7 +9,7 @@ namespace Assets.A_A_Test_place
 {
 }
 
-namespace Assets.Dependencies.Scripts.UI
+namespace Assets.Dependencies.Scripts.UI.Utility
 {
 }
 

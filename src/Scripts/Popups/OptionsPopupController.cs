@@ -8,7 +8,6 @@ using Assets.Scripts.Localization;
 using Assets.Scripts.Analytics;
 using Assets.Scripts.ClientServerInteraction.ConnectorsToServer;
 using Assets.Scripts.Game.Data;
-using Assets.Scripts.Game.Popups;
 using Assets.Scripts.Game.Tutorial;
 using Assets.Scripts.Popups;
 using Assets.Scripts.UI.SceneContollers.Raid;

@@ -1,6 +1,6 @@
 using System;
 using Assets.Scripts.Engine.InputHandlers;
-using Assets.Scripts.Engine.InputHandlers.InputActions;
+using static Assets.Scripts.Engine.InputHandlers.InputActions;
 using Assets.Scripts.Events;
 using Assets.Scripts.Game.Touches;
 using Assets.Scripts.UI.Core.ButtonCommands;

@@ -1,6 +1,6 @@
 using Assets.Scripts.AssetManagement;
 using Assets.Scripts.Engine;
-using Assets.Scripts.Engine.CaseTranslator;
+using static Assets.Scripts.Engine.CaseTranslator;
 using Assets.Scripts.Events;
 using Assets.Scripts.Game;
 using Assets.Scripts.Game.Data;
@@ -19,6 +19,8 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
+using InputHandlers = Assets.Scripts.Engine.InputHandlers;
+using UiInfluence = Assets.Scripts.UI.Core.UiInfluence;
 
 namespace Assets.Scripts.UI.SceneContollers.Popups
 {
