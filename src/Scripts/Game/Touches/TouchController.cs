@@ -136,6 +136,16 @@ namespace Assets.Scripts.Game.Touches
             }
         }
 
+        public void AddListener(ScTouchType touch, Action<TouchItem> listener)
+        {
+            if (!_listeners.ContainsKey(touch))
+            {
+                _listeners[touch] = new List<Action<TouchItem>>();
+            }
+
+            _listeners[touch].Add(listener);
+        }
+
         /// <summary>
         /// Only logs an error for an unknown type; removing a listener that is not in the list is
         /// silent.
