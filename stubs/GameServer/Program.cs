@@ -1,0 +1,26 @@
+// Stand-in for the game's server: the command line (dotnet run --project stubs/GameServer -- [--port N] [--locked]).
+using GameServer;
+
+int port = 5080;
+bool locked = false;
+for (int i = 0; i < args.Length; i++)
+{
+    switch (args[i])
+    {
+        case "--port" when i + 1 < args.Length && int.TryParse(args[i + 1], out int value) && value is >= 0 and <= 65535:
+            port = value;
+            i++;
+            break;
+        case "--locked":
+            locked = true;
+            break;
+        default:
+            Console.Error.WriteLine("usage: GameServer [--port N] [--locked]   (listens on 127.0.0.1, port 5080 by default)");
+            return 2;
+    }
+}
+
+await using GameServerHost server = await GameServerHost.StartAsync(port, locked);
+Console.WriteLine("Game server stand-in on " + server.Address + " (main socket " + server.SocketAddress + ")" + (locked ? ", locked" : ""));
+await server.WaitForShutdownAsync();
+return 0;
