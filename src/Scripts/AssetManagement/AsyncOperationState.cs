@@ -1,0 +1,10 @@
+namespace Assets.Scripts.AssetManagement
+{
+    public enum AsyncOperationState
+    {
+        NotStarted,
+        InProgress,
+        Finished,
+        Failed
+    }
+}
