@@ -85,6 +85,10 @@ namespace Assets.Scripts.Engine.ServicesConnection
 {
 }
 
+namespace Assets.Scripts.Engine.ServicesConnection.Interface
+{
+}
+
 namespace Assets.Scripts.Engine.Tutorial
 {
 }
@@ -114,10 +118,6 @@ namespace Assets.Scripts.Game.ArenaConfig
 }
 
 namespace Assets.Scripts.Game.Battle.CellEffects
-{
-}
-
-namespace Assets.Scripts.Game.Card.res
 {
 }
 

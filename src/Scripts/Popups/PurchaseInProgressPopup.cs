@@ -5,7 +5,7 @@ namespace Assets.Scripts.Popups
     using Game;
     using Engine.Scenes;
     using Steam;
-    using Steam.Transaction;
+    using static Steam.Transaction;
     using Analytics;
     using UnityEngine;
 

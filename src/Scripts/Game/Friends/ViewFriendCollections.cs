@@ -4,8 +4,8 @@ using Assets.Scripts.Game.Interfaces;
 namespace Assets.Scripts.Game.Friends
 {
 	/// <summary>
-	/// Response type that only supplies CreateInstance. The empty Start and Update methods do
-	/// nothing.
+	/// Response type that only supplies CreateInstance; applying it changes nothing. The empty Start
+	/// and Update methods do nothing.
 	/// </summary>
 	public class ViewFriendCollections : BaseResponse
 	{
@@ -24,6 +24,10 @@ namespace Assets.Scripts.Game.Friends
 		public override IResponse CreateInstance()
 		{
 			return new ViewFriendCollections();
+		}
+
+		public override void Perfom()
+		{
 		}
 	}
 }
