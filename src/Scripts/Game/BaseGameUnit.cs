@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Assets.Scripts.Engine;
 using UnityEngine;
 
@@ -24,6 +25,7 @@ namespace Assets.Scripts.Game
 		private int _attack;
 		private int _hp;
 		private PositionState _positionState = PositionState.Free;
+		private readonly HashSet<object> _capturers = new HashSet<object>();
 
 		public int PlayerIndex { get; set; }
 
@@ -177,14 +179,25 @@ namespace Assets.Scripts.Game
 		{
 		}
 
-		public void DoWhenCaptured(GameInputManager inputManager)
+		/// <summary>
+		/// The input manager and a card's preview can each hold the unit; it is captured while
+		/// anyone holds it and released when the last one lets go.
+		/// </summary>
+		public void DoWhenCaptured(object capturer)
 		{
-			CaptureInternal();
+			_capturers.Add(capturer);
+			if (_capturers.Count == 1)
+			{
+				CaptureInternal();
+			}
 		}
 
-		public void DoWhenReleased(GameInputManager inputManager)
+		public void DoWhenReleased(object capturer)
 		{
-			ReleaseInternal();
+			if (_capturers.Remove(capturer) && _capturers.Count == 0)
+			{
+				ReleaseInternal();
+			}
 		}
 
 		/// <summary>

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-namespace Assets.Scripts.Game.Card.res.scripts
+namespace Assets.Scripts.Game
 {
 	/// <summary>
 	/// The aim at the tip of the targeting arrow. It follows the pointer, snaps onto a target

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-namespace Assets.Scripts.Game.Card.res.scripts
+namespace Assets.Scripts.Game
 {
 	/// <summary>
 	/// The targeting arrow: it is drawn from its root, on the selected unit, to its target end,
