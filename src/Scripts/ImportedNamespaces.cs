@@ -189,6 +189,10 @@ namespace Assets.Scripts.Game.Prefs
 {
 }
 
+namespace Assets.Scripts.Game.PromoActions
+{
+}
+
 namespace Assets.Scripts.Game.Scenario
 {
 }

@@ -2509,7 +2509,7 @@ namespace Assets.Scripts.Game
             {
                 if (tr.Count == 1)
                 {
-                    UnitySingleton<BackgroundEffectsController>.Instance.PlayEffect(tr.EffectId, tr.Delay);
+                    UnitySingleton<BackgroundEffectsController>.Instance.PlayEffect(tr.EffectId, (float)tr.Delay);
                     continue;
                 }
                 // A repeating effect that is already running is not started again; only its
@@ -2522,7 +2522,7 @@ namespace Assets.Scripts.Game
                         continue;
                     }
                     _activeEffects.Add(tr.EffectId, tr.Count);
-                    StartCoroutine(BgEffectsCoroutine(tr.EffectId, tr.Delay, tr.DelayBetween));
+                    StartCoroutine(BgEffectsCoroutine(tr.EffectId, (float)tr.Delay, (float)tr.DelayBetween));
                 }
             }
         }

@@ -52,7 +52,7 @@ namespace Assets.Scripts.Game
 		/// Marks an effect as wanted for the next CommitEffects. An unknown effect is first created
 		/// from EffectContainer and registered.
 		/// </summary>
-		public EffectSkeleton ActivateUnitEffect(string name, EffectSkeletonInfo effectInfo)
+		public EffectSkeleton ActivateUnitEffect(string name, EffectSkeletonInfo effectInfo = null)
 		{
 			if (name == null)
 			{
@@ -100,7 +100,7 @@ namespace Assets.Scripts.Game
 		/// A one-shot effect that is not tracked here; it is enabled and then told to destroy
 		/// itself.
 		/// </summary>
-		public EffectSkeleton ActivatePermanentUnitEffect(string name, EffectSkeletonInfo effectInfo,
+		public EffectSkeleton ActivatePermanentUnitEffect(string name, EffectSkeletonInfo effectInfo = null,
 			float delay = 0, bool setEulerAngles = false)
 		{
 			if (name == null)

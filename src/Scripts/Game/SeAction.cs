@@ -55,7 +55,7 @@ namespace Assets.Scripts.Game
                     // Plays the "perm_trig" permanent effect with default skeleton info and a zero
                     // value.
                     activatedGoScript.Effects.ActivatePermanentUnitEffect("perm_trig", 
-                                                                            new Effects.EffectSkeletonInfo(), 
+                                                                            new Assets.Scripts.Effects.EffectSkeletonInfo(), 
                                                                             0, 
                                                                             false);
                 }

@@ -81,7 +81,7 @@ namespace Assets.Scripts.Game
 			// closed does not report a second result.
 			if (NoSingleton<GameManager>.HasInstance() && NoSingleton<GameManager>.Instance.IsConnected)
 			{
-				NoSingleton<GameManager>.Instance.GameFinished(DC_KEY);
+				NoSingleton<GameManager>.Instance.GameFinished(DC_KEY, true);
 			}
 
 			ScLogger.I("Game Disconnect!", ScLogger.ModuleType.GameSocket);

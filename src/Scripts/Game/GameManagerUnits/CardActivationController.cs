@@ -1,5 +1,4 @@
 using Assets.Scripts.Engine;
-using Assets.Scripts.Game.Card.res.scripts;
 using Assets.Scripts.Game.Data;
 using Assets.Scripts.Game.Tutorial;
 using Assets.Scripts.UI.Core.Stacking;

@@ -2,8 +2,6 @@ using Assets.Scripts.Log;
 using Holoville.HOTween;
 using UnityEngine;
 using Assets.Scripts.Engine;
-using Assets.Scripts.Game.Card;
-using Assets.Scripts.Game.Card.res.scripts;
 using Assets.Scripts.Game.Data;
 using Assets.Scripts.Game.PromoActions;
 using Assets.Scripts.Game.Tutorial;
