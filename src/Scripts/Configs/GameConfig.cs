@@ -1,7 +1,6 @@
 using Assets.Scripts.Engine;
 using Assets.Scripts.Game;
 using Assets.Scripts.Events;
-using Assets.Scripts.Game.Events;
 using Assets.Scripts.Log;
 using UnityEngine;
 

@@ -14,7 +14,6 @@ using Assets.Scripts.Engine;
 using Assets.Scripts.Engine.InputHandlers;
 using Assets.Scripts.Engine.Scenes;
 using Assets.Scripts.Events;
-using Assets.Scripts.Game.Analytics;
 using Assets.Scripts.Game.Data;
 using Assets.Scripts.Game.Data.Lobby;
 using Assets.Scripts.Game.Data.Tutorials;

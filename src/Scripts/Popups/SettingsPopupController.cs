@@ -8,7 +8,6 @@ using Assets.Scripts.Game;
 using Assets.Scripts.Game.Data;
 using Assets.Scripts.Game.Data.Referals;
 using Assets.Scripts.Game.Tutorial;
-using Assets.Scripts.Game.Tutorial.Tasks;
 using Assets.Scripts.Localization;
 using Assets.Scripts.Log;
 using Assets.Scripts.Popups.Settings;

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using Assets.Scripts.Engine;
 using Assets.Scripts.Events;
 using Assets.Scripts.Serialization;
-using Assets.Scripts.UI._2D.MainMenu;
 using UnityEngine;
 using Debug = UnityEngine.Debug;
 using Screen = UnityEngine.Screen;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Assets.Scripts.Configs;
 using Assets.Scripts.Engine;
-using Assets.Scripts.Game.Analytics;
 using Assets.Scripts.Game.Interfaces;
 using Assets.Scripts.Game.Scenario;
 using Assets.Scripts.Game.Tutorial;
