@@ -9,7 +9,7 @@ namespace Assets.A_A_Test_place
 {
 }
 
-namespace Assets.Dependencies.Scripts.UI
+namespace Assets.Dependencies.Scripts.UI.Utility
 {
 }
 
@@ -246,10 +246,6 @@ namespace Assets.Scripts.Platforms.Analytics
 }
 
 namespace Assets.Scripts.Platforms.Deeplink
-{
-}
-
-namespace Assets.Scripts.Quest
 {
 }
 
