@@ -1,4 +1,3 @@
-using Assets.Scripts.Game.Data;
 using UnityEngine;
 
 namespace Assets.Scripts.Game
@@ -15,7 +14,7 @@ namespace Assets.Scripts.Game
 
         private bool _isEnabled;
         private bool _isTactic;
-        private Card _card;
+        private Data.Card _card;
 
         public bool IsEnabled
         {
@@ -46,7 +45,7 @@ namespace Assets.Scripts.Game
         /// <summary>
         /// The card hidden in this slot when this side may know it; null otherwise.
         /// </summary>
-        public Card Card
+        public Data.Card Card
         {
             get { return _card; }
             set
