@@ -78,7 +78,8 @@ namespace Assets.Scripts.UI.SceneContollers.BoosterOpener
 
         /// <summary>
         /// The server's answer reaches the handler prototype kept under "out.openbooster": a new
-        /// message there while an opening is pending carries the cards of this booster.
+        /// message there while an opening is pending carries the cards of this booster (none when
+        /// the server refused).
         /// </summary>
         private void Update()
         {
@@ -94,7 +95,7 @@ namespace Assets.Scripts.UI.SceneContollers.BoosterOpener
             _lastOpenedJson = prototype.ResponseJson;
             _isOpening = false;
             OpenPackResponse opened = ((BaseResponse)prototype).CreateInstance().Init(_lastOpenedJson) as OpenPackResponse;
-            if (opened != null)
+            if (opened != null && opened.Rc == 0)
             {
                 ShowCards(opened.OpenCards);
             }
