@@ -117,7 +117,7 @@ namespace Assets.Scripts.UI.SceneContollers.BoosterOpener
             float x = -(cards.Count - 1) * CardsSpacing / 2f;
             foreach (ICard card in cards)
             {
-                GameObject cardObject = PrefabUtils.CreateCanvasCard(card);
+                GameObject cardObject = PrefabUtils.CreateCanvasCard(card).transform.gameObject;
                 cardObject.transform.SetParent(anchor, false);
                 cardObject.transform.localPosition = new Vector3(x, 0f, 0f);
                 cardObject.transform.localScale = Vector3.one;
