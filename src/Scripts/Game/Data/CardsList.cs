@@ -1,7 +1,6 @@
 using System.Linq;
 using System.Collections.Generic;
 using Assets.Scripts.Engine;
-using Assets.Scripts.Game.Data.Cards;
 using Assets.Scripts.Game.Interfaces;
 
 namespace Assets.Scripts.Game.Data

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Assets.Scripts.Engine;
-using Assets.Scripts.Game.Data.Cards;
 using Assets.Scripts.Game.Data.Common;
 using Assets.Scripts.Game.Interfaces;
 

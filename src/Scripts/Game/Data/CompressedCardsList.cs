@@ -1,6 +1,5 @@
 using System.Linq;
 using System.Collections.Generic;
-using Assets.Scripts.Game.Data.Cards;
 using Assets.Scripts.Game.Interfaces;
 
 namespace Assets.Scripts.Game.Data

@@ -1,4 +1,3 @@
-using Assets.Scripts.Game.Data.Cards;
 using Assets.Scripts.Game.Data.Common;
 using Assets.Scripts.Game.Interfaces;
 

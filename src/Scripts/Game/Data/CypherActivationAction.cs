@@ -1,7 +1,6 @@
 using System.Collections;
 using Assets.Scripts.Effects;
 using Assets.Scripts.Engine;
-using Assets.Scripts.Game.Data.Cards;
 using Holoville.HOTween;
 using UnityEngine;
 using Strings = Assets.Scripts.Localization.Strings;

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Assets.Dependencies;
 using Assets.Scripts.Engine;
 using Assets.Scripts.Events;
-using Assets.Scripts.Game.Data.Cards;
 using UnityEngine;
 
 namespace Assets.Scripts.Game.Data

@@ -75,8 +75,8 @@ namespace Assets.Scripts.Game.Data
             if (ActiveTransactions.Instance.ActiveTransaction != null)
             {
                 ActiveTransactions.Instance.ActiveTransaction.State = _rc == 0
-                                                                          ? Transaction.TransactionState.Finalized
-                                                                          : Transaction.TransactionState.Fail;
+                                                                          ? Transaction.TransactionState.Completed
+                                                                          : Transaction.TransactionState.Failed;
                 // A raid-key purchase clears the active transaction here; other items keep it in
                 // its new state.
                 if (shopTabProduct != null && shopTabProduct.ItemsType == "raid_keys")

@@ -13,7 +13,7 @@ using Assets.Scripts.Game.Touches;
 using UnityEngine.UI;
 using Assets.Scripts.Localization;
 using Assets.A_A_Test_place.Script;
-using DeckManager;
+using static Assets.Scripts.UI.SceneContollers.DeckBuilder.DeckManager;
 
 namespace Assets.Scripts.UI.SceneContollers.DeckBuilder
 {
