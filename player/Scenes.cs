@@ -1,4 +1,5 @@
 using Assets.Scripts.Engine;
+using Assets.Scripts;
 using Assets.Scripts.Game;
 using UnityEngine;
 using UnityEngine.EventSystems;

@@ -9,10 +9,6 @@ namespace Assets.A_A_Test_place
 {
 }
 
-namespace Assets.Dependencies.Scripts.UI.Utility
-{
-}
-
 namespace Assets.ModulesCollectExtension
 {
 }

@@ -9,7 +9,6 @@ using Assets.Scripts.ClientServerInteraction.ConnectorsToServer;
 using Assets.Scripts.Firebase;
 using Assets.Scripts.Game.Data;
 using Assets.Scripts.Quests;
-using Assets.Scripts.Game.UI.ViewControllers.Window.Arena;
 using Assets.Scripts.GameAndUI.InGame;
 using Assets.Scripts.Helpers;
 using Assets.Scripts.GameAndUI.Cards;

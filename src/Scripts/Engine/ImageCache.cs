@@ -60,7 +60,15 @@ namespace Assets.Scripts.Engine
 
             CardTactic,
 
-            CardUnit
+            CardUnit,
+
+            Tactic = CardTactic,
+
+            Artifact = CardTactic,
+
+            Spell = CardTactic,
+
+            Module = CardUnit
         }
 
         #endregion

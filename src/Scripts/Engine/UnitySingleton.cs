@@ -11,6 +11,7 @@ namespace Assets.Scripts.Engine
     public class UnitySingleton<T> : MonoBehaviour where T : MonoBehaviour
     {
         private static T _instance;
+        private static bool _created;
 
         private bool _destroyAfterLogout = true;
 
@@ -32,6 +33,14 @@ namespace Assets.Scripts.Engine
         }
 
         /// <summary>
+        /// True once an instance that existed has been destroyed (until a new one is made).
+        /// </summary>
+        public static bool WasDestroyed
+        {
+            get { return _created && _instance == null; }
+        }
+
+        /// <summary>
         /// Registers the instance, keeps it across scene loads and runs LateAwake. The Logout subscription
         /// comes after LateAwake, so a singleton that raises Logout there is not destroyed by its own event.
         /// </summary>
@@ -43,6 +52,7 @@ namespace Assets.Scripts.Engine
                 return;
             }
             _instance = this as T;
+            _created = true;
             DontDestroyOnLoad(gameObject);
             LateAwake();
             GlobalRoot.Instance.EventsManager.Subscribe(EventTypes.Logout, OnLogout);

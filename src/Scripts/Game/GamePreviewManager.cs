@@ -5,7 +5,6 @@ using Assets.Scripts.Engine;
 using Assets.Scripts.Game.Cards.Glossary;
 using Assets.Scripts.Game.Cards.Lore;
 using Assets.Scripts.Game.Data;
-using Assets.Scripts.Game.Data.Serialization;
 using Assets.Scripts.Localization;
 using Assets.Scripts.UI.Indents;
 using Assets.Scripts.UI.Tooltips;

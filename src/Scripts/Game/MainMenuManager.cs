@@ -112,7 +112,7 @@ namespace Assets.Scripts.Game
         /// Only a stop caused by an error triggers the scene rollback; a normal stop or a start
         /// just records the flag.
         /// </summary>
-        public void SetLookingForGameStatus(bool inProgress, bool anyErrors, bool dontChangeScene = false)
+        public void SetLookingForGameStatus(bool inProgress, bool anyErrors = false, bool dontChangeScene = false)
         {
             _lookingForGameInProgress = inProgress;
             if (!inProgress && anyErrors)

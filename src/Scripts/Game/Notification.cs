@@ -14,7 +14,7 @@ namespace Assets.Scripts.Game
 	/// </summary>
 	public class Notification
 	{
-		public Notification(Notification.NotificationTypes type, UserState user, NotificationContent content)
+		public Notification(Notification.NotificationTypes type, UserState user, NotificationContent content = null)
 		{
 			this.Type = type;
 			this.Friend = user;

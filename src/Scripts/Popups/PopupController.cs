@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using System;
 using System.Linq;
-using Assets.Dependencies.Scripts.UI.Utility;
 using Assets.Scripts.Events;
 using Assets.Scripts.AssetManagement;
 using Assets.Scripts.Engine;

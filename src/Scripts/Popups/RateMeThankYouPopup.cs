@@ -1,4 +1,5 @@
 using Assets.Scripts.Engine;
+using Assets.Scripts.Game;
 using Assets.Scripts.Localization;
 using Assets.Scripts.Platforms;
 using UnityEngine;

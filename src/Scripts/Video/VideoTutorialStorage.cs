@@ -68,7 +68,7 @@ namespace Assets.Scripts.Video
             // disk.
             if (_items.Exists(item => item.Id == description.Id && item.Hash == description.Hash))
             {
-                if (FileManager.FileManager.FileExists(GetVideoPath(description)))
+                if (FileManager.FileExists(GetVideoPath(description)))
                 {
                     onFinish(true);
                     return;
@@ -97,11 +97,11 @@ namespace Assets.Scripts.Video
             if (string.IsNullOrEmpty(error))
             {
                 // The folder is created on demand the first time a download succeeds.
-                if (!FileManager.FileManager.DirectoryExists(Application.persistentDataPath + "/" + TutorialsFolderName))
+                if (!FileManager.DirectoryExists(Application.persistentDataPath + "/" + TutorialsFolderName))
                 {
                     try
                     {
-                        FileManager.FileManager.CreateDirectory(Application.persistentDataPath + "/" + TutorialsFolderName);
+                        FileManager.CreateDirectory(Application.persistentDataPath + "/" + TutorialsFolderName);
                     }
                     catch
                     {
@@ -114,7 +114,7 @@ namespace Assets.Scripts.Video
                 try
                 {
                     // The whole file is held in memory as `bytes` before it is written.
-                    FileManager.FileManager.WriteAllBytes(GetVideoPath(description), _currentDownloadingVideo.bytes);
+                    FileManager.WriteAllBytes(GetVideoPath(description), _currentDownloadingVideo.bytes);
                 }
                 catch
                 {

@@ -72,6 +72,16 @@ namespace UniLinq
             return System.Linq.Enumerable.ThenBy(source, keySelector);
         }
 
+        public static IOrderedEnumerable<TSource> ThenByDescending<TSource, TKey>(this IOrderedEnumerable<TSource> source, Func<TSource, TKey> keySelector)
+        {
+            return System.Linq.Enumerable.ThenByDescending(source, keySelector);
+        }
+
+        public static IEnumerable<TResult> Cast<TResult>(this System.Collections.IEnumerable source)
+        {
+            return System.Linq.Enumerable.Cast<TResult>(source);
+        }
+
         public static IEnumerable<TResult> Select<TSource, TResult>(this IEnumerable<TSource> source, Func<TSource, TResult> selector)
         {
             return System.Linq.Enumerable.Select(source, selector);

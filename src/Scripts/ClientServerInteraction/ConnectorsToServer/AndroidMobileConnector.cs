@@ -230,7 +230,7 @@ namespace Assets.Scripts.ClientServerInteraction.ConnectorsToServer
             if (playerInfo != null)
             {
                 // The player info is logged only when present; otherwise the error text is logged.
-                Utils.logObject(playerInfo);
+                Prime31.Utils.logObject(playerInfo);
             }
             else
             {
@@ -291,7 +291,7 @@ namespace Assets.Scripts.ClientServerInteraction.ConnectorsToServer
         private void SubmitScoreSucceededEvent(string leaderboardId, Dictionary<string, object> scoreReport)
         {
             ScLogger.I("submitScoreSucceededEvent", ScLogger.ModuleType.Unknown);
-            Utils.logObject(scoreReport);
+            Prime31.Utils.logObject(scoreReport);
         }
 
         private void LoadScoresFailedEvent(string leaderboardId, string error)
@@ -302,13 +302,13 @@ namespace Assets.Scripts.ClientServerInteraction.ConnectorsToServer
         private void LoadScoresSucceededEvent(List<GPGScore> scores)
         {
             ScLogger.I("loadScoresSucceededEvent", ScLogger.ModuleType.Unknown);
-            Utils.logObject(scores);
+            Prime31.Utils.logObject(scores);
         }
 
         private void LoadCurrentPlayerLeaderboardScoreSucceededEvent(GPGScore score)
         {
             ScLogger.I("loadCurrentPlayerLeaderboardScoreSucceededEvent", ScLogger.ModuleType.Unknown);
-            Utils.logObject(score);
+            Prime31.Utils.logObject(score);
         }
 
         private void LoadCurrentPlayerLeaderboardScoreFailedEvent(string leaderboardId, string error)

@@ -156,6 +156,8 @@ namespace Assets.Scripts.Game.Data {
 
         public const string KEY_MODE_RAID = "raid";
         public const string TYPE_KEY_ITEM_ID = "itemid";
+        public const string TYPE_KEY_RESULT_CODE = "rc";
+        public const string TYPE_KEY_RECEIPT = "receipt";
         public const string TYPE_KEY_TRANSACTION_ID = "transactionid";
         public const string TYPE_KEY_VICTORIES = "victories";
         public const string TYPE_KEY_DEFEATS = "defeats";

@@ -6,7 +6,7 @@ namespace Assets.Scripts.Game.Data
         /// Looks the id up among the cards first and then among the hero skills; null when neither
         /// loaded list knows it.
         /// </summary>
-        public static ICard FindCardById(string stringId)
+        public static ICard FindCardById(this string stringId)
         {
             if (string.IsNullOrEmpty(stringId))
             {

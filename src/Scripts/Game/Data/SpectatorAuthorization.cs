@@ -60,7 +60,7 @@ namespace Assets.Scripts.Game.Data
                // rc sends the player back to mode selection.
                if (_rc == 0)
                {
-                   NoSingleton<GameManager>.Instance.StartGame();
+                   NoSingleton<GameManager>.Instance.StartGame(info.RoomId, NoSingleton<GameManager>.Instance.GameMode, false, null);
                    UnitySingleton<PlanetObject>.Instance.SetNextPlanetId(_planetName, false);
                    NoSingleton<GameManager>.Instance.UpdateSpectatorCount(_spectatorCount);
                }

@@ -4,7 +4,6 @@ using Assets.Dependencies;
 using Assets.Scripts.AssetManagement;
 using Assets.Scripts.Configs;
 using Assets.Scripts.Engine;
-using Assets.Scripts.Engine.CameraManagment;
 using Assets.Scripts.Engine.CardAnimation;
 using Assets.Scripts.Engine.Gui;
 using Assets.Scripts.Engine.InputHandlers;

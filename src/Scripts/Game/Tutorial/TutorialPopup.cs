@@ -283,7 +283,7 @@ namespace Assets.Scripts.Game.Tutorial
             _canvasGroup.alpha = alpha;
         }
 
-        public void SetPopupVisibily(bool visibility, bool fadeVisibility, bool arrows)
+        public void SetPopupVisibily(bool visibility, bool fadeVisibility, bool arrows = false)
         {
             // Small screens use the commissar popup instead of the large popup, fade and _borodina
             // effect.
