@@ -134,7 +134,7 @@ namespace Player
                 Report(false, "click " + name);
                 return;
             }
-            if (target.GetComponent<Selectable>() != null || target.GetComponent<IPointerClickHandler>() != null)
+            if (target.GetComponents<Selectable>().Length > 0 || target.GetComponents<IPointerClickHandler>().Length > 0)
             {
                 Report(UiInput.Click(target), "click " + name);
                 EngineLoop.Step();
@@ -212,7 +212,7 @@ namespace Player
                     {
                         continue;
                     }
-                    if (go.GetComponent<Selectable>() != null)
+                    if (go.GetComponents<Selectable>().Length > 0)
                     {
                         return go;
                     }

@@ -1,6 +1,11 @@
-using Assets.Scripts.Engine;
 using Assets.Scripts;
+using Assets.Scripts.Engine;
 using Assets.Scripts.Game;
+using Assets.Scripts.UI.SceneContollers.Authorization;
+using Assets.Scripts.UI.SceneContollers.BoosterOpener;
+using Assets.Scripts.UI.SceneContollers.DeckBuilder;
+using Assets.Scripts.UI.SceneContollers.Home;
+using Assets.Scripts.UI.SceneContollers.Raid;
 using UnityEngine;
 using UnityEngine.EventSystems;
 
@@ -18,6 +23,11 @@ namespace Player
         {
             EngineLoop.RegisterScene(Launcher, typeof(InitialLoaderScript));
             EngineLoop.RegisterScene("SplashScene", typeof(SplashLoader), typeof(SplashSceneController), typeof(EventSystem));
+            EngineLoop.RegisterScene("AuthorizationScene", typeof(AuthorizationSceneRoot), typeof(EventSystem));
+            EngineLoop.RegisterScene("HomeScene", typeof(HomeSceneRoot), typeof(EventSystem));
+            EngineLoop.RegisterScene("DeckBuilderScene", typeof(DeckBuilderSceneRoot), typeof(EventSystem));
+            EngineLoop.RegisterScene("RaidScene", typeof(RaidSceneRoot), typeof(EventSystem));
+            EngineLoop.RegisterScene("BoosterOpenerScene", typeof(BoosterOpenerSceneRoot), typeof(EventSystem));
         }
     }
 }

@@ -1,10 +1,12 @@
+using Assets.Scripts.ClientServerInteraction;
 using Assets.Scripts.Engine;
 using UnityEngine;
 
 namespace Assets.Plugins
 {
     /// <summary>
-    /// Developer switches kept in player prefs; all of them are off (empty) until set.
+    /// Developer switches kept in player prefs; all of them are off until set, and the game server is the
+    /// live one.
     /// </summary>
     public class PrefsManager : UnitySingleton<PrefsManager>
     {
@@ -17,7 +19,7 @@ namespace Assets.Plugins
         public bool SkipTutorial;
         public bool DEVMODE;
         public bool GameServerSwitcherEnabled;
-        public string GameServer = string.Empty;
+        public string GameServer = ClientServerConst.LIVE_SERVER_KEY;
         public bool EnableOldFormat;
         public bool LeaveAnalyticPacks;
         public int CurrentLoggerLevel = 1;
@@ -39,7 +41,7 @@ namespace Assets.Plugins
             SkipTutorial = ReadBool("SkipTutorial");
             DEVMODE = ReadBool("DEVMODE");
             GameServerSwitcherEnabled = ReadBool("GameServerSwitcherEnabled");
-            GameServer = PlayerPrefs.GetString(KEY_PREFIX + "GameServer", string.Empty);
+            GameServer = PlayerPrefs.GetString(KEY_PREFIX + "GameServer", ClientServerConst.LIVE_SERVER_KEY);
             EnableOldFormat = ReadBool("EnableOldFormat");
             LeaveAnalyticPacks = ReadBool("LeaveAnalyticPacks");
             CurrentLoggerLevel = PlayerPrefs.GetInt(KEY_PREFIX + "CurrentLoggerLevel", 1);

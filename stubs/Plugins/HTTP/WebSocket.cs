@@ -60,6 +60,14 @@ namespace HTTP
         private volatile Exception _exception;
         private volatile string _error;
 
+        // Messages sent and not yet answered: while any are, the frame loop counts the network as busy
+        // (so simulated time does not run ahead of the server), for at most ReplyWaitMs without an answer.
+        private const int ReplyWaitMs = 2000;
+        private readonly object _awaitLock = new object();
+        private int _awaitingReplies;
+        private bool _holdsRequest;
+        private long _lastActivity;
+
         /// <summary>Raised on the main loop when a connect attempt succeeded.</summary>
         public event Action OnConnect;
 
@@ -164,6 +172,7 @@ namespace HTTP
             ClientWebSocket client = _client;
             CancellationToken token = _cancellation.Token;
             byte[] bytes = Encoding.UTF8.GetBytes(text);
+            AwaitReply();
             lock (_sendLock)
             {
                 _sendChain = _sendChain.ContinueWith(
@@ -308,6 +317,7 @@ namespace HTTP
                         {
                             string text = Encoding.UTF8.GetString(message.GetBuffer(), 0, (int)message.Length);
                             _events.Enqueue(new QueuedEvent { Kind = EventKind.Text, Text = text });
+                            ReplyReceived(false);
                         }
                         message.SetLength(0);
                     }
@@ -324,9 +334,65 @@ namespace HTTP
             finally
             {
                 client.Dispose();
+                ReplyReceived(true);
                 _events.Enqueue(new QueuedEvent { Kind = EventKind.Disconnect });
                 _receiving = false;
             }
+        }
+
+        private void AwaitReply()
+        {
+            lock (_awaitLock)
+            {
+                _awaitingReplies++;
+                _lastActivity = Environment.TickCount64;
+                if (_holdsRequest)
+                {
+                    return;
+                }
+                _holdsRequest = true;
+            }
+            EngineLoop.BeginRequest();
+            Task.Run(async () =>
+            {
+                while (true)
+                {
+                    await Task.Delay(100).ConfigureAwait(false);
+                    lock (_awaitLock)
+                    {
+                        if (!_holdsRequest)
+                        {
+                            return;
+                        }
+                        if (Environment.TickCount64 - _lastActivity > ReplyWaitMs)
+                        {
+                            _awaitingReplies = 0;
+                            _holdsRequest = false;
+                            break;
+                        }
+                    }
+                }
+                EngineLoop.EndRequest();
+            });
+        }
+
+        private void ReplyReceived(bool closed)
+        {
+            lock (_awaitLock)
+            {
+                _lastActivity = Environment.TickCount64;
+                if (_awaitingReplies > 0)
+                {
+                    _awaitingReplies--;
+                }
+                if (!_holdsRequest || (_awaitingReplies > 0 && !closed))
+                {
+                    return;
+                }
+                _awaitingReplies = 0;
+                _holdsRequest = false;
+            }
+            EngineLoop.EndRequest();
         }
 
         private static async Task SendAsync(ClientWebSocket client, byte[] bytes, CancellationToken token)

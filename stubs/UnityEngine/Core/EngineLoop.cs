@@ -304,7 +304,7 @@ namespace UnityEngine
             {
                 foreach (Type t in new[] { required.m_Type0, required.m_Type1, required.m_Type2 })
                 {
-                    if (t != null && go.GetComponent(t) == null)
+                    if (t != null && go.FindComponent(t) == null)
                     {
                         AddComponent(go, t);
                     }
@@ -581,10 +581,17 @@ namespace UnityEngine
             return instance;
         }
 
+        /// <summary>
+        /// A wired object sits in a blank panel of its own, as scene objects sit in panels, so that code hiding
+        /// the object's parent hides only that panel. It stands in for missing scene content, like a placeholder.
+        /// </summary>
         private static GameObject NewChild(string name, Transform owner)
         {
+            GameObject panel = new GameObject(name + "Panel", owner.gameObject.IsAsset);
+            panel.transform.SetParent(owner, false);
             GameObject child = new GameObject(name, owner.gameObject.IsAsset);
-            child.transform.SetParent(owner, false);
+            child.IsPlaceholder = true;
+            child.transform.SetParent(panel.transform, false);
             return child;
         }
 

@@ -137,16 +137,27 @@ namespace UnityEngine
 
         public Component GetComponent(Type type)
         {
+            Component found = FindComponent(type);
+            if (found != null)
+            {
+                return found;
+            }
+            if (IsPlaceholder && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && !type.ContainsGenericParameters)
+            {
+                return AddComponent(type);
+            }
+            return null;
+        }
+
+        /// <summary>The component of that type the object holds, without growing a placeholder.</summary>
+        internal Component FindComponent(Type type)
+        {
             foreach (Component c in Components)
             {
                 if (type.IsInstanceOfType(c) && !c.IsDestroyed)
                 {
                     return c;
                 }
-            }
-            if (IsPlaceholder && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && !type.ContainsGenericParameters)
-            {
-                return AddComponent(type);
             }
             return null;
         }
@@ -266,7 +277,7 @@ namespace UnityEngine
         {
             for (Transform t = _transform; !ReferenceEquals(t, null); t = t.parent)
             {
-                Component c = t.gameObject.GetComponent(typeof(T));
+                Component c = t.gameObject.FindComponent(typeof(T));
                 if (c != null)
                 {
                     return (T)(object)c;

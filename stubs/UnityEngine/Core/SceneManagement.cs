@@ -221,6 +221,7 @@ namespace UnityEngine.SceneManagement
             {
                 GameObject root = new GameObject(rootType.Name, false);
                 root.SceneName = sceneName;
+                root.IsPlaceholder = true;
                 root.AddComponent(rootType);
             }
             Action<Scene, LoadSceneMode> handler = sceneLoaded;

@@ -18,7 +18,7 @@ namespace UnityEngine.UI
                 return false;
             }
             GameObject clickHandler = EventDispatch.FindHandler<IPointerClickHandler>(go);
-            Selectable control = clickHandler == null ? null : clickHandler.GetComponent<Selectable>();
+            Selectable control = clickHandler == null ? null : (Selectable)clickHandler.FindComponent(typeof(Selectable));
             bool taken = clickHandler != null && (control == null || (control.IsActive() && control.IsInteractable()));
 
             EventSystem system = EventSystem.current;
@@ -54,7 +54,7 @@ namespace UnityEngine.UI
         /// typing there. Returns false when the object has no active, interactable InputField.</summary>
         public static bool Type(GameObject go, string text)
         {
-            InputField field = go == null ? null : go.GetComponent<InputField>();
+            InputField field = go == null ? null : (InputField)go.FindComponent(typeof(InputField));
             if (field == null || !field.IsActive() || !field.IsInteractable())
             {
                 return false;
