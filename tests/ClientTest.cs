@@ -1,0 +1,58 @@
+using GameServer;
+using Microsoft.Extensions.Logging;
+using UnityEngine;
+
+namespace Tests
+{
+    /// <summary>
+    /// A test of a job as the player runs it: the launcher scene starts the client, which talks to the server
+    /// stand-in (when the test starts one) through the GAME_SERVER setting.
+    /// </summary>
+    public abstract class ClientTest : GameTest
+    {
+        protected GameServerHost Server;
+
+        protected void StartServer(bool locked = false)
+        {
+            Server = GameServerHost.Start(0, locked, LogLevel.Warning);
+            EngineLoop.GameServer = Server.Address.ToString();
+        }
+
+        /// <summary>Points the client at a port of this machine where nothing listens.</summary>
+        protected void NoServer()
+        {
+            var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            EngineLoop.GameServer = "http://127.0.0.1:" + port + "/";
+        }
+
+        protected static void StartClient()
+        {
+            Player.Player.Start();
+        }
+
+        protected static bool RunUntil(Func<bool> condition, float seconds = 60f)
+        {
+            return EngineLoop.RunUntil(condition, seconds);
+        }
+
+        protected static GameObject Find(string name)
+        {
+            return Player.Player.Find(name);
+        }
+
+        protected static string ActiveScene
+        {
+            get { return UnityEngine.SceneManagement.SceneManager.GetActiveScene().name; }
+        }
+
+        public override void Dispose()
+        {
+            base.Dispose();
+            Server?.Dispose();
+            EngineLoop.GameServer = null;
+        }
+    }
+}
