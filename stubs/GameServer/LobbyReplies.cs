@@ -20,7 +20,12 @@ public static class LobbyReplies
     /// <summary>The compressor the client may ask for: zlib, then base64, of the JSON text.</summary>
     public const string Compressor = "zip/base64/json";
 
-    public static readonly IReadOnlyDictionary<string, Func<RequestContext, JsonObject?>> Table =
+    /// <summary>
+    /// The reply to each request type: the lobby's own, plus those of every other static class of this program
+    /// that has a public static <c>Register(IDictionary&lt;string, Func&lt;RequestContext, JsonObject?&gt;&gt;)</c>
+    /// (one class per area, e.g. the shop's).
+    /// </summary>
+    public static readonly IReadOnlyDictionary<string, Func<RequestContext, JsonObject?>> Table = WithAreaReplies(
         new Dictionary<string, Func<RequestContext, JsonObject?>>
         {
             ["in.ping"] = c => Reply("out.ping", c),
@@ -53,9 +58,19 @@ public static class LobbyReplies
             ["in.user.profile.hero_levels"] = c => Reply("out.user.profile.hero_levels", c, ("levels", c.Catalogue.HeroLevels)),
             ["in.videotutorial"] = Videos,
             ["in.activegames"] = ActiveGames,
-        };
+        });
 
     /// <summary>A string field's text; null when it is missing or not a string.</summary>
+    private static Dictionary<string, Func<RequestContext, JsonObject?>> WithAreaReplies(Dictionary<string, Func<RequestContext, JsonObject?>> table)
+    {
+        foreach (Type area in typeof(LobbyReplies).Assembly.GetTypes())
+        {
+            System.Reflection.MethodInfo? register = area.GetMethod("Register", System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static, new[] { typeof(IDictionary<string, Func<RequestContext, JsonObject?>>) });
+            register?.Invoke(null, new object[] { table });
+        }
+        return table;
+    }
+
     public static string? Text(JsonNode? node)
     {
         return node is JsonValue value && value.TryGetValue(out string? text) ? text : null;

@@ -62,6 +62,7 @@ public sealed class MainSocket
             if (_account != null && IsMain)
             {
                 _state.SetOnline(_account.Uid, false);
+                _state.Sockets.TryRemove(new KeyValuePair<string, MainSocket>(_account.Uid, this));
             }
             await CloseAsync();
         }
@@ -142,6 +143,7 @@ public sealed class MainSocket
             _state.SetOnline(account.Uid, true);
         }
         _account = account;
+        _state.Sockets[account.Uid] = this;
         JsonObject reply = _state.Read(state =>
         {
             var answer = new JsonObject
@@ -195,6 +197,12 @@ public sealed class MainSocket
                 return Encoding.UTF8.GetString(message.GetBuffer(), 0, (int)message.Length);
             }
         }
+    }
+
+    /// <summary>Closes the connection from the server's side (a dropped link, as the client sees it).</summary>
+    public Task DropAsync()
+    {
+        return CloseAsync();
     }
 
     private async Task CloseAsync()

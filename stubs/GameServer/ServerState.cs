@@ -30,6 +30,20 @@ public sealed class ServerState
 
     public Catalogue Catalogue { get; }
 
+    /// <summary>The main socket of each signed-in account.</summary>
+    public System.Collections.Concurrent.ConcurrentDictionary<string, MainSocket> Sockets { get; } = new();
+
+    /// <summary>Sends a message to the account's main socket, as the server's own pushes do.</summary>
+    public bool Push(string uid, System.Text.Json.Nodes.JsonObject message)
+    {
+        if (!Sockets.TryGetValue(uid, out MainSocket? socket))
+        {
+            return false;
+        }
+        socket.SendAsync(message, CancellationToken.None).GetAwaiter().GetResult();
+        return true;
+    }
+
     /// <summary>What <c>lock</c> answers: true gives rc 1 (maintenance), false rc 0.</summary>
     public bool Locked
     {
