@@ -1,6 +1,7 @@
 using GameServer;
 using Microsoft.Extensions.Logging;
 using UnityEngine;
+using Xunit;
 
 namespace Tests
 {
@@ -31,6 +32,22 @@ namespace Tests
         protected static void StartClient()
         {
             Player.Player.Start();
+        }
+
+        /// <summary>Starts the server and the client and signs in as a guest, as a new player does; ends on the home screen.</summary>
+        protected void SignInAsGuest()
+        {
+            StartServer();
+            StartClient();
+            Assert.True(RunUntil(() => Find("GuestLoginButton") != null), "sign-in screen");
+            Player.Player.Click("GuestLoginButton");
+            Assert.True(RunUntil(() => ActiveScene == "HomeScene"), "home screen");
+        }
+
+        /// <summary>The messages of a type that the server received on its sockets.</summary>
+        protected List<Received> Sent(string type)
+        {
+            return Server.Received.Messages(type).ToList();
         }
 
         protected static bool RunUntil(Func<bool> condition, float seconds = 60f)

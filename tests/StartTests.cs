@@ -43,11 +43,7 @@ namespace Tests
         [Fact]
         public void GoingToAnotherSceneAfterSignInPassesThroughTheSplashScene()
         {
-            StartServer();
-            StartClient();
-            Assert.True(RunUntil(() => Find("GuestLoginButton") != null));
-            Player.Player.Click("GuestLoginButton");
-            Assert.True(RunUntil(() => ActiveScene == "HomeScene"));
+            SignInAsGuest();
 
             GlobalRoot.Instance.ButtonCommandsStorage.Execute(ButtonCommandTypes.OpenDeckBuilder, CustomObject.Empty);
 
