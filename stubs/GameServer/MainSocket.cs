@@ -127,9 +127,9 @@ public sealed class MainSocket
         {
             account = _state.FindOrCreate("device", hid, null);
         }
-        if (account == null)
+        if (account == null || _state.AuthorizationRc != null)
         {
-            await SendAsync(new JsonObject { ["type"] = "out.authorization", ["rc"] = 3 }, stopping);
+            await SendAsync(new JsonObject { ["type"] = "out.authorization", ["rc"] = account == null ? 3 : _state.AuthorizationRc }, stopping);
             return;
         }
         _language = LobbyReplies.Text(message["language"]) ?? _language;

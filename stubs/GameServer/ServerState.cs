@@ -30,6 +30,9 @@ public sealed class ServerState
 
     public Catalogue Catalogue { get; }
 
+    /// <summary>When set (by a test's own call), every socket authorization is answered with this rc.</summary>
+    public int? AuthorizationRc { get; set; }
+
     /// <summary>The main socket of each signed-in account.</summary>
     public System.Collections.Concurrent.ConcurrentDictionary<string, MainSocket> Sockets { get; } = new();
 

@@ -64,6 +64,7 @@ namespace UnityEngine
     public static class Resources
     {
         private static readonly Dictionary<string, Object> Cache = new Dictionary<string, Object>();
+        private static Dictionary<string, string[]> _prefabs;
         private static string _root;
 
         /// <summary>The folder that plays Assets/Resources; by default "Resources" beside the program.</summary>
@@ -76,6 +77,47 @@ namespace UnityEngine
         internal static void ClearCache()
         {
             Cache.Clear();
+            _prefabs = null;
+        }
+
+        /// <summary>
+        /// The prefabs' root components, from "prefabs.txt" in the Resources folder: one prefab a line,
+        /// "path: Full.Type.Name, Other.Type" (the part of the prefab files that the code needs).
+        /// </summary>
+        private static string[] PrefabComponents(string path)
+        {
+            if (_prefabs == null)
+            {
+                _prefabs = new Dictionary<string, string[]>();
+                string file = Path.Combine(RootPath, "prefabs.txt");
+                if (File.Exists(file))
+                {
+                    foreach (string line in File.ReadAllLines(file))
+                    {
+                        int colon = line.IndexOf(':');
+                        if (colon > 0 && !line.StartsWith("#"))
+                        {
+                            _prefabs[line.Substring(0, colon).Trim()] = line.Substring(colon + 1).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+                        }
+                    }
+                }
+            }
+            string[] types;
+            return _prefabs.TryGetValue(path, out types) ? types : new string[0];
+        }
+
+        private static Type FindType(string fullName)
+        {
+            foreach (System.Reflection.Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
+            {
+                Type type = assembly.GetType(fullName.Trim());
+                if (type != null)
+                {
+                    return type;
+                }
+            }
+            Debug.LogError("prefabs.txt names a component type that does not exist: " + fullName);
+            return null;
         }
 
         public static Object Load(string path)
@@ -175,6 +217,14 @@ namespace UnityEngine
             {
                 GameObject placeholder = new GameObject(name, true);
                 placeholder.IsPlaceholder = true;
+                foreach (string component in PrefabComponents(path))
+                {
+                    Type componentType = FindType(component);
+                    if (componentType != null)
+                    {
+                        placeholder.AddComponent(componentType);
+                    }
+                }
                 return type == typeof(Object) || type == typeof(GameObject) ? (Object)placeholder : placeholder.GetComponent(type);
             }
             if (type.IsAbstract || type.GetConstructor(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public
