@@ -44,6 +44,15 @@ namespace Tests
             Assert.True(RunUntil(() => ActiveScene == "HomeScene"), "home screen");
         }
 
+        /// <summary>Quits and starts the client again on the same data folder, as a player restarting the game.</summary>
+        protected static void Restart()
+        {
+            EngineLoop.Quit();
+            EngineLoop.Reset();
+            ResetGameStatics();
+            StartClient();
+        }
+
         /// <summary>The messages of a type that the server received on its sockets.</summary>
         protected List<Received> Sent(string type)
         {

@@ -20,7 +20,7 @@ namespace Tests
             ResetGameStatics();
         }
 
-        private static void ResetGameStatics()
+        protected static void ResetGameStatics()
         {
             Assembly game = typeof(SimpleSingleton<>).Assembly;
             foreach (Type type in game.GetTypes())

@@ -132,5 +132,148 @@ namespace Tests
             Assert.Equal(string.Empty, SimpleSingleton<GlobalManager>.Instance.Prefs.Sid);
             Assert.True(UnityEngine.SceneManagement.SceneManager.GetSceneByName("AuthorizationScene").isLoaded);
         }
+    
+        [Fact]
+        public void GooglePlayOffTheDeviceFallsBackToGuestAndItsButtonReportsTheServiceUnavailable()
+        {
+            StartServer();
+            StartClient();
+            Assert.True(RunUntil(() => Find("MobileLoginButton") != null));
+            Assert.Empty(Server.Received.Requests("/authorize/ggs"));
+
+            Player.Player.Click("MobileLoginButton");
+
+            Assert.True(RunUntil(() => Find("ContentText") != null));
+            Assert.Equal("android_gps_unavailable", TextOf("ContentText"));
+            Assert.Empty(Server.Received.Requests("/authorize/ggs"));
+        }
+
+        [Fact]
+        public void FakeLoginSignsInWithTheDeveloperLoginWithoutTheLockCheck()
+        {
+            StartServer(locked: true);
+            PlayerPrefs.SetInt("dev_FakeAuth", 1);
+            PlayerPrefs.SetString("dev_FakeLogin", "Tester");
+            StartClient();
+
+            Assert.True(RunUntil(() => ActiveScene == "HomeScene"));
+            Assert.Equal("Tester", Assert.Single(Server.Received.Requests("/authorize/fakesteam")).Fields["login"]);
+            Assert.Empty(Server.Received.Requests("/lock"));
+        }
+
+        [Fact]
+        public void AutologinRemembersTheEmailAccountForTheNextStart()
+        {
+            StartServer();
+            Server.State.Create("mail", Email, "Mailer", Password, Email);
+            StartClient();
+            Assert.True(RunUntil(() => Find("AutologinToggle") != null));
+            Player.Player.Click("AutologinToggle");
+            SignInWithEmail(Email, Password);
+            Assert.True(RunUntil(() => ActiveScene == "HomeScene"));
+
+            Restart();
+
+            Assert.True(RunUntil(() => ActiveScene == "HomeScene"));
+            Assert.Equal(2, Server.Received.Requests("/authorize/mailservices").Count);
+            Assert.False(UnityEngine.SceneManagement.SceneManager.GetSceneByName("AuthorizationScene").isLoaded);
+        }
+
+        [Fact]
+        public void DeveloperGameServerChoiceIsKeptAndUsedForSignIn()
+        {
+            StartServer();
+            PlayerPrefs.SetInt("dev_GameServerSwitcherEnabled", 1);
+            StartClient();
+            Assert.True(RunUntil(() => Find("GameServer") != null));
+            Kender.uGUI.ComboBox servers = Find("GameServer").GetComponent<Kender.uGUI.ComboBox>();
+            servers.SelectedIndex = Array.FindIndex(servers.Items, i => i.Caption == "jdoe");
+
+            Player.Player.Click("GuestLoginButton");
+
+            Assert.True(RunUntil(() => ActiveScene == "HomeScene"));
+            Assert.Equal("jdoe", Assets.Plugins.PrefsManager.Instance.GameServer);
+            Assert.Equal("jdoe", SimpleSingleton<GlobalManager>.Instance.Prefs.ServerName);
+        }
+
+        [Fact]
+        public void RegisteringAnEmailAccountSignsInWithIt()
+        {
+            StartServer();
+            StartClient();
+            Assert.True(RunUntil(() => Find("RegistrationName") != null));
+            Player.Player.Execute("type RegistrationName Newcomer");
+            Player.Player.Execute("type RegistrationEmail " + Email);
+            Player.Player.Execute("type RegistrationPass " + Password);
+            Player.Player.Execute("type RegistrationPassConfirm " + Password);
+
+            Player.Player.Click("CreateNewUserButton");
+
+            Assert.True(RunUntil(() => ActiveScene == "HomeScene"));
+            GameServer.Account account = Server.State.FindByLogin("mail", Email);
+            Assert.Equal("Newcomer", account.Name);
+            Assert.Single(Server.Received.Requests("/authorize/mailservices"));
+        }
+
+        [Fact]
+        public void MergingIntoSteamOpensTheSteamPageThenSignsInWithTheEmail()
+        {
+            StartServer();
+            StartClient();
+            Assert.True(RunUntil(() => Find("_steamUserEmailField") != null));
+            Player.Player.Execute("type _steamUserEmailField " + Email);
+            Player.Player.Execute("type _steamUserPassField " + Password);
+            Player.Player.Execute("type _steamUserRetypePassField " + Password);
+            var opened = new List<string>();
+            Debug.LogWritten += (type, text) => { if (text.StartsWith("OpenURL: ")) opened.Add(text); };
+
+            Player.Player.Click("MergeWithSteamAccountButton");
+            Assert.True(RunUntil(() => Find("ContentText") != null && TextOf("ContentText") == "profiles_connected"));
+            Player.Player.Click("CloseButton");
+
+            Assert.True(RunUntil(() => ActiveScene == "HomeScene"));
+            Assert.Single(opened);
+            Assert.NotNull(Server.State.FindByLogin("mail", Email));
+        }
+
+        [Fact]
+        public void ForgottenPasswordIsRestoredWithTheMailedCode()
+        {
+            StartServer();
+            Server.State.Create("mail", Email, "Mailer", Password, Email);
+            StartClient();
+            Assert.True(RunUntil(() => Find("RestorePassButton") != null));
+
+            Player.Player.Click("RestorePassButton");
+            Assert.True(RunUntil(() => Find("EmailField") != null));
+            Player.Player.Execute("type EmailField " + Email);
+            Player.Player.Execute("key Return");
+            Assert.True(RunUntil(() => Server.State.FindByLogin("mail", Email).RecoveryToken != null && Find("CodeField") != null));
+            Player.Player.Execute("type CodeField " + Server.State.FindByLogin("mail", Email).RecoveryToken);
+            Player.Player.Execute("type Pass1Field new-secret");
+            Player.Player.Execute("type Pass2Field new-secret");
+            Player.Player.Execute("key Return");
+
+            Assert.True(RunUntil(() => Find("ContentText") != null && TextOf("ContentText") == "new_pass_set"));
+            Assert.Equal("new-secret", Server.State.FindByLogin("mail", Email).Password);
+        }
+
+        [Fact]
+        public void GuestAccountIsSecuredWithAnEmailAndPassword()
+        {
+            SignInAsGuest();
+            SimpleSingleton<Assets.Scripts.Popups.PopupController>.Instance.ShowRegisterUserByEmailPopup();
+            Assert.True(RunUntil(() => Find("_emailField") != null));
+            Player.Player.Execute("type _emailField " + Email);
+            Player.Player.Execute("type _passwordField " + Password);
+            Player.Player.Execute("type _secondPasswordField " + Password);
+
+            Player.Player.Click("_createButton");
+
+            Assert.True(RunUntil(() => Sent("in.user.makesecureaccount").Count == 1 && Find("_emailField") == null));
+            GameServer.Account account = Assert.Single(Server.State.Accounts);
+            Assert.Equal(Email, account.Email);
+            Assert.Equal(Email, SimpleSingleton<GlobalManager>.Instance.Prefs.Login);
+        }
     }
 }

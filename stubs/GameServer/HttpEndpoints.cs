@@ -274,7 +274,7 @@ public static partial class HttpEndpoints
     }
 
     /// <summary>Name rules of the stand-in: 3 to 20 letters, digits or "_", starting with a letter, not taken.</summary>
-    private static int CheckName(ServerState state, string name)
+    public static int CheckName(ServerState state, string name)
     {
         if (name.Length < 3)
         {

@@ -215,9 +215,12 @@ namespace UnityEngine
             }
             if (type == typeof(Object) || type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
             {
+                // A prefab listed in prefabs.txt holds the components listed there; one that is not
+                // listed stands in for missing content and grows the concrete components asked of it.
                 GameObject placeholder = new GameObject(name, true);
-                placeholder.IsPlaceholder = true;
-                foreach (string component in PrefabComponents(path))
+                string[] components = PrefabComponents(path);
+                placeholder.IsPlaceholder = components.Length == 0;
+                foreach (string component in components)
                 {
                     Type componentType = FindType(component);
                     if (componentType != null)

@@ -759,6 +759,7 @@ namespace Assets.Scripts.UI.SceneContollers.Authorization
                     _RegistrationWindow.SetActive(false);
                     Login.text = RegistrationEmail.text;
                     Password.text = RegistrationPass.text;
+                    UpdateLoginButtonState();
                     ConnectUsingLogin();
                 });
         }
@@ -865,6 +866,7 @@ namespace Assets.Scripts.UI.SceneContollers.Authorization
                         _RegistrationWindow.SetActive(false);
                         Login.text = _steamUserEmailField.text;
                         Password.text = _steamUserPassField.text;
+                        UpdateLoginButtonState();
                         ConnectUsingLogin();
                     };
                 });
