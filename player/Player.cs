@@ -33,10 +33,11 @@ namespace Player
             return 0;
         }
 
-        /// <summary>Registers the scenes and loads the launcher scene, as the player does on start.</summary>
+        /// <summary>Registers the scenes and the popup prefabs' roots and loads the launcher scene, as the player does on start.</summary>
         public static void Start()
         {
             Scenes.Register();
+            Prefabs.Register();
             SceneManager.LoadNow(Scenes.Launcher, LoadSceneMode.Single);
         }
 

@@ -569,7 +569,13 @@ namespace UnityEngine
                 {
                     return null;
                 }
-                return NewChild(f.Name, owner).AddComponent(ft);
+                Component wired = NewChild(f.Name, owner).AddComponent(ft);
+                if (wired.transform is RectTransform)
+                {
+                    // A UI object's panel is a UI object too: its RectTransform is what the object's layout reads.
+                    ReplaceWithRectTransform(wired.transform.parent.gameObject);
+                }
+                return wired;
             }
             if (typeof(Object).IsAssignableFrom(ft) || typeof(Delegate).IsAssignableFrom(ft) || ft.IsInterface || ft.IsAbstract
                 || nesting >= 2 || !ft.IsDefined(typeof(SerializableAttribute), false) || ft.GetConstructor(Type.EmptyTypes) == null)

@@ -142,7 +142,10 @@ namespace UnityEngine
             {
                 return found;
             }
-            if (IsPlaceholder && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && !type.ContainsGenericParameters)
+            // A control that holds one UI control is not another: asked for a second kind (as code probing whether
+            // the selected object is an input field does), it has none.
+            if (IsPlaceholder && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && !type.ContainsGenericParameters
+                && !(typeof(UI.Selectable).IsAssignableFrom(type) && FindComponent(typeof(UI.Selectable)) != null))
             {
                 return AddComponent(type);
             }

@@ -1,0 +1,26 @@
+using Assets.Scripts.Missions.NewMissions;
+using Assets.Scripts.Popups;
+using UnityEngine;
+
+namespace Player
+{
+    /// <summary>
+    /// What the popup prefabs hold on their roots that nothing asks for by type: the component each prefab's
+    /// content is driven by; also those that the opener asks for, so that a probe of every open popup for one kind
+    /// (PopupController.ShowLeaveFeedbackPopup) does not grow that kind on them.
+    /// </summary>
+    public static class Prefabs
+    {
+        public static void Register()
+        {
+            Resources.RegisterPrefab(PopupsConsts.OptionsPopupName, typeof(OptionsPopupController));
+            Resources.RegisterPrefab(PopupsConsts.OptionsInGamePopupName, typeof(OptionsPopupController));
+            Resources.RegisterPrefab(PopupsConsts.SettingsPopupName, typeof(SettingsPopupController));
+            Resources.RegisterPrefab(PopupsConsts.WikiPopupName, typeof(LorePopup));
+            Resources.RegisterPrefab(PopupsConsts.AreYouSurePopupName, typeof(AreYouSurePopup));
+            Resources.RegisterPrefab(PopupsConsts.LeaveFeedbackPopupName, typeof(LeaveFeedbackPopup));
+            Resources.RegisterPrefab(PopupsConsts.ReportBugPopupName, typeof(ReportBugPopup));
+            Resources.RegisterPrefab(PopupsConsts.NewMissionsListPopup, typeof(NewMissionsListPopup));
+        }
+    }
+}
