@@ -342,7 +342,7 @@ namespace Assets.Scripts.Popups
 
         public GameObject ShowOptionsPopup()
         {
-            return ShowPopupByName(PopupsConsts.OptionsInGamePopupName);
+            return ShowPopupByName(PopupsConsts.OptionsPopupName);
         }
 
         public GameObject ShowInvalidLoginPopup()

@@ -30,8 +30,7 @@ namespace Assets.Scripts.Popups
         public const string OptionsPopupName = "p_options_menu_2";
 
 	    /// <summary>
-	    /// Both ShowInGameOptionsPopup and ShowOptionsPopup open this name; OptionsPopupName is not
-	    /// used by PopupController.
+	    /// Opened by ShowInGameOptionsPopup; ShowOptionsPopup opens OptionsPopupName.
 	    /// </summary>
 	    public const string OptionsInGamePopupName = "p_options_menu";
 
