@@ -105,6 +105,8 @@ namespace Assets.Scripts.Popups
             LogoutExdendedNode.GetComponentInChildren<Button>(true).onClick.AddListener(Logout);
             LoginExdendedNode.GetComponentInChildren<Button>(true).onClick.AddListener(Login);
             ExitExdendedNode.GetComponentInChildren<Button>(true).onClick.AddListener(ExitGame);
+            OptionsButton.onClick.AddListener(Settings);
+            _reportBugButton.onClick.AddListener(OpenReportBugPopup);
 
             // All account buttons start hidden, and the block below shows exactly one of login or
             // logout.

@@ -188,6 +188,25 @@ namespace Assets.Scripts.Popups
             UpdateReferalsInfo();
 
             _codes_codeInput.onValueChanged.AddListener(OnSpecialCodeInputFieldChanged);
+
+            // The controls' bindings that the prefab holds.
+            SoundSlider.onValueChanged.AddListener(value => OnSoundClicked(true));
+            MusicSlider.onValueChanged.AddListener(value => OnMusicClicked(true));
+            LogToggle.onValueChanged.AddListener(SwitchLogState);
+            ReplayToggle.onValueChanged.AddListener(SwitchReplaysState);
+            EmotesToggle.onValueChanged.AddListener(SwitchEmotesState);
+            EnableNotifications.onValueChanged.AddListener(SwitchNotificationsState);
+            _dynamicPlanetToggle.onValueChanged.AddListener(isOn => OnChangeDynamicPlanetState());
+            LeftQualityArrow.onClick.AddListener(PrevQuality);
+            RightQualityArrow.onClick.AddListener(NextQuality);
+            LeftResolutionArrow.onClick.AddListener(PrevResolution);
+            RightResolutionArrow.onClick.AddListener(NextResolution);
+            LeftScreenModeArrow.onClick.AddListener(PrevScreenMode);
+            RightScreenModeArrow.onClick.AddListener(NextScreenMode);
+            LeftShirtArrow.onClick.AddListener(PreviuosShirtPress);
+            RightShirtArrow.onClick.AddListener(NextShirtPress);
+            ShirtsApplyButton.onClick.AddListener(ApplyShirt);
+            _changeNicknameButton.onClick.AddListener(Account_ChangeNameClicked);
         }
 
         void Start()
