@@ -1,0 +1,141 @@
+using Assets.Scripts.Audio;
+using Assets.Scripts.Engine;
+using Assets.Scripts.Game;
+using Assets.Scripts.Game.Data;
+using Assets.Scripts.Missions.NewMissions;
+using Assets.Scripts.Popups;
+using Assets.Scripts.Serialization;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using Object = UnityEngine.Object;
+
+namespace Tests
+{
+    /// <summary>The home screen, its popups, the options and settings popups and the feedback popup.</summary>
+    public class HomeTests : ClientTest
+    {
+        /// <summary>Signs in and closes the new missions popup that a new player's first visit shows over the home screen.</summary>
+        private void OnHomeScreen()
+        {
+            SignInAsGuest();
+            Assert.True(RunUntil(() => Object.FindObjectOfType<NewMissionsListPopup>() != null, 10f));
+            Object.FindObjectOfType<NewMissionsListPopup>().Close();
+            EngineLoop.Step();
+        }
+
+        private static SettingsPopupController OpenSettings()
+        {
+            Player.Player.Click("_optionsButton");
+            Player.Player.Click("OptionsButton");
+            Assert.True(RunUntil(() => Object.FindObjectOfType<SettingsPopupController>() != null, 5f));
+            return Object.FindObjectOfType<SettingsPopupController>();
+        }
+
+        [Fact]
+        public void EscapeOnTheHomeScreenAsksBeforeQuitting()
+        {
+            OnHomeScreen();
+
+            Player.Player.Execute("key Escape");
+            AreYouSurePopup popup = Object.FindObjectOfType<AreYouSurePopup>();
+            Assert.NotNull(popup);
+            Assert.False(EngineLoop.QuitRequested);
+
+            Player.Player.Click("YesButton");
+            Assert.True(EngineLoop.QuitRequested);
+        }
+
+        [Fact]
+        public void LoreButtonOpensTheLorePopup()
+        {
+            OnHomeScreen();
+
+            Player.Player.Click("_loreButton");
+
+            Assert.NotNull(Object.FindObjectOfType<LorePopup>());
+        }
+
+        [Fact]
+        public void OptionsButtonOpensTheMenuOptionsWhoseSettingsButtonOpensSettings()
+        {
+            OnHomeScreen();
+
+            Player.Player.Click("_optionsButton");
+            Assert.NotNull(Find("p_options_menu_2(Clone)"));
+            Assert.Null(Find("SurrenderButton"));
+
+            Player.Player.Click("OptionsButton");
+            Assert.True(RunUntil(() => Object.FindObjectOfType<SettingsPopupController>() != null, 5f));
+            Assert.Null(Object.FindObjectOfType<OptionsPopupController>());
+        }
+
+        [Fact]
+        public void SoundSliderChangeIsSaved()
+        {
+            OnHomeScreen();
+            SettingsPopupController settings = OpenSettings();
+
+            settings.SoundSlider.value = 0.25f;
+
+            Assert.Equal(0.25f, UnitySingleton<AudioEnabler>.Instance.AudioVolume);
+            Assert.Equal(0.25f, CustomPlayerPrefs.GetFloat(AudioEnabler.AUDIO_VOLUME_KEY));
+        }
+
+        [Fact]
+        public void ApplyingAnOpenedCardBackSendsItAndMakesItCurrent()
+        {
+            OnHomeScreen();
+            string uid = Server.State.Accounts.Single(a => a.Name == UserName()).Uid;
+            Server.State.Update(uid, a => a.Shirts.Add("shirt_terran"));
+            UnitySingleton<MainMenuManager>.Instance.ConnectionHandler.GetAllShirts();
+            Assert.True(RunUntil(() => AvailableShirts.Instance.IsUnlocked("shirt_terran"), 10f));
+            OpenSettings();
+
+            Player.Player.Click("RightShirtArrow");
+            Player.Player.Click("ShirtsApplyButton");
+
+            Assert.True(RunUntil(() => AvailableShirts.Instance.CurrentShirt == "shirt_terran", 10f));
+            Assert.Equal("shirt_terran", LobbyText(Sent("in.setshirt").Single(), "uid"));
+            Assert.Equal("shirt_terran", Server.State.FindByUid(uid).CurrentShirt);
+        }
+
+        [Fact]
+        public void HandPrivacyChangeIsSentAndARefusedOneIsReloadedFromTheServer()
+        {
+            OnHomeScreen();
+            SettingsPopupController settings = OpenSettings();
+
+            settings.NextShowHandIndex();
+            Assert.True(RunUntil(() => Sent("in.user.changemyprivacysettings").Count == 1, 10f));
+            Assert.Equal(1, Server.State.Accounts.Single(a => a.Name == UserName()).ShowHand);
+
+            // A value the server refuses is taken back: the client asks for the stored one again.
+            SimpleSingleton<PrivacySettings>.Instance.ShowHandIndex = 7;
+            Assert.True(RunUntil(() => SimpleSingleton<PrivacySettings>.Instance.ShowHandIndex == 1, 10f));
+        }
+
+        [Fact]
+        public void FeedbackIsSentWithTheTypedText()
+        {
+            OnHomeScreen();
+
+            Player.Player.Click("_sendFeedbackButton");
+            Player.Player.Execute("type TextField The map is great");
+            Player.Player.Click("_submitButton");
+
+            Assert.True(RunUntil(() => Sent("in.sendfeedback").Count == 1, 10f));
+            Assert.Equal("The map is great", LobbyText(Sent("in.sendfeedback").Single(), "message"));
+        }
+
+        private static string UserName()
+        {
+            return ((UserState)SimpleSingleton<GlobalManager>.Instance.Requests["userstate"]).Name;
+        }
+
+        private static string LobbyText(GameServer.Received message, string key)
+        {
+            return GameServer.LobbyReplies.Text(message.Json[key]);
+        }
+    }
+}
