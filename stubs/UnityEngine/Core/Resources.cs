@@ -64,7 +64,7 @@ namespace UnityEngine
     public static class Resources
     {
         private static readonly Dictionary<string, Object> Cache = new Dictionary<string, Object>();
-        private static Dictionary<string, string[]> _prefabs;
+        private static readonly Dictionary<string, Type[]> PrefabRoots = new Dictionary<string, Type[]>();
         private static string _root;
 
         /// <summary>The folder that plays Assets/Resources; by default "Resources" beside the program.</summary>
@@ -74,50 +74,15 @@ namespace UnityEngine
             set { _root = value; }
         }
 
+        /// <summary>What a prefab whose content is missing holds on its root: its placeholder is made with these components and grows no other (the start program registers them, as it registers scenes).</summary>
+        public static void RegisterPrefab(string name, params Type[] rootTypes)
+        {
+            PrefabRoots[name] = rootTypes;
+        }
+
         internal static void ClearCache()
         {
             Cache.Clear();
-            _prefabs = null;
-        }
-
-        /// <summary>
-        /// The prefabs' root components, from "prefabs.txt" in the Resources folder: one prefab a line,
-        /// "path: Full.Type.Name, Other.Type" (the part of the prefab files that the code needs).
-        /// </summary>
-        private static string[] PrefabComponents(string path)
-        {
-            if (_prefabs == null)
-            {
-                _prefabs = new Dictionary<string, string[]>();
-                string file = Path.Combine(RootPath, "prefabs.txt");
-                if (File.Exists(file))
-                {
-                    foreach (string line in File.ReadAllLines(file))
-                    {
-                        int colon = line.IndexOf(':');
-                        if (colon > 0 && !line.StartsWith("#"))
-                        {
-                            _prefabs[line.Substring(0, colon).Trim()] = line.Substring(colon + 1).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
-                        }
-                    }
-                }
-            }
-            string[] types;
-            return _prefabs.TryGetValue(path, out types) ? types : new string[0];
-        }
-
-        private static Type FindType(string fullName)
-        {
-            foreach (System.Reflection.Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
-            {
-                Type type = assembly.GetType(fullName.Trim());
-                if (type != null)
-                {
-                    return type;
-                }
-            }
-            Debug.LogError("prefabs.txt names a component type that does not exist: " + fullName);
-            return null;
         }
 
         public static Object Load(string path)
@@ -215,17 +180,16 @@ namespace UnityEngine
             }
             if (type == typeof(Object) || type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
             {
-                // A prefab listed in prefabs.txt holds the components listed there; one that is not
-                // listed stands in for missing content and grows the concrete components asked of it.
                 GameObject placeholder = new GameObject(name, true);
-                string[] components = PrefabComponents(path);
-                placeholder.IsPlaceholder = components.Length == 0;
-                foreach (string component in components)
+                placeholder.IsPlaceholder = true;
+                Type[] rootTypes;
+                if (PrefabRoots.TryGetValue(name, out rootTypes))
                 {
-                    Type componentType = FindType(component);
-                    if (componentType != null)
+                    // Its root's content is known: it grows nothing more (its wired children still do).
+                    placeholder.IsPlaceholder = false;
+                    foreach (Type rootType in rootTypes)
                     {
-                        placeholder.AddComponent(componentType);
+                        placeholder.AddComponent(rootType);
                     }
                 }
                 return type == typeof(Object) || type == typeof(GameObject) ? (Object)placeholder : placeholder.GetComponent(type);
