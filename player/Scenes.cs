@@ -28,6 +28,7 @@ namespace Player
             EngineLoop.RegisterScene("DeckBuilderScene", typeof(DeckBuilderSceneRoot), typeof(EventSystem));
             EngineLoop.RegisterScene("RaidScene", typeof(RaidSceneRoot), typeof(EventSystem));
             EngineLoop.RegisterScene("BoosterOpenerScene", typeof(BoosterOpenerSceneRoot), typeof(EventSystem));
+            DeckAndShopPrefabs.Register();
         }
     }
 }

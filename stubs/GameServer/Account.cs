@@ -109,6 +109,8 @@ public sealed class Account
 
     /// <summary>Crash reports posted to sendcrash for this account (the event JSON text).</summary>
     public List<string> CrashReports { get; } = new();
+
+    public HashSet<string> UsedPromoCodes { get; } = new();
 }
 
 public sealed class TutorialState

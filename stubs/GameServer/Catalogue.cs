@@ -70,6 +70,10 @@ public sealed class Catalogue
 
     public JsonObject Store => Object("store");
 
+    public JsonObject PromoCodes => Object("promocodes");
+
+    public int BoosterSize => (int)_root["booster_size"]!;
+
     public JsonArray Achievements => Array("achievements");
 
     public JsonObject Referral => Object("referral");

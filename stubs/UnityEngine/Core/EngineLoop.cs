@@ -16,7 +16,8 @@ namespace UnityEngine
         /// <summary>Simulated seconds that pass each frame.</summary>
         public const float FrameStep = 1f / 30f;
 
-        private const int MaxWireDepth = 3;
+        private const int MaxWireDepth = 5;
+        private const int SpriteSetSize = 7;
         private const BindingFlags InstanceMembers = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
         private static readonly List<GameObject> Objects = new List<GameObject>();
@@ -546,6 +547,16 @@ namespace UnityEngine
             if (ft == typeof(string))
             {
                 return "";
+            }
+            if (ft == typeof(Sprite[]))
+            {
+                // The scenes' sprite sets are indexed by faction (seven); a blank set stands in for the art.
+                Sprite[] set = new Sprite[SpriteSetSize];
+                for (int i = 0; i < set.Length; i++)
+                {
+                    set[i] = new Sprite { name = f.Name + i };
+                }
+                return set;
             }
             if (ft.IsArray)
             {

@@ -64,6 +64,7 @@ namespace UnityEngine
     public static class Resources
     {
         private static readonly Dictionary<string, Object> Cache = new Dictionary<string, Object>();
+        private static readonly Dictionary<string, Type[]> PrefabRoots = new Dictionary<string, Type[]>();
         private static string _root;
 
         /// <summary>The folder that plays Assets/Resources; by default "Resources" beside the program.</summary>
@@ -71,6 +72,12 @@ namespace UnityEngine
         {
             get { return _root ?? Path.Combine(AppContext.BaseDirectory, "Resources"); }
             set { _root = value; }
+        }
+
+        /// <summary>What a prefab whose content is missing holds on its root: its placeholder is made with these components (the start program registers them, as it registers scenes).</summary>
+        public static void RegisterPrefab(string name, params Type[] rootTypes)
+        {
+            PrefabRoots[name] = rootTypes;
         }
 
         internal static void ClearCache()
@@ -175,6 +182,14 @@ namespace UnityEngine
             {
                 GameObject placeholder = new GameObject(name, true);
                 placeholder.IsPlaceholder = true;
+                Type[] rootTypes;
+                if (PrefabRoots.TryGetValue(name, out rootTypes))
+                {
+                    foreach (Type rootType in rootTypes)
+                    {
+                        placeholder.AddComponent(rootType);
+                    }
+                }
                 return type == typeof(Object) || type == typeof(GameObject) ? (Object)placeholder : placeholder.GetComponent(type);
             }
             if (type.IsAbstract || type.GetConstructor(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public

@@ -34,8 +34,8 @@ namespace Assets.Scripts.UI.SceneContollers.DeckBuilder
       _factionToggles = factionToggles;
       _userActionsBinder = userActionsBinder;
       // All toggles must share one parent, because items torn out of the carousel are handed back
-      // to the first toggle's parent.
-      _togglesParent = _factionToggles[0].transform.parent;
+      // to the first toggle's parent (a scene without toggles keeps them under the carousel).
+      _togglesParent = _factionToggles.Length > 0 ? _factionToggles[0].transform.parent : transform;
       _filter = filter;
       _carouselControl.Init(userActionsBinder);
       // The carousel is filled before the handlers are attached, so the first build raises no
