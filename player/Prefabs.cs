@@ -28,6 +28,10 @@ namespace Player
             Resources.RegisterPrefab(PopupsConsts.RestorePasswordPopupName, typeof(RestorePopupController));
             Resources.RegisterPrefab(PopupsConsts.RegisterUserByEmailPopupName, typeof(Assets.Scripts.Popups.SecuredAccount.RegisterUserByEmailPopup));
             Resources.RegisterPrefab(PopupsConsts.MergeToSteamPopupName, typeof(MergeToSteamPopupController));
+            Resources.RegisterPrefab(PopupsConsts.CreateDeckPopupName, typeof(Assets.Scripts.Game.CreateDeckPopupController));
+            Resources.RegisterPrefab(PopupsConsts.EditDeckFinishPopupName, typeof(Assets.Scripts.Game.EditDeckFinishPopupController));
+            Resources.RegisterPrefab(PopupsConsts.RemoveDeckPopupName, typeof(Assets.Scripts.Game.RemoveDeckPopup));
+            Resources.RegisterPrefab(PopupsConsts.ShopPopupName, typeof(StorePopup));
         }
     }
 }
