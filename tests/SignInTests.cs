@@ -134,18 +134,23 @@ namespace Tests
         }
     
         [Fact]
-        public void GooglePlayOffTheDeviceFallsBackToGuestAndItsButtonReportsTheServiceUnavailable()
+        public void GooglePlayOffTheDeviceFailsAtOnceAndFallsBackToTheNextConnector()
         {
             StartServer();
             StartClient();
             Assert.True(RunUntil(() => Find("MobileLoginButton") != null));
-            Assert.Empty(Server.Received.Requests("/authorize/ggs"));
 
             Player.Player.Click("MobileLoginButton");
 
             Assert.True(RunUntil(() => Find("ContentText") != null));
-            Assert.Equal("android_gps_unavailable", TextOf("ContentText"));
             Assert.Empty(Server.Received.Requests("/authorize/ggs"));
+            Assert.Single(Server.Received.Requests("/authorize/mailservices"));
+            Assert.Equal(Assets.Scripts.ClientServerInteraction.ConnectorsToServer.ConnectorSelector.ConnectorType.LoginAndPasswordConnector,
+                UnitySingleton<Assets.Scripts.ClientServerInteraction.ConnectorsToServer.ConnectorSelector>.Instance.CurrentConnectorType);
+            Player.Player.Click("CloseButton");
+
+            Player.Player.Click("MobileLoginButton");
+            Assert.True(RunUntil(() => Find("ContentText") != null && TextOf("ContentText") == "android_gps_unavailable"));
         }
 
         [Fact]
@@ -153,6 +158,7 @@ namespace Tests
         {
             StartServer(locked: true);
             PlayerPrefs.SetInt("dev_FakeAuth", 1);
+            PlayerPrefs.SetInt("mobile_login_enabled", 0);
             PlayerPrefs.SetString("dev_FakeLogin", "Tester");
             StartClient();
 
@@ -162,34 +168,35 @@ namespace Tests
         }
 
         [Fact]
-        public void AutologinRemembersTheEmailAccountForTheNextStart()
+        public void SignInScreenRemembersTheEmailAccountForTheNextStart()
         {
             StartServer();
             Server.State.Create("mail", Email, "Mailer", Password, Email);
             StartClient();
-            Assert.True(RunUntil(() => Find("AutologinToggle") != null));
-            Player.Player.Click("AutologinToggle");
             SignInWithEmail(Email, Password);
             Assert.True(RunUntil(() => ActiveScene == "HomeScene"));
 
             Restart();
 
+            Assert.True(RunUntil(() => Find("Login") != null));
+            Assert.Equal(Email, Find("Login").GetComponent<InputField>().text);
+            Player.Player.Click("LoginButton");
             Assert.True(RunUntil(() => ActiveScene == "HomeScene"));
             Assert.Equal(2, Server.Received.Requests("/authorize/mailservices").Count);
-            Assert.False(UnityEngine.SceneManagement.SceneManager.GetSceneByName("AuthorizationScene").isLoaded);
         }
 
         [Fact]
         public void DeveloperGameServerChoiceIsKeptAndUsedForSignIn()
         {
             StartServer();
+            Server.State.Create("mail", Email, "Mailer", Password, Email);
             PlayerPrefs.SetInt("dev_GameServerSwitcherEnabled", 1);
             StartClient();
             Assert.True(RunUntil(() => Find("GameServer") != null));
             Kender.uGUI.ComboBox servers = Find("GameServer").GetComponent<Kender.uGUI.ComboBox>();
             servers.SelectedIndex = Array.FindIndex(servers.Items, i => i.Caption == "jdoe");
 
-            Player.Player.Click("GuestLoginButton");
+            SignInWithEmail(Email, Password);
 
             Assert.True(RunUntil(() => ActiveScene == "HomeScene"));
             Assert.Equal("jdoe", Assets.Plugins.PrefsManager.Instance.GameServer);

@@ -125,7 +125,7 @@ namespace UnityEngine
             RunUntil(() => false, seconds);
         }
 
-        /// <summary>Runs one frame: Start, Update, coroutines, LateUpdate, end-of-frame coroutines, destruction.</summary>
+        /// <summary>Runs one frame: Start, Update, coroutines, LateUpdate, OnGUI, end-of-frame coroutines, destruction.</summary>
         public static void Step()
         {
             if (NetworkBusy)
@@ -166,6 +166,13 @@ namespace UnityEngine
                 if (b.Started && IsLive(b))
                 {
                     CallLifecycle(b, "LateUpdate");
+                }
+            }
+            foreach (Behaviour b in behaviours)
+            {
+                if (b.Started && IsLive(b))
+                {
+                    CallLifecycle(b, "OnGUI");
                 }
             }
             RunCoroutines(true);
