@@ -88,6 +88,18 @@ namespace UnityEngine
             Resources.ClearCache();
         }
 
+        private static readonly List<KeyValuePair<Type, Action<Component>>> Contents = new List<KeyValuePair<Type, Action<Component>>>();
+
+        /// <summary>
+        /// Registers what a scene or prefab holds for components of a type beyond what wiring gives (list entries,
+        /// sizes, values set in the editor): the fill runs on each such component when it is added, after wiring and
+        /// before Awake. The start program registers these, as it registers scenes.
+        /// </summary>
+        public static void RegisterContent(Type componentType, Action<Component> fill)
+        {
+            Contents.Add(new KeyValuePair<Type, Action<Component>>(componentType, fill));
+        }
+
         /// <summary>Registers a scene: its name and the component types of its root objects, one root each.</summary>
         public static void RegisterScene(string name, params Type[] rootTypes)
         {
@@ -324,6 +336,13 @@ namespace UnityEngine
             if (behaviour != null)
             {
                 Wire(behaviour);
+                foreach (KeyValuePair<Type, Action<Component>> content in Contents.ToArray())
+                {
+                    if (content.Key.IsInstanceOfType(behaviour))
+                    {
+                        content.Value(behaviour);
+                    }
+                }
                 if (go.activeInHierarchy && !behaviour.IsDestroyed)
                 {
                     behaviour.Awoken = true;
