@@ -38,6 +38,7 @@ namespace Player
         {
             Scenes.Register();
             Prefabs.Register();
+            Content.Register();
             SceneManager.LoadNow(Scenes.Launcher, LoadSceneMode.Single);
         }
 

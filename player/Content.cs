@@ -1,0 +1,22 @@
+using UnityEngine;
+
+namespace Player
+{
+    /// <summary>
+    /// What the scenes and prefabs hold for their components beyond the wired objects (list entries, sizes,
+    /// values set in the editor): the part of the scene and prefab files that the code needs.
+    /// </summary>
+    public static class Content
+    {
+        private static bool _registered;
+
+        public static void Register()
+        {
+            if (_registered)
+            {
+                return;
+            }
+            _registered = true;
+        }
+    }
+}
