@@ -1,6 +1,3 @@
-using System;
-using System.Collections.Generic;
-using System.Linq;
 using UnityEngine.Events;
 using UnityEngine.UI;
 
@@ -10,48 +7,18 @@ namespace Assets.Scripts.UI.Core.UiInfluence
     /// Every change of an input field's text; the handler gets the new text. One handler per field
     /// is kept.
     /// </summary>
-    public class InputFieldValueChanged : IUiInfluence<string>
+    public class InputFieldValueChanged : UnityEventUiInfluence<string>
     {
-        private static readonly Dictionary<InputField, UnityAction<string>> RegisteredActions = new Dictionary<InputField, UnityAction<string>>();
-
         private readonly InputField _inputField;
 
-        public InputFieldValueChanged(InputField inputField)
+        public InputFieldValueChanged(InputField inputField) : base(inputField)
         {
             _inputField = inputField;
         }
 
-        public void Register(Action<string> action)
+        protected override UnityEvent<string> Event
         {
-            if (_inputField == null)
-            {
-                return;
-            }
-
-            Unregister();
-            UnityAction<string> listener = value => action(value);
-            _inputField.onValueChanged.AddListener(listener);
-            RegisteredActions[_inputField] = listener;
-        }
-
-        public void Unregister()
-        {
-            foreach (var field in RegisteredActions.Keys.Where(f => f == null).ToList())
-            {
-                RegisteredActions.Remove(field);
-            }
-
-            if (_inputField == null)
-            {
-                return;
-            }
-
-            UnityAction<string> listener;
-            if (RegisteredActions.TryGetValue(_inputField, out listener))
-            {
-                _inputField.onValueChanged.RemoveListener(listener);
-                RegisteredActions.Remove(_inputField);
-            }
+            get { return _inputField.onValueChanged; }
         }
     }
 }

@@ -1,6 +1,4 @@
 using System;
-using System.Collections.Generic;
-using System.Linq;
 using UnityEngine.Events;
 using UnityEngine.UI;
 
@@ -10,27 +8,24 @@ namespace Assets.Scripts.UI.Core.UiInfluence
     /// A real change of an input field's text: value-changed events that carry the text already
     /// passed on are dropped. One handler per field is kept.
     /// </summary>
-    public class TextChangedUiInfluence : IUiInfluence<string>
+    public class TextChangedUiInfluence : UnityEventUiInfluence<string>
     {
-        private static readonly Dictionary<InputField, UnityAction<string>> RegisteredActions = new Dictionary<InputField, UnityAction<string>>();
-
         private readonly InputField _inputField;
 
-        public TextChangedUiInfluence(InputField inputField)
+        public TextChangedUiInfluence(InputField inputField) : base(inputField)
         {
             _inputField = inputField;
         }
 
-        public void Register(Action<string> action)
+        protected override UnityEvent<string> Event
         {
-            if (_inputField == null)
-            {
-                return;
-            }
+            get { return _inputField.onValueChanged; }
+        }
 
-            Unregister();
+        protected override UnityAction<string> Listener(Action<string> action)
+        {
             var lastText = _inputField.text;
-            UnityAction<string> listener = value =>
+            return value =>
             {
                 if (value == lastText)
                 {
@@ -40,28 +35,6 @@ namespace Assets.Scripts.UI.Core.UiInfluence
                 lastText = value;
                 action(value);
             };
-            _inputField.onValueChanged.AddListener(listener);
-            RegisteredActions[_inputField] = listener;
-        }
-
-        public void Unregister()
-        {
-            foreach (var field in RegisteredActions.Keys.Where(f => f == null).ToList())
-            {
-                RegisteredActions.Remove(field);
-            }
-
-            if (_inputField == null)
-            {
-                return;
-            }
-
-            UnityAction<string> listener;
-            if (RegisteredActions.TryGetValue(_inputField, out listener))
-            {
-                _inputField.onValueChanged.RemoveListener(listener);
-                RegisteredActions.Remove(_inputField);
-            }
         }
     }
 }
