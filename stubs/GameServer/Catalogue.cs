@@ -54,6 +54,8 @@ public sealed class Catalogue
 
     public IReadOnlyList<string> Shirts => Strings("shirts");
 
+    public IReadOnlyList<string> Avatars => Strings("avatars");
+
     public IReadOnlyList<string> BaseHeroSkills => Strings("base_hero_skills");
 
     public JsonArray Cards => Array("cards");

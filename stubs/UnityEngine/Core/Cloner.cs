@@ -64,6 +64,7 @@ namespace UnityEngine
             copy.layer = source.layer;
             copy.tag = source.tag;
             copy.IsPlaceholder = source.IsPlaceholder;
+            copy.PrefabFrame = source.PrefabFrame < 0 ? -1 : Time.frameCount;
             Transform from = source.transform;
             Transform to = from is RectTransform ? EngineLoop.ReplaceWithRectTransform(copy) : copy.transform;
             to.localPosition = from.localPosition;

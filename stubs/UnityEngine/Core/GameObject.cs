@@ -19,6 +19,13 @@ namespace UnityEngine
         /// <summary>A placeholder prefab whose content is missing adds a concrete component it is asked for.</summary>
         internal bool IsPlaceholder;
 
+        /// <summary>
+        /// For a placeholder prefab (from Resources) and its copies: the frame it was made in. It grows the game's own
+        /// components only in that frame (where the code that loads or instantiates it asks for its controller), so that
+        /// later searches over many objects for one type (which popup is open) find only the controllers they grew.
+        /// </summary>
+        internal int PrefabFrame = -1;
+
         public GameObject() : this("New Game Object")
         {
         }
@@ -142,7 +149,8 @@ namespace UnityEngine
             {
                 return found;
             }
-            if (IsPlaceholder && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && !type.ContainsGenericParameters)
+            if (IsPlaceholder && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && !type.ContainsGenericParameters
+                && (PrefabFrame < 0 || PrefabFrame == Time.frameCount || type.Assembly.GetName().Name != "Assembly-CSharp"))
             {
                 return AddComponent(type);
             }

@@ -175,6 +175,7 @@ namespace UnityEngine
             {
                 GameObject placeholder = new GameObject(name, true);
                 placeholder.IsPlaceholder = true;
+                placeholder.PrefabFrame = Time.frameCount;
                 return type == typeof(Object) || type == typeof(GameObject) ? (Object)placeholder : placeholder.GetComponent(type);
             }
             if (type.IsAbstract || type.GetConstructor(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public

@@ -42,6 +42,13 @@ namespace Assets.Scripts.Game.Friends
     {
       base.LateAwake();
       this._canvasGroup = this.gameObject.AddComponent<CanvasGroup>();
+      if (this._canvasesCopies.Count == 0)
+      {
+        // The scene gives the template copy; a controller made from code makes its own.
+        var template = new GameObject("ChatBlockCanvas", typeof(Canvas), typeof(ChatBlockCanvas));
+        template.transform.parent = this.transform;
+        this._canvasesCopies.Add(template.GetComponent<ChatBlockCanvas>());
+      }
     }
 
     private void UpdateCanvasGroup()
