@@ -588,6 +588,8 @@ namespace UnityEngine
         private static GameObject NewChild(string name, Transform owner)
         {
             GameObject panel = new GameObject(name + "Panel", owner.gameObject.IsAsset);
+            // A panel is a UI rectangle, as the parents of a prefab's UI objects are.
+            ReplaceWithRectTransform(panel);
             panel.transform.SetParent(owner, false);
             GameObject child = new GameObject(name, owner.gameObject.IsAsset);
             child.IsPlaceholder = true;

@@ -1,0 +1,175 @@
+using System.Text.Json.Nodes;
+using Assets.Scripts.Engine;
+using Assets.Scripts.Game;
+using Assets.Scripts.Game.Data;
+using Assets.Scripts.Game.Friends;
+using Assets.Scripts.Popups;
+using GameServer;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// Friends, chat, black list (jobs K1-K6). The client is one player; the other player is an account of the
+    /// server stand-in whose actions (a request, an acceptance, a message) the server pushes through SocialReplies.
+    /// Buttons that only the prefab binds (no field in the code: search, confirm, accept, block) are pressed by
+    /// calling the method the prefab binds them to.
+    /// </summary>
+    public class SocialTests : ClientTest
+    {
+        private static PopupController Popups => SimpleSingleton<PopupController>.Instance;
+
+        private string MyUid => ((UserState)SimpleSingleton<GlobalManager>.Instance.Requests["userstate"]).Uid;
+
+        private Account SignInWithOther(string otherName)
+        {
+            SignInAsGuest();
+            RunUntil(() => false, 2f);
+            Account other = Server.State.Create("anonymous", "other-" + otherName, otherName);
+            return other;
+        }
+
+        private void MakeFriends(Account other)
+        {
+            string me = MyUid;
+            Server.State.Update(me, a => a.Friends.Add(other.Uid));
+            Server.State.Update(other.Uid, a => a.Friends.Add(me));
+            // What the server pushes when a friendship forms: the client asks for its friends again.
+            Server.State.Push(me, new JsonObject { ["type"] = "newfriend" });
+            Assert.True(RunUntil(() => ((GetFriends)SimpleSingleton<GlobalManager>.Instance.Requests["out.getfriends"]).FriendsList.Count == 1));
+        }
+
+        private FriendsWindowController OpenSocialWindow()
+        {
+            Player.Player.Click("_chatButton");
+            Assert.True(RunUntil(() => Popups.HasPopup<FriendsWindowController>(), 5f));
+            return Popups.Get<FriendsWindowController>();
+        }
+
+        private static FriendInfo Row(ToggleGroup list, int index)
+        {
+            return list.transform.GetChild(index).GetComponent<FriendInfo>();
+        }
+
+        [Fact]
+        public void K1_ChatButtonOpensTheSocialWindowListingFriends()
+        {
+            Account other = SignInWithOther("Bob");
+            MakeFriends(other);
+
+            FriendsWindowController window = OpenSocialWindow();
+
+            Assert.True(window.FriendsToggle.isOn);
+            FriendInfo row = Row(window.FriendsList, 0);
+            Assert.True(row.gameObject.activeSelf);
+            Assert.Equal("Bob", row.Name.text);
+            Assert.Equal("Pilot1", window.Player.Name.text);
+            Assert.False(window.NoFriendsGameObject.activeSelf);
+        }
+
+        [Fact]
+        public void K2_SearchAPlayerAndSendAFriendRequest()
+        {
+            Account other = SignInWithOther("Bobby");
+            FriendsWindowController window = OpenSocialWindow();
+
+            Player.Player.Click("AddFriendButton");
+            Assert.True(RunUntil(() => Popups.HasPopup<AddFriendWindowController>(), 5f));
+            Player.Player.Execute("type SearchInput bob");
+            AddFriendWindowController add = Popups.Get<AddFriendWindowController>();
+            add.SearchClick();
+            Assert.True(RunUntil(() => add.FriendsListContent.transform.childCount == 1 && Row(add.FriendsListContent, 0).gameObject.activeSelf));
+            Assert.Equal("Bobby", Row(add.FriendsListContent, 0).Name.text);
+
+            Row(add.FriendsListContent, 0).GetComponent<Toggle>().isOn = true;
+            add.ConfirmClick();
+
+            Assert.True(RunUntil(() => Sent("in.friendrequest").Count == 1));
+            Assert.True(RunUntil(() => Server.State.Read(s => s.FindByUid(other.Uid)!.FriendRequests.Contains(MyUid))));
+            Assert.False(Popups.HasPopup<AddFriendWindowController>());
+        }
+
+        [Fact]
+        public void K3_AnIncomingRequestIsShownAndAcceptingMakesBothFriends()
+        {
+            Account other = SignInWithOther("Carol");
+
+            Assert.True(SocialReplies.FriendRequestFrom(Server.State, other.Uid, MyUid));
+            Assert.True(RunUntil(() => Popups.HasPopup<FriendInvitePopupController>()));
+            FriendInvitePopupController invite = Popups.Get<FriendInvitePopupController>();
+            RunUntil(() => false, 0.2f);
+            Assert.True(invite.Message.text.Contains("Carol"), invite.Message.text);
+
+            invite.Accept();
+
+            Assert.True(RunUntil(() => Server.State.Read(s => s.FindByUid(other.Uid)!.Friends.Contains(MyUid))));
+            Assert.Contains(other.Uid, Server.State.FindByUid(MyUid)!.Friends);
+            Assert.True(RunUntil(() => ((GetFriends)SimpleSingleton<GlobalManager>.Instance.Requests["out.getfriends"]).FriendsList.Exists(f => f.Uid == other.Uid)));
+        }
+
+        [Fact]
+        public void K4_RemoveTheSelectedFriend()
+        {
+            Account other = SignInWithOther("Dave");
+            MakeFriends(other);
+            FriendsWindowController window = OpenSocialWindow();
+            Row(window.FriendsList, 0).GetComponent<Toggle>().isOn = true;
+            Popups.Get<ChatWindowController>()?.Close();
+
+            Player.Player.Click("RemoveFriendButton");
+            Assert.True(RunUntil(() => Popups.HasPopup<RemoveFriendWindowController>(), 5f));
+            Popups.Get<RemoveFriendWindowController>().AcceptClick();
+
+            Assert.True(RunUntil(() => Sent("in.deletefriend").Count == 1));
+            Assert.True(RunUntil(() => !Server.State.Read(s => s.FindByUid(other.Uid)!.Friends.Contains(MyUid))));
+        }
+
+        [Fact]
+        public void K5_BlockARequesterThenUnblockFromTheBlackList()
+        {
+            Account other = SignInWithOther("Eve");
+            SocialReplies.FriendRequestFrom(Server.State, other.Uid, MyUid);
+            Assert.True(RunUntil(() => Popups.HasPopup<FriendInvitePopupController>()));
+            RunUntil(() => false, 0.2f);
+
+            Popups.Get<FriendInvitePopupController>().Block();
+            Player.Player.Click("YesButton");
+
+            Assert.True(RunUntil(() => Server.State.Read(s => s.FindByUid(MyUid)!.Banned.Contains(other.Uid))));
+            Assert.False(SocialReplies.FriendRequestFrom(Server.State, other.Uid, MyUid));
+
+            FriendsWindowController window = OpenSocialWindow();
+            Player.Player.Click("BlacklistToggle");
+            Assert.True(RunUntil(() => window.FriendsList.transform.childCount == 1 && Row(window.FriendsList, 0).RemoveButton.gameObject.activeSelf, 5f));
+            Assert.Equal("Eve", Row(window.FriendsList, 0).Name.text);
+            RunUntil(() => false, 0.2f);
+            Player.Player.Click("RemoveButton");
+            Assert.True(RunUntil(() => Popups.HasPopup<AreYouSurePopup>(), 5f));
+            Player.Player.Click("YesButton");
+            Assert.True(RunUntil(() => Sent("in.deleteban").Count == 1));
+
+            Assert.True(RunUntil(() => !Server.State.Read(s => s.FindByUid(MyUid)!.Banned.Contains(other.Uid))));
+        }
+
+        [Fact]
+        public void K6_ChatWithAFriend()
+        {
+            Account other = SignInWithOther("Fay");
+            MakeFriends(other);
+            FriendsWindowController window = OpenSocialWindow();
+
+            Row(window.FriendsList, 0).GetComponent<Toggle>().isOn = true;
+            Assert.True(RunUntil(() => Popups.HasPopup<ChatWindowController>(), 5f));
+            Player.Player.Execute("type MessageInput hello Fay");
+            Player.Player.Execute("key Return");
+
+            Assert.True(RunUntil(() => Sent("in.sendmessage").Count == 1));
+            Assert.Contains("hello Fay", Sent("in.sendmessage")[0].Text);
+            Assert.True(SocialReplies.MessageFrom(Server.State, other.Uid, MyUid, "hi there"));
+            MainMenuManager menu = UnitySingleton<MainMenuManager>.Instance;
+            Assert.True(RunUntil(() => menu.ChatList[other.Uid].Count == 2));
+        }
+    }
+}
