@@ -2,7 +2,10 @@ using System.Text.Json.Nodes;
 using Assets.Scripts.Engine;
 using Assets.Scripts.Game;
 using Assets.Scripts.Game.Data;
+using Assets.Scripts.Game.Data.DailyQuests;
 using Assets.Scripts.Game.Friends;
+using Assets.Scripts.Missions;
+using Assets.Scripts.Missions.NewMissions;
 using Assets.Scripts.Popups;
 using GameServer;
 using UnityEngine;
@@ -12,7 +15,8 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// Friends, chat, black list (jobs K1-K6). The client is one player; the other player is an account of the
+    /// Daily quests, achievements, mode counters (J1-J7); friends, chat, black list (K1-K6); leaderboard, profile
+    /// and nickname (K8, K13, B13). The client is one player; the other player is an account of the
     /// server stand-in whose actions (a request, an acceptance, a message) the server pushes through SocialReplies.
     /// Buttons that only the prefab binds (no field in the code: search, confirm, accept, block) are pressed by
     /// calling the method the prefab binds them to.
@@ -170,6 +174,109 @@ namespace Tests
             Assert.True(SocialReplies.MessageFrom(Server.State, other.Uid, MyUid, "hi there"));
             MainMenuManager menu = UnitySingleton<MainMenuManager>.Instance;
             Assert.True(RunUntil(() => menu.ChatList[other.Uid].Count == 2));
+        }
+        private static AllQuests Quests => (AllQuests)SimpleSingleton<GlobalManager>.Instance.Requests["out.dailyquests"];
+
+        private static UserState Me => (UserState)SimpleSingleton<GlobalManager>.Instance.Requests["userstate"];
+
+        [Fact]
+        public void J1_TheHomeScreenListsTheDailyQuestsTheServerHolds()
+        {
+            SignInAsGuest();
+
+            Assert.Single(Sent("in.dailyquests"));
+            Assert.True(RunUntil(() => Find("_missionsText") != null && Find("_missionsText").GetComponent<Text>().text.Length > 0));
+            string shown = Find("_missionsText").GetComponent<Text>().text;
+            Assert.Contains("Win 3 games 0/3 (50)", shown);
+            Assert.Contains("Deploy 10 units 0/10 (40)", shown);
+            Assert.Equal(3, Quests.DailyQuests.Count);
+        }
+
+        [Fact]
+        public void J2_ChangeAQuestForAnotherOnceADay()
+        {
+            SignInAsGuest();
+            Assert.True(RunUntil(() => Quests.ListReceived));
+            Quest first = Quests.DailyQuests[0];
+            // The home list's mission item (its prefab is not in the code): its change button runs ChangeQuests.
+            var item = new GameObject("MissionItem").AddComponent<MissionItem>();
+            item.CurrentMission = first;
+
+            Player.Player.Click("ChangeButton");
+
+            Assert.True(RunUntil(() => Quests.DailyQuests.Count == 3 && Quests.DailyQuests[0].Uid != first.Uid));
+            Assert.Equal(0, Quests.Changes);
+            Assert.DoesNotContain(Server.State.FindByUid(Me.Uid)!.Quests, q => q.Uid == first.Uid);
+            Assert.Equal("quest_play_terran", Server.State.FindByUid(Me.Uid)!.Quests[0].QuestId);
+            Assert.True(RunUntil(() => !Find("_missionsText").GetComponent<Text>().text.Contains("Win 3 games")));
+
+            item.CurrentMission = Quests.DailyQuests[1];
+            Player.Player.Click("ChangeButton");
+            Assert.True(RunUntil(() => Sent("in.changequest").Count == 2));
+            // No change is left: the server refuses and the client gives its spent change back.
+            Assert.True(RunUntil(() => Quests.Changes == 0));
+            Assert.Equal(item.CurrentMission.Uid, Quests.DailyQuests[1].Uid);
+            Assert.Equal(item.CurrentMission.Uid, Server.State.FindByUid(Me.Uid)!.Quests[1].Uid);
+        }
+
+        [Fact]
+        public void J3_AFinishedQuestIsCompletedAndPaysItsReward()
+        {
+            SignInAsGuest();
+            Assert.True(RunUntil(() => Quests.ListReceived));
+            Quest quest = Quests.DailyQuests[0];
+            int credits = Me.GetMoneyBudget(UserState.CREDITS_KEY);
+
+            Assert.True(SocialReplies.QuestProgress(Server.State, Me.Uid, quest.Uid, quest.Target));
+
+            Assert.True(RunUntil(() => Sent("in.completequest").Count == 1));
+            Assert.True(RunUntil(() => Me.GetMoneyBudget(UserState.CREDITS_KEY) == credits + quest.Reward));
+            Assert.Equal(credits + quest.Reward, Server.State.FindByUid(Me.Uid)!.Money["credits"]);
+            Assert.True(RunUntil(() => Find("_finishedMissionsText").GetComponent<Text>().text == "1"));
+            Assert.Equal(2, Quests.DailyQuests.Count);
+        }
+
+        [Fact]
+        public void J4_NewQuestsPopupMarksThemSeenWhenClosed()
+        {
+            SignInAsGuest();
+            Assert.True(RunUntil(() => Popups.HasPopup<NewMissionsListPopup>()));
+            Assert.Contains("Win 3 games", Find("_descriptionText").GetComponent<Text>().text);
+
+            Popups.Get<NewMissionsListPopup>().Close();
+
+            Assert.True(RunUntil(() => Sent("in.seen_quests").Count == 1));
+            Assert.True(RunUntil(() => Server.State.FindByUid(Me.Uid)!.Quests.All(q => !q.IsNew)));
+            Assert.False(Popups.HasPopup<NewMissionsListPopup>());
+        }
+
+        [Fact]
+        public void J6_AnAchievementReachedPaysItsRewardInTheClient()
+        {
+            SignInAsGuest();
+            int credits = Me.GetMoneyBudget(UserState.CREDITS_KEY);
+
+            Assert.True(SocialReplies.AchievementReached(Server.State, Me.Uid, "first_victory"));
+
+            Assert.True(RunUntil(() => Me.GetMoneyBudget(UserState.CREDITS_KEY) == credits + 100));
+            Assert.False(SocialReplies.AchievementReached(Server.State, Me.Uid, "first_victory"));
+        }
+
+        [Fact]
+        public void J7_RaidButtonShowsTheGamesLeftUntilTheModeOpens()
+        {
+            SignInAsGuest();
+            RunUntil(() => false, 2f);
+            SocialReplies.ModeCounter(Server.State, Me.Uid, "raid", 3);
+            Assert.True(RunUntil(() => SimpleSingleton<AvailableModes>.Instance.GetCounterForMode("raid") == 3));
+
+            Player.Player.Click("_raidButton");
+            Assert.True(RunUntil(() => Popups.HasPopup<InformationPopup>(), 5f));
+            // The text of more than one game left (the stand-in has no translation, so the key is shown).
+            Assert.Equal("defeat_raid_with_counter", Popups.Get<InformationPopup>().ContentText.text);
+
+            SocialReplies.ModeCounter(Server.State, Me.Uid, "raid", 0);
+            Assert.True(RunUntil(() => SimpleSingleton<AvailableModes>.Instance.IsUnlocked("raid")));
         }
     }
 }

@@ -62,6 +62,60 @@ public static class SocialReplies
         return push != null && state.Push(toUid, push);
     }
 
+    /// <summary>A quest of the account advances (as a game played would make it): the server pushes updatequest.</summary>
+    public static bool QuestProgress(ServerState state, string uid, string questUid, int progress)
+    {
+        JsonObject? push = state.Read(s =>
+        {
+            QuestState? quest = s.FindByUid(uid)?.Quests.FirstOrDefault(q => q.Uid == questUid);
+            if (quest == null)
+            {
+                return null;
+            }
+            quest.Progress = progress;
+            return new JsonObject { ["type"] = "updatequest", ["quest"] = QuestJson(s.Catalogue, quest) };
+        });
+        return push != null && state.Push(uid, push);
+    }
+
+    /// <summary>The account reaches an achievement (as a game would make it): its credits reward is paid and achievementcall pushed.</summary>
+    public static bool AchievementReached(ServerState state, string uid, string achievementUid)
+    {
+        JsonObject? push = state.Read(s =>
+        {
+            Account? account = s.FindByUid(uid);
+            JsonObject? achievement = s.Catalogue.Achievements.OfType<JsonObject>().FirstOrDefault(a => (string?)a["uid"] == achievementUid);
+            if (account == null || achievement == null || account.Achievements.GetValueOrDefault(achievementUid) >= (int)achievement["target"]!)
+            {
+                return null;
+            }
+            int reward = (int)achievement["reward"]!;
+            account.Achievements[achievementUid] = (int)achievement["target"]!;
+            account.Money["credits"] = account.Money.GetValueOrDefault("credits") + reward;
+            return new JsonObject
+            {
+                ["type"] = "achievementcall",
+                ["name"] = achievement["name"]!.DeepClone(),
+                ["params"] = new JsonObject(),
+                ["rewards"] = new JsonArray(new JsonObject { ["type"] = "moneyreward", ["count"] = reward }),
+            };
+        });
+        return push != null && state.Push(uid, push);
+    }
+
+    /// <summary>The games a mode still asks for before it opens change: updatemodecounter, and out.modesunlocked when none is left.</summary>
+    public static bool ModeCounter(ServerState state, string uid, string mode, int left)
+    {
+        bool unlocked = state.Read(s =>
+        {
+            Account account = s.FindByUid(uid)!;
+            account.ModeCounters[mode] = left;
+            return left <= 0 && account.Modes.Add(mode);
+        });
+        bool pushed = state.Push(uid, new JsonObject { ["type"] = "updatemodecounter", ["name"] = mode, ["left"] = left });
+        return unlocked ? state.Push(uid, new JsonObject { ["type"] = "out.modesunlocked", ["modes"] = new JsonArray(mode) }) : pushed;
+    }
+
     private static JsonObject SearchUser(RequestContext c)
     {
         string text = LobbyReplies.Text(c.Request["text"]) ?? "";
