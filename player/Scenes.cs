@@ -1,6 +1,7 @@
 using Assets.Scripts;
 using Assets.Scripts.Engine;
 using Assets.Scripts.Game;
+using Assets.Scripts.Popups;
 using Assets.Scripts.UI.SceneContollers.Authorization;
 using Assets.Scripts.UI.SceneContollers.BoosterOpener;
 using Assets.Scripts.UI.SceneContollers.DeckBuilder;
@@ -13,7 +14,7 @@ namespace Player
 {
     /// <summary>
     /// What the scene files hold that the code needs: each scene's root components. Scenes with UI also hold
-    /// their EventSystem.
+    /// their EventSystem. Prefabs whose root component no code asks for when it shows them name it here.
     /// </summary>
     public static class Scenes
     {
@@ -28,6 +29,7 @@ namespace Player
             EngineLoop.RegisterScene("DeckBuilderScene", typeof(DeckBuilderSceneRoot), typeof(EventSystem));
             EngineLoop.RegisterScene("RaidScene", typeof(RaidSceneRoot), typeof(EventSystem));
             EngineLoop.RegisterScene("BoosterOpenerScene", typeof(BoosterOpenerSceneRoot), typeof(EventSystem));
+            EngineLoop.RegisterPrefab("Pop_up_TopList", typeof(TopListPopup));
         }
     }
 }

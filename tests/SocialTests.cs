@@ -7,6 +7,7 @@ using Assets.Scripts.Game.Friends;
 using Assets.Scripts.Missions;
 using Assets.Scripts.Missions.NewMissions;
 using Assets.Scripts.Popups;
+using Assets.Scripts.Popups.PlayerProfile.Common;
 using GameServer;
 using UnityEngine;
 using UnityEngine.UI;
@@ -277,6 +278,43 @@ namespace Tests
 
             SocialReplies.ModeCounter(Server.State, Me.Uid, "raid", 0);
             Assert.True(RunUntil(() => SimpleSingleton<AvailableModes>.Instance.IsUnlocked("raid")));
+        }
+        [Fact]
+        public void K8_RatingButtonShowsTheLeaderboard()
+        {
+            SignInAsGuest();
+            Account best = Server.State.Create("anonymous", "other-best", "Ace");
+            Server.State.Update(best.Uid, a => a.Rank = 1);
+            RunUntil(() => false, 2f);
+
+            Player.Player.Click("_ratingButton");
+
+            Assert.True(RunUntil(() => Popups.HasPopup<TopListPopup>(), 5f));
+            Assert.True(RunUntil(() => Sent("in.leaderboard").Count == 2));
+            Assert.True(RunUntil(() => Find("PlayerName") != null && Find("PlayerName").GetComponent<Text>().text == "Ace"));
+            TopListItem[] rows = Popups.Get<TopListPopup>().TopListContentParent.GetComponentsInChildren<TopListItem>();
+            Assert.Equal(new[] { "Ace", "Pilot1" }, rows.Select(r => r.PlayerName.text).ToArray());
+        }
+
+        [Fact]
+        public void K13_ProfileShowsTheAvatarsAndChangesTheChosenOne()
+        {
+            SignInAsGuest();
+            RunUntil(() => false, 2f);
+
+            Player.Player.Click("RankImageButton");
+            Assert.True(RunUntil(() => Popups.HasPopup<ProfilePopup>(), 5f));
+            ProfilePopup profile = Popups.Get<ProfilePopup>();
+            Assert.True(RunUntil(() => Find("PlayerRankInfoPanel(Clone)") != null));
+            Player.Player.Click("PlayerRankInfoPanel(Clone)/RankImageButtonPanel/RankImageButton");
+            Assert.True(RunUntil(() => profile.AvatarsMenu.gameObject.activeInHierarchy, 5f));
+            Assert.True(RunUntil(() => Find("avatar_sc_terran") != null));
+
+            Player.Player.Click("avatar_sc_terran/_togglePanel/_toggle");
+            Player.Player.Click("_applyAvatarButton");
+
+            Assert.True(RunUntil(() => Server.State.FindByUid(Me.Uid)!.Avatar == "avatar_sc_terran"));
+            Assert.True(RunUntil(() => Me.Avatar == "avatar_sc_terran"));
         }
     }
 }

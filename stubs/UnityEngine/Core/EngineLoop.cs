@@ -93,6 +93,12 @@ namespace UnityEngine
             SceneManager.Register(name, rootTypes);
         }
 
+        /// <summary>Names the components that a prefab's root holds (the part of the prefab file that the code needs).</summary>
+        public static void RegisterPrefab(string name, params Type[] rootTypes)
+        {
+            Resources.PrefabRoots[name] = rootTypes;
+        }
+
         public static void Quit()
         {
             if (QuitRequested)

@@ -63,6 +63,9 @@ namespace UnityEngine
 
     public static class Resources
     {
+        /// <summary>Prefab name to the components of its root, registered by the start program.</summary>
+        internal static readonly Dictionary<string, Type[]> PrefabRoots = new Dictionary<string, Type[]>();
+
         private static readonly Dictionary<string, Object> Cache = new Dictionary<string, Object>();
         private static string _root;
 
@@ -176,6 +179,14 @@ namespace UnityEngine
                 GameObject placeholder = new GameObject(name, true);
                 placeholder.IsPlaceholder = true;
                 placeholder.PrefabFrame = Time.frameCount;
+                Type[] roots;
+                if (PrefabRoots.TryGetValue(name, out roots))
+                {
+                    foreach (Type root in roots)
+                    {
+                        placeholder.AddComponent(root);
+                    }
+                }
                 return type == typeof(Object) || type == typeof(GameObject) ? (Object)placeholder : placeholder.GetComponent(type);
             }
             if (type.IsAbstract || type.GetConstructor(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public
