@@ -30,6 +30,7 @@ namespace Player
             EngineLoop.RegisterScene("RaidScene", typeof(RaidSceneRoot), typeof(EventSystem));
             EngineLoop.RegisterScene("BoosterOpenerScene", typeof(BoosterOpenerSceneRoot), typeof(EventSystem));
             EngineLoop.RegisterPrefab("Pop_up_TopList", typeof(TopListPopup));
+            EngineLoop.RegisterPrefab("Pop_Up_ChangeNickname", typeof(ChangeNamePopupController));
         }
     }
 }

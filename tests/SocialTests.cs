@@ -316,5 +316,24 @@ namespace Tests
             Assert.True(RunUntil(() => Server.State.FindByUid(Me.Uid)!.Avatar == "avatar_sc_terran"));
             Assert.True(RunUntil(() => Me.Avatar == "avatar_sc_terran"));
         }
+        [Fact]
+        public void B13_ChangeTheNickname()
+        {
+            SignInAsGuest();
+            RunUntil(() => false, 2f);
+            // What the settings' account button (bound in the prefab) does.
+            Popups.ShowChangeNickNamePopup();
+            Assert.True(RunUntil(() => Find("NameField") != null, 5f));
+            Assert.False(Find("ChangeButton").GetComponent<Button>().interactable);
+
+            Player.Player.Execute("type NameField Maverick");
+            Player.Player.Click("ChangeButton");
+
+            Assert.True(RunUntil(() => Me.Name == "Maverick"));
+            Assert.Equal("Maverick", Server.State.FindByUid(Me.Uid)!.Name);
+            RunUntil(() => false, 0.1f);
+            Assert.False(Popups.HasPopup<ChangeNamePopupController>());
+            Assert.True(Popups.HasPopup<InformationPopup>());
+        }
     }
 }
