@@ -31,6 +31,7 @@ namespace Player
             EngineLoop.RegisterScene("BoosterOpenerScene", typeof(BoosterOpenerSceneRoot), typeof(EventSystem));
             EngineLoop.RegisterPrefab("Pop_up_TopList", typeof(TopListPopup));
             EngineLoop.RegisterPrefab("Pop_Up_ChangeNickname", typeof(ChangeNamePopupController));
+            EngineLoop.RegisterPrefab("Pop_up_NotificationCenter", typeof(NotificationCenterPopupController));
         }
     }
 }

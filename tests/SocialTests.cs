@@ -335,5 +335,21 @@ namespace Tests
             Assert.False(Popups.HasPopup<ChangeNamePopupController>());
             Assert.True(Popups.HasPopup<InformationPopup>());
         }
+        [Fact]
+        public void K7_AMessageWhileTheChatIsClosedIsListedInTheNotificationCentre()
+        {
+            Account other = SignInWithOther("Gus");
+            MakeFriends(other);
+
+            Assert.True(SocialReplies.MessageFrom(Server.State, other.Uid, MyUid, "are you there"));
+            Assert.True(RunUntil(() => SimpleSingleton<NotificationCenterManager>.Instance.NotificationList.Count == 1));
+
+            Player.Player.Click("Notification(Clone)");
+
+            Assert.True(RunUntil(() => Popups.HasPopup<NotificationCenterPopupController>(), 5f));
+            NotificationCenterPopupController centre = Popups.Get<NotificationCenterPopupController>();
+            Assert.True(RunUntil(() => centre.ContentNode.GetComponentsInChildren<NotificationItem>().Length == 1));
+            Assert.Contains("Gus", centre.ContentNode.GetComponentsInChildren<NotificationItem>()[0].Message.text);
+        }
     }
 }
