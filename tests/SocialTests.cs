@@ -3,6 +3,7 @@ using Assets.Scripts.Engine;
 using Assets.Scripts.Game;
 using Assets.Scripts.Game.Data;
 using Assets.Scripts.Game.Data.DailyQuests;
+using Assets.Scripts.Game.Data.Referals;
 using Assets.Scripts.Game.Friends;
 using Assets.Scripts.Missions;
 using Assets.Scripts.Missions.NewMissions;
@@ -350,6 +351,25 @@ namespace Tests
             NotificationCenterPopupController centre = Popups.Get<NotificationCenterPopupController>();
             Assert.True(RunUntil(() => centre.ContentNode.GetComponentsInChildren<NotificationItem>().Length == 1));
             Assert.Contains("Gus", centre.ContentNode.GetComponentsInChildren<NotificationItem>()[0].Message.text);
+        }
+        [Fact]
+        public void K12_AMentorSeesItsNewTraineeAndTheTraineeItsMentor()
+        {
+            SignInAsGuest();
+            Account trainee = Server.State.Create("anonymous", "other-newbie", "Newbie");
+            Server.State.Update(Me.Uid, a => a.ReferralStatus = "professionalstatus");
+            Assert.False(SocialReplies.BecomeTrainee(Server.State, Me.Uid, trainee.Uid));
+
+            Assert.True(SocialReplies.BecomeTrainee(Server.State, trainee.Uid, Me.Uid));
+
+            Assert.True(RunUntil(() => (SimpleSingleton<GlobalManager>.Instance.Requests["referalstatus"] as ReferalsInfoResponse)?.ReferrralInfo is ProfessionalReferralInfo));
+            var mentor = (ProfessionalReferralInfo)((ReferalsInfoResponse)SimpleSingleton<GlobalManager>.Instance.Requests["referalstatus"]).ReferrralInfo;
+            Assert.Equal("R" + Me.Uid.ToUpperInvariant(), mentor.ReferralCode);
+            Assert.Equal("Newbie", Assert.Single(mentor.Trainers).Name);
+            Assert.True(mentor.Trainers[0].Deadline > 0);
+            JsonObject status = SocialReplies.ReferralStatus(Server.State, Server.State.FindByUid(trainee.Uid)!);
+            Assert.Equal("traineestatus", (string?)status["type"]);
+            Assert.Equal("Pilot1", (string?)status["mentor_name"]);
         }
     }
 }

@@ -90,6 +90,12 @@ public sealed class Account
     /// <summary>Referral status message type: newbiestatus, traineestatus or professionalstatus.</summary>
     public string ReferralStatus { get; set; } = "newbiestatus";
 
+    /// <summary>The uid of the mentor while the account is a trainee.</summary>
+    public string? Mentor { get; set; }
+
+    /// <summary>When the training of a trainee ends.</summary>
+    public DateTimeOffset TrainingDeadline { get; set; }
+
     public int ShowHand { get; set; }
 
     /// <summary>System notifications, each a JSON object in the shape NotificationContent reads.</summary>

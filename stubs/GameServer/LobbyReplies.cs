@@ -36,7 +36,7 @@ public static class LobbyReplies
             ["in.config"] = Config,
             ["in.availableshirts"] = AvailableShirts,
             ["in.referralparams"] = ReferralParams,
-            ["in.referralstatus"] = c => Reply(c.Account.ReferralStatus, c),
+            ["in.referralstatus"] = c => SocialReplies.ReferralStatus(c.State, c.Account),
             ["in.achievement.list"] = Achievements,
             ["in.getstore"] = Store,
             ["in.getoffers"] = c => new JsonObject { ["type"] = "out.getoffers", ["offers"] = Copy(c.Account.Offers) },

@@ -116,6 +116,74 @@ public static class SocialReplies
         return unlocked ? state.Push(uid, new JsonObject { ["type"] = "out.modesunlocked", ["modes"] = new JsonArray(mode) }) : pushed;
     }
 
+    /// <summary>
+    /// A newbie takes a professional's referral code (the code's own request is the promo-code job's): the mentor gets
+    /// the trainee in its list, the trainee its mentor and deadline; both statuses are pushed.
+    /// </summary>
+    public static bool BecomeTrainee(ServerState state, string traineeUid, string mentorUid)
+    {
+        (JsonObject Trainee, JsonObject Mentor)? pushes = state.Read<(JsonObject, JsonObject)?>(s =>
+        {
+            Account? trainee = s.FindByUid(traineeUid);
+            Account? mentor = s.FindByUid(mentorUid);
+            if (trainee == null || mentor == null || trainee.ReferralStatus != "newbiestatus" || mentor.ReferralStatus != "professionalstatus"
+                || s.Accounts.Count(a => a.Mentor == mentorUid) >= (int)s.Catalogue.Referral["slots_count"]!)
+            {
+                return null;
+            }
+            trainee.ReferralStatus = "traineestatus";
+            trainee.Mentor = mentorUid;
+            trainee.TrainingDeadline = DateTimeOffset.UtcNow.AddSeconds((int)s.Catalogue.Referral["training_time"]!);
+            return (ReferralStatus(s, trainee), ReferralStatus(s, mentor));
+        });
+        if (pushes == null)
+        {
+            return false;
+        }
+        state.Push(traineeUid, pushes.Value.Trainee);
+        state.Push(mentorUid, pushes.Value.Mentor);
+        return true;
+    }
+
+    /// <summary>The account's referral status message: a professional's code, slots and trainees; a trainee's mentor and deadline.</summary>
+    public static JsonObject ReferralStatus(ServerState state, Account account)
+    {
+        var reply = new JsonObject { ["type"] = account.ReferralStatus, ["rc"] = 0 };
+        if (account.ReferralStatus == "professionalstatus")
+        {
+            reply["referral_code"] = "R" + account.Uid.ToUpperInvariant();
+            reply["slots_count"] = state.Catalogue.Referral["slots_count"]!.DeepClone();
+            var trainees = new JsonArray();
+            foreach (Account trainee in state.Accounts.Where(a => a.Mentor == account.Uid))
+            {
+                trainees.Add(Trainee(state, trainee, account));
+            }
+            reply["trainees"] = trainees;
+        }
+        else if (account.ReferralStatus == "traineestatus")
+        {
+            Account? mentor = account.Mentor == null ? null : state.FindByUid(account.Mentor);
+            foreach (KeyValuePair<string, JsonNode?> field in Trainee(state, account, mentor))
+            {
+                reply[field.Key] = field.Value?.DeepClone();
+            }
+        }
+        return reply;
+    }
+
+    private static JsonObject Trainee(ServerState state, Account trainee, Account? mentor)
+    {
+        return new JsonObject
+        {
+            ["trainee_name"] = trainee.Name,
+            ["rank"] = trainee.Rank,
+            ["mentor_name"] = mentor?.Name ?? "",
+            // Seconds left until the training ends (what the settings' referral rows count down).
+            ["training_deadline"] = Math.Max(0, (int)(trainee.TrainingDeadline - DateTimeOffset.UtcNow).TotalSeconds),
+            ["target_level"] = state.Catalogue.Referral["target_level"]!.DeepClone(),
+        };
+    }
+
     private static JsonObject SearchUser(RequestContext c)
     {
         string text = LobbyReplies.Text(c.Request["text"]) ?? "";
