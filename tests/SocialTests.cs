@@ -371,5 +371,21 @@ namespace Tests
             Assert.Equal("traineestatus", (string?)status["type"]);
             Assert.Equal("Pilot1", (string?)status["mentor_name"]);
         }
+        [Fact]
+        public void J5_ANewMissionIsShownAndItsGoButtonStartsThePreparation()
+        {
+            SignInAsGuest();
+            Assert.True(RunUntil(() => Popups.HasPopup<NewMissionsListPopup>()));
+            Popups.Get<NewMissionsListPopup>().Close();
+
+            Assert.True(SocialReplies.NewQuest(Server.State, Me.Uid, "mission_first_casual"));
+            Assert.True(RunUntil(() => Popups.HasPopup<NewMissionInfoPopup>()));
+            Player.Player.Click("_goButton");
+
+            // play_menu ran (it loads the mode selection scene, whose root is not registered yet: issue of that
+            // scene); select_casual waits for that screen.
+            Assert.True(RunUntil(() => UnitySingleton<NewMissionsComponent>.Instance.NeedToSelectCasualMode()));
+            Assert.True(RunUntil(() => Sent("in.seen_quests").Count == 2));
+        }
     }
 }

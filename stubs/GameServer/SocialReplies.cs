@@ -30,6 +30,7 @@ public static class SocialReplies
         table["in.user.profile.change_avatar"] = ChangeAvatar;
         table["in.setname"] = SetName;
         table["in.readnotice"] = ReadNotice;
+        table["in.viewcollections"] = ViewCollections;
     }
 
     /// <summary>Another account asks <paramref name="toUid"/> for friendship (as its in.friendrequest would).</summary>
@@ -184,6 +185,23 @@ public static class SocialReplies
         };
     }
 
+    /// <summary>The account is given a quest of the catalogue (a new mission): the server pushes newquest.</summary>
+    public static bool NewQuest(ServerState state, string uid, string questId)
+    {
+        JsonObject? push = state.Read(s =>
+        {
+            Account? account = s.FindByUid(uid);
+            if (account == null || s.Catalogue.FindQuest(questId) == null || account.Quests.Any(q => q.QuestId == questId))
+            {
+                return null;
+            }
+            var quest = new QuestState { Uid = uid + "-" + questId, QuestId = questId };
+            account.Quests.Add(quest);
+            return new JsonObject { ["type"] = "newquest", ["quest"] = QuestJson(s.Catalogue, quest) };
+        });
+        return push != null && state.Push(uid, push);
+    }
+
     private static JsonObject SearchUser(RequestContext c)
     {
         string text = LobbyReplies.Text(c.Request["text"]) ?? "";
@@ -309,13 +327,13 @@ public static class SocialReplies
         return new JsonObject { ["type"] = "out.sendmessage", ["rc"] = rc, ["signature"] = c.Request["signature"]?.DeepClone() };
     }
 
-    /// <summary>in.changequest {uid}: a quest template the account does not hold takes its place, one change a day.</summary>
+    /// <summary>in.changequest {uid}: a daily quest template the account does not hold takes its place, while changes are left.</summary>
     private static JsonObject ChangeQuest(RequestContext c)
     {
         string uid = LobbyReplies.Text(c.Request["uid"]) ?? "";
         var reply = new JsonObject { ["type"] = "out.changequest", ["signature"] = c.Request["signature"]?.DeepClone() };
         int index = c.Account.Quests.FindIndex(q => q.Uid == uid);
-        string? next = c.Catalogue.Quests.OfType<JsonObject>().Select(q => (string)q["uniquestringid"]!)
+        string? next = c.Catalogue.Quests.OfType<JsonObject>().Where(q => (bool?)q["daily"] == true).Select(q => (string)q["uniquestringid"]!)
             .FirstOrDefault(id => c.Account.Quests.All(q => q.QuestId != id));
         if (index < 0 || c.Account.QuestChanges <= 0 || next == null)
         {
@@ -432,6 +450,28 @@ public static class SocialReplies
         string uid = LobbyReplies.Text(c.Request["uid"]) ?? "";
         c.Account.Notifications.RemoveAll(n => (string?)n["uid"] == uid);
         return new JsonObject { ["type"] = "out.readnotice", ["rc"] = 0 };
+    }
+
+    /// <summary>in.viewcollections {uid} (ClientServerConst names it; no client method sends it): a friend's decks, rc 1 for a non-friend.</summary>
+    private static JsonObject ViewCollections(RequestContext c)
+    {
+        Account? other = Other(c);
+        if (other == null || !c.Account.Friends.Contains(other.Uid))
+        {
+            return new JsonObject { ["type"] = "out.viewcollections", ["rc"] = 1 };
+        }
+        var collections = new JsonArray();
+        foreach (DeckState deck in other.Decks)
+        {
+            collections.Add(new JsonObject
+            {
+                ["uid"] = deck.Uid,
+                ["name"] = deck.Name,
+                ["hero"] = deck.Hero,
+                ["cards"] = new JsonArray(deck.Cards.Select(card => (JsonNode?)card).ToArray()),
+            });
+        }
+        return new JsonObject { ["type"] = "out.viewcollections", ["rc"] = 0, ["uid"] = other.Uid, ["collections"] = collections };
     }
 
     private static Account? Other(RequestContext c)

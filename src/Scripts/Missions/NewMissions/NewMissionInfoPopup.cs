@@ -5,6 +5,7 @@ using Assets.Scripts.Game;
 using Assets.Scripts.Game.Data;
 using Assets.Scripts.Game.Data.DailyQuests;
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace Assets.Scripts.Missions.NewMissions
 {
@@ -24,6 +25,12 @@ namespace Assets.Scripts.Missions.NewMissions
         private INewQuestsProvider _questsProvider;
         private Quest _currentQuest;
         private bool _showFinishedQuests;
+
+        private void Awake()
+        {
+            // The prefab's binding: the go button starts the mission.
+            _goButton.GetComponent<Button>().onClick.AddListener(StartQuest);
+        }
 
         public void Init(INewQuestsProvider questsProvider, bool showFinishedQuests = false)
         {
