@@ -32,6 +32,9 @@ namespace Player
             Resources.RegisterPrefab(PopupsConsts.EditDeckFinishPopupName, typeof(Assets.Scripts.Game.EditDeckFinishPopupController));
             Resources.RegisterPrefab(PopupsConsts.RemoveDeckPopupName, typeof(Assets.Scripts.Game.RemoveDeckPopup));
             Resources.RegisterPrefab(PopupsConsts.ShopPopupName, typeof(StorePopup));
+            Resources.RegisterPrefab(PopupsConsts.TopListPopupName, typeof(TopListPopup));
+            Resources.RegisterPrefab(PopupsConsts.ChangeNamePopupName, typeof(ChangeNamePopupController));
+            Resources.RegisterPrefab(PopupsConsts.NotificationCenterPopupName, typeof(Assets.Scripts.Game.NotificationCenterPopupController));
         }
     }
 }

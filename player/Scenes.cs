@@ -1,6 +1,7 @@
 using Assets.Scripts;
 using Assets.Scripts.Engine;
 using Assets.Scripts.Game;
+using Assets.Scripts.Popups;
 using Assets.Scripts.UI.SceneContollers.Authorization;
 using Assets.Scripts.UI.SceneContollers.BoosterOpener;
 using Assets.Scripts.UI.SceneContollers.DeckBuilder;

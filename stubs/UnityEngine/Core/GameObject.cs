@@ -19,6 +19,13 @@ namespace UnityEngine
         /// <summary>A placeholder prefab whose content is missing adds a concrete component it is asked for.</summary>
         internal bool IsPlaceholder;
 
+        /// <summary>
+        /// For a placeholder prefab (from Resources) and its copies: the frame it was made in. It grows the game's own
+        /// components only in that frame (where the code that loads or instantiates it asks for its controller), so that
+        /// later searches over many objects for one type (which popup is open) find only the controllers they grew.
+        /// </summary>
+        internal int PrefabFrame = -1;
+
         public GameObject() : this("New Game Object")
         {
         }
@@ -143,9 +150,11 @@ namespace UnityEngine
                 return found;
             }
             // A control that holds one UI control is not another: asked for a second kind (as code probing whether
-            // the selected object is an input field does), it has none.
+            // the selected object is an input field does), it has none. A placeholder prefab's own content is
+            // decided in the frame it is made; later probes of the game's components find nothing.
             if (IsPlaceholder && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && !type.ContainsGenericParameters
-                && !(typeof(UI.Selectable).IsAssignableFrom(type) && FindComponent(typeof(UI.Selectable)) != null))
+                && !(typeof(UI.Selectable).IsAssignableFrom(type) && FindComponent(typeof(UI.Selectable)) != null)
+                && (PrefabFrame < 0 || PrefabFrame == Time.frameCount || type.Assembly.GetName().Name != "Assembly-CSharp"))
             {
                 return AddComponent(type);
             }

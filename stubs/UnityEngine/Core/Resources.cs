@@ -182,6 +182,7 @@ namespace UnityEngine
             {
                 GameObject placeholder = new GameObject(name, true);
                 placeholder.IsPlaceholder = true;
+                placeholder.PrefabFrame = Time.frameCount;
                 Type[] rootTypes;
                 if (PrefabRoots.TryGetValue(name, out rootTypes))
                 {
