@@ -1,3 +1,6 @@
+using System.Reflection;
+using Assets.Scripts.Game;
+using Assets.Scripts.UI.SceneContollers.DeckBuilder;
 using UnityEngine;
 
 namespace Player
@@ -17,6 +20,76 @@ namespace Player
                 return;
             }
             _registered = true;
+
+            // Deck builder (issue 6)
+            EngineLoop.RegisterContent(typeof(DeckEditor), c =>
+            {
+                // The deck editor's module slots: one per module a deck can hold (Config's MaxModulesInDeckCount, 3).
+                var slots = new GameAbility[3];
+                for (int i = 0; i < slots.Length; i++)
+                {
+                    var slot = new GameObject("Module" + (i + 1));
+                    slot.transform.SetParent(c.transform, false);
+                    slots[i] = slot.AddComponent<GameAbility>();
+                }
+                SetField(c, "_deckModules", slots);
+            });
+            EngineLoop.RegisterContent(typeof(DeckBuilderCardField), c =>
+            {
+                // The collection grid measures its canvas, which fills the screen.
+                var canvas = (GameObject)GetField(c, "_deckBuilderUiGameObjectCanvas");
+                canvas.GetComponent<RectTransform>().sizeDelta = new Vector2(Screen.width, Screen.height);
+            });
+            EngineLoop.RegisterContent(typeof(DeckBuilderUi), c =>
+            {
+                // The row of faction toggles over the collection grid, one per faction.
+                var ui = (DeckBuilderUi)c;
+                string[] factions = { "shanti", "terran", "annunaki", "hierarchy", "consortium", "hajirgog", "neutral" };
+                ui.FactionToggles = new FactionFilterButton[factions.Length];
+                for (int i = 0; i < factions.Length; i++)
+                {
+                    var toggle = new GameObject(factions[i] + "FactionToggle");
+                    toggle.transform.SetParent(c.transform, false);
+                    toggle.AddComponent<UnityEngine.UI.Toggle>();
+                    ui.FactionToggles[i] = toggle.AddComponent<FactionFilterButton>();
+                    SetField(ui.FactionToggles[i], "_factionFilterValue", factions[i]);
+                }
+            });
+            EngineLoop.RegisterContent(typeof(FilterPanel), c =>
+            {
+                // The sliding filter panel is part of the phone layout only (its root sets it up); the desktop
+                // layout's stays inactive.
+                if (!Assets.Scripts.Versions.IsSmallScreen)
+                {
+                    c.gameObject.SetActive(false);
+                }
+            });
+            EngineLoop.RegisterContent(typeof(GameCompositeCard), c =>
+            {
+                // The card prefab's face holds its GameCard and the collider that a click or touch picks, nothing more
+                // (the deck editor and the fusion panel probe the picked object for a module first).
+                var composite = (GameCompositeCard)c;
+                if (composite.Card == null)
+                {
+                    return;
+                }
+                GameObject wired = composite.Card.gameObject;
+                var face = new GameObject("Card");
+                face.transform.SetParent(wired.transform.parent, false);
+                face.AddComponent<BoxCollider>();
+                composite.Card = face.AddComponent<GameCard>();
+                UnityEngine.Object.DestroyImmediate(wired);
+            });
+        }
+
+        private static object GetField(object target, string name)
+        {
+            return target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);
+        }
+
+        private static void SetField(object target, string name, object value)
+        {
+            target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
         }
     }
 }

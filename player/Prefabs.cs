@@ -29,9 +29,29 @@ namespace Player
             Resources.RegisterPrefab(PopupsConsts.RegisterUserByEmailPopupName, typeof(Assets.Scripts.Popups.SecuredAccount.RegisterUserByEmailPopup));
             Resources.RegisterPrefab(PopupsConsts.MergeToSteamPopupName, typeof(MergeToSteamPopupController));
             Resources.RegisterPrefab(PopupsConsts.CreateDeckPopupName, typeof(Assets.Scripts.Game.CreateDeckPopupController));
-            Resources.RegisterPrefab(PopupsConsts.EditDeckFinishPopupName, typeof(Assets.Scripts.Game.EditDeckFinishPopupController));
-            Resources.RegisterPrefab(PopupsConsts.RemoveDeckPopupName, typeof(Assets.Scripts.Game.RemoveDeckPopup));
+            Resources.RegisterPrefab(PopupsConsts.EditDeckFinishPopupName, typeof(Assets.Scripts.Game.EditDeckFinishPopupController), typeof(ConfirmCancelButtons));
+            Resources.RegisterPrefab(PopupsConsts.RemoveDeckPopupName, typeof(Assets.Scripts.Game.RemoveDeckPopup), typeof(ConfirmCancelButtons));
             Resources.RegisterPrefab(PopupsConsts.ShopPopupName, typeof(StorePopup));
+
+            // Deck builder (issue 6): a row of the deck's card list.
+            Resources.RegisterPrefab("CardButtonPrefab", typeof(RectTransform), typeof(UnityEngine.UI.Button),
+                typeof(Assets.Scripts.UI.SceneContollers.DeckBuilder.CreateCardButton));
+        }
+    }
+
+    /// <summary>
+    /// A confirmation prefab's two buttons, whose clicks the prefab sends to its root's ConfirmClick and CancelClick
+    /// (persistent listeners set in the editor).
+    /// </summary>
+    public class ConfirmCancelButtons : MonoBehaviour
+    {
+        public UnityEngine.UI.Button ConfirmButton;
+        public UnityEngine.UI.Button CancelButton;
+
+        private void Awake()
+        {
+            ConfirmButton.onClick.AddListener(() => SendMessage("ConfirmClick"));
+            CancelButton.onClick.AddListener(() => SendMessage("CancelClick"));
         }
     }
 }

@@ -3,6 +3,8 @@ using Assets.Scripts.Engine;
 using Assets.Scripts.Game;
 using Assets.Scripts.Game.Data;
 using Assets.Scripts.Game.DeckBuilder;
+using Assets.Scripts.Game.PopupControllers;
+using Assets.Scripts.UI.Core.ButtonCommands;
 using Assets.Scripts.UI.SceneContollers.DeckBuilder;
 using GameServer;
 using UnityEngine;
@@ -48,6 +50,115 @@ namespace Tests
             Assert.Equal(DeckManager.DeckScreenStates.SelectDeck, DeckManager.Instance.CurrentState);
             Assert.Contains(UnityEngine.Object.FindObjectsOfType<SelectDeckButton>(), b => b.Deck != null && b.Deck.Name == Account.Decks[0].Name);
             Assert.Equal(Account.Cards.Count, Collection().Count(c => c.CountInUserCollection > 0));
+            Assert.NotEmpty(GridCards());
+            Assert.DoesNotContain("/0", Find("_pageText").GetComponent<UnityEngine.UI.Text>().text);
+        }
+
+        [Fact]
+        public void SearchTextFiltersTheCollection()
+        {
+            OpenDeckBuilder();
+            string name = GridCards().First().Card.Card.CompressedCard.Name;
+
+            Player.Player.Execute("type SearchStringFilterButton " + name);
+            EngineLoop.Step();
+
+            Assert.All(GridCards(), c => Assert.Contains(name, c.Card.Card.CompressedCard.Name));
+        }
+
+        [Fact]
+        public void NewDeckGetsTheChosenCommanderAndItsBasicModule()
+        {
+            OpenDeckBuilder();
+            StartNewDeck();
+
+            Assert.Equal(DeckManager.DeckScreenStates.ManageDeck, DeckManager.Instance.CurrentState);
+            Deck deck = DeckManager.Instance.CurrentDeck;
+            Assert.NotNull(deck.Hero);
+            Assert.Equal(deck.Hero.Name, Find("_commanderName").GetComponent<UnityEngine.UI.Text>().text);
+            Assert.Single(deck.ModulesList);
+        }
+
+        [Fact]
+        public void DeckWithTooFewCardsIsRefusedAndAFullOneIsSaved()
+        {
+            OpenDeckBuilder();
+            StartNewDeck();
+            ClickObject(GridCards().First().Card.gameObject);
+            Assert.Equal(1, DeckManager.Instance.CurrentDeck.Count());
+
+            Player.Player.Click("BackButton");
+            Assert.True(RunUntil(() => UnityEngine.Object.FindObjectOfType<EditDeckFinishPopupController>() != null), "refusal");
+            Assert.Empty(Sent("in.newcollection"));
+            Player.Player.Click("CancelButton");
+            AddCardsUntil(Assets.Scripts.Game.Data.Config.Instance.MinCardsInDeckCount);
+            string name = DeckManager.Instance.CurrentDeck.Name;
+            Player.Player.Click("BackButton");
+
+            Assert.True(RunUntil(() => Account.Decks.Any(d => d.Name == name)), "saved on the server");
+            DeckState saved = Account.Decks.Single(d => d.Name == name);
+            Assert.True(saved.Cards.Count >= Assets.Scripts.Game.Data.Config.Instance.MinCardsInDeckCount);
+            Assert.True(RunUntil(() => Decks.AllDecks.Any(d => d.Name == name)), "in the client's deck list");
+        }
+
+        [Fact]
+        public void EditedDeckIsSavedUnderItsNewName()
+        {
+            OpenDeckBuilder();
+            DeckState deck = Account.Decks[0];
+            int cards = deck.Cards.Count;
+            Player.Player.Click("_editDeckButton");
+            Assert.Equal(DeckManager.DeckScreenStates.ManageDeck, DeckManager.Instance.CurrentState);
+            Player.Player.Execute("type _inputDeckName Renamed deck");
+            ClickObject(GridCards().First(c => c.Card.Card.CompressedCard.CountInUserCollection > DeckManager.Instance.CurrentDeck.CardsList.Where(x => x.StringId == c.Card.Card.CompressedCard.StringId).Sum(x => x.Count)).Card.gameObject);
+            Player.Player.Click("BackButton");
+
+            Assert.True(RunUntil(() => deck.Name == "Renamed deck"), "renamed on the server");
+            Assert.Equal(deck.Uid, Sent("in.renamecollection").Single().Json!["uid"]!.ToString());
+            Assert.True(RunUntil(() => deck.Cards.Count == cards + 1), "the added card saved");
+        }
+
+        [Fact]
+        public void CopyDeckSavesACopyUnderANewName()
+        {
+            OpenDeckBuilder();
+            DeckState original = Account.Decks[0];
+
+            GlobalRoot.Instance.ButtonCommandsStorage.Execute(ButtonCommandTypes.CopyDeck, Assets.Scripts.Events.CustomObject.Empty);
+
+            Assert.True(RunUntil(() => Account.Decks.Count == 2), "copy saved");
+            DeckState copy = Account.Decks[1];
+            Assert.NotEqual(original.Uid, copy.Uid);
+            Assert.NotEqual(original.Name, copy.Name);
+            Assert.Equal(original.Cards.OrderBy(c => c), copy.Cards.OrderBy(c => c));
+            Assert.True(RunUntil(() => Decks.Count() == 2), "in the client's deck list");
+        }
+
+        [Fact]
+        public void DeleteDeckRemovesTheSelectedDeckOnBothSides()
+        {
+            OpenDeckBuilder();
+            GlobalRoot.Instance.ButtonCommandsStorage.Execute(ButtonCommandTypes.CopyDeck, Assets.Scripts.Events.CustomObject.Empty);
+            Assert.True(RunUntil(() => Decks.Count() == 2 && Find("_deleteDeckButton").GetComponent<UnityEngine.UI.Button>().interactable), "two decks");
+            string selected = UnitySingleton<MainMenuManager>.Instance.SelectedDeck.Deck.Id;
+
+            Player.Player.Click("_deleteDeckButton");
+            Player.Player.Click("ConfirmButton");
+
+            Assert.True(RunUntil(() => Account.Decks.Count == 1), "deleted on the server");
+            Assert.DoesNotContain(Account.Decks, d => d.Uid == selected);
+            Assert.Equal(1, Decks.Count());
+        }
+
+        [Fact]
+        public void CommanderInfoShowsTheCommanderOnTheHeroScreen()
+        {
+            OpenDeckBuilder();
+            StartNewDeck(false);
+
+            Player.Player.Click("_fullInfoButton");
+
+            Assert.True(RunUntil(() => UnityEngine.Object.FindObjectOfType<HeroInfoPopupController>() != null), "hero info popup");
         }
 
         [Fact]
@@ -71,6 +182,60 @@ namespace Tests
             Assert.True(RunUntil(() => Account.Cards[card.StringId] == owned), "disenchanted on the server");
             Assert.Equal(scrap - card.CreateCost + card.DisenchantCost, Account.Money["scrap"]);
             Assert.Equal(owned, card.CountInUserCollection);
+        }
+
+        private static void StartNewDeck(bool chooseCommander = true)
+        {
+            Player.Player.Click("CreateDeckButton");
+            Player.Player.Click("EmptyButton");
+            Assert.Equal(DeckManager.DeckScreenStates.SelectHero, DeckManager.Instance.CurrentState);
+            if (chooseCommander)
+            {
+                Player.Player.Click("_selectHeroButton");
+            }
+        }
+
+        /// <summary>The cards the collection grid shows.</summary>
+        private static List<GameCompositeCard> GridCards()
+        {
+            return UnityEngine.Object.FindObjectsOfType<GameCompositeCard>()
+                .Where(c => c.gameObject.activeInHierarchy && c.transform.parent == Find("CardsField").transform).ToList();
+        }
+
+        /// <summary>Adds the grid's cards to the deck, page by page, until it holds that many.</summary>
+        private static void AddCardsUntil(int count)
+        {
+            foreach (string faction in new[] { DeckManager.Instance.CurrentDeck.Hero.Faction.ToLower(), "neutral" })
+            {
+                Player.Player.Click(faction + "FactionToggle");
+                AddGridCardsUntil(count);
+            }
+            Assert.True(DeckManager.Instance.CurrentDeck.Count() >= count, "enough cards owned");
+        }
+
+        private static void AddGridCardsUntil(int count)
+        {
+            for (int page = 0; page < 5 && DeckManager.Instance.CurrentDeck.Count() < count; page++)
+            {
+                foreach (GameCompositeCard card in GridCards())
+                {
+                    for (int i = 0; i < 3 && DeckManager.Instance.CurrentDeck.Count() < count; i++)
+                    {
+                        ClickObject(card.Card.gameObject);
+                    }
+                }
+                Player.Player.Click("_nextButton");
+            }
+        }
+
+        /// <summary>A click on an object of the scene with no UI control, as the player's click does.</summary>
+        private static void ClickObject(GameObject target)
+        {
+            Input.PointAt(target);
+            Input.Press(KeyCode.Mouse0, true);
+            EngineLoop.Step();
+            EngineLoop.Step();
+            Input.PointAt(null);
         }
 
         private static System.Collections.IEnumerator Nothing()

@@ -384,6 +384,16 @@ namespace Assets.Dependencies
                 }
                 SimpleSingleton<PopupController>.Instance.ShowRemoveDeckPopup();
             }));
+            _buttonCommandsStorage.Register(ButtonCommandTypes.CopyDeck, new ButtonCommand(delegate
+            {
+                // The selected deck is saved again as a new deck (no uid, a new signature) under the
+                // next free name of its faction.
+                Deck copy = UnitySingleton<MainMenuManager>.Instance.SelectedDeck.Deck.CloneDeck();
+                copy.Id = null;
+                copy.Signature = "NewDeck" + UnityEngine.Random.Range(0, 9999);
+                copy.Name = ((AvailableDecks)SimpleSingleton<GlobalManager>.Instance.Requests["out.availablecollections"]).GetNextDeckName(copy.Hero.FactionName);
+                UnitySingleton<MainMenuManager>.Instance.ConnectionHandler.CreateDeck(copy);
+            }));
             // Runs the checks shared by every mode in order: maintenance, then deck validity. A
             // pending duel wins over normal matchmaking, and the new-commander bot fight wins over
             // the selected mode. When SelectedMode is None and no faction is returned, no branch
