@@ -55,7 +55,6 @@ namespace Player
         {
             ConfirmButton.onClick.AddListener(() => SendMessage("ConfirmClick"));
             CancelButton.onClick.AddListener(() => SendMessage("CancelClick"));
->>>>>>> issue67b
         }
     }
 }
