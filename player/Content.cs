@@ -17,6 +17,16 @@ namespace Player
                 return;
             }
             _registered = true;
+
+            // Tooling (issue 13): the report-bug popup's submit button, shown with the form.
+            EngineLoop.RegisterContent(typeof(Assets.Scripts.Popups.ReportBugPopup), c =>
+            {
+                var popup = (Assets.Scripts.Popups.ReportBugPopup)c;
+                var submit = new GameObject("SubmitButton");
+                submit.transform.SetParent(popup.transform, false);
+                submit.AddComponent<UnityEngine.UI.Button>();
+                popup.MainBlock = new[] { submit };
+            });
         }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for the Infinario analytics SDK: holds the project, customer and session state in memory; with no network no event is sent.
+// Stand-in for the Infinario analytics SDK: holds the project, customer and session state in memory and queues the tracked events; with no network the queue is never flushed.
 using System.Collections.Generic;
 
 namespace Infinario
@@ -10,7 +10,15 @@ namespace Infinario
         public const string ID_USER = "user";
     }
 
-    /// <summary>The analytics client: one per process. Events are dropped since nothing can be sent.</summary>
+    /// <summary>A tracked event waiting in the client's queue.</summary>
+    public sealed class QueuedEvent
+    {
+        public string Type { get; internal set; }
+        public Dictionary<string, object> Properties { get; internal set; }
+        public double? Timestamp { get; internal set; }
+    }
+
+    /// <summary>The analytics client: one per process. Tracked events wait in its queue, since nothing can be sent.</summary>
     public class Infinario
     {
         private static Infinario _instance;
@@ -20,6 +28,7 @@ namespace Infinario
         private string _projectToken;
         private string _appVersion;
         private bool _sessionStarted;
+        private readonly List<QueuedEvent> _queue = new List<QueuedEvent>();
 
         private Infinario()
         {
@@ -66,19 +75,50 @@ namespace Infinario
             }
         }
 
-        /// <summary>Not sent: no network.</summary>
+        /// <summary>The events tracked so far, oldest first (queued, never flushed: no network).</summary>
+        public IList<QueuedEvent> QueuedEvents
+        {
+            get { return _queue.AsReadOnly(); }
+        }
+
+        /// <summary>The ids the customer was identified by.</summary>
+        public IDictionary<string, object> CustomerIds
+        {
+            get { return new Dictionary<string, object>(_customerIds); }
+        }
+
+        /// <summary>The customer's properties.</summary>
+        public IDictionary<string, object> CustomerProperties
+        {
+            get { return new Dictionary<string, object>(_customerProperties); }
+        }
+
+        /// <summary>Queues the event (not sent: no network).</summary>
         public void Track(string eventType)
         {
+            Track(eventType, null);
         }
 
-        /// <summary>Not sent: no network.</summary>
+        /// <summary>Queues the event (not sent: no network).</summary>
         public void Track(string eventType, Dictionary<string, object> properties)
         {
+            Enqueue(eventType, properties, null);
         }
 
-        /// <summary>Not sent: no network.</summary>
+        /// <summary>Queues the event with its timestamp (not sent: no network).</summary>
         public void Track(string eventType, Dictionary<string, object> properties, double timestamp)
         {
+            Enqueue(eventType, properties, timestamp);
+        }
+
+        private void Enqueue(string eventType, Dictionary<string, object> properties, double? timestamp)
+        {
+            _queue.Add(new QueuedEvent
+            {
+                Type = eventType,
+                Properties = properties == null ? new Dictionary<string, object>() : new Dictionary<string, object>(properties),
+                Timestamp = timestamp
+            });
         }
 
         /// <summary>Marks a session as running (the start event is not sent).</summary>
@@ -93,9 +133,16 @@ namespace Infinario
             _sessionStarted = false;
         }
 
-        /// <summary>Not sent: no network.</summary>
+        /// <summary>Queues a virtual_payment event (not sent: no network).</summary>
         public void TrackVirtualPayment(string currency, long amount, string itemName, string itemType)
         {
+            Enqueue("virtual_payment", new Dictionary<string, object>
+            {
+                { "currency", currency },
+                { "amount", amount },
+                { "item_name", itemName },
+                { "item_type", itemType }
+            }, null);
         }
     }
 }
