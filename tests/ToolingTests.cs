@@ -113,6 +113,66 @@ namespace Tests
             Assert.Contains("the deck builder froze", crash["message"].str);
             Assert.Equal("c1", crash["crash"]["connection_ids"][0].str);
             Assert.NotEmpty(crash["crash"]["client_log"].str);
+            Assert.True(RunUntil(() => Assets.Scripts.Serialization.CustomPlayerPrefs.GetString("analytics", "").Contains("\"sent\":true")), "pack marked sent");
+        }
+    
+        [Fact]
+        public void SessionNumberOfTheAnalyticsCountsTheLaunches()
+        {
+            SignInAsGuest();
+            Assert.Equal(0, Queued("process_start_client").Single().Properties["session_number"]);
+
+            Restart();
+            Player.Player.Click("GuestLoginButton");
+            Assert.True(RunUntil(() => Queued("process_start_client").Count == 2));
+
+            Assert.Equal(1, Queued("process_start_client")[1].Properties["session_number"]);
+        }
+
+        [Fact]
+        public void ConsoleSendmCommandSendsTheTypedJsonOnTheMainSocket()
+        {
+            SignInAsGuest();
+            int before = Sent("in.getfriends").Count;
+
+            string shown = Assets.Scripts.Console.ConsoleCommandsRepository.Instance.ExecuteCommand("sendm {\"type\": \"in.getfriends\"}");
+
+            Assert.Equal("{\"type\": \"in.getfriends\"} ", shown);
+            Assert.True(RunUntil(() => Sent("in.getfriends").Count == before + 1, 10f));
+        }
+
+        [Fact]
+        public void DebugLobbyWindowPollsTheOnlinePlayersWhenEnabled()
+        {
+            OnHomeScreen();
+            int before = Sent("in.getonline").Count;
+
+            GUIPopups.Instance.LobbyEnabled = true;
+
+            Assert.True(RunUntil(() => Sent("in.getonline").Count > before, 10f));
+            Assert.True(RunUntil(() => Sent("in.getonline").Count > before + 1, 10f), "polled again");
+        }
+
+        [Fact]
+        public void VersionLabelShowsTheVersion()
+        {
+            var label = new GameObject("VersionLabel").AddComponent<TMPro.TextMeshPro>();
+            label.gameObject.AddComponent<Assets.Scripts.VersionController>();
+
+            EngineLoop.Step();
+
+            Assert.Equal("Current version: " + Assets.Scripts.Launchie.LaunchieSettings.Instance.FullVersion, label.text);
+        }
+
+        [Fact]
+        public void TimeScalerChangerSetsTheGameSpeed()
+        {
+            var changer = new GameObject("TimeScaler").AddComponent<TimeScalerChanger>();
+            changer.TimeScale = 3f;
+
+            EngineLoop.Step();
+
+            Assert.Equal(3f, Time.timeScale);
         }
     }
 }

@@ -24,5 +24,22 @@ namespace Assets.Scripts.Console
             }
             _commands[name] = command;
         }
+
+        /// <summary>
+        /// Runs a typed line: the first word names the command, the others are its arguments. An unknown
+        /// command gives null.
+        /// </summary>
+        public string ExecuteCommand(string line)
+        {
+            string[] words = (line ?? string.Empty).Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            Func<string[], string> command;
+            if (words.Length == 0 || !_commands.TryGetValue(words[0], out command))
+            {
+                return null;
+            }
+            string[] args = new string[words.Length - 1];
+            Array.Copy(words, 1, args, 0, args.Length);
+            return command(args);
+        }
     }
 }

@@ -5,8 +5,8 @@ namespace Assets.Scripts.Engine
     using UnityEngine;
 
     /// <summary>
-    /// The launcher scene's root: prepares the resource database and the asset manager, then loads the
-    /// splash scene.
+    /// The launcher scene's root: prepares the resource database and the asset manager, registers the
+    /// developer console's commands, then loads the splash scene.
     /// </summary>
     public class InitialLoaderScript : MonoBehaviour
     {
@@ -14,6 +14,7 @@ namespace Assets.Scripts.Engine
         {
             SimpleSingleton<ResourceManager>.Instance.InitDataBase();
             UnitySingleton<AssetManager>.Instance.Init();
+            new Console.ConsoleCommands().RegisterCommands();
         }
 
         private void Start()
