@@ -174,5 +174,30 @@ namespace Tests
 
             Assert.Equal(3f, Time.timeScale);
         }
+    
+        [Fact]
+        public void CraftingACardQueuesTheCraftEventWithTheCard()
+        {
+            SignInAsGuest();
+            Player.Player.Click("_decksButton");
+            Assert.True(RunUntil(() => ActiveScene == "DeckBuilderScene" && Assets.Scripts.UI.SceneContollers.DeckBuilder.DeckManager.HasInstance()));
+            Player.Player.Click("FusionButtonToggle");
+            CompressedCard card = ((AvailableCards)SimpleSingleton<GlobalManager>.Instance.Requests["out.availablecards"]).CardsList.First(c => c.CountInUserCollection > 0);
+            var utils = new Assets.Scripts.Game.DeckBuilder.DispersionUtils(Assets.Dependencies.GlobalRoot.Instance.EventsManager);
+
+            System.Collections.IEnumerator craft = utils.CreateCoroutine(card, c => Nothing());
+            while (craft.MoveNext())
+            {
+            }
+
+            Assert.True(RunUntil(() => Queued("craft_card_client").Count == 1, 10f));
+            Assert.Equal(card.StringId, Queued("craft_card_client")[0].Properties["card_id"]);
+            Assert.Equal(card.CreateCost, Queued("craft_card_client")[0].Properties["craft_cost"]);
+        }
+
+        private static System.Collections.IEnumerator Nothing()
+        {
+            yield break;
+        }
     }
 }
