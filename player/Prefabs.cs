@@ -32,6 +32,9 @@ namespace Player
             Resources.RegisterPrefab(PopupsConsts.EditDeckFinishPopupName, typeof(Assets.Scripts.Game.EditDeckFinishPopupController));
             Resources.RegisterPrefab(PopupsConsts.RemoveDeckPopupName, typeof(Assets.Scripts.Game.RemoveDeckPopup));
             Resources.RegisterPrefab(PopupsConsts.ShopPopupName, typeof(StorePopup));
+
+            // Tooling (issue 13): the starter-pack reward popup that StarterPackPopupTester opens.
+            Resources.RegisterPrefab(PopupsConsts.StartPackBoughtPopupName, typeof(StartPackBoughtPopup));
         }
     }
 }

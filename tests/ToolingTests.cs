@@ -199,5 +199,18 @@ namespace Tests
         {
             yield break;
         }
+    
+        [Fact]
+        public void StarterPackTesterOpensTheRewardPopupWithItsRewards()
+        {
+            OnHomeScreen();
+
+            new GameObject("Tester").AddComponent<Assets.Scripts.Popups.Store.StarterPackPopupTester>();
+
+            Assert.True(RunUntil(() => Object.FindObjectOfType<StartPackBoughtPopup>() != null, 5f));
+            var storage = Assets.Scripts.Game.UserStateModification.UserStateModificationItemsStorage.Instance;
+            Assert.True(storage.HasItems());
+            Assert.IsType<Assets.Scripts.Game.UserStateModification.DLCRewardsModificationItem>(storage.GetNextItem());
+        }
     }
 }
