@@ -80,6 +80,16 @@ namespace Player
                 composite.Card = face.AddComponent<GameCard>();
                 UnityEngine.Object.DestroyImmediate(wired);
             });
+            // Tooling (issue 13): the report-bug popup's submit button, shown with the form.
+            EngineLoop.RegisterContent(typeof(Assets.Scripts.Popups.ReportBugPopup), c =>
+            {
+                var popup = (Assets.Scripts.Popups.ReportBugPopup)c;
+                var submit = new GameObject("SubmitButton");
+                submit.transform.SetParent(popup.transform, false);
+                submit.AddComponent<UnityEngine.UI.Button>();
+                popup.MainBlock = new[] { submit };
+            });
+
         }
 
         private static object GetField(object target, string name)

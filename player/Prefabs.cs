@@ -39,6 +39,10 @@ namespace Player
             // Deck builder (issue 6): a row of the deck's card list.
             Resources.RegisterPrefab("CardButtonPrefab", typeof(RectTransform), typeof(UnityEngine.UI.Button),
                 typeof(Assets.Scripts.UI.SceneContollers.DeckBuilder.CreateCardButton));
+
+            // Tooling (issue 13): the starter-pack reward popup that StarterPackPopupTester opens.
+            Resources.RegisterPrefab(PopupsConsts.StartPackBoughtPopupName, typeof(StartPackBoughtPopup));
+
         }
     }
 
