@@ -158,8 +158,14 @@ namespace UnityEngine
             }
             if (value is Events.UnityEventBase && type.GetConstructor(Type.EmptyTypes) != null)
             {
-                // Runtime listeners are not copied, as in Unity.
-                return Activator.CreateInstance(type);
+                // Runtime listeners are not copied, as in Unity; the persistent ones are, pointed at the copies.
+                Events.UnityEventBase copy = (Events.UnityEventBase)Activator.CreateInstance(type);
+                copy.CopyPersistentListeners((Events.UnityEventBase)value, target =>
+                {
+                    object copied;
+                    return map.TryGetValue(target, out copied) ? copied : target;
+                });
+                return copy;
             }
             if (type.IsDefined(typeof(SerializableAttribute), false) && type.GetConstructor(Type.EmptyTypes) != null)
             {

@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.Events: UnityEvent and UnityAction, lists of runtime listeners invoked in order.
+// Stand-in for Unity's UnityEngine.Events: UnityEvent and UnityAction, the persistent calls (editor bindings) and the runtime listeners, invoked in order.
 using System;
 using System.Collections.Generic;
 
@@ -16,6 +16,25 @@ namespace UnityEngine.Events
     public abstract class UnityEventBase
     {
         private readonly List<Delegate> _listeners = new List<Delegate>();
+        private readonly List<Delegate> _persistent = new List<Delegate>();
+
+        /// <summary>A binding the scene or prefab holds (set in the editor): a method of a scene object, invoked before
+        /// the runtime listeners and kept by Instantiate, pointed at the copy of its object.</summary>
+        public void AddPersistentListener(Delegate call)
+        {
+            if (call != null && call.Target is Object)
+            {
+                _persistent.Add(call);
+            }
+        }
+
+        internal void CopyPersistentListeners(UnityEventBase from, Func<object, object> map)
+        {
+            foreach (Delegate call in from._persistent)
+            {
+                _persistent.Add(Delegate.CreateDelegate(call.GetType(), map(call.Target), call.Method));
+            }
+        }
 
         protected void AddDelegate(Delegate call)
         {
@@ -36,7 +55,9 @@ namespace UnityEngine.Events
 
         protected Delegate[] Snapshot()
         {
-            return _listeners.ToArray();
+            List<Delegate> calls = new List<Delegate>(_persistent);
+            calls.AddRange(_listeners);
+            return calls.ToArray();
         }
 
         public void RemoveAllListeners()
@@ -46,7 +67,7 @@ namespace UnityEngine.Events
 
         public int GetPersistentEventCount()
         {
-            return 0;
+            return _persistent.Count;
         }
     }
 
