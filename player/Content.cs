@@ -1,4 +1,10 @@
+using System;
+using System.Reflection;
+using Assets.Scripts.Missions.NewMissions;
+using Assets.Scripts.Popups;
 using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
 
 namespace Player
 {
@@ -17,6 +23,70 @@ namespace Player
                 return;
             }
             _registered = true;
+
+            // Home screen, popups and settings (issue 5): the buttons the prefabs bind in the editor to methods that
+            // no field reaches, and the settings' tab buttons that CreateButtons looks up by name.
+            EngineLoop.RegisterContent(typeof(NewMissionsListPopup), c =>
+            {
+                NewMissionsListPopup popup = (NewMissionsListPopup)c;
+                Bind(AddChild<Button>(c, "CloseButton").onClick, new UnityAction(popup.Close));
+            });
+            EngineLoop.RegisterContent(typeof(Assets.Scripts.NewSessionPopup), c =>
+            {
+                Assets.Scripts.NewSessionPopup popup = (Assets.Scripts.NewSessionPopup)c;
+                Bind(AddChild<Button>(c, "RestartButton").onClick, new UnityAction(popup.Restart));
+                Bind(AddChild<Button>(c, "NotNowButton").onClick, new UnityAction(popup.NotNow));
+            });
+            EngineLoop.RegisterContent(typeof(SettingsPopupController), c =>
+            {
+                SettingsPopupController settings = (SettingsPopupController)c;
+                Bind(AddChild<Button>(c, "CloseButton").onClick, new UnityAction(settings.Close));
+                Bind(AddChild<Button>(c, "LeftLocaleArrow").onClick, new UnityAction(settings.PrevLocale));
+                Bind(AddChild<Button>(c, "RightLocaleArrow").onClick, new UnityAction(settings.NextLocale));
+                Bind(AddChild<Button>(c, "LanguageApplyButton").onClick, new UnityAction(settings.OnApplyLanguageSettings));
+                Bind(AddChild<Button>(c, "QualityApplyButton").onClick, new UnityAction(settings.OnApplyQualitySettings));
+                Bind(AddChild<Button>(c, "LeftShowHandArrow").onClick, new UnityAction(settings.PrevShowHandIndex));
+                Bind(AddChild<Button>(c, "RightShowHandArrow").onClick, new UnityAction(settings.NextShowHandIndex));
+                Bind(AddChild<Button>(Field<GameObject>(c, "_convertAccountToSecuredParent").transform, "ConvertAccountButton").onClick,
+                    new UnityAction(settings.AccountConvertToSecuredButtonClicked));
+                Bind(AddChild<Button>(Field<GameObject>(c, "_connectMobileAccountParent").transform, "ConnectAccountButton").onClick,
+                    new UnityAction(settings.AccountConnectButtonClicked));
+                string[] tabs = { "btn_account", "btn_graf", "btn_sound", "btn_graf/sounds", "btn_customisation", "btn_privacy", "btn_language", "btn_special_codes" };
+                GameObject[] tabButtons = new GameObject[tabs.Length];
+                for (int i = 0; i < tabs.Length; i++)
+                {
+                    tabButtons[i] = AddChild<Toggle>(Field<RectTransform>(c, "_allButtonsRoot"), tabs[i]).gameObject;
+                }
+                SetField(c, "_allButtons", tabButtons);
+            });
+        }
+
+        private static T AddChild<T>(Component parent, string name) where T : Component
+        {
+            GameObject child = new GameObject(name);
+            child.transform.SetParent(parent.transform, false);
+            return child.AddComponent<T>();
+        }
+
+        /// <summary>A call the prefab binds in the editor (kept by Instantiate).</summary>
+        private static void Bind(UnityEventBase e, Delegate call)
+        {
+            e.AddPersistentListener(call);
+        }
+
+        private static T Field<T>(Component c, string name) where T : class
+        {
+            return (T)FieldOf(c, name).GetValue(c);
+        }
+
+        private static void SetField(Component c, string name, object value)
+        {
+            FieldOf(c, name).SetValue(c, value);
+        }
+
+        private static FieldInfo FieldOf(Component c, string name)
+        {
+            return c.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
         }
     }
 }

@@ -32,6 +32,8 @@ namespace Player
             Resources.RegisterPrefab(PopupsConsts.EditDeckFinishPopupName, typeof(Assets.Scripts.Game.EditDeckFinishPopupController));
             Resources.RegisterPrefab(PopupsConsts.RemoveDeckPopupName, typeof(Assets.Scripts.Game.RemoveDeckPopup));
             Resources.RegisterPrefab(PopupsConsts.ShopPopupName, typeof(StorePopup));
+            // Home screen, popups and settings (issue 5)
+            Resources.RegisterPrefab(PopupsConsts.NewSessionPopupName, typeof(Assets.Scripts.NewSessionPopup));
         }
     }
 }
