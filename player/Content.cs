@@ -37,6 +37,22 @@ namespace Player
                 Bind(AddChild<Button>(c, "RestartButton").onClick, new UnityAction(popup.Restart));
                 Bind(AddChild<Button>(c, "NotNowButton").onClick, new UnityAction(popup.NotNow));
             });
+            EngineLoop.RegisterContent(typeof(RateMePopup), c =>
+            {
+                RateMePopup popup = (RateMePopup)c;
+                GameObject[] stars = new GameObject[5];
+                for (int i = 0; i < stars.Length; i++)
+                {
+                    Button star = AddChild<Button>(c, "Star" + (i + 1));
+                    star.onClick.AddPersistentListener<int>(popup.SelectStars, i + 1);
+                    stars[i] = star.gameObject;
+                }
+                SetField(c, "_starsImages", stars);
+                Button okay = Field<Button>(c, "_okayButton");
+                Bind(okay.onClick, new UnityAction(popup.ApplyRequest));
+                okay.gameObject.SetActive(false);
+                Bind(AddChild<Button>(c, "CloseButton").onClick, new UnityAction(popup.Close));
+            });
             EngineLoop.RegisterContent(typeof(SettingsPopupController), c =>
             {
                 SettingsPopupController settings = (SettingsPopupController)c;

@@ -34,6 +34,7 @@ namespace Player
             Resources.RegisterPrefab(PopupsConsts.ShopPopupName, typeof(StorePopup));
             // Home screen, popups and settings (issue 5)
             Resources.RegisterPrefab(PopupsConsts.NewSessionPopupName, typeof(Assets.Scripts.NewSessionPopup));
+            Resources.RegisterPrefab(PopupsConsts.RateMe, typeof(RateMePopup));
         }
     }
 }

@@ -16,7 +16,15 @@ namespace UnityEngine.Events
     public abstract class UnityEventBase
     {
         private readonly List<Delegate> _listeners = new List<Delegate>();
-        private readonly List<Delegate> _persistent = new List<Delegate>();
+        private readonly List<PersistentCall> _persistent = new List<PersistentCall>();
+
+        private class PersistentCall
+        {
+            public Type DelegateType;
+            public Object Target;
+            public System.Reflection.MethodInfo Method;
+            public object[] Arguments;
+        }
 
         /// <summary>A binding the scene or prefab holds (set in the editor): a method of a scene object, invoked before
         /// the runtime listeners and kept by Instantiate, pointed at the copy of its object.</summary>
@@ -24,15 +32,24 @@ namespace UnityEngine.Events
         {
             if (call != null && call.Target is Object)
             {
-                _persistent.Add(call);
+                _persistent.Add(new PersistentCall { DelegateType = call.GetType(), Target = (Object)call.Target, Method = call.Method });
+            }
+        }
+
+        /// <summary>An editor binding with an argument set in the editor (on an event without parameters).</summary>
+        public void AddPersistentListener<T>(UnityAction<T> call, T argument)
+        {
+            if (call != null && call.Target is Object)
+            {
+                _persistent.Add(new PersistentCall { DelegateType = typeof(UnityAction), Target = (Object)call.Target, Method = call.Method, Arguments = new object[] { argument } });
             }
         }
 
         internal void CopyPersistentListeners(UnityEventBase from, Func<object, object> map)
         {
-            foreach (Delegate call in from._persistent)
+            foreach (PersistentCall call in from._persistent)
             {
-                _persistent.Add(Delegate.CreateDelegate(call.GetType(), map(call.Target), call.Method));
+                _persistent.Add(new PersistentCall { DelegateType = call.DelegateType, Target = (Object)map(call.Target), Method = call.Method, Arguments = call.Arguments });
             }
         }
 
@@ -55,7 +72,14 @@ namespace UnityEngine.Events
 
         protected Delegate[] Snapshot()
         {
-            List<Delegate> calls = new List<Delegate>(_persistent);
+            List<Delegate> calls = new List<Delegate>();
+            foreach (PersistentCall call in _persistent)
+            {
+                PersistentCall bound = call;
+                calls.Add(bound.Arguments == null
+                    ? Delegate.CreateDelegate(bound.DelegateType, bound.Target, bound.Method)
+                    : new UnityAction(() => bound.Method.Invoke(bound.Target, bound.Arguments)));
+            }
             calls.AddRange(_listeners);
             return calls.ToArray();
         }

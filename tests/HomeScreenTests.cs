@@ -1,0 +1,138 @@
+using System.Text.Json.Nodes;
+using Assets.Plugins;
+using Assets.Scripts;
+using Assets.Scripts.Engine;
+using Assets.Scripts.Game;
+using Assets.Scripts.Localization;
+using Assets.Scripts.Missions.NewMissions;
+using Assets.Scripts.Popups;
+using Assets.Scripts.Popups.SecuredAccount;
+using Assets.Scripts.ScreenHelpers;
+using Assets.Scripts.Serialization;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using Object = UnityEngine.Object;
+
+namespace Tests
+{
+    /// <summary>The home screen's first-visit popup, the settings' language, graphics, toggles and account parts, rating.</summary>
+    public class HomeScreenTests : ClientTest
+    {
+        /// <summary>Signs in and closes the new missions popup with its close button.</summary>
+        private void OnHomeScreen()
+        {
+            SignInAsGuest();
+            Assert.True(RunUntil(() => Object.FindObjectOfType<NewMissionsListPopup>() != null, 10f));
+            Player.Player.Click("CloseButton");
+            EngineLoop.Step();
+        }
+
+        private static SettingsPopupController OpenSettings()
+        {
+            Player.Player.Click("_optionsButton");
+            Player.Player.Click("OptionsButton");
+            Assert.True(RunUntil(() => Object.FindObjectOfType<SettingsPopupController>() != null, 5f));
+            return Object.FindObjectOfType<SettingsPopupController>();
+        }
+
+        private string Uid()
+        {
+            string name = ((Assets.Scripts.Game.Data.UserState)SimpleSingleton<GlobalManager>.Instance.Requests["userstate"]).Name;
+            return Server.State.Accounts.Single(a => a.Name == name).Uid;
+        }
+
+        [Fact]
+        public void NewMissionsPopupClosesFromItsButtonAndTheQuestsAreSentAsSeen()
+        {
+            OnHomeScreen();
+
+            Assert.Null(Object.FindObjectOfType<NewMissionsListPopup>());
+            Assert.True(RunUntil(() => Sent("in.seen_quests").Count == 1, 5f));
+        }
+
+        [Fact]
+        public void ChosenLanguageAsksForANewSessionThatSignsInWithIt()
+        {
+            OnHomeScreen();
+            OpenSettings();
+
+            Player.Player.Click("RightLocaleArrow");
+            Player.Player.Click("LanguageApplyButton");
+            Assert.NotNull(Object.FindObjectOfType<NewSessionPopup>());
+            Assert.Equal("ru", SimpleSingleton<LocalePrefs>.Instance.CurrentLocaleFromPrefs);
+
+            Player.Player.Click("RestartButton");
+            Assert.True(SimpleSingleton<AutologinSettings>.Instance.OneSessionAutologin);
+            Assert.True(RunUntil(() => ActiveScene == "SplashScene", 10f));
+            Assert.True(RunUntil(() => ActiveScene == "HomeScene", 30f));
+            Assert.Equal("ru", SimpleSingleton<LocalePrefs>.Instance.CurrentLocale);
+        }
+
+        [Fact]
+        public void AppliedQualityAndScreenModeAreSetAndSaved()
+        {
+            OnHomeScreen();
+            int quality = QualitySettings.GetQualityLevel();
+            OpenSettings();
+
+            Player.Player.Click("LeftQualityArrow");
+            Player.Player.Click("RightScreenModeArrow");
+            Player.Player.Click("QualityApplyButton");
+
+            Assert.Equal(quality - 1, QualitySettings.GetQualityLevel());
+            Assert.True(Screen.fullScreen);
+            Assert.Equal((int)ScreenMode.FullScreen, CustomPlayerPrefs.GetInt("screen_mode"));
+            Assert.Null(Object.FindObjectOfType<SettingsPopupController>());
+        }
+
+        [Fact]
+        public void SettingsTogglesAreSaved()
+        {
+            OnHomeScreen();
+            OpenSettings();
+
+            Player.Player.Click("LogToggle");
+            Player.Player.Click("ReplayToggle");
+            Player.Player.Click("EmotesToggle");
+            Player.Player.Click("EnableNotifications");
+            Player.Player.Click("_dynamicPlanetToggle");
+
+            PrefsManager prefs = UnitySingleton<PrefsManager>.Instance;
+            Assert.Equal(new[] { true, true, true, true }, new[] { prefs.LogEnabled, prefs.ReplayEnabled, prefs.EmotesBlocked, prefs.DynamicPlanet });
+            Assert.Equal(1, PlayerPrefs.GetInt("dev_EmotesBlocked"));
+            Assert.False(UnitySingleton<AppWindowExpandChecker>.Instance.ShowNotifications);
+        }
+
+        [Fact]
+        public void AccountSectionShowsTheNameAndAGuestConvertsToASecuredAccount()
+        {
+            OnHomeScreen();
+            OpenSettings();
+            EngineLoop.Step();
+
+            Assert.Equal(Server.State.FindByUid(Uid()).Name, Find("_account_changeNameText").GetComponent<Text>().text);
+            Player.Player.Click("ConvertAccountButton");
+
+            Assert.NotNull(Object.FindObjectOfType<RegisterUserByEmailPopup>());
+        }
+
+        [Fact]
+        public void RateFormPushedByTheServerIsLeftOnAPlatformWithoutReviewsAndTheFormSendsTheChosenStars()
+        {
+            OnHomeScreen();
+
+            // The desktop build's platform (OtherPlatformDefines) offers no review, so the push queues nothing.
+            Server.State.Push(Uid(), new JsonObject { ["type"] = "out.showrateform" });
+            Assert.False(RunUntil(() => Object.FindObjectOfType<RateMePopup>() != null, 5f));
+
+            SimpleSingleton<PopupController>.Instance.ShowRateMePopup();
+            Player.Player.Click("Star4");
+            Player.Player.Click("_okayButton");
+
+            Assert.True(RunUntil(() => Sent("in.rategame").Count == 1, 10f));
+            Assert.Equal(4, (int)Sent("in.rategame").Single().Json!["score"]!);
+            Assert.Null(Object.FindObjectOfType<RateMePopup>());
+        }
+    }
+}
