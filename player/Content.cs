@@ -37,6 +37,18 @@ namespace Player
                 Bind(AddChild<Button>(c, "RestartButton").onClick, new UnityAction(popup.Restart));
                 Bind(AddChild<Button>(c, "NotNowButton").onClick, new UnityAction(popup.NotNow));
             });
+            EngineLoop.RegisterContent(typeof(Assets.Scripts.Game.NewsWindow), c =>
+            {
+                ((Assets.Scripts.Game.NewsWindow)c).Content.GetComponent<RectTransform>().sizeDelta = new Vector2(400f, 600f);
+            });
+            EngineLoop.RegisterContent(typeof(Assets.Scripts.Game.NewsElement), c =>
+            {
+                Assets.Scripts.Game.NewsElement news = (Assets.Scripts.Game.NewsElement)c;
+                c.GetComponent<RectTransform>().sizeDelta = new Vector2(400f, 100f);
+                Bind(c.gameObject.AddComponent<Button>().onClick, new UnityAction(news.OpenNews));
+            });
+            // The tutorial popup's window starts hidden (the banner waits while it shows).
+            EngineLoop.RegisterContent(typeof(Assets.Scripts.Game.Tutorial.TutorialPopup), c => Field<GameObject>(c, "_popup").SetActive(false));
             EngineLoop.RegisterContent(typeof(RateMePopup), c =>
             {
                 RateMePopup popup = (RateMePopup)c;

@@ -35,6 +35,8 @@ namespace Player
             // Home screen, popups and settings (issue 5)
             Resources.RegisterPrefab(PopupsConsts.NewSessionPopupName, typeof(Assets.Scripts.NewSessionPopup));
             Resources.RegisterPrefab(PopupsConsts.RateMe, typeof(RateMePopup));
+            Resources.RegisterPrefab(PopupsConsts.SystemMessagePopupName, typeof(ShowFullMessagePopup));
+            Resources.RegisterPrefab("NewsPrefab2", typeof(RectTransform), typeof(CanvasGroup), typeof(UnityEngine.UI.ContentSizeFitter), typeof(Assets.Scripts.Game.NewsElement));
         }
     }
 }

@@ -24,7 +24,7 @@ namespace Player
             EngineLoop.RegisterScene(Launcher, typeof(InitialLoaderScript));
             EngineLoop.RegisterScene("SplashScene", typeof(SplashLoader), typeof(SplashSceneController), typeof(EventSystem));
             EngineLoop.RegisterScene("AuthorizationScene", typeof(AuthorizationSceneRoot), typeof(EventSystem));
-            EngineLoop.RegisterScene("HomeScene", typeof(HomeSceneRoot), typeof(EventSystem));
+            EngineLoop.RegisterScene("HomeScene", typeof(HomeSceneRoot), typeof(EventSystem), typeof(InstantNotificationMessage));
             EngineLoop.RegisterScene("DeckBuilderScene", typeof(DeckBuilderSceneRoot), typeof(EventSystem));
             EngineLoop.RegisterScene("RaidScene", typeof(RaidSceneRoot), typeof(EventSystem));
             EngineLoop.RegisterScene("BoosterOpenerScene", typeof(BoosterOpenerSceneRoot), typeof(EventSystem));
