@@ -167,5 +167,19 @@ namespace Tests
             Assert.True(RunUntil(() => !banner.Animator.gameObject.activeSelf, 15f));
             Assert.Empty(SimpleSingleton<InstantNotificationMessageCenter>.Instance.Notifications);
         }
+
+        [Fact]
+        public void HomeMusicPlaysAtTheMusicVolumeSetInTheSettings()
+        {
+            OnHomeScreen();
+            AudioSource music = UnitySingleton<Assets.Scripts.Audio.MusicController>.Instance.GetComponent<AudioSource>();
+            Assert.True(music.isPlaying);
+            Assert.EndsWith("Home", music.clip.name);
+
+            OpenSettings().MusicSlider.value = 0.3f;
+            EngineLoop.Step();
+
+            Assert.Equal(0.3f, music.volume, 3);
+        }
     }
 }
