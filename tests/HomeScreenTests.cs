@@ -2,6 +2,7 @@ using System.Text.Json.Nodes;
 using Assets.Plugins;
 using Assets.Scripts;
 using Assets.Scripts.Engine;
+using Assets.Scripts.Game.Data;
 using Assets.Scripts.Game;
 using Assets.Scripts.Localization;
 using Assets.Scripts.Missions.NewMissions;
@@ -180,6 +181,18 @@ namespace Tests
             EngineLoop.Step();
 
             Assert.Equal(0.3f, music.volume, 3);
+        }
+
+        [Fact]
+        public void ServerTranslationsAndTheCompressedCatalogueAreTakenAtSignIn()
+        {
+            SignInAsGuest();
+
+            Assert.Equal("Welcome to the stand-in server", SimpleSingleton<Strings>.Instance.GetString("server_welcome"));
+            Assert.Equal("News", SimpleSingleton<Strings>.Instance.GetString("server_news_title"));
+            Assert.True(System.IO.File.Exists(System.IO.Path.Combine(Application.persistentDataPath, "out.i18n.translations.full")));
+            Assert.NotEmpty(Sent("in.availableobjects"));
+            Assert.Equal(Server.Catalogue.Cards.Count, AvailableCards.Instance.CardsList.Count);
         }
     }
 }
