@@ -1,7 +1,12 @@
+using System;
 using System.Reflection;
 using Assets.Scripts.Game;
+using Assets.Scripts.Missions.NewMissions;
+using Assets.Scripts.Popups;
 using Assets.Scripts.UI.SceneContollers.DeckBuilder;
 using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
 
 namespace Player
 {
@@ -90,6 +95,69 @@ namespace Player
                 popup.MainBlock = new[] { submit };
             });
 
+            // Home screen, popups and settings (issue 5): the buttons the prefabs bind in the editor to methods that
+            // no field reaches, and the settings' tab buttons that CreateButtons looks up by name.
+            EngineLoop.RegisterContent(typeof(NewMissionsListPopup), c =>
+            {
+                NewMissionsListPopup popup = (NewMissionsListPopup)c;
+                Bind(AddChild<Button>(c, "CloseButton").onClick, new UnityAction(popup.Close));
+            });
+            EngineLoop.RegisterContent(typeof(Assets.Scripts.NewSessionPopup), c =>
+            {
+                Assets.Scripts.NewSessionPopup popup = (Assets.Scripts.NewSessionPopup)c;
+                Bind(AddChild<Button>(c, "RestartButton").onClick, new UnityAction(popup.Restart));
+                Bind(AddChild<Button>(c, "NotNowButton").onClick, new UnityAction(popup.NotNow));
+            });
+            EngineLoop.RegisterContent(typeof(Assets.Scripts.Game.NewsWindow), c =>
+            {
+                ((Assets.Scripts.Game.NewsWindow)c).Content.GetComponent<RectTransform>().sizeDelta = new Vector2(400f, 600f);
+            });
+            EngineLoop.RegisterContent(typeof(Assets.Scripts.Game.NewsElement), c =>
+            {
+                Assets.Scripts.Game.NewsElement news = (Assets.Scripts.Game.NewsElement)c;
+                c.GetComponent<RectTransform>().sizeDelta = new Vector2(400f, 100f);
+                Bind(c.gameObject.AddComponent<Button>().onClick, new UnityAction(news.OpenNews));
+            });
+            // The tutorial popup's window starts hidden (the banner waits while it shows).
+            EngineLoop.RegisterContent(typeof(Assets.Scripts.Game.Tutorial.TutorialPopup), c => Field<GameObject>(c, "_popup").SetActive(false));
+            EngineLoop.RegisterContent(typeof(RateMePopup), c =>
+            {
+                RateMePopup popup = (RateMePopup)c;
+                GameObject[] stars = new GameObject[5];
+                for (int i = 0; i < stars.Length; i++)
+                {
+                    Button star = AddChild<Button>(c, "Star" + (i + 1));
+                    star.onClick.AddPersistentListener<int>(popup.SelectStars, i + 1);
+                    stars[i] = star.gameObject;
+                }
+                SetField(c, "_starsImages", stars);
+                Button okay = Field<Button>(c, "_okayButton");
+                Bind(okay.onClick, new UnityAction(popup.ApplyRequest));
+                okay.gameObject.SetActive(false);
+                Bind(AddChild<Button>(c, "CloseButton").onClick, new UnityAction(popup.Close));
+            });
+            EngineLoop.RegisterContent(typeof(SettingsPopupController), c =>
+            {
+                SettingsPopupController settings = (SettingsPopupController)c;
+                Bind(AddChild<Button>(c, "CloseButton").onClick, new UnityAction(settings.Close));
+                Bind(AddChild<Button>(c, "LeftLocaleArrow").onClick, new UnityAction(settings.PrevLocale));
+                Bind(AddChild<Button>(c, "RightLocaleArrow").onClick, new UnityAction(settings.NextLocale));
+                Bind(AddChild<Button>(c, "LanguageApplyButton").onClick, new UnityAction(settings.OnApplyLanguageSettings));
+                Bind(AddChild<Button>(c, "QualityApplyButton").onClick, new UnityAction(settings.OnApplyQualitySettings));
+                Bind(AddChild<Button>(c, "LeftShowHandArrow").onClick, new UnityAction(settings.PrevShowHandIndex));
+                Bind(AddChild<Button>(c, "RightShowHandArrow").onClick, new UnityAction(settings.NextShowHandIndex));
+                Bind(AddChild<Button>(Field<GameObject>(c, "_convertAccountToSecuredParent").transform, "ConvertAccountButton").onClick,
+                    new UnityAction(settings.AccountConvertToSecuredButtonClicked));
+                Bind(AddChild<Button>(Field<GameObject>(c, "_connectMobileAccountParent").transform, "ConnectAccountButton").onClick,
+                    new UnityAction(settings.AccountConnectButtonClicked));
+                string[] tabs = { "btn_account", "btn_graf", "btn_sound", "btn_graf/sounds", "btn_customisation", "btn_privacy", "btn_language", "btn_special_codes" };
+                GameObject[] tabButtons = new GameObject[tabs.Length];
+                for (int i = 0; i < tabs.Length; i++)
+                {
+                    tabButtons[i] = AddChild<Toggle>(Field<RectTransform>(c, "_allButtonsRoot"), tabs[i]).gameObject;
+                }
+                SetField(c, "_allButtons", tabButtons);
+            });
         }
 
         private static object GetField(object target, string name)
@@ -100,6 +168,29 @@ namespace Player
         private static void SetField(object target, string name, object value)
         {
             target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
+        }
+
+        private static T AddChild<T>(Component parent, string name) where T : Component
+        {
+            GameObject child = new GameObject(name);
+            child.transform.SetParent(parent.transform, false);
+            return child.AddComponent<T>();
+        }
+
+        /// <summary>A call the prefab binds in the editor (kept by Instantiate).</summary>
+        private static void Bind(UnityEventBase e, Delegate call)
+        {
+            e.AddPersistentListener(call);
+        }
+
+        private static T Field<T>(Component c, string name) where T : class
+        {
+            return (T)FieldOf(c, name).GetValue(c);
+        }
+
+        private static FieldInfo FieldOf(Component c, string name)
+        {
+            return c.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
         }
     }
 }

@@ -43,6 +43,11 @@ namespace Player
             // Tooling (issue 13): the starter-pack reward popup that StarterPackPopupTester opens.
             Resources.RegisterPrefab(PopupsConsts.StartPackBoughtPopupName, typeof(StartPackBoughtPopup));
 
+            // Home screen, popups and settings (issue 5)
+            Resources.RegisterPrefab(PopupsConsts.NewSessionPopupName, typeof(Assets.Scripts.NewSessionPopup));
+            Resources.RegisterPrefab(PopupsConsts.RateMe, typeof(RateMePopup));
+            Resources.RegisterPrefab(PopupsConsts.SystemMessagePopupName, typeof(ShowFullMessagePopup));
+            Resources.RegisterPrefab("NewsPrefab2", typeof(RectTransform), typeof(CanvasGroup), typeof(UnityEngine.UI.ContentSizeFitter), typeof(Assets.Scripts.Game.NewsElement));
         }
     }
 

@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.Events: UnityEvent and UnityAction, lists of runtime listeners invoked in order.
+// Stand-in for Unity's UnityEngine.Events: UnityEvent and UnityAction, the persistent calls (editor bindings) and the runtime listeners, invoked in order.
 using System;
 using System.Collections.Generic;
 
@@ -16,6 +16,42 @@ namespace UnityEngine.Events
     public abstract class UnityEventBase
     {
         private readonly List<Delegate> _listeners = new List<Delegate>();
+        private readonly List<PersistentCall> _persistent = new List<PersistentCall>();
+
+        private class PersistentCall
+        {
+            public Type DelegateType;
+            public Object Target;
+            public System.Reflection.MethodInfo Method;
+            public object[] Arguments;
+        }
+
+        /// <summary>A binding the scene or prefab holds (set in the editor): a method of a scene object, invoked before
+        /// the runtime listeners and kept by Instantiate, pointed at the copy of its object.</summary>
+        public void AddPersistentListener(Delegate call)
+        {
+            if (call != null && call.Target is Object)
+            {
+                _persistent.Add(new PersistentCall { DelegateType = call.GetType(), Target = (Object)call.Target, Method = call.Method });
+            }
+        }
+
+        /// <summary>An editor binding with an argument set in the editor (on an event without parameters).</summary>
+        public void AddPersistentListener<T>(UnityAction<T> call, T argument)
+        {
+            if (call != null && call.Target is Object)
+            {
+                _persistent.Add(new PersistentCall { DelegateType = typeof(UnityAction), Target = (Object)call.Target, Method = call.Method, Arguments = new object[] { argument } });
+            }
+        }
+
+        internal void CopyPersistentListeners(UnityEventBase from, Func<object, object> map)
+        {
+            foreach (PersistentCall call in from._persistent)
+            {
+                _persistent.Add(new PersistentCall { DelegateType = call.DelegateType, Target = (Object)map(call.Target), Method = call.Method, Arguments = call.Arguments });
+            }
+        }
 
         protected void AddDelegate(Delegate call)
         {
@@ -36,7 +72,16 @@ namespace UnityEngine.Events
 
         protected Delegate[] Snapshot()
         {
-            return _listeners.ToArray();
+            List<Delegate> calls = new List<Delegate>();
+            foreach (PersistentCall call in _persistent)
+            {
+                PersistentCall bound = call;
+                calls.Add(bound.Arguments == null
+                    ? Delegate.CreateDelegate(bound.DelegateType, bound.Target, bound.Method)
+                    : new UnityAction(() => bound.Method.Invoke(bound.Target, bound.Arguments)));
+            }
+            calls.AddRange(_listeners);
+            return calls.ToArray();
         }
 
         public void RemoveAllListeners()
@@ -46,7 +91,7 @@ namespace UnityEngine.Events
 
         public int GetPersistentEventCount()
         {
-            return 0;
+            return _persistent.Count;
         }
     }
 
