@@ -29,7 +29,6 @@ public static class SocialReplies
         table["in.user.profile.avatar_list"] = AvatarList;
         table["in.user.profile.change_avatar"] = ChangeAvatar;
         table["in.setname"] = SetName;
-        table["in.readnotice"] = ReadNotice;
         table["in.viewcollections"] = ViewCollections;
     }
 
@@ -443,13 +442,6 @@ public static class SocialReplies
             c.Account.Name = name;
         }
         return new JsonObject { ["type"] = "out.setname", ["rc"] = rc, ["signature"] = name };
-    }
-
-    private static JsonObject ReadNotice(RequestContext c)
-    {
-        string uid = LobbyReplies.Text(c.Request["uid"]) ?? "";
-        c.Account.Notifications.RemoveAll(n => (string?)n["uid"] == uid);
-        return new JsonObject { ["type"] = "out.readnotice", ["rc"] = 0 };
     }
 
     /// <summary>in.viewcollections {uid} (ClientServerConst names it; no client method sends it): a friend's decks, rc 1 for a non-friend.</summary>
