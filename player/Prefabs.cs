@@ -1,5 +1,6 @@
 using Assets.Scripts.Missions.NewMissions;
 using Assets.Scripts.Popups;
+using Assets.Scripts.MenuControllers.PlayMenu;
 using UnityEngine;
 
 namespace Player
@@ -35,6 +36,17 @@ namespace Player
             Resources.RegisterPrefab(PopupsConsts.TopListPopupName, typeof(TopListPopup));
             Resources.RegisterPrefab(PopupsConsts.ChangeNamePopupName, typeof(ChangeNamePopupController));
             Resources.RegisterPrefab(PopupsConsts.NotificationCenterPopupName, typeof(Assets.Scripts.Game.NotificationCenterPopupController));
+            // Raid
+            Resources.RegisterPrefab(PopupsConsts.RaidPopupName, typeof(RaidEnterPopup));
+            Resources.RegisterPrefab(PopupsConsts.RaidPopupForKeysName, typeof(TicketRaidPopup));
+            Resources.RegisterPrefab(PopupsConsts.RaidExplanationPopupName, typeof(RaidExplanationPopup));
+            Resources.RegisterPrefab(PopupsConsts.RaidSurrenderPopupName, typeof(Assets.Scripts.Game.PopupControllers.RaidDeclinePopupController));
+            Resources.RegisterPrefab(PopupsConsts.PrizesPopupName, typeof(PrizesPopup), typeof(Assets.Scripts.Game.UserStateModification.UserStateModificationPopupController));
+            Resources.RegisterPrefab(PopupsConsts.PlanetCapturedPopupName, typeof(SalvagePopupController));
+            Resources.RegisterPrefab(PopupsConsts.RaidSummaryPopupName, typeof(RaidSummaryPopup));
+            Resources.RegisterPrefab("CardsAndUnits/CardPrefab", typeof(Assets.Scripts.Game.GameCardPreview), typeof(Assets.Scripts.Game.GameCompositeCard));
+            Resources.RegisterPrefab("CardButtonPrefab", typeof(RectTransform), typeof(Assets.Scripts.UI.SceneContollers.DeckBuilder.CreateCardButton));
+            Resources.RegisterPrefab(PopupsConsts.RaidSalvagePopupName, typeof(SalvageTotalPopupController), typeof(CanvasHorizontalScrollController));
         }
     }
 }

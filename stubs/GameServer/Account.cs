@@ -117,6 +117,9 @@ public sealed class Account
     public List<string> CrashReports { get; } = new();
 
     public HashSet<string> UsedPromoCodes { get; } = new();
+
+    /// <summary>The raid the account is in (RaidReplies); null when none is running.</summary>
+    public RaidRun? Raid { get; set; }
 }
 
 public sealed class TutorialState

@@ -270,6 +270,8 @@ namespace Assets.Scripts.Game
                 ConnectionHandler.GetBanList();
                 ConnectionHandler.GetPlayerHeroLevelsInfo();
                 ConnectionHandler.GetVideoTutorials();
+                // The raid manager polls from here on, so the raid's state is known before the raid button is pressed.
+                SimpleSingleton<Raid.RaidManager>.Instance.RaidChoice();
             }
 
             // Marks the stored connection as in progress before UpdateReconnect, and flags the
