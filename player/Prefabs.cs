@@ -1,3 +1,4 @@
+using Assets.Scripts.MenuControllers.PlayMenu;
 using Assets.Scripts.Missions.NewMissions;
 using Assets.Scripts.Popups;
 using UnityEngine;
@@ -48,6 +49,17 @@ namespace Player
             Resources.RegisterPrefab(PopupsConsts.RateMe, typeof(RateMePopup));
             Resources.RegisterPrefab(PopupsConsts.SystemMessagePopupName, typeof(ShowFullMessagePopup));
             Resources.RegisterPrefab("NewsPrefab2", typeof(RectTransform), typeof(CanvasGroup), typeof(UnityEngine.UI.ContentSizeFitter), typeof(Assets.Scripts.Game.NewsElement));
+
+            // Raid (issue 10)
+            Resources.RegisterPrefab(PopupsConsts.RaidPopupName, typeof(RaidEnterPopup));
+            Resources.RegisterPrefab(PopupsConsts.RaidPopupForKeysName, typeof(TicketRaidPopup));
+            Resources.RegisterPrefab(PopupsConsts.RaidExplanationPopupName, typeof(RaidExplanationPopup));
+            Resources.RegisterPrefab(PopupsConsts.RaidSurrenderPopupName, typeof(Assets.Scripts.Game.PopupControllers.RaidDeclinePopupController));
+            Resources.RegisterPrefab(PopupsConsts.PrizesPopupName, typeof(PrizesPopup), typeof(Assets.Scripts.Game.UserStateModification.UserStateModificationPopupController));
+            Resources.RegisterPrefab(PopupsConsts.PlanetCapturedPopupName, typeof(SalvagePopupController));
+            Resources.RegisterPrefab(PopupsConsts.RaidSummaryPopupName, typeof(RaidSummaryPopup));
+            Resources.RegisterPrefab("CardsAndUnits/CardPrefab", typeof(Assets.Scripts.Game.GameCardPreview), typeof(Assets.Scripts.Game.GameCompositeCard));
+            Resources.RegisterPrefab(PopupsConsts.RaidSalvagePopupName, typeof(SalvageTotalPopupController), typeof(CanvasHorizontalScrollController));
         }
     }
 
