@@ -90,6 +90,44 @@ namespace Player
                 popup.MainBlock = new[] { submit };
             });
 
+            // Shop (issue 7): the shop's booster tiles in its scroll, one per booster item of the store (three): each
+            // tile's own toggle is its selection state.
+            EngineLoop.RegisterContent(typeof(Assets.Scripts.Popups.StorePopup), c =>
+            {
+                var tiles = new BoosterInfo[3];
+                for (int i = 0; i < tiles.Length; i++)
+                {
+                    var tile = new GameObject("BoosterTile" + (i + 1));
+                    tile.transform.SetParent(((Assets.Scripts.Popups.StorePopup)c).ItemsScroll.transform, false);
+                    var toggle = tile.AddComponent<UnityEngine.UI.Toggle>();
+                    tiles[i] = tile.AddComponent<BoosterInfo>();
+                    UnityEngine.Object.DestroyImmediate(tiles[i].BoosterState.transform.parent.gameObject);
+                    tiles[i].BoosterState = toggle;
+                    tile.AddComponent<BoosterTileToggle>();
+                }
+                SetField(c, "_boostersInfo", tiles);
+            });
+            // The purchase progress popup's close object is a button.
+            EngineLoop.RegisterContent(typeof(Assets.Scripts.Popups.PurchaseInProgressPopup), c =>
+            {
+                ((Assets.Scripts.Popups.PurchaseInProgressPopup)c).CloseButton.AddComponent<UnityEngine.UI.Button>();
+            });
+            // The booster opener's pack: a button whose click is sent to its OnClick (set in the editor), under the
+            // scene's pack table.
+            EngineLoop.RegisterContent(typeof(Assets.Scripts.UI.SceneContollers.BoosterOpener.PackShirt), c =>
+            {
+                c.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(((Assets.Scripts.UI.SceneContollers.BoosterOpener.PackShirt)c).OnClick);
+            });
+            EngineLoop.RegisterContent(typeof(Assets.Scripts.UI.SceneContollers.BoosterOpener.PackSceneController), c =>
+            {
+                var table = (Assets.Scripts.UI.SceneContollers.BoosterOpener.PackSceneController)c;
+                if (table.Pack != null && table.Pack.PackSceneController != null)
+                {
+                    UnityEngine.Object.DestroyImmediate(table.Pack.PackSceneController.transform.parent.gameObject);
+                    table.Pack.PackSceneController = table;
+                }
+            });
+
         }
 
         private static object GetField(object target, string name)

@@ -31,7 +31,7 @@ namespace Player
             Resources.RegisterPrefab(PopupsConsts.CreateDeckPopupName, typeof(Assets.Scripts.Game.CreateDeckPopupController));
             Resources.RegisterPrefab(PopupsConsts.EditDeckFinishPopupName, typeof(Assets.Scripts.Game.EditDeckFinishPopupController), typeof(ConfirmCancelButtons));
             Resources.RegisterPrefab(PopupsConsts.RemoveDeckPopupName, typeof(Assets.Scripts.Game.RemoveDeckPopup), typeof(ConfirmCancelButtons));
-            Resources.RegisterPrefab(PopupsConsts.ShopPopupName, typeof(StorePopup));
+            Resources.RegisterPrefab(PopupsConsts.ShopPopupName, typeof(StorePopup), typeof(StorePopupButtons));
             Resources.RegisterPrefab(PopupsConsts.TopListPopupName, typeof(TopListPopup));
             Resources.RegisterPrefab(PopupsConsts.ChangeNamePopupName, typeof(ChangeNamePopupController));
             Resources.RegisterPrefab(PopupsConsts.NotificationCenterPopupName, typeof(Assets.Scripts.Game.NotificationCenterPopupController));
@@ -43,6 +43,8 @@ namespace Player
             // Tooling (issue 13): the starter-pack reward popup that StarterPackPopupTester opens.
             Resources.RegisterPrefab(PopupsConsts.StartPackBoughtPopupName, typeof(StartPackBoughtPopup));
 
+            // Shop (issue 7): the purchase progress popup and its close button.
+            Resources.RegisterPrefab(PopupsConsts.PurchaseInProgressPopupName, typeof(PurchaseInProgressPopup), typeof(PurchaseInProgressButtons));
         }
     }
 
@@ -59,6 +61,41 @@ namespace Player
         {
             ConfirmButton.onClick.AddListener(() => SendMessage("ConfirmClick"));
             CancelButton.onClick.AddListener(() => SendMessage("CancelClick"));
+        }
+    }
+
+    /// <summary>
+    /// The shop prefab's buttons, sent to the popup's methods (persistent listeners set in the editor): close, buy the
+    /// selected item, go to the booster opener.
+    /// </summary>
+    public class StorePopupButtons : MonoBehaviour
+    {
+        private void Awake()
+        {
+            var popup = GetComponent<StorePopup>();
+            popup.CloseButton.onClick.AddListener(popup.CloseRequest);
+            popup.OpenBuyPopupButton.onClick.AddListener(popup.SendBuyRequest);
+            popup.OpenPackButton.onClick.AddListener(popup.OpenBoosters);
+        }
+    }
+
+    /// <summary>A booster tile of the shop: its toggle selects the tile's product (a persistent listener set in the editor).</summary>
+    public class BoosterTileToggle : MonoBehaviour
+    {
+        private void Awake()
+        {
+            var tile = GetComponent<BoosterInfo>();
+            tile.BoosterState.onValueChanged.AddListener(tile.OnChangeBoosterState);
+        }
+    }
+
+    /// <summary>The purchase progress popup's close button, sent to its CloseClick (a persistent listener set in the editor).</summary>
+    public class PurchaseInProgressButtons : MonoBehaviour
+    {
+        private void Awake()
+        {
+            var popup = GetComponent<PurchaseInProgressPopup>();
+            popup.CloseButton.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(popup.CloseClick);
         }
     }
 }

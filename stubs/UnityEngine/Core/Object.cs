@@ -162,9 +162,14 @@ namespace UnityEngine
         public static void DontDestroyOnLoad(Object target)
         {
             Transform t = Cloner.TransformOf(target);
-            if (t != null)
+            if (t != null && t.parent != null)
             {
-                t.root.gameObject.SceneName = SceneManagement.SceneManager.DontDestroyOnLoadScene;
+                // As in Unity: only a root object (or a component on one) is kept across scene loads.
+                Debug.LogWarning("DontDestroyOnLoad only works for root GameObjects or components on root GameObjects.");
+            }
+            else if (t != null)
+            {
+                t.gameObject.SceneName = SceneManagement.SceneManager.DontDestroyOnLoadScene;
             }
         }
 
