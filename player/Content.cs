@@ -118,6 +118,15 @@ namespace Player
             {
                 c.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(((Assets.Scripts.UI.SceneContollers.BoosterOpener.PackShirt)c).OnClick);
             });
+            // The settings' special-codes tab: the button beside the code field that checks the code.
+            EngineLoop.RegisterContent(typeof(Assets.Scripts.Popups.SettingsPopupController), c =>
+            {
+                var codeInput = (UnityEngine.UI.InputField)GetField(c, "_codes_codeInput");
+                var check = new GameObject("CheckCodeButton");
+                check.transform.SetParent(codeInput.transform.parent, false);
+                check.AddComponent<UnityEngine.UI.Button>();
+                check.AddComponent<PromoCodeCheckButton>();
+            });
             EngineLoop.RegisterContent(typeof(Assets.Scripts.UI.SceneContollers.BoosterOpener.PackSceneController), c =>
             {
                 var table = (Assets.Scripts.UI.SceneContollers.BoosterOpener.PackSceneController)c;

@@ -45,6 +45,9 @@ namespace Player
 
             // Shop (issue 7): the purchase progress popup and its close button.
             Resources.RegisterPrefab(PopupsConsts.PurchaseInProgressPopupName, typeof(PurchaseInProgressPopup), typeof(PurchaseInProgressButtons));
+            // Promo codes (issue 7): the refusal and the prizes popups.
+            Resources.RegisterPrefab(PopupsConsts.IncorrectPromocodePopupName, typeof(IncorrectPromocodePopup));
+            Resources.RegisterPrefab(PopupsConsts.PrizesPopupName, typeof(PrizesPopup));
         }
     }
 
@@ -96,6 +99,15 @@ namespace Player
         {
             var popup = GetComponent<PurchaseInProgressPopup>();
             popup.CloseButton.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(popup.CloseClick);
+        }
+    }
+
+    /// <summary>The settings' special-codes tab's check button, sent to the popup's CheckPromoCode (a persistent listener set in the editor).</summary>
+    public class PromoCodeCheckButton : MonoBehaviour
+    {
+        private void Awake()
+        {
+            GetComponent<UnityEngine.UI.Button>().onClick.AddListener(GetComponentInParent<SettingsPopupController>().CheckPromoCode);
         }
     }
 }

@@ -251,20 +251,15 @@ public static class LobbyReplies
         return Reply("out.getstore", context, ("accessible", accessible));
     }
 
-    /// <summary>The store's prices by item: the reply's handler (PriceList) is not in the client code, so this shape is the stand-in's.</summary>
+    /// <summary>The store's prices by item name, each a number at the reply's top level (the shape PriceList reads).</summary>
     private static JsonObject PriceList(RequestContext context)
     {
-        var prices = new JsonObject();
+        JsonObject reply = Reply("out.pricelist", context);
         foreach (KeyValuePair<string, JsonNode?> item in context.Catalogue.Store.ToList())
         {
-            prices[item.Key] = new JsonObject
-            {
-                ["price"] = item.Value?["price"]?.DeepClone(),
-                ["currency"] = item.Value?["currency"]?.DeepClone(),
-                ["charge_type"] = item.Value?["charge_type"]?.DeepClone(),
-            };
+            reply[item.Key] = item.Value?["price"]?.DeepClone();
         }
-        return Reply("out.pricelist", context, ("prices", prices));
+        return reply;
     }
 
     /// <summary>Who is online: the handler (ActiveLobbyUsers) is not in the client code; it exposes Users, SteamUsers, Online, Raid and Ranking.</summary>
