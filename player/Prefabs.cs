@@ -45,6 +45,8 @@ namespace Player
 
             // Shop (issue 7): the purchase progress popup and its close button.
             Resources.RegisterPrefab(PopupsConsts.PurchaseInProgressPopupName, typeof(PurchaseInProgressPopup), typeof(PurchaseInProgressButtons));
+            // Rarity tip (issue 7), opened by the booster opener's question mark.
+            Resources.RegisterPrefab(PopupsConsts.RarityTipPopup, typeof(Assets.Scripts.UI.SceneContollers.Popups.RarityPopupRoot));
             // Promo codes (issue 7): the refusal and the prizes popups.
             Resources.RegisterPrefab(PopupsConsts.IncorrectPromocodePopupName, typeof(IncorrectPromocodePopup));
             Resources.RegisterPrefab(PopupsConsts.PrizesPopupName, typeof(PrizesPopup));
