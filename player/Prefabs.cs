@@ -32,7 +32,7 @@ namespace Player
             Resources.RegisterPrefab(PopupsConsts.CreateDeckPopupName, typeof(Assets.Scripts.Game.CreateDeckPopupController));
             Resources.RegisterPrefab(PopupsConsts.EditDeckFinishPopupName, typeof(Assets.Scripts.Game.EditDeckFinishPopupController), typeof(ConfirmCancelButtons));
             Resources.RegisterPrefab(PopupsConsts.RemoveDeckPopupName, typeof(Assets.Scripts.Game.RemoveDeckPopup), typeof(ConfirmCancelButtons));
-            Resources.RegisterPrefab(PopupsConsts.ShopPopupName, typeof(StorePopup));
+            Resources.RegisterPrefab(PopupsConsts.ShopPopupName, typeof(StorePopup), typeof(StorePopupButtons));
             Resources.RegisterPrefab(PopupsConsts.TopListPopupName, typeof(TopListPopup));
             Resources.RegisterPrefab(PopupsConsts.ChangeNamePopupName, typeof(ChangeNamePopupController));
             Resources.RegisterPrefab(PopupsConsts.NotificationCenterPopupName, typeof(Assets.Scripts.Game.NotificationCenterPopupController));
@@ -60,6 +60,13 @@ namespace Player
             Resources.RegisterPrefab(PopupsConsts.RaidSummaryPopupName, typeof(RaidSummaryPopup));
             Resources.RegisterPrefab("CardsAndUnits/CardPrefab", typeof(Assets.Scripts.Game.GameCardPreview), typeof(Assets.Scripts.Game.GameCompositeCard));
             Resources.RegisterPrefab(PopupsConsts.RaidSalvagePopupName, typeof(SalvageTotalPopupController), typeof(CanvasHorizontalScrollController));
+
+            // Shop (issue 7): the purchase progress popup and its close button.
+            Resources.RegisterPrefab(PopupsConsts.PurchaseInProgressPopupName, typeof(PurchaseInProgressPopup), typeof(PurchaseInProgressButtons));
+            // Rarity tip (issue 7), opened by the booster opener's question mark.
+            Resources.RegisterPrefab(PopupsConsts.RarityTipPopup, typeof(Assets.Scripts.UI.SceneContollers.Popups.RarityPopupRoot));
+            // Promo codes (issue 7): the refusal popup (the prizes popup is the raid's, above).
+            Resources.RegisterPrefab(PopupsConsts.IncorrectPromocodePopupName, typeof(IncorrectPromocodePopup));
         }
     }
 
@@ -76,6 +83,50 @@ namespace Player
         {
             ConfirmButton.onClick.AddListener(() => SendMessage("ConfirmClick"));
             CancelButton.onClick.AddListener(() => SendMessage("CancelClick"));
+        }
+    }
+
+    /// <summary>
+    /// The shop prefab's buttons, sent to the popup's methods (persistent listeners set in the editor): close, buy the
+    /// selected item, go to the booster opener.
+    /// </summary>
+    public class StorePopupButtons : MonoBehaviour
+    {
+        private void Awake()
+        {
+            var popup = GetComponent<StorePopup>();
+            popup.CloseButton.onClick.AddListener(popup.CloseRequest);
+            popup.OpenBuyPopupButton.onClick.AddListener(popup.SendBuyRequest);
+            popup.OpenPackButton.onClick.AddListener(popup.OpenBoosters);
+        }
+    }
+
+    /// <summary>A booster tile of the shop: its toggle selects the tile's product (a persistent listener set in the editor).</summary>
+    public class BoosterTileToggle : MonoBehaviour
+    {
+        private void Awake()
+        {
+            var tile = GetComponent<BoosterInfo>();
+            tile.BoosterState.onValueChanged.AddListener(tile.OnChangeBoosterState);
+        }
+    }
+
+    /// <summary>The purchase progress popup's close button, sent to its CloseClick (a persistent listener set in the editor).</summary>
+    public class PurchaseInProgressButtons : MonoBehaviour
+    {
+        private void Awake()
+        {
+            var popup = GetComponent<PurchaseInProgressPopup>();
+            popup.CloseButton.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(popup.CloseClick);
+        }
+    }
+
+    /// <summary>The settings' special-codes tab's check button, sent to the popup's CheckPromoCode (a persistent listener set in the editor).</summary>
+    public class PromoCodeCheckButton : MonoBehaviour
+    {
+        private void Awake()
+        {
+            GetComponent<UnityEngine.UI.Button>().onClick.AddListener(GetComponentInParent<SettingsPopupController>().CheckPromoCode);
         }
     }
 }
