@@ -88,6 +88,23 @@ namespace Player
                 composite.Card = face.AddComponent<GameCard>();
                 UnityEngine.Object.DestroyImmediate(wired);
             });
+            // Profile (issue 12): the commanders' tab holds one faction toggle per faction with a commander, shown
+            // through the faction carousel, whose carousel is the tab's own.
+            EngineLoop.RegisterContent(typeof(Assets.Scripts.Popups.PlayerProfile.Progress.ProfileInfoMenuComponent), c =>
+            {
+                var carousel = (FactionsCarousel)GetField(c, "_factionsCarousel");
+                SetField(c, "_carouselControl", GetField(carousel, "_carouselControl"));
+                var toggles = (System.Collections.Generic.List<FactionFilterButton>)GetField(c, "_factionTogglesList");
+                foreach (string faction in new[] { "terran", "annunaki", "consortium" })
+                {
+                    var toggle = new GameObject(faction + "FactionToggle", typeof(RectTransform));
+                    toggle.transform.SetParent(c.transform, false);
+                    toggle.AddComponent<UnityEngine.UI.Toggle>();
+                    FactionFilterButton button = toggle.AddComponent<FactionFilterButton>();
+                    SetField(button, "_factionFilterValue", faction);
+                    toggles.Add(button);
+                }
+            });
             // Tooling (issue 13): the report-bug popup's submit button, shown with the form.
             EngineLoop.RegisterContent(typeof(Assets.Scripts.Popups.ReportBugPopup), c =>
             {

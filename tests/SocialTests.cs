@@ -9,6 +9,7 @@ using Assets.Scripts.Missions;
 using Assets.Scripts.Missions.NewMissions;
 using Assets.Scripts.Popups;
 using Assets.Scripts.Popups.PlayerProfile.Common;
+using Assets.Scripts.Popups.PlayerProfile.Progress;
 using GameServer;
 using UnityEngine;
 using UnityEngine.UI;
@@ -316,6 +317,21 @@ namespace Tests
 
             Assert.True(RunUntil(() => Server.State.FindByUid(Me.Uid)!.Avatar == "avatar_sc_terran"));
             Assert.True(RunUntil(() => Me.Avatar == "avatar_sc_terran"));
+        }
+        [Fact]
+        public void K14_ProfileShowsTheCommanderLevelAndItsRewardTrack()
+        {
+            SignInAsGuest();
+            RunUntil(() => false, 2f);
+
+            Player.Player.Click("RankImageButton");
+            Assert.True(RunUntil(() => Popups.HasPopup<ProfilePopup>(), 5f));
+            Assert.True(RunUntil(() => UnityEngine.Object.FindObjectsOfType<AwardsScrollAwardControllerComponent>().Length == 2, 5f));
+
+            // The first commander (level 1) has reached neither reward: a card at level 2, a module at level 5.
+            AwardsScrollAwardControllerComponent[] awards = UnityEngine.Object.FindObjectsOfType<AwardsScrollAwardControllerComponent>();
+            Assert.Equal(new[] { "2", "5" }, awards.Select(a => a.GetComponentsInChildren<Text>(true).Single(x => x.name == "_levelText").text).ToArray());
+            Assert.All(awards, a => Assert.False(a.GetComponentsInChildren<Image>(true).Single(x => x.name == "_backgroundImage").gameObject.activeSelf));
         }
         [Fact]
         public void B13_ChangeTheNickname()
