@@ -10,6 +10,9 @@ namespace Player
     {
         private static bool _registered;
 
+        /// <summary>Battle (issue 8): the player option --simulator runs battles in the offline simulator.</summary>
+        public static bool Simulator;
+
         public static void Register()
         {
             if (_registered)
@@ -17,6 +20,25 @@ namespace Player
                 return;
             }
             _registered = true;
+            // Battle (issue 8): the game scene held GameManager.IsSimulator false (battles against the server).
+            EngineLoop.RegisterContent(typeof(Assets.Scripts.Game.GameManager), c => ((Assets.Scripts.Game.GameManager)c).IsSimulator = Simulator);
+            // Battle (issue 8): each hero panel held its three module buttons.
+            EngineLoop.RegisterContent(typeof(Assets.Scripts.Game.PlayerInfoPanel), c => ((Assets.Scripts.Game.PlayerInfoPanel)c).Ability = Children<Assets.Scripts.Game.GameAbility>(c, "Ability", 3));
+            // Battle (issue 8): the history visualizer sat under an anchor of the game board, not under its own child.
+            EngineLoop.RegisterContent(typeof(Assets.Scripts.Game.History.HistoryVisualizer), c => ((Assets.Scripts.Game.History.HistoryVisualizer)c).Anchor = new GameObject("HistoryAnchor").transform);
+        }
+
+        /// <summary>Battle (issue 8): list entries a scene or prefab held, as children of the component's object.</summary>
+        private static T[] Children<T>(Component owner, string name, int count) where T : Component
+        {
+            var children = new T[count];
+            for (int i = 0; i < count; i++)
+            {
+                var child = new GameObject(name + i);
+                child.transform.SetParent(owner.transform, false);
+                children[i] = child.AddComponent<T>();
+            }
+            return children;
         }
     }
 }

@@ -26,6 +26,7 @@ namespace Player
                     case "--script": script = args[++i]; break;
                 }
             }
+            Content.Simulator = args.Contains("--simulator");
             TextReader input = script != null ? new StreamReader(script) : Console.In;
             bool interactive = script == null && !Console.IsInputRedirected;
             Start();

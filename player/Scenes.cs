@@ -6,6 +6,7 @@ using Assets.Scripts.UI.SceneContollers.BoosterOpener;
 using Assets.Scripts.UI.SceneContollers.DeckBuilder;
 using Assets.Scripts.UI.SceneContollers.Home;
 using Assets.Scripts.UI.SceneContollers.Raid;
+using Assets.Scripts.UI.SceneContollers.Game;
 using UnityEngine;
 using UnityEngine.EventSystems;
 
@@ -28,6 +29,8 @@ namespace Player
             EngineLoop.RegisterScene("DeckBuilderScene", typeof(DeckBuilderSceneRoot), typeof(EventSystem));
             EngineLoop.RegisterScene("RaidScene", typeof(RaidSceneRoot), typeof(EventSystem));
             EngineLoop.RegisterScene("BoosterOpenerScene", typeof(BoosterOpenerSceneRoot), typeof(EventSystem));
+            // Battle (issue 8)
+            EngineLoop.RegisterScene("GameScene", typeof(tk2dCamera), typeof(Assets.Scripts.Game.History.HistoryVisualizer), typeof(GameSceneRoot), typeof(EventSystem));
         }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for the game's server: one WebSocket connection (the main socket at "/"; the game sockets "/room" and "/spectate" are accepted and logged).
+// Stand-in for the game's server: one WebSocket connection (the main socket at "/"; the game socket "/room" is answered by GameRoom; "/spectate" is accepted and logged).
 using System.Net.WebSockets;
 using System.Text;
 using System.Text.Encodings.Web;
@@ -83,6 +83,11 @@ public sealed class MainSocket
         if (message == null || type.Length == 0)
         {
             _logger.LogWarning("Socket {Path}: a message without a type, answered with nothing: {Text}", _path, text);
+            return;
+        }
+        if (_path == "/room")
+        {
+            await GameRoom.HandleAsync(_state, this, type, message, stopping);
             return;
         }
         if (!IsMain)
