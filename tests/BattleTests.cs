@@ -34,11 +34,59 @@ namespace Tests
             return game.StartHandGameObject.GetComponentsInChildren<GameCompositeCard>().Where(c => c.transform.parent == game.StartHandGameObject.transform).ToList();
         }
 
+        /// <summary>The player's hand as the board shows it.</summary>
+        private static List<GameCompositeCard> Hand(GameManager game)
+        {
+            Transform hand = game.BoardGameObject.PlayerHand.transform;
+            return hand.GetComponentsInChildren<GameCompositeCard>().Where(c => c.transform.parent == hand && c.gameObject.activeSelf).ToList();
+        }
+
+        /// <summary>A click on a board object, as the player's click does on an object with no UI control.</summary>
+        private static void ClickOn(GameObject target)
+        {
+            Input.PointAt(target);
+            Input.Press(KeyCode.Mouse0, true);
+            EngineLoop.Step();
+            EngineLoop.Step();
+            Input.PointAt(null);
+        }
+
+        private GameRoom Room
+        {
+            get { return GameRoom.Find(UnitySingleton<MainMenuManager>.Instance.LastRoomId); }
+        }
+
+        /// <summary>Enters the match and keeps the start hand; ends on the player's first turn.</summary>
+        private GameManager StartPlaying()
+        {
+            GameManager game = EnterMatch();
+            Assert.True(RunUntil(() => StartHand(game).Count == GameRoom.StartHand, 30f), "start hand");
+            Player.Player.Click("SelectHandButton");
+            Assert.True(RunUntil(() => game.IsStarted && !game.StartHandGameObject.activeSelf && game.CurrentPlayerIndex == game.PlayerIndex, 30f), "first turn");
+            return game;
+        }
+
         [Fact]
         public void PracticeSearchEntersTheMatchAndShowsTheStartHand()
         {
             GameManager game = EnterMatch();
             Assert.True(RunUntil(() => game.StartHandGameObject.activeSelf && StartHand(game).Count == GameRoom.StartHand, 30f), "start hand");
+        }
+
+        [Fact]
+        public void MulliganReplacesTheChosenStartCard()
+        {
+            GameManager game = EnterMatch();
+            Assert.True(RunUntil(() => StartHand(game).Count == GameRoom.StartHand, 30f), "start hand");
+            string first = StartHand(game)[0].Id;
+
+            ClickOn(StartHand(game)[0].Card.gameObject);
+            Player.Player.Click("SelectHandButton");
+
+            Assert.True(RunUntil(() => Sent("in.changemycardsandstart").Count == 1, 10f));
+            Assert.Contains("\"cards\":[0]", Sent("in.changemycardsandstart")[0].Text);
+            Assert.True(RunUntil(() => game.IsStarted && !game.StartHandGameObject.activeSelf, 30f), "match started");
+            Assert.True(RunUntil(() => Hand(game).Count == GameRoom.StartHand + 1 && Hand(game).All(c => c.Id != first), 10f), "the replaced card left the hand");
         }
     }
 }
