@@ -24,6 +24,8 @@ namespace Player
             EngineLoop.RegisterContent(typeof(Assets.Scripts.Game.GameManager), c => ((Assets.Scripts.Game.GameManager)c).IsSimulator = Simulator);
             // Battle (issue 8): each hero panel held its three module buttons.
             EngineLoop.RegisterContent(typeof(Assets.Scripts.Game.PlayerInfoPanel), c => ((Assets.Scripts.Game.PlayerInfoPanel)c).Ability = Children<Assets.Scripts.Game.GameAbility>(c, "Ability", 3));
+            // Battle (issue 8): a commander's emote menu is closed until the player opens it.
+            EngineLoop.RegisterContent(typeof(Assets.Scripts.Emotes.VisualEmotesController), c => ((Assets.Scripts.Emotes.VisualEmotesController)c).Choices.SetActive(false));
             // Battle (issue 8): the history visualizer sat under an anchor of the game board, not under its own child.
             EngineLoop.RegisterContent(typeof(Assets.Scripts.Game.History.HistoryVisualizer), c => ((Assets.Scripts.Game.History.HistoryVisualizer)c).Anchor = new GameObject("HistoryAnchor").transform);
         }

@@ -177,6 +177,7 @@ namespace Player
                 EngineLoop.Step();
             }
             Input.PointAt(target);
+            EngineLoop.Step();
             Input.Release(KeyCode.Mouse0);
             source.SendMessage("OnMouseUp", SendMessageOptions.DontRequireReceiver);
             ExecuteOn<IDropHandler>(target, h => h.OnDrop(data));

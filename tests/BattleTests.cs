@@ -51,6 +51,27 @@ namespace Tests
             Input.PointAt(null);
         }
 
+        /// <summary>A drag from one board object to another, as the player's drag does.</summary>
+        private static void DragOnto(GameObject source, GameObject target)
+        {
+            Input.PointAt(source);
+            Input.Press(KeyCode.Mouse0, false);
+            for (int i = 0; i < 4; i++)
+            {
+                EngineLoop.Step();
+            }
+            Input.PointAt(target);
+            EngineLoop.Step();
+            Input.Release(KeyCode.Mouse0);
+            EngineLoop.Step();
+            Input.PointAt(null);
+        }
+
+        private static GameCompositeCard InHand(GameManager game, string cardId)
+        {
+            return Hand(game).First(c => c.Card.Card.StringId == cardId);
+        }
+
         private GameRoom Room
         {
             get { return GameRoom.Find(UnitySingleton<MainMenuManager>.Instance.LastRoomId); }
@@ -62,7 +83,7 @@ namespace Tests
             GameManager game = EnterMatch();
             Assert.True(RunUntil(() => StartHand(game).Count == GameRoom.StartHand, 30f), "start hand");
             Player.Player.Click("SelectHandButton");
-            Assert.True(RunUntil(() => game.IsStarted && !game.StartHandGameObject.activeSelf && game.CurrentPlayerIndex == game.PlayerIndex, 30f), "first turn");
+            Assert.True(RunUntil(() => game.IsStarted && !game.StartHandGameObject.activeSelf && game.CurrentPlayerIndex == game.PlayerIndex && Hand(game).Count == GameRoom.StartHand + 1, 30f), "first turn");
             return game;
         }
 
@@ -87,6 +108,22 @@ namespace Tests
             Assert.Contains("\"cards\":[0]", Sent("in.changemycardsandstart")[0].Text);
             Assert.True(RunUntil(() => game.IsStarted && !game.StartHandGameObject.activeSelf, 30f), "match started");
             Assert.True(RunUntil(() => Hand(game).Count == GameRoom.StartHand + 1 && Hand(game).All(c => c.Id != first), 10f), "the replaced card left the hand");
+        }
+    
+        [Fact]
+        public void DraggingAUnitCardOntoTheFieldDeploysIt()
+        {
+            GameManager game = StartPlaying();
+            GameCompositeCard marine = InHand(game, "ter_marine");
+
+            DragOnto(marine.Card.gameObject, game.BoardGameObject.PlayerHeroPanel.Field);
+
+            Assert.True(RunUntil(() => Sent("in.putcard").Count == 1, 10f), "putcard sent");
+            Assert.Contains("\"card\":\"" + marine.Id + "\"", Sent("in.putcard")[0].Text);
+            Assert.True(RunUntil(() => game.UnitsList[game.PlayerIndex].Count == 1 && !game.UnitsList[game.PlayerIndex][0].Unit.TemporaryDeploy, 10f), "unit on the board");
+            Assert.Equal(marine.Id, game.UnitsList[game.PlayerIndex][0].Id);
+            Assert.Single(Room.Player.Units);
+            Assert.True(RunUntil(() => Hand(game).All(c => c.Id != marine.Id), 10f), "the card left the hand");
         }
     }
 }

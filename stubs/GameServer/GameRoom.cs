@@ -240,7 +240,7 @@ public sealed class GameRoom
         Player.Hand.Remove(card);
         Player.Mana -= card.Cost;
         var messages = new JsonArray();
-        messages.Add(Log("log.putcard", Player, card.Info["uniquestringid"]!.GetValue<string>()));
+        messages.Add(Log("log.putcard", CardJson(card)));
         if (isUnit)
         {
             int position = Math.Clamp((int?)message["position"] ?? Player.Units.Count, 0, Player.Units.Count);
@@ -309,7 +309,7 @@ public sealed class GameRoom
                 {
                     messages.Add(Damage(to, from!, defender.Unit.Damage));
                 }
-                messages.Add(Log("log.attack", Player, attacker.Card.Info["uniquestringid"]!.GetValue<string>()));
+                messages.Add(Log("log.attack", UnitJson(attacker), null, FindUnit(to) is { } hit ? UnitJson(hit.Unit) : HeroJson(_sides.First(s => s.HeroId == to))));
             }
             else if (from == Player.SkillId && Player.Skill != null && !Player.SkillUsed && Player.SkillCost <= Player.Mana
                 && SkillTargets(Player).Contains(to))
@@ -319,7 +319,7 @@ public sealed class GameRoom
                 Player.Mana -= Player.SkillCost;
                 int power = Player.SkillPower;
                 messages.Add(to == Player.HeroId ? Heal(from, to, power) : Damage(from, to, power));
-                messages.Add(Log("log.skill", Player, Player.Skill));
+                messages.Add(Log("log.skill", HeroJson(Player), SkillJson(Player)));
             }
             AddDeaths(messages);
         }
@@ -473,9 +473,20 @@ public sealed class GameRoom
         return new JsonObject { ["type"] = "heal", ["power"] = power, ["target"] = target, ["_from"] = from };
     }
 
-    private JsonObject Log(string type, Side side, string subject)
+    /// <summary>A history entry: what acted (an object log of the card, unit or hero), the module used, what it hit.</summary>
+    private static JsonObject Log(string type, JsonObject subject, JsonObject? module = null, JsonObject? target = null)
     {
-        return new JsonObject { ["type"] = type, ["subject"] = subject, ["module"] = null, ["result"] = new JsonArray(), ["index"] = side.Index };
+        var log = new JsonObject
+        {
+            ["type"] = type,
+            ["subject"] = new JsonObject { ["type"] = "objlog", ["_object"] = subject },
+            ["result"] = target == null ? new JsonArray() : new JsonArray(new JsonObject { ["type"] = "objlog", ["_object"] = target }),
+        };
+        if (module != null)
+        {
+            log["module"] = module;
+        }
+        return log;
     }
 
     private (Side Side, UnitState Unit)? FindUnit(string id)
@@ -585,11 +596,7 @@ public sealed class GameRoom
         var skills = new JsonArray();
         if (side.SkillInfo != null)
         {
-            JsonObject skill = side.SkillInfo.DeepClone().AsObject();
-            skill["id"] = side.SkillId;
-            skill["active"] = side.Index == _current && !side.SkillUsed && side.SkillCost <= side.Mana && _stage == 4;
-            skill["targets"] = new JsonArray(SkillTargets(side).Select(t => (JsonNode)t).ToArray());
-            skills.Add(skill);
+            skills.Add(SkillJson(side));
         }
         string? heroSkill = (string?)hero["skill"];
         JsonObject? heroSkillInfo = heroSkill == null ? null : catalogue.HeroSkills.FirstOrDefault(s => (string?)s!["uniquestringid"] == heroSkill)?.DeepClone().AsObject();
@@ -630,6 +637,16 @@ public sealed class GameRoom
             ["enchantment"] = new JsonObject { ["type"] = "cypherlist", ["cards"] = new JsonArray() },
             ["skill_status"] = side.Skill != null && !side.SkillUsed,
         };
+    }
+
+    /// <summary>The side's module: usable on its own turn, once, with the supply; aimed at its target kinds' objects.</summary>
+    private JsonObject SkillJson(Side side)
+    {
+        JsonObject skill = side.SkillInfo!.DeepClone().AsObject();
+        skill["id"] = side.SkillId;
+        skill["active"] = side.Index == _current && !side.SkillUsed && side.SkillCost <= side.Mana && _stage == 4;
+        skill["targets"] = new JsonArray(SkillTargets(side).Select(t => (JsonNode)t).ToArray());
+        return skill;
     }
 
     private JsonObject UnitJson(UnitState unit)

@@ -123,10 +123,16 @@ namespace UnityEngine
             Up.Add(key);
         }
 
-        /// <summary>Puts the pointer over an object (null: over nothing).</summary>
+        /// <summary>Puts the pointer over an object (null: over nothing); the mouse is then at the object's screen point
+        /// (its world position seen by a camera at the origin, as the stand-in Camera maps them).</summary>
         public static void PointAt(GameObject target)
         {
             PointerTarget = target;
+            if (target != null)
+            {
+                Vector3 world = target.transform.position;
+                mousePosition = new Vector3(world.x + Screen.width / 2f, world.y + Screen.height / 2f, 0f);
+            }
         }
 
         internal static void EndFrame()
