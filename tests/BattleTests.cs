@@ -125,5 +125,35 @@ namespace Tests
             Assert.Single(Room.Player.Units);
             Assert.True(RunUntil(() => Hand(game).All(c => c.Id != marine.Id), 10f), "the card left the hand");
         }
+    
+        [Fact]
+        public void EndTurnPassesToTheBotAndTheNextTurnDrawsACard()
+        {
+            GameManager game = StartPlaying();
+
+            Player.Player.Click("EndTurnButton");
+
+            Assert.True(RunUntil(() => Sent("in.nextstep").Count == 1, 10f), "nextstep sent");
+            Assert.True(RunUntil(() => game.BoardState.StepNumber == 3 && game.CurrentPlayerIndex == game.PlayerIndex && Hand(game).Count == GameRoom.StartHand + 2, 10f), "the player's next turn");
+            Assert.Equal(2, game.OurHero.CurrentMana);
+        }
+
+        [Fact]
+        public void AUnitAttacksTheEnemyHero()
+        {
+            GameManager game = StartPlaying();
+            DragOnto(InHand(game, "ter_marine").Card.gameObject, game.BoardGameObject.PlayerHeroPanel.Field);
+            Assert.True(RunUntil(() => game.UnitsList[game.PlayerIndex].Count == 1 && !game.UnitsList[game.PlayerIndex][0].Unit.TemporaryDeploy, 10f), "unit on the board");
+            Player.Player.Click("EndTurnButton");
+            Assert.True(RunUntil(() => game.BoardState.StepNumber == 3 && ((Variants)SimpleSingleton<GlobalManager>.Instance.Requests["variants"]).Actions.Count > 0, 10f), "the unit can attack");
+
+            GameUnit unit = game.UnitsList[game.PlayerIndex][0].Unit;
+            DragOnto(unit.gameObject, game.BoardGameObject.EnemyHeroPanel.Hero.gameObject);
+
+            Assert.True(RunUntil(() => Sent("in.makeaction").Count == 1, 10f), "makeaction sent");
+            Assert.Contains("\"_to\":\"hero1\"", Sent("in.makeaction")[0].Text);
+            Assert.True(RunUntil(() => game.BoardState.Heroes[1 - game.PlayerIndex].Health == GameRoom.HeroHealth - 1, 10f), "the enemy hero took the damage");
+            Assert.Equal(GameRoom.HeroHealth - 1, Room.Bot.Health);
+        }
     }
 }

@@ -193,10 +193,11 @@ public sealed class GameRoom
                     replies.Add(Rc("out.nextstep", 1));
                     break;
                 }
-                replies.Add(new JsonObject { ["type"] = "out.nextstep", ["rc"] = 0, ["signature"] = Bot.Index });
-                // The bot's turn: it passes at once.
-                replies.AddRange(BeginTurn(Bot.Index));
-                replies.AddRange(BeginTurn(Player.Index));
+                // The bot's turn: it passes at once. The reply names whose turn it then is (the client rewrites the
+                // turn of the queued turn times with it).
+                var turns = BeginTurn(Bot.Index).Concat(BeginTurn(Player.Index)).ToList();
+                replies.Add(new JsonObject { ["type"] = "out.nextstep", ["rc"] = 0, ["signature"] = _current });
+                replies.AddRange(turns);
                 break;
             case "in.surrender":
                 replies.Add(Rc("out.surrender", 0));

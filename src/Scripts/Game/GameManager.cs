@@ -1978,7 +1978,7 @@ namespace Assets.Scripts.Game
             bool isInteractable = (!NoSingleton<GameManager>.Instance.IsTutorialGame ||
                 (NoSingleton<GameManager>.Instance.IsTutorialGame && !SimpleSingleton<GameConfig>.Instance.EndTurn)) && 
                 _currentTurn && ConnectionHandler.InteractionEnabled();
-            EndTurnButton.interactable = false;
+            EndTurnButton.interactable = isInteractable;
             if (NoSingleton<GameManager>.Instance.IsTutorialGame && _currentPlayerIndex == PlayerIndex && !_invalidateBoardState || _gameFinished)
             {
                 if (((Variants)SimpleSingleton<GlobalManager>.Instance.Requests["variants"]).Actions.Count > 0
