@@ -26,6 +26,16 @@ namespace Player
             EngineLoop.RegisterContent(typeof(Assets.Scripts.Game.PlayerInfoPanel), c => ((Assets.Scripts.Game.PlayerInfoPanel)c).Ability = Children<Assets.Scripts.Game.GameAbility>(c, "Ability", 3));
             // Battle (issue 8): a commander's emote menu is closed until the player opens it.
             EngineLoop.RegisterContent(typeof(Assets.Scripts.Emotes.VisualEmotesController), c => ((Assets.Scripts.Emotes.VisualEmotesController)c).Choices.SetActive(false));
+            // Battle (issue 8): the prizes popup's visuals of a match result (shown one after another, hidden until then).
+            EngineLoop.RegisterContent(typeof(Assets.Scripts.Game.UserStateModification.UserStateModificationPopupController), c =>
+            {
+                foreach (string visual in new[] { "Victory", "Defeat", "Credits" })
+                {
+                    var child = new GameObject(visual);
+                    child.transform.SetParent(c.transform, false);
+                    child.SetActive(false);
+                }
+            });
             // Battle (issue 8): the history visualizer sat under an anchor of the game board, not under its own child.
             EngineLoop.RegisterContent(typeof(Assets.Scripts.Game.History.HistoryVisualizer), c => ((Assets.Scripts.Game.History.HistoryVisualizer)c).Anchor = new GameObject("HistoryAnchor").transform);
         }

@@ -32,6 +32,8 @@ namespace Player
             Resources.RegisterPrefab(PopupsConsts.EditDeckFinishPopupName, typeof(Assets.Scripts.Game.EditDeckFinishPopupController));
             Resources.RegisterPrefab(PopupsConsts.RemoveDeckPopupName, typeof(Assets.Scripts.Game.RemoveDeckPopup));
             Resources.RegisterPrefab(PopupsConsts.ShopPopupName, typeof(StorePopup));
+            // Battle (issue 8): the result and rewards popup at the end of a match.
+            Resources.RegisterPrefab(PopupsConsts.PrizesPopupName, typeof(PrizesPopup), typeof(Assets.Scripts.Game.UserStateModification.UserStateModificationPopupController));
         }
     }
 }

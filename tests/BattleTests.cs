@@ -155,5 +155,40 @@ namespace Tests
             Assert.True(RunUntil(() => game.BoardState.Heroes[1 - game.PlayerIndex].Health == GameRoom.HeroHealth - 1, 10f), "the enemy hero took the damage");
             Assert.Equal(GameRoom.HeroHealth - 1, Room.Bot.Health);
         }
+    
+        [Fact]
+        public void SurrenderFromTheOptionsEndsTheMatchWithADefeat()
+        {
+            GameManager game = StartPlaying();
+
+            Player.Player.Click("_optionsButton");
+            Player.Player.Click("SurrenderButton");
+            Player.Player.Click("SurrenderExdendedNode");
+
+            Assert.True(RunUntil(() => Sent("in.surrender").Count == 1, 10f), "surrender sent");
+            Assert.True(RunUntil(() => Object.FindObjectOfType<Assets.Scripts.Popups.PrizesPopup>() != null, 20f), "prizes popup");
+            Assert.Equal("loser", ((Result)SimpleSingleton<GlobalManager>.Instance.Requests["result"]).Res);
+            Assert.Null(Server.State.FindByUid(UnitySingleton<MainMenuManager>.Instance.LastUserId).OpenedRoom);
+        }
+
+        [Fact]
+        public void WinningShowsTheVictoryAndTheCreditsReward()
+        {
+            GameManager game = StartPlaying();
+            DragOnto(InHand(game, "ter_marine").Card.gameObject, game.BoardGameObject.PlayerHeroPanel.Field);
+            Assert.True(RunUntil(() => game.UnitsList[game.PlayerIndex].Count == 1 && !game.UnitsList[game.PlayerIndex][0].Unit.TemporaryDeploy, 10f), "unit on the board");
+            Player.Player.Click("EndTurnButton");
+            Assert.True(RunUntil(() => game.BoardState.StepNumber == 3 && ((Variants)SimpleSingleton<GlobalManager>.Instance.Requests["variants"]).Actions.Count > 0, 10f), "the unit can attack");
+            Room.Bot.Health = 1;
+            int credits = Server.State.FindByUid(UnitySingleton<MainMenuManager>.Instance.LastUserId).Money["credits"];
+
+            DragOnto(game.UnitsList[game.PlayerIndex][0].Unit.gameObject, game.BoardGameObject.EnemyHeroPanel.Hero.gameObject);
+
+            Assert.True(RunUntil(() => Object.FindObjectOfType<Assets.Scripts.Popups.PrizesPopup>() != null, 20f), "prizes popup");
+            GameObject popup = Object.FindObjectOfType<Assets.Scripts.Popups.PrizesPopup>().gameObject;
+            Assert.True(RunUntil(() => popup.transform.Find("Victory").gameObject.activeSelf, 5f), "victory shown");
+            Assert.Equal("winner", ((Result)SimpleSingleton<GlobalManager>.Instance.Requests["result"]).Res);
+            Assert.Equal(credits + GameRoom.WinCredits, Server.State.FindByUid(UnitySingleton<MainMenuManager>.Instance.LastUserId).Money["credits"]);
+        }
     }
 }

@@ -203,7 +203,7 @@ public sealed class GameRoom
                 replies.Add(Rc("out.surrender", 0));
                 if (!_finished)
                 {
-                    replies.AddRange(Finish(Bot));
+                    replies.AddRange(Finish(Player));
                 }
                 break;
             case "in.heromessage":

@@ -105,6 +105,7 @@ namespace Assets.Scripts.Popups
             LogoutExdendedNode.GetComponentInChildren<Button>(true).onClick.AddListener(Logout);
             LoginExdendedNode.GetComponentInChildren<Button>(true).onClick.AddListener(Login);
             ExitExdendedNode.GetComponentInChildren<Button>(true).onClick.AddListener(ExitGame);
+            SurrenderExdendedNode.GetComponentInChildren<Button>(true).onClick.AddListener(Surrender);
             OptionsButton.onClick.AddListener(Settings);
             _reportBugButton.onClick.AddListener(OpenReportBugPopup);
 

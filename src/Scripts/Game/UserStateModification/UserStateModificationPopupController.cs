@@ -69,9 +69,14 @@ namespace Assets.Scripts.Game.UserStateModification
                 yield return new WaitForSeconds(HideTime);
             }
 
+            // With no one waiting for the end (the game's prizes popup), the popup closes itself.
             if (OnAllAnimationsFinished != null)
             {
                 OnAllAnimationsFinished();
+            }
+            else
+            {
+                Destroy(gameObject);
             }
         }
     }
