@@ -22,8 +22,16 @@ namespace Player
             _registered = true;
             // Battle (issue 8): the game scene held GameManager.IsSimulator false (battles against the server).
             EngineLoop.RegisterContent(typeof(Assets.Scripts.Game.GameManager), c => ((Assets.Scripts.Game.GameManager)c).IsSimulator = Simulator);
-            // Battle (issue 8): each hero panel held its three module buttons.
-            EngineLoop.RegisterContent(typeof(Assets.Scripts.Game.PlayerInfoPanel), c => ((Assets.Scripts.Game.PlayerInfoPanel)c).Ability = Children<Assets.Scripts.Game.GameAbility>(c, "Ability", 3));
+            // Battle (issue 8): each hero panel held its three module buttons (aimed by dragging: raycasts hit them).
+            EngineLoop.RegisterContent(typeof(Assets.Scripts.Game.PlayerInfoPanel), c =>
+            {
+                var modules = Children<Assets.Scripts.Game.GameAbility>(c, "Ability", 3);
+                foreach (var module in modules)
+                {
+                    module.gameObject.AddComponent<BoxCollider>();
+                }
+                ((Assets.Scripts.Game.PlayerInfoPanel)c).Ability = modules;
+            });
             // Battle (issue 8): a commander's emote menu is closed until the player opens it.
             EngineLoop.RegisterContent(typeof(Assets.Scripts.Emotes.VisualEmotesController), c => ((Assets.Scripts.Emotes.VisualEmotesController)c).Choices.SetActive(false));
             // Battle (issue 8): the prizes popup's visuals of a match result (shown one after another, hidden until then).

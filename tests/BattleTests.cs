@@ -72,6 +72,14 @@ namespace Tests
             return Hand(game).First(c => c.Card.Card.StringId == cardId);
         }
 
+        /// <summary>Ends the turn and waits for the player's next one (the bot passes).</summary>
+        private void EndTurn(GameManager game)
+        {
+            int step = game.BoardState.StepNumber;
+            Player.Player.Click("EndTurnButton");
+            Assert.True(RunUntil(() => game.BoardState.StepNumber == step + 2 && game.CurrentPlayerIndex == game.PlayerIndex && game.EndTurnButton.interactable, 10f), "the player's next turn");
+        }
+
         private GameRoom Room
         {
             get { return GameRoom.Find(UnitySingleton<MainMenuManager>.Instance.LastRoomId); }
@@ -189,6 +197,50 @@ namespace Tests
             Assert.True(RunUntil(() => popup.transform.Find("Victory").gameObject.activeSelf, 5f), "victory shown");
             Assert.Equal("winner", ((Result)SimpleSingleton<GlobalManager>.Instance.Requests["result"]).Res);
             Assert.Equal(credits + GameRoom.WinCredits, Server.State.FindByUid(UnitySingleton<MainMenuManager>.Instance.LastUserId).Money["credits"]);
+        }
+    
+        [Fact]
+        public void AScoutLetsThePlayerChooseTheCardItDraws()
+        {
+            GameManager game = StartPlaying();
+            DragOnto(InHand(game, "neu_scout").Card.gameObject, game.BoardGameObject.PlayerHeroPanel.Field);
+            Assert.True(RunUntil(() => game.StartHandGameObject.activeSelf && StartHand(game).Count == 3, 10f), "the choice is shown");
+            GameCompositeCard chosen = StartHand(game)[1];
+
+            ClickOn(chosen.Card.gameObject);
+
+            Assert.True(RunUntil(() => Sent("in.select").Count == 1, 10f), "select sent");
+            Assert.Contains("\"object_ids\":[\"" + chosen.Id + "\"]", Sent("in.select")[0].Text);
+            Assert.True(RunUntil(() => !game.StartHandGameObject.activeSelf && Hand(game).Any(c => c.Id == chosen.Id), 10f), "the chosen card is in the hand");
+        }
+
+        [Fact]
+        public void TheHeroModuleAimedAtTheEnemyHeroHitsIt()
+        {
+            GameManager game = StartPlaying();
+            EndTurn(game);
+            GameAbility module = game.BoardGameObject.PlayerHeroPanel.Ability[0];
+
+            DragOnto(module.gameObject, game.BoardGameObject.EnemyHeroPanel.Hero.gameObject);
+
+            Assert.True(RunUntil(() => Sent("in.makeaction").Count == 1, 10f), "makeaction sent");
+            Assert.Contains("\"_from\":\"skill0\",\"_to\":\"hero1\"", Sent("in.makeaction")[0].Text);
+            Assert.True(RunUntil(() => game.BoardState.Heroes[1 - game.PlayerIndex].Health == GameRoom.HeroHealth - 2, 10f), "the enemy hero took the damage");
+        }
+
+        [Fact]
+        public void APhraseFromTheCommandersMenuIsSentAndAnswered()
+        {
+            GameManager game = StartPlaying();
+
+            Player.Player.Click("PlayerEmoteController");
+            Assert.True(game.PlayerEmoteController.ChoicesActive, "the phrase menu is open");
+            Player.Player.Click("greetings");
+
+            Assert.True(RunUntil(() => Sent("in.heromessage").Count == 1, 10f), "heromessage sent");
+            Assert.Contains("\"message_id\":\"greetings\"", Sent("in.heromessage")[0].Text);
+            Assert.False(game.PlayerEmoteController.ChoicesActive);
+            Assert.True(RunUntil(() => game.EnemyEmoteController.Bubble.gameObject.activeSelf && game.EnemyEmoteController.Bubble.Text.text == "Greetings, commander.", 10f), "the bot's answer is shown");
         }
     }
 }

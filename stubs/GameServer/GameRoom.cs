@@ -13,7 +13,7 @@ namespace GameServer;
 /// with their replies and the pushes that show what they did (deploy, attack, damage, destroy, board state,
 /// hand, turn time, the moves now possible). No game rules beyond that: a card costs its supply, a unit
 /// deals its damage and takes the target's, a tactic deals its power to its target (or destroys it when it
-/// has none), a hero at 0 health loses, the bot only passes.
+/// has none; one that heals heals a hero), a hero at 0 health loses, the bot only passes (and answers an emote in kind).
 /// </summary>
 public sealed class GameRoom
 {
@@ -193,11 +193,11 @@ public sealed class GameRoom
                     replies.Add(Rc("out.nextstep", 1));
                     break;
                 }
-                // The bot's turn: it passes at once. The reply names whose turn it then is (the client rewrites the
-                // turn of the queued turn times with it).
-                var turns = BeginTurn(Bot.Index).Concat(BeginTurn(Player.Index)).ToList();
-                replies.Add(new JsonObject { ["type"] = "out.nextstep", ["rc"] = 0, ["signature"] = _current });
-                replies.AddRange(turns);
+                // The bot's turn: it passes at once. The reply carries no player index (a signature): the client
+                // would give the turn times queued behind it, both turns', to that player.
+                replies.Add(Rc("out.nextstep", 0));
+                replies.AddRange(BeginTurn(Bot.Index));
+                replies.AddRange(BeginTurn(Player.Index));
                 break;
             case "in.surrender":
                 replies.Add(Rc("out.surrender", 0));
@@ -207,6 +207,10 @@ public sealed class GameRoom
                 }
                 break;
             case "in.heromessage":
+                replies.Add(Rc("out.heromessage", 0));
+                // The bot answers a phrase with the same phrase.
+                replies.Add(new JsonObject { ["type"] = "heromessage", ["message_id"] = LobbyReplies.Text(message["message_id"]), ["index"] = Bot.Index });
+                break;
             case "in.tacticactivity":
             case "in.unitactivity":
                 replies.Add(Rc("out." + type[3..], 0));
@@ -265,7 +269,11 @@ public sealed class GameRoom
         else if (target != null)
         {
             int power = card.Power;
-            if (power > 0)
+            if (power > 0 && card.Description.StartsWith("Heals") && _sides.Any(h => h.HeroId == target))
+            {
+                messages.Add(Heal(card.Id, target, power));
+            }
+            else if (power > 0)
             {
                 messages.Add(Damage(card.Id, target, power));
             }

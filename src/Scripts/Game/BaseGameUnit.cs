@@ -74,16 +74,17 @@ namespace Assets.Scripts.Game
 
 		/// <summary>
 		/// The object that moves while this unit is dragged: the shared draggable preview for a
-		/// hand card, the unit's own card otherwise.
+		/// hand card, the unit's own card otherwise. A unit with no card of its own (a module, a
+		/// commander) also gets the shared preview; the drop slot read from it means nothing for them.
 		/// </summary>
 		public GameCompositeCard DraggableUnit
 		{
 			get
 			{
-				if (IsOpensHand() && NoSingleton<GameManager>.HasInstance())
+				if (NoSingleton<GameManager>.HasInstance())
 				{
 					var preview = NoSingleton<GameManager>.Instance.DraggablePreview;
-					if (preview != null && preview.gameObject.activeSelf)
+					if (preview != null && (RelatedCompositeCard == null || IsOpensHand() && preview.gameObject.activeSelf))
 					{
 						return preview.GetComponent<GameCompositeCard>();
 					}

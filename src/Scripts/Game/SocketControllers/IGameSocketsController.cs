@@ -37,6 +37,9 @@ namespace Assets.Scripts.Game.SocketControllers
 
 		void SelectCard(string id);
 
+		/// <summary>Sends one of the commander's phrases to the opponent.</summary>
+		void SendEmote(string id);
+
 		void SendJson(JSONObject jsonObject);
 
 		void SentEnemyTacticTargetEvent(string from, string to);
