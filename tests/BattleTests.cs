@@ -46,9 +46,20 @@ namespace Tests
         {
             Input.PointAt(target);
             Input.Press(KeyCode.Mouse0, true);
+            target.SendMessage("OnMouseDown", SendMessageOptions.DontRequireReceiver);
             EngineLoop.Step();
+            target.SendMessage("OnMouseUp", SendMessageOptions.DontRequireReceiver);
             EngineLoop.Step();
             Input.PointAt(null);
+        }
+
+        /// <summary>Starts playing and deploys the marine of the first hand.</summary>
+        private GameManager WithAUnitOnTheBoard()
+        {
+            GameManager game = StartPlaying();
+            DragOnto(InHand(game, "ter_marine").Card.gameObject, game.BoardGameObject.PlayerHeroPanel.Field);
+            Assert.True(RunUntil(() => game.UnitsList[game.PlayerIndex].Count == 1 && !game.UnitsList[game.PlayerIndex][0].Unit.TemporaryDeploy, 10f), "unit on the board");
+            return game;
         }
 
         /// <summary>A drag from one board object to another, as the player's drag does.</summary>
@@ -241,6 +252,44 @@ namespace Tests
             Assert.Contains("\"message_id\":\"greetings\"", Sent("in.heromessage")[0].Text);
             Assert.False(game.PlayerEmoteController.ChoicesActive);
             Assert.True(RunUntil(() => game.EnemyEmoteController.Bubble.gameObject.activeSelf && game.EnemyEmoteController.Bubble.Text.text == "Greetings, commander.", 10f), "the bot's answer is shown");
+        }
+    
+        [Fact]
+        public void APlayedCardGoesToTheHistoryWhoseButtonShowsIt()
+        {
+            GameManager game = WithAUnitOnTheBoard();
+            var history = Assets.Scripts.Game.History.HistoryVisualizer.Instance;
+            Assert.True(RunUntil(() => history.HistoryButtonCount == 1, 10f), "history entry");
+            var button = history.GetComponentsInChildren<Assets.Scripts.Game.History.HistoryButton>().First(b => b.gameObject.activeSelf);
+            Assert.Equal("log.putcard", button.Action.Type);
+
+            button.SendMessage("OnMouseDown");
+            EngineLoop.Step();
+
+            Assert.True(history.HistoryElement.FadeObject.activeSelf, "the history view is open over the board");
+            Assert.True(history.HistoryElement.Parent.transform.childCount > 0, "it shows the played card");
+            ClickOn(game.BoardGameObject.PlayerHeroPanel.Field);
+            Assert.False(history.HistoryElement.FadeObject.activeSelf, "a click closes it");
+        }
+
+        [Fact]
+        public void ALongTouchOnAUnitShowsItsCardEnlarged()
+        {
+            GameManager game = WithAUnitOnTheBoard();
+            GameUnit unit = game.UnitsList[game.PlayerIndex][0].Unit;
+            EngineLoop.RunFor(3f);
+
+            Input.PointAt(unit.gameObject);
+            Input.Press(KeyCode.Mouse0, false);
+            EngineLoop.RunFor(2f);
+
+            GameCardPreview preview = game.GamePreviewManager.GameCardPreview;
+            Assert.True(preview.gameObject.activeInHierarchy, "preview shown");
+            Assert.Equal("ter_marine", preview.Card.StringId);
+            Input.Release(KeyCode.Mouse0);
+            Input.PointAt(null);
+            EngineLoop.RunFor(1f);
+            Assert.False(preview.gameObject.activeInHierarchy, "preview hidden");
         }
     }
 }
