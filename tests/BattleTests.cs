@@ -291,5 +291,20 @@ namespace Tests
             EngineLoop.RunFor(1f);
             Assert.False(preview.gameObject.activeInHierarchy, "preview hidden");
         }
+    
+        [Fact]
+        public void ADroppedGameSocketReconnectsToTheSameMatch()
+        {
+            GameManager game = WithAUnitOnTheBoard();
+            string unitId = game.UnitsList[game.PlayerIndex][0].Id;
+
+            Room.DropAsync().Wait();
+
+            Assert.True(RunUntil(() => Sent("in.roomauthorization").Count == 2 && NoSingleton<GameManager>.HasInstance() && NoSingleton<GameManager>.Instance != game, 30f), "authorized again");
+            GameManager again = NoSingleton<GameManager>.Instance;
+            Assert.True(RunUntil(() => again.IsStarted && again.UnitsList.Count == 2 && again.UnitsList[again.PlayerIndex].Count == 1, 30f), "the board is back");
+            Assert.Equal(unitId, again.UnitsList[again.PlayerIndex][0].Id);
+            Assert.Equal("GameScene", ActiveScene);
+        }
     }
 }

@@ -56,6 +56,12 @@ public sealed class GameRoom
 
     public bool Finished => _finished;
 
+    /// <summary>The game socket the player's client authorized last.</summary>
+    public MainSocket? Socket { get; private set; }
+
+    /// <summary>Closes the player's game socket (a dropped link, as the client sees it); the room stays.</summary>
+    public Task DropAsync() => Socket?.DropAsync() ?? Task.CompletedTask;
+
     /// <summary>The room a test's own call looks at.</summary>
     public static GameRoom? Find(string roomId) => Rooms.GetValueOrDefault(roomId);
 
@@ -103,6 +109,7 @@ public sealed class GameRoom
             if (ok)
             {
                 BySocket.AddOrUpdate(socket, found!);
+                found!.Socket = socket;
             }
             replies = new List<JsonObject>
             {
