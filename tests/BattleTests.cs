@@ -306,5 +306,28 @@ namespace Tests
             Assert.Equal(unitId, again.UnitsList[again.PlayerIndex][0].Id);
             Assert.Equal("GameScene", ActiveScene);
         }
+    
+        [Fact]
+        public void AFinishedMatchIsReplayedFromItsRecording()
+        {
+            GameManager game = WithAUnitOnTheBoard();
+            string unitId = game.UnitsList[game.PlayerIndex][0].Id;
+            Player.Player.Click("_optionsButton");
+            Player.Player.Click("SurrenderButton");
+            Player.Player.Click("SurrenderExdendedNode");
+            Assert.True(RunUntil(() => Object.FindObjectOfType<Assets.Scripts.Popups.PrizesPopup>() != null, 20f), "result");
+            // Leaving the finished match goes to the mode selection scene, issue 9's; the home screen stands in for it.
+            UnitySingleton<Assets.Scripts.Engine.Scenes.SceneLoader>.Instance.GoToNextScene("HomeScene");
+            Assert.True(RunUntil(() => ActiveScene == "HomeScene" && UnitySingleton<ReplayController>.Instance.Games.Count == 1, 20f), "the match is recorded");
+
+            // What the replays list's button does (a developer IMGUI window that draws nothing here).
+            UnitySingleton<ReplayController>.Instance.SelectedReplay = UnitySingleton<ReplayController>.Instance.Games.Keys.First();
+            UnitySingleton<Assets.Scripts.Engine.Scenes.SceneLoader>.Instance.GoToNextScene("GameScene");
+
+            Assert.True(RunUntil(() => NoSingleton<GameManager>.HasInstance() && NoSingleton<GameManager>.Instance != game && NoSingleton<GameManager>.Instance.IsReplayGame, 30f), "replay scene");
+            GameManager replay = NoSingleton<GameManager>.Instance;
+            Assert.True(RunUntil(() => replay.UnitsList.Count == 2 && replay.UnitsList[replay.PlayerIndex].Any(u => u.Id == unitId), 60f), "the deployed unit is replayed");
+            Assert.False(replay.ConnectionHandler.InteractionEnabled());
+        }
     }
 }
