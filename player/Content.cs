@@ -44,6 +44,21 @@ namespace Player
                     child.SetActive(false);
                 }
             });
+            // Battle (issue 8): the offline simulator's messages, text assets of the game scene.
+            EngineLoop.RegisterContent(typeof(Assets.Scripts.Game.TestGameSceneInit), c =>
+            {
+                var init = (Assets.Scripts.Game.TestGameSceneInit)c;
+                init.AllCardsTextAsset = Resources.Load<TextAsset>("Simulator/allcards");
+                init.BoardstateTextAsset = Resources.Load<TextAsset>("Simulator/boardstate");
+                init.CardsOnHandTextAsset = Resources.Load<TextAsset>("Simulator/cardsonhand");
+                init.MessagesTextAsset = Resources.Load<TextAsset>("Simulator/messages");
+                init.DeployTextAsset = Resources.Load<TextAsset>("Simulator/deploy");
+                init.ActivatedTextAsset = Resources.Load<TextAsset>("Simulator/activated");
+                init.PullCardTextAsset = Resources.Load<TextAsset>("Simulator/pullcard");
+                init.PutCardTextAsset = Resources.Load<TextAsset>("Simulator/putcard");
+                init.EffectTextAsset = Resources.Load<TextAsset>("Simulator/effect");
+                init.DestroyTextAsset = Resources.Load<TextAsset>("Simulator/destroy");
+            });
             // Battle (issue 8): the history visualizer sat under an anchor of the game board, not under its own child.
             EngineLoop.RegisterContent(typeof(Assets.Scripts.Game.History.HistoryVisualizer), c => ((Assets.Scripts.Game.History.HistoryVisualizer)c).Anchor = new GameObject("HistoryAnchor").transform);
         }

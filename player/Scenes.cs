@@ -30,7 +30,7 @@ namespace Player
             EngineLoop.RegisterScene("RaidScene", typeof(RaidSceneRoot), typeof(EventSystem));
             EngineLoop.RegisterScene("BoosterOpenerScene", typeof(BoosterOpenerSceneRoot), typeof(EventSystem));
             // Battle (issue 8)
-            EngineLoop.RegisterScene("GameScene", typeof(tk2dCamera), typeof(Assets.Scripts.Game.History.HistoryVisualizer), typeof(GameSceneRoot), typeof(EventSystem));
+            EngineLoop.RegisterScene("GameScene", typeof(tk2dCamera), typeof(Assets.Scripts.Game.History.HistoryVisualizer), typeof(TestGameSceneInit), typeof(GameSceneRoot), typeof(EventSystem));
         }
     }
 }

@@ -329,5 +329,31 @@ namespace Tests
             Assert.True(RunUntil(() => replay.UnitsList.Count == 2 && replay.UnitsList[replay.PlayerIndex].Any(u => u.Id == unitId), 60f), "the deployed unit is replayed");
             Assert.False(replay.ConnectionHandler.InteractionEnabled());
         }
+    
+        [Fact]
+        public void TheSimulatorOptionPlaysTheGameSceneOffline()
+        {
+            Player.Content.Simulator = true;
+            try
+            {
+                SignInAsGuest();
+                var decks = (AvailableDecks)SimpleSingleton<GlobalManager>.Instance.Requests["out.availablecollections"];
+                Assert.True(RunUntil(() => decks.AllDecks.Count > 0, 10f), "decks");
+                UnitySingleton<MainMenuManager>.Instance.ConnectionHandler.SearchGameWithBot(decks.AllDecks[0].Id);
+                Assert.True(RunUntil(() => ActiveScene == "GameScene" && NoSingleton<GameManager>.HasInstance(), 30f), "game scene");
+                GameManager game = NoSingleton<GameManager>.Instance;
+                Assert.True(game.IsSimulator);
+                Assert.True(RunUntil(() => Hand(game).Count == 5, 10f), "the simulator's hand");
+
+                Player.Player.Click("EndTurnButton");
+
+                Assert.True(RunUntil(() => Hand(game).Count == 6, 10f), "a card drawn");
+                Assert.Empty(Sent("in.roomauthorization"));
+            }
+            finally
+            {
+                Player.Content.Simulator = false;
+            }
+        }
     }
 }
