@@ -355,5 +355,24 @@ namespace Tests
                 Player.Content.Simulator = false;
             }
         }
+    
+        [Fact]
+        public void ATacticOnTheFieldAimsAtItsTargetsAndTellsTheOpponent()
+        {
+            GameManager game = StartPlaying();
+            EndTurn(game);
+            EndTurn(game);
+            GameCompositeCard barrage = InHand(game, "ter_barrage");
+
+            DragOnto(barrage.Card.gameObject, game.BoardGameObject.PlayerHeroPanel.Field);
+
+            Assert.Contains("hero1", game.BattlecryTargetList);
+            Input.PointAt(game.BoardGameObject.EnemyHeroPanel.Hero.gameObject);
+            EngineLoop.Step();
+            EngineLoop.Step();
+            Input.PointAt(null);
+            Assert.Contains(Sent("in.tacticactivity"), m => m.Text.Contains("\"_from\":\"" + barrage.Id + "\""));
+            Assert.True(RunUntil(() => Sent("in.tacticactivity").Concat(Sent("in.unitactivity")).Any(m => m.Text.Contains("\"_to\":\"hero1\"")), 10f), "the aim is sent to the opponent");
+        }
     }
 }

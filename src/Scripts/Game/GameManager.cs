@@ -3363,6 +3363,12 @@ namespace Assets.Scripts.Game
 
         public void UseHeroAbility(Point target)
         {
+            GameAbility ability = HeroesList[PlayerIndex].Ability.FirstOrDefault(a => a.gameObject.activeSelf && a.Skill != null);
+            GameObject targetObject = GetGameObjectByTargetCoordinates(target);
+            if (ability != null && targetObject != null)
+            {
+                Attack(ability, targetObject.GetComponent<BaseGameUnit>());
+            }
         }
 
         /// <summary>
