@@ -13,7 +13,8 @@ namespace GameServer;
 /// with their replies and the pushes that show what they did (deploy, attack, damage, destroy, board state,
 /// hand, turn time, the moves now possible). No game rules beyond that: a card costs its supply, a unit
 /// deals its damage and takes the target's, a tactic deals its power to its target (or destroys it when it
-/// has none; one that heals heals a hero), a hero at 0 health loses, the bot only passes (and answers an emote in kind).
+/// has none; one that heals heals a hero), a unit that draws a card offers the next three of the deck to choose
+/// from (selection, in.select), a hero at 0 health loses, the bot only passes (and answers an emote in kind).
 /// </summary>
 public sealed class GameRoom
 {
