@@ -19,6 +19,9 @@ namespace Player
     /// </summary>
     public static class Content
     {
+        /// <summary>Battle (issue 8): the player option --simulator runs battles in the offline simulator.</summary>
+        public static bool Simulator;
+
         private static bool _registered;
 
         public static void Register()
@@ -226,6 +229,48 @@ namespace Player
                 }
             });
 
+            // Battle (issue 8): the game scene held GameManager.IsSimulator false (battles against the server).
+            EngineLoop.RegisterContent(typeof(Assets.Scripts.Game.GameManager), c => ((Assets.Scripts.Game.GameManager)c).IsSimulator = Simulator);
+            // Battle (issue 8): each hero panel held its three module buttons (aimed by dragging: raycasts hit them).
+            EngineLoop.RegisterContent(typeof(Assets.Scripts.Game.PlayerInfoPanel), c =>
+            {
+                var modules = Children<Assets.Scripts.Game.GameAbility>(c, "Ability", 3);
+                foreach (var module in modules)
+                {
+                    module.gameObject.AddComponent<BoxCollider>();
+                }
+                ((Assets.Scripts.Game.PlayerInfoPanel)c).Ability = modules;
+            });
+            // Battle (issue 8): a commander's emote menu is closed until the player opens it.
+            EngineLoop.RegisterContent(typeof(Assets.Scripts.Emotes.VisualEmotesController), c => ((Assets.Scripts.Emotes.VisualEmotesController)c).Choices.SetActive(false));
+            // Battle (issue 8): the prizes popup's visuals of a match result (shown one after another, hidden until then).
+            EngineLoop.RegisterContent(typeof(Assets.Scripts.Game.UserStateModification.UserStateModificationPopupController), c =>
+            {
+                foreach (string visual in new[] { "Victory", "Defeat", "Credits" })
+                {
+                    var child = new GameObject(visual);
+                    child.transform.SetParent(c.transform, false);
+                    child.SetActive(false);
+                }
+            });
+            // Battle (issue 8): the offline simulator's messages, text assets of the game scene.
+            EngineLoop.RegisterContent(typeof(Assets.Scripts.Game.TestGameSceneInit), c =>
+            {
+                var init = (Assets.Scripts.Game.TestGameSceneInit)c;
+                init.AllCardsTextAsset = Resources.Load<TextAsset>("Simulator/allcards");
+                init.BoardstateTextAsset = Resources.Load<TextAsset>("Simulator/boardstate");
+                init.CardsOnHandTextAsset = Resources.Load<TextAsset>("Simulator/cardsonhand");
+                init.MessagesTextAsset = Resources.Load<TextAsset>("Simulator/messages");
+                init.DeployTextAsset = Resources.Load<TextAsset>("Simulator/deploy");
+                init.ActivatedTextAsset = Resources.Load<TextAsset>("Simulator/activated");
+                init.PullCardTextAsset = Resources.Load<TextAsset>("Simulator/pullcard");
+                init.PutCardTextAsset = Resources.Load<TextAsset>("Simulator/putcard");
+                init.EffectTextAsset = Resources.Load<TextAsset>("Simulator/effect");
+                init.DestroyTextAsset = Resources.Load<TextAsset>("Simulator/destroy");
+            });
+            // Battle (issue 8): the history visualizer sat under an anchor of the game board, not under its own child.
+            EngineLoop.RegisterContent(typeof(Assets.Scripts.Game.History.HistoryVisualizer), c => ((Assets.Scripts.Game.History.HistoryVisualizer)c).Anchor = new GameObject("HistoryAnchor").transform);
+
             // Raid (issue 10)
             EngineLoop.RegisterContent(typeof(RaidSceneUi), c => RaidScene((RaidSceneUi)c));
         }
@@ -285,6 +330,19 @@ namespace Player
                 FactionFilterButton button = toggleObject.AddComponent<FactionFilterButton>();
                 SetField(button, "_factionFilterValue", factions[i]);
             }
+        }
+
+        /// <summary>Battle (issue 8): list entries a scene or prefab held, as children of the component's object.</summary>
+        private static T[] Children<T>(Component owner, string name, int count) where T : Component
+        {
+            var children = new T[count];
+            for (int i = 0; i < count; i++)
+            {
+                var child = new GameObject(name + i);
+                child.transform.SetParent(owner.transform, false);
+                children[i] = child.AddComponent<T>();
+            }
+            return children;
         }
 
         private static object GetField(object target, string name)

@@ -26,6 +26,7 @@ namespace Player
                     case "--script": script = args[++i]; break;
                 }
             }
+            Content.Simulator = args.Contains("--simulator");
             TextReader input = script != null ? new StreamReader(script) : Console.In;
             bool interactive = script == null && !Console.IsInputRedirected;
             Start();
@@ -176,6 +177,7 @@ namespace Player
                 EngineLoop.Step();
             }
             Input.PointAt(target);
+            EngineLoop.Step();
             Input.Release(KeyCode.Mouse0);
             source.SendMessage("OnMouseUp", SendMessageOptions.DontRequireReceiver);
             ExecuteOn<IDropHandler>(target, h => h.OnDrop(data));
