@@ -210,6 +210,25 @@ namespace Tests
             Assert.False(Raid.LookingForGameInProgress);
         }
 
+        [Fact]
+        public void H6_TheRaidBattleIsPlayedInItsRoomAndItsDefeatCostsAFleet()
+        {
+            OnTheMap();
+            MoveTo("sys_vega");
+            Player.Player.Click("RaidMapVisualizer/_playButtonPanel/_playButton");
+            Assert.True(RunUntil(() => NoSingleton<GameManager>.HasInstance() && NoSingleton<GameManager>.Instance.RaidFlag
+                && NoSingleton<GameManager>.Instance.StartHandGameObject.GetComponentsInChildren<GameCompositeCard>().Length > 0, 30f), "a raid battle's start hand");
+            Player.Player.Click("SelectHandButton");
+            Assert.True(RunUntil(() => NoSingleton<GameManager>.Instance.IsStarted, 30f), "the battle runs");
+
+            Player.Player.Click("_optionsButton");
+            Player.Player.Click("SurrenderButton");
+            Player.Player.Click("SurrenderExdendedNode");
+
+            Assert.True(RunUntil(() => ServerRaid.Fleets == RaidReplies.StartFleets - 1, 20f), "a fleet lost");
+            Assert.Null(ServerRaid.Room);
+        }
+
         /// <summary>A raid battle for the fleet's system, as the raid's search makes it on the server.</summary>
         private void BattlePending()
         {

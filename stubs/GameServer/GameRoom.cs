@@ -48,7 +48,7 @@ public sealed class GameRoom
 
     public string UserId { get; }
 
-    public string Mode => "play_with_bot";
+    public string Mode { get; private set; } = "play_with_bot";
 
     /// <summary>The account's side.</summary>
     public Side Player => _sides[0];
@@ -96,6 +96,17 @@ public sealed class GameRoom
             room.Draw(room.Bot);
         }
         Rooms[room.RoomId] = room;
+        return room;
+    }
+
+    /// <summary>A raid battle: the raid's drafted deck against the bot; its result carries the raid's rewards.</summary>
+    public static GameRoom CreateRaid(ServerState state, Account account, RaidRun raid)
+    {
+        var deck = new DeckState { Uid = "raid", Hero = raid.Hero ?? "" };
+        deck.Cards.AddRange(raid.Cards);
+        deck.Skills.AddRange(raid.Skills);
+        GameRoom room = Create(state, account, deck, null);
+        room.Mode = "raid";
         return room;
     }
 
@@ -436,6 +447,7 @@ public sealed class GameRoom
         bool won = loser != Player;
         int credits = won ? WinCredits : 0;
         var replies = new List<JsonObject>();
+        JsonObject? raidRewards = Mode == "raid" ? RaidReplies.BattleFinished(_state, UserId, won) : null;
         _state.Update(UserId, account =>
         {
             account.OpenedRoom = null;
@@ -446,7 +458,7 @@ public sealed class GameRoom
                 ["state"] = won ? "winner" : "loser",
                 ["money"] = new JsonObject(account.Money.Select(m => KeyValuePair.Create(m.Key, (JsonNode?)m.Value))),
                 ["faction_rewards"] = new JsonObject { ["credits"] = credits },
-                ["rewards"] = new JsonObject(),
+                ["rewards"] = raidRewards ?? new JsonObject(),
                 ["raiting"] = account.Elo,
                 ["old_rank"] = new JsonObject { ["rank"] = account.Rank, ["stars"] = account.Stars, ["stars_max"] = account.StarsMax },
                 ["new_rank"] = new JsonObject { ["rank"] = account.Rank, ["stars"] = account.Stars, ["stars_max"] = account.StarsMax },

@@ -206,7 +206,7 @@ public static class RaidReplies
         {
             return reply;
         }
-        raid!.Room ??= "raid-" + context.State.NewConnectionId();
+        raid!.Room ??= GameRoom.CreateRaid(context.State, context.Account, raid).RoomId;
         return ReplyThenPush(context, reply, BattlePush(context.Account));
     }
 
@@ -309,7 +309,7 @@ public static class RaidReplies
             {
                 return null;
             }
-            account.Raid.Room = "raid-" + s.NewConnectionId();
+            account.Raid.Room = GameRoom.CreateRaid(s, account, account.Raid).RoomId;
             return BattlePush(account);
         });
         return battle != null && state.Push(uid, new JsonObject { ["type"] = "raidrestartsearch", ["rc"] = 0 }) && state.Push(uid, battle);
