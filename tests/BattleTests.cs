@@ -208,6 +208,8 @@ namespace Tests
             Assert.True(RunUntil(() => popup.transform.Find("Victory").gameObject.activeSelf, 5f), "victory shown");
             Assert.Equal("winner", ((Result)SimpleSingleton<GlobalManager>.Instance.Requests["result"]).Res);
             Assert.Equal(credits + GameRoom.WinCredits, Server.State.FindByUid(UnitySingleton<MainMenuManager>.Instance.LastUserId).Money["credits"]);
+            // The win was the one the raid asks for before it opens.
+            Assert.True(RunUntil(() => SimpleSingleton<AvailableModes>.Instance.IsUnlocked("raid"), 5f), "raid unlocked");
         }
     
         [Fact]

@@ -466,6 +466,14 @@ public sealed class GameRoom
             });
         });
         Rooms.TryRemove(RoomId, out _);
+        if (won && Mode != "raid")
+        {
+            // A won game counts down the wins that each locked mode still asks for.
+            foreach (KeyValuePair<string, int> counter in _state.Read(s => s.FindByUid(UserId)!.ModeCounters.Where(c => c.Value > 0).ToList()))
+            {
+                SocialReplies.ModeCounter(_state, UserId, counter.Key, counter.Value - 1);
+            }
+        }
         return replies;
     }
 

@@ -159,6 +159,10 @@ public sealed class ServerState
             }
             AddAll(account.Factions, starter["factions"]!);
             AddAll(account.Modes, starter["modes"]!);
+            foreach (KeyValuePair<string, JsonNode?> counter in starter["mode_counters"]!.AsObject())
+            {
+                account.ModeCounters[counter.Key] = (int)counter.Value!;
+            }
             AddAll(account.Shirts, starter["shirts"]!);
             foreach (JsonNode? deckUid in starter["decks"]!.AsArray())
             {
