@@ -184,6 +184,30 @@ namespace Tests
             Assert.Equal(owned, card.CountInUserCollection);
         }
 
+        [Fact]
+        public void DisperseAllTurnsTheSurplusCopiesIntoScrapOnBothSides()
+        {
+            OpenDeckBuilder();
+            Player.Player.Click("FusionButtonToggle");
+            CompressedCard card = Collection().First(c => c.CountInUserCollection > 0);
+            var utils = new DispersionUtils(GlobalRoot.Instance.EventsManager);
+            while (card.CountInUserCollection <= card.MaxCount)
+            {
+                RunCoroutine(utils.CreateCoroutine(card, c => Nothing()));
+                int crafted = card.CountInUserCollection;
+                Assert.True(RunUntil(() => Account.Cards[card.StringId] == crafted), "crafted on the server");
+            }
+            int scrap = Account.Money["scrap"];
+            int surplus = card.CountInUserCollection - card.MaxCount;
+
+            Player.Player.Click("DisperseAllButton");
+
+            Assert.True(RunUntil(() => Account.Cards[card.StringId] == card.MaxCount), "surplus disenchanted on the server");
+            Assert.Equal(scrap + surplus * card.DisenchantCost, Account.Money["scrap"]);
+            Assert.Equal(card.MaxCount, card.CountInUserCollection);
+            Assert.True(RunUntil(() => State.GetMoneyBudget("scrap") == Account.Money["scrap"]), "the client shows the server's scrap");
+        }
+
         private static void StartNewDeck(bool chooseCommander = true)
         {
             Player.Player.Click("CreateDeckButton");
