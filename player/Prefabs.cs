@@ -61,6 +61,9 @@ namespace Player
             Resources.RegisterPrefab("CardsAndUnits/CardPrefab", typeof(Assets.Scripts.Game.GameCardPreview), typeof(Assets.Scripts.Game.GameCompositeCard));
             Resources.RegisterPrefab(PopupsConsts.RaidSalvagePopupName, typeof(SalvageTotalPopupController), typeof(CanvasHorizontalScrollController));
 
+            // Deck builder (issue 6): the enlarged card that a right click or a long touch shows.
+            Resources.RegisterPrefab("CardPreviewPopup", typeof(Assets.Scripts.Game.PopupControllers.DeckCardPreviewPopupController));
+
             // Shop (issue 7): the purchase progress popup and its close button.
             Resources.RegisterPrefab(PopupsConsts.PurchaseInProgressPopupName, typeof(PurchaseInProgressPopup), typeof(PurchaseInProgressButtons));
             // Rarity tip (issue 7), opened by the booster opener's question mark.

@@ -208,6 +208,23 @@ namespace Tests
             Assert.True(RunUntil(() => State.GetMoneyBudget("scrap") == Account.Money["scrap"]), "the client shows the server's scrap");
         }
 
+        [Fact]
+        public void RightClickOnACollectionCardShowsItsPreview()
+        {
+            OpenDeckBuilder();
+            GameCompositeCard card = GridCards().First();
+
+            Input.PointAt(card.Card.gameObject);
+            Input.Press(KeyCode.Mouse1, true);
+            EngineLoop.Step();
+            Input.PointAt(null);
+
+            Assert.True(RunUntil(() => UnityEngine.Object.FindObjectOfType<DeckCardPreviewPopupController>() != null), "card preview popup");
+            DeckCardPreviewPopupController popup = UnityEngine.Object.FindObjectOfType<DeckCardPreviewPopupController>();
+            GameCardPreview preview = popup.GetComponentsInChildren<GameCardPreview>().Single(p => p.transform.parent == popup.transform);
+            Assert.Same(card.Card.Card, preview.Card);
+        }
+
         private static void StartNewDeck(bool chooseCommander = true)
         {
             Player.Player.Click("CreateDeckButton");
