@@ -179,6 +179,7 @@ namespace Tests
         public void SurrenderFromTheOptionsEndsTheMatchWithADefeat()
         {
             GameManager game = StartPlaying();
+            int queued = Infinario.Infinario.GetInstance().QueuedEvents.Count;
 
             Player.Player.Click("_optionsButton");
             Player.Player.Click("SurrenderButton");
@@ -188,6 +189,8 @@ namespace Tests
             Assert.True(RunUntil(() => Object.FindObjectOfType<Assets.Scripts.Popups.PrizesPopup>() != null, 20f), "prizes popup");
             Assert.Equal("loser", ((Result)SimpleSingleton<GlobalManager>.Instance.Requests["result"]).Res);
             Assert.Null(Server.State.FindByUid(UnitySingleton<MainMenuManager>.Instance.LastUserId).OpenedRoom);
+            // The match's statistics reach the analytics (N2).
+            Assert.Contains(Infinario.Infinario.GetInstance().QueuedEvents.Skip(queued), e => e.Type == "match_end_client");
         }
 
         [Fact]
