@@ -1,8 +1,9 @@
-// Stand-in for the game's server: the command line (dotnet run --project stubs/GameServer -- [--port N] [--locked]).
+// Stand-in for the game's server: the command line (dotnet run --project stubs/GameServer -- [--port N] [--locked] [--tutorials]).
 using GameServer;
 
 int port = 5080;
 bool locked = false;
+bool tutorials = false;
 for (int i = 0; i < args.Length; i++)
 {
     switch (args[i])
@@ -14,13 +15,17 @@ for (int i = 0; i < args.Length; i++)
         case "--locked":
             locked = true;
             break;
+        case "--tutorials":
+            tutorials = true;
+            break;
         default:
-            Console.Error.WriteLine("usage: GameServer [--port N] [--locked]   (listens on 127.0.0.1, port 5080 by default)");
+            Console.Error.WriteLine("usage: GameServer [--port N] [--locked] [--tutorials]   (listens on 127.0.0.1, port 5080 by default)");
             return 2;
     }
 }
 
 await using GameServerHost server = await GameServerHost.StartAsync(port, locked);
+server.State.TutorialsPending = tutorials;
 Console.WriteLine("Game server stand-in on " + server.Address + " (main socket " + server.SocketAddress + ")" + (locked ? ", locked" : ""));
 await server.WaitForShutdownAsync();
 return 0;

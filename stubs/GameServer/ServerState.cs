@@ -33,6 +33,9 @@ public sealed class ServerState
     /// <summary>When set (by a test's own call), every socket authorization is answered with this rc.</summary>
     public int? AuthorizationRc { get; set; }
 
+    /// <summary>When set (by a test's own call or --tutorials), new accounts start with every tutorial still to play.</summary>
+    public bool TutorialsPending { get; set; }
+
     /// <summary>The main socket of each signed-in account.</summary>
     public System.Collections.Concurrent.ConcurrentDictionary<string, MainSocket> Sockets { get; } = new();
 
@@ -139,10 +142,11 @@ public sealed class ServerState
                 account.Money[money.Key] = (int)money.Value!;
             }
             // A new account has finished the tutorials: the client's plain start (the whole
-            // GetPlayerInfo burst, then the home scene) is the one for finished tutorials.
+            // GetPlayerInfo burst, then the home scene) is the one for finished tutorials. With
+            // TutorialsPending it has them all still to play, as a new player has.
             foreach (string tutorial in Catalogue.Tutorials)
             {
-                account.Tutorials.Add(new TutorialState { Id = tutorial, Opened = true, Completed = true });
+                account.Tutorials.Add(new TutorialState { Id = tutorial, Opened = true, Completed = !TutorialsPending });
             }
             int copies = (int)starter["cards_each"]!;
             foreach (string card in Catalogue.CardIds)

@@ -25,6 +25,8 @@ namespace Assets.Scripts.Game.Tutorial
             {
                 return;
             }
+            AddScenario(Tutorial1Scenario.GetScenario());
+            AddScenario(Tutorial2Scenario.GetScenario());
             AddScenario(Tutorial4Scenario.GetScenario());
             AddScenario(Tutorial5Scenario.GetScenario());
             // Default postpone allowance, used only when nothing is saved yet; Load replaces it
