@@ -228,6 +228,47 @@ namespace Player
 
             // Raid (issue 10)
             EngineLoop.RegisterContent(typeof(RaidSceneUi), c => RaidScene((RaidSceneUi)c));
+
+            // Tutorials (issue 11): the tutorial popup's buttons call its click handlers.
+            EngineLoop.RegisterContent(typeof(Assets.Scripts.Game.Tutorial.TutorialPopup), c =>
+            {
+                var popup = (Assets.Scripts.Game.Tutorial.TutorialPopup)c;
+                Bind(Field<Button>(c, "_buttonLeft").onClick, new UnityAction(popup.LeftClick));
+                Bind(Field<Button>(c, "_buttonRight").onClick, new UnityAction(popup.RightClick));
+                Bind(Field<Button>(c, "_tutorialButton").onClick, new UnityAction(popup.OptionsClick));
+                Bind(Field<Button>(c, "_smallScreenOptionsButton").onClick, new UnityAction(popup.OptionsClick));
+            });
+            // The deck builder's commander screen: one faction toggle per faction with a commander.
+            EngineLoop.RegisterContent(typeof(Assets.Scripts.UI.SceneContollers.Common.ChooseHeroObject), c =>
+            {
+                string[] factions = { "terran", "annunaki", "consortium" };
+                var toggles = new FactionFilterButton[factions.Length];
+                for (int i = 0; i < factions.Length; i++)
+                {
+                    var toggle = new GameObject(factions[i] + "HeroToggle", typeof(RectTransform));
+                    toggle.transform.SetParent(c.transform, false);
+                    toggle.AddComponent<UnityEngine.UI.Toggle>();
+                    toggles[i] = toggle.AddComponent<FactionFilterButton>();
+                    SetField(toggles[i], "_factionFilterValue", factions[i]);
+                }
+                SetField(c, "_heroFactionToggles", toggles);
+            });
+            // The deck list's new-deck row: its second object is the create-deck button.
+            EngineLoop.RegisterContent(typeof(DeckBuilderUi), c =>
+            {
+                var ui = (DeckBuilderUi)c;
+                ui.NewDeckGameObjects = new[] { AddChild<RectTransform>(c, "NewDeckPanel").gameObject, ui.CreateDeckButton.gameObject };
+                // The collection's cards and modules tabs.
+                Toggle cards = AddChild<Toggle>(c, "CardsTabToggle");
+                Toggle modules = AddChild<Toggle>(c, "ModulesTabToggle");
+                ui.CardsToggle = new[] { cards.gameObject.AddComponent<CardModuleFilterButton>(), modules.gameObject.AddComponent<CardModuleFilterButton>() };
+                ui.CardsToggle[0].IsCard = true;
+                // The faction toggles sit in the faction filter group.
+                foreach (FactionFilterButton toggle in ui.FactionToggles)
+                {
+                    toggle.transform.SetParent(ui.FactionsFilterGroup.transform, false);
+                }
+            });
         }
 
         /// <summary>

@@ -67,6 +67,9 @@ namespace Player
             Resources.RegisterPrefab(PopupsConsts.RarityTipPopup, typeof(Assets.Scripts.UI.SceneContollers.Popups.RarityPopupRoot));
             // Promo codes (issue 7): the refusal popup (the prizes popup is the raid's, above).
             Resources.RegisterPrefab(PopupsConsts.IncorrectPromocodePopupName, typeof(IncorrectPromocodePopup));
+
+            // Tutorials (issue 11): the tutorial's pointer arrow effect.
+            Resources.RegisterPrefab("tire_tutor", typeof(Assets.A_A_Test_place.Script.EffectSkeleton), typeof(Assets.Scripts.Game.Tutorial.TutorialArrowController));
         }
     }
 

@@ -1,0 +1,159 @@
+using Assets.Scripts.Engine;
+using Assets.Scripts.Game.Data;
+using Assets.Scripts.Game.Tutorial;
+using Assets.Scripts.Missions.NewMissions;
+using GameServer;
+using UnityEngine;
+using System.Linq;
+using Xunit;
+using Object = UnityEngine.Object;
+
+namespace Tests
+{
+    /// <summary>The tutorials: the battle tutorials' start, the deck-building and crafting tutorials, completion and skipping.</summary>
+    public class TutorialTests : ClientTest
+    {
+        private string _uid;
+
+        /// <summary>Signs in with every tutorial done and closes the new missions popup of the first visit.</summary>
+        private void OnHomeScreen()
+        {
+            SignInAsGuest();
+            _uid = Server.State.Accounts[0].Uid;
+            Assert.True(RunUntil(() => Object.FindObjectOfType<NewMissionsListPopup>() != null, 10f));
+            Object.FindObjectOfType<NewMissionsListPopup>().Close();
+            EngineLoop.Step();
+        }
+
+        /// <summary>The server reopens these tutorials and pushes the user state, as after a change on its side.</summary>
+        private void Reopen(params string[] ids)
+        {
+            Server.State.Update(_uid, account =>
+            {
+                foreach (TutorialState tutorial in account.Tutorials)
+                {
+                    if (System.Array.IndexOf(ids, tutorial.Id) >= 0)
+                    {
+                        tutorial.Completed = false;
+                    }
+                }
+            });
+            Account account2 = Server.State.FindByUid(_uid);
+            Server.State.Push(_uid, Server.State.Read(s => LobbyReplies.UserState(s, account2)));
+        }
+
+        private bool Completed(string id)
+        {
+            return Server.State.Read(s => s.FindByUid(_uid).Tutorials.Find(t => t.Id == id).Completed);
+        }
+
+        private static string PopupText()
+        {
+            GameObject text = Find("_text");
+            return text == null ? null : text.GetComponent<UnityEngine.UI.Text>().text;
+        }
+
+        private static bool ScenarioRunning()
+        {
+            return typeof(TutorialsController).GetField("_currentScenario", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .GetValue(SimpleSingleton<TutorialsController>.Instance) != null;
+        }
+
+        /// <summary>A click on an object of the scene with no UI control, as the player's click does.</summary>
+        private static void ClickObject(GameObject target)
+        {
+            Input.PointAt(target);
+            Input.Press(KeyCode.Mouse0, true);
+            EngineLoop.Step();
+            EngineLoop.Step();
+            Input.PointAt(null);
+        }
+
+        /// <summary>Adds one more card of the grid (the commander's faction, then neutral) to the deck being edited.</summary>
+        private static void AddOneCard()
+        {
+            var deck = Assets.Scripts.UI.SceneContollers.DeckBuilder.DeckManager.Instance.CurrentDeck;
+            int before = deck.Count();
+            foreach (string faction in new[] { "terran", "neutral" })
+            {
+                Player.Player.Click(faction + "FactionToggle");
+                for (int page = 0; page < 4; page++)
+                {
+                    foreach (Assets.Scripts.Game.GameCompositeCard card in Object.FindObjectsOfType<Assets.Scripts.Game.GameCompositeCard>()
+                        .Where(c => c.gameObject.activeInHierarchy && c.transform.parent == Find("CardsField").transform).ToList())
+                    {
+                        ClickObject(card.Card.gameObject);
+                        if (deck.Count() > before)
+                        {
+                            return;
+                        }
+                    }
+                    Player.Player.Click("_nextButton");
+                }
+            }
+        }
+
+        [Fact]
+        public void DeckBuildingTutorialRunsFromTheHomeScreenThroughTheDeckBuilderAndIsCompleted()
+        {
+            OnHomeScreen();
+            Reopen("tutorial_5");
+            Assert.True(RunUntil(ScenarioRunning, 10f), "tutorial started");
+
+            Assert.True(RunUntil(() => Assets.Dependencies.GlobalRoot.Instance.ButtonCommandsStorage.HasActionOverride(Assets.Scripts.UI.Core.ButtonCommands.ButtonCommandTypes.OpenModeSelectionScreen), 10f), "the play button leads to the tutorial");
+            Player.Player.Click("_playButton");
+            Assert.True(RunUntil(() => PopupText() == "tutorial_4_1", 5f), "the play button shows the tutorial's first popup");
+            EngineLoop.RunFor(1f);
+            Player.Player.Click("_buttonRight");
+            Assert.True(RunUntil(() => ActiveScene == "DeckBuilderScene" && PopupText() == "tutorial_4_6", 20f), "deck builder");
+            EngineLoop.RunFor(1f);
+            Player.Player.Click("CreateDeckButton");
+            Assert.True(RunUntil(() => PopupText() == "tutorial_4_7", 5f));
+            EngineLoop.RunFor(1f);
+            Player.Player.Click("EmptyButton");
+            Assert.True(RunUntil(() => PopupText() == "tutorial_4_9", 5f));
+            EngineLoop.RunFor(1f);
+            Player.Player.Click("terranHeroToggle");
+            EngineLoop.Step();
+            EngineLoop.RunFor(1f);
+            Player.Player.Click("_selectHeroButton");
+            Assert.True(RunUntil(() => PopupText() == "tutorial_4_9_1", 5f));
+            EngineLoop.RunFor(1f);
+            Player.Player.Click("ModulesTabToggle");
+            Assert.True(RunUntil(() => PopupText() == "tutorial_4_9_2", 5f));
+            EngineLoop.RunFor(1f);
+            ClickObject(Find("ModulesPrefab(Clone)"));
+            Assert.True(RunUntil(() => PopupText() == "tutorial_4_9_3", 5f));
+            EngineLoop.RunFor(1f);
+            Player.Player.Click("_buttonRight");
+            Assert.True(RunUntil(() => PopupText() == "tutorial_4_9_4", 5f));
+            EngineLoop.RunFor(1f);
+            Player.Player.Click("CardsTabToggle");
+            // Then the player does what each popup asks: "ok", cards up to 25, then back to the deck list.
+            for (int i = 0; i < 80 && ScenarioRunning(); i++)
+            {
+                EngineLoop.Step();
+                if (Find("_popup") != null && Find("_buttonRight") != null)
+                {
+                    Player.Player.Click("_buttonRight");
+                }
+                else if (Assets.Scripts.UI.SceneContollers.DeckBuilder.DeckManager.Instance.CurrentDeck == null)
+                {
+                    break;
+                }
+                else if (Assets.Scripts.UI.SceneContollers.DeckBuilder.DeckManager.Instance.CurrentDeck.Count() < 25)
+                {
+                    AddOneCard();
+                }
+                else if (Find("BackButton") != null)
+                {
+                    Player.Player.Click("BackButton");
+                }
+            }
+
+            Assert.True(RunUntil(() => !ScenarioRunning(), 10f), "tutorial finished");
+            Assert.True(RunUntil(() => Completed("tutorial_5"), 10f), "completion recorded on the server");
+        }
+
+    }
+}
