@@ -155,5 +155,48 @@ namespace Tests
             Assert.True(RunUntil(() => Completed("tutorial_5"), 10f), "completion recorded on the server");
         }
 
+        [Fact]
+        public void CraftingTutorialLeadsFromTheHomeScreenToCraftingTheAttacheAndIsCompleted()
+        {
+            OnHomeScreen();
+            // A player with spare copies to disperse and no Attache yet, whose crafting tutorial is still to play.
+            Server.State.Update(_uid, account =>
+            {
+                account.Tutorials.Find(t => t.Id == "tutorial_6").Completed = false;
+                account.Cards["neut_u_Attache"] = 0;
+                account.Cards["neu_scout"] = 5;
+            });
+            Restart();
+            Player.Player.Click("GuestLoginButton");
+            Assert.True(RunUntil(() => ActiveScene == "HomeScene" && ScenarioRunning(), 30f), "tutorial started");
+
+            Assert.True(RunUntil(() => PopupText() == "tutorial_5_0", 10f), "the tutorial points at the decks button");
+            Player.Player.Click("_decksButton");
+            Assert.True(RunUntil(() => ActiveScene == "DeckBuilderScene", 20f), "deck builder");
+            EngineLoop.RunFor(1f);
+            Player.Player.Click("FusionButtonToggle");
+            Assert.True(RunUntil(() => PopupText() == "tutorial_5_2", 5f), "fusion factory");
+            EngineLoop.RunFor(1f);
+            Player.Player.Click("_buttonRight");
+            Assert.True(RunUntil(() => PopupText() == "tutorial_5_5", 5f), "pick the Attache");
+            EngineLoop.RunFor(1f);
+            ClickObject(Object.FindObjectsOfType<Assets.Scripts.Game.GameCompositeCard>()
+                .First(c => c.gameObject.activeInHierarchy && c.transform.parent == Find("CardsField").transform).Card.gameObject);
+            EngineLoop.RunFor(1f);
+            Player.Player.Click("CreateButton");
+            Assert.True(RunUntil(() => PopupText() == "tutorial_5_7", 5f), "crafted");
+            EngineLoop.RunFor(1f);
+            Player.Player.Click("_buttonRight");
+            Assert.True(RunUntil(() => PopupText() == "tutorial_5_9", 5f));
+            EngineLoop.RunFor(1f);
+            Player.Player.Click("_buttonRight");
+            Assert.True(RunUntil(() => PopupText() == "tutorial_5_10", 5f), "disperse the spare copies");
+            EngineLoop.RunFor(1f);
+            Player.Player.Click("DisperseAllButton");
+
+            Assert.True(RunUntil(() => !ScenarioRunning(), 10f), "tutorial finished");
+            Assert.True(RunUntil(() => Completed("tutorial_6"), 10f), "completion recorded on the server");
+            Assert.Equal(1, Server.State.Read(st => st.FindByUid(_uid).Cards["neut_u_Attache"]));
+        }
     }
 }
