@@ -269,6 +269,14 @@ namespace Player
                     toggle.transform.SetParent(ui.FactionsFilterGroup.transform, false);
                 }
             });
+            // The options popup's skip-tutorial window: its confirm button.
+            EngineLoop.RegisterContent(typeof(OptionsPopupController), c =>
+            {
+                var popup = (OptionsPopupController)c;
+                var confirm = new GameObject("SkipTutorialConfirmButton");
+                confirm.transform.SetParent(popup.SkipTutorialExdendedNode.transform, false);
+                Bind(confirm.AddComponent<Button>().onClick, new UnityAction(popup.SkipTutorialClick));
+            });
         }
 
         /// <summary>

@@ -1,4 +1,5 @@
 using Assets.Scripts.Engine;
+using Assets.Scripts.Game;
 using Assets.Scripts.Game.Data;
 using Assets.Scripts.Game.Tutorial;
 using Assets.Scripts.Missions.NewMissions;
@@ -197,6 +198,54 @@ namespace Tests
             Assert.True(RunUntil(() => !ScenarioRunning(), 10f), "tutorial finished");
             Assert.True(RunUntil(() => Completed("tutorial_6"), 10f), "completion recorded on the server");
             Assert.Equal(1, Server.State.Read(st => st.FindByUid(_uid).Cards["neut_u_Attache"]));
+        }
+
+        [Fact]
+        public void SkippingTheTutorialsFromTheTutorialOptionsCompletesEveryPendingOneAsSkipped()
+        {
+            OnHomeScreen();
+            Reopen("tutorial_5", "tutorial_6");
+            Assert.True(RunUntil(() => Assets.Dependencies.GlobalRoot.Instance.ButtonCommandsStorage.HasActionOverride(Assets.Scripts.UI.Core.ButtonCommands.ButtonCommandTypes.OpenModeSelectionScreen), 10f));
+            Player.Player.Click("_playButton");
+            Assert.True(RunUntil(() => PopupText() == "tutorial_4_1", 5f));
+
+            Player.Player.Click("_tutorialButton");
+            Player.Player.Click("_skipTutorialStepButton");
+            Player.Player.Click("SkipTutorialConfirmButton");
+            Player.Player.Click("YesButton");
+
+            Assert.False(ScenarioRunning());
+            Assert.True(RunUntil(() => Completed("tutorial_5") && Completed("tutorial_6"), 10f), "both recorded on the server");
+            Assert.Equal(new[] { "tutorial_5", "tutorial_6" }, Sent("in.completetutorial").Select(m => (string)m.Json!["tutorial_id"]!).OrderBy(id => id));
+            Assert.All(Sent("in.completetutorial"), m => Assert.True((bool)m.Json!["skipped"]!));
+            Assert.True(Assets.Scripts.Game.MainMenuManager.Instance.TutorialGamesFinished);
+        }
+
+        [Fact]
+        public void CraftingTutorialThePlayerCannotAffordIsReportedSkippedAndDoesNotComeBack()
+        {
+            OnHomeScreen();
+            Server.State.Update(_uid, account =>
+            {
+                account.Tutorials.Find(t => t.Id == "tutorial_6").Completed = false;
+                account.Cards["neut_u_Attache"] = 0;
+                account.Cards["neu_scout"] = 5;
+                account.Money["scrap"] = 0;
+            });
+            Restart();
+            Player.Player.Click("GuestLoginButton");
+
+            Assert.True(RunUntil(() => Completed("tutorial_6"), 30f), "completion recorded on the server");
+            Assert.True((bool)Sent("in.completetutorial").Single().Json!["skipped"]!);
+            Assert.False(ScenarioRunning());
+
+            Restart();
+            Player.Player.Click("GuestLoginButton");
+            Assert.True(RunUntil(() => ActiveScene == "HomeScene", 30f));
+            EngineLoop.RunFor(2f);
+            Assert.True(GlobalManager.Instance.GetRequest<UserState>().IsTutorialCompleted("tutorial_6"));
+            Assert.False(ScenarioRunning());
+            Assert.Single(Sent("in.completetutorial"));
         }
     }
 }

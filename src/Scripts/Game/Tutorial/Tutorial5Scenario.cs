@@ -59,9 +59,8 @@ namespace Assets.Scripts.Game.Tutorial
                 NoSingleton<HomeSceneUi>.Instance.ShopButton.interactable = true;
                 NoSingleton<HomeSceneUi>.Instance.SetOpenLoreButtonActive(true);
             }
-            // This loop has no DeckManager.HasInstance guard, unlike the block above. It undoes
-            // the faction lock set in Fusion1.
-            for (int i = 0; i < DeckManager.Instance.BuilderUi.FactionsFilterGroup.transform.childCount; i++)
+            // It undoes the faction lock set in Fusion1 (only in the deck builder, like the block above).
+            for (int i = 0; DeckManager.HasInstance() && i < DeckManager.Instance.BuilderUi.FactionsFilterGroup.transform.childCount; i++)
             {
                 Toggle toggle = DeckManager.Instance.BuilderUi.FactionsFilterGroup.transform.GetChild(i).GetComponent<Toggle>();
                 toggle.interactable = true;
