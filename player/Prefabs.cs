@@ -69,6 +69,7 @@ namespace Player
             Resources.RegisterPrefab(PopupsConsts.IncorrectPromocodePopupName, typeof(IncorrectPromocodePopup));
 
             // Tutorials (issue 11): the tutorial's pointer arrow effect.
+            Resources.RegisterPrefab("TutorialMenu", typeof(Assets.Scripts.UI.SceneContollers.Splash.TutorialMenuRoot));
             Resources.RegisterPrefab("tire_tutor", typeof(Assets.A_A_Test_place.Script.EffectSkeleton), typeof(Assets.Scripts.Game.Tutorial.TutorialArrowController));
         }
     }

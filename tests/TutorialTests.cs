@@ -247,5 +247,42 @@ namespace Tests
             Assert.False(ScenarioRunning());
             Assert.Single(Sent("in.completetutorial"));
         }
+
+        [Fact]
+        public void NewGuestStartsTheFirstTutorialOnSignIn()
+        {
+            StartServer();
+            Server.State.TutorialsPending = true;
+            StartClient();
+            Assert.True(RunUntil(() => Find("GuestLoginButton") != null), "sign-in screen");
+            Player.Player.Click("GuestLoginButton");
+
+            Assert.True(RunUntil(() => Sent("in.playtutorial").Count > 0, 30f), "tutorial battle searched");
+            Assert.Equal("tutorial_1", (string)Sent("in.playtutorial").Single().Json!["tutorial_id"]!);
+            Assert.True(ScenarioRunning());
+            Assert.False(MainMenuManager.Instance.TutorialGamesFinished);
+        }
+
+        [Fact]
+        public void TutorialMenuStartsTheSecondTutorialOnceTheFirstIsDone()
+        {
+            StartServer();
+            Server.State.TutorialsPending = true;
+            StartClient();
+            Assert.True(RunUntil(() => Find("GuestLoginButton") != null), "sign-in screen");
+            Player.Player.Click("GuestLoginButton");
+            Assert.True(RunUntil(() => Sent("in.playtutorial").Count > 0, 30f));
+            _uid = Server.State.Accounts[0].Uid;
+            Server.State.Update(_uid, account => account.Tutorials.Find(t => t.Id == "tutorial_1").Completed = true);
+            Restart();
+            Player.Player.Click("GuestLoginButton");
+            Assert.True(RunUntil(() => Find("_TutorialButton2") != null, 30f), "tutorial menu");
+            Assert.Single(Sent("in.playtutorial"));
+
+            Player.Player.Click("_TutorialButton2");
+
+            Assert.True(RunUntil(() => Sent("in.playtutorial").Count == 2, 10f), "tutorial battle searched");
+            Assert.Equal("tutorial_2", (string)Sent("in.playtutorial").Last().Json!["tutorial_id"]!);
+        }
     }
 }
