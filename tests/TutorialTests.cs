@@ -284,5 +284,23 @@ namespace Tests
             Assert.True(RunUntil(() => Sent("in.playtutorial").Count == 2, 10f), "tutorial battle searched");
             Assert.Equal("tutorial_2", (string)Sent("in.playtutorial").Last().Json!["tutorial_id"]!);
         }
+
+        [Fact]
+        public void PostponingTheDeckBuildingTutorialOpensTheDeckBuilderWithoutCompletingIt()
+        {
+            OnHomeScreen();
+            Reopen("tutorial_5");
+            Assert.True(RunUntil(() => Assets.Dependencies.GlobalRoot.Instance.ButtonCommandsStorage.HasActionOverride(Assets.Scripts.UI.Core.ButtonCommands.ButtonCommandTypes.OpenModeSelectionScreen), 10f));
+            Player.Player.Click("_playButton");
+            Assert.True(RunUntil(() => PopupText() == "tutorial_4_1", 5f));
+
+            Player.Player.Click("_buttonLeft");
+
+            Assert.False(ScenarioRunning());
+            Assert.True(RunUntil(() => ActiveScene == "DeckBuilderScene", 20f), "deck builder");
+            Assert.Equal(1, SimpleSingleton<TutorialScenarios>.Instance.GetCurrentPostponeCountForScenario("tutorial_5"));
+            Assert.Empty(Sent("in.completetutorial"));
+            Assert.False(Completed("tutorial_5"));
+        }
     }
 }
