@@ -1,0 +1,306 @@
+using Assets.Scripts.Engine;
+using Assets.Scripts.Game;
+using Assets.Scripts.Game.Data;
+using Assets.Scripts.Game.Tutorial;
+using Assets.Scripts.Missions.NewMissions;
+using GameServer;
+using UnityEngine;
+using System.Linq;
+using Xunit;
+using Object = UnityEngine.Object;
+
+namespace Tests
+{
+    /// <summary>The tutorials: the battle tutorials' start, the deck-building and crafting tutorials, completion and skipping.</summary>
+    public class TutorialTests : ClientTest
+    {
+        private string _uid;
+
+        /// <summary>Signs in with every tutorial done and closes the new missions popup of the first visit.</summary>
+        private void OnHomeScreen()
+        {
+            SignInAsGuest();
+            _uid = Server.State.Accounts[0].Uid;
+            Assert.True(RunUntil(() => Object.FindObjectOfType<NewMissionsListPopup>() != null, 10f));
+            Object.FindObjectOfType<NewMissionsListPopup>().Close();
+            EngineLoop.Step();
+        }
+
+        /// <summary>The server reopens these tutorials and pushes the user state, as after a change on its side.</summary>
+        private void Reopen(params string[] ids)
+        {
+            Server.State.Update(_uid, account =>
+            {
+                foreach (TutorialState tutorial in account.Tutorials)
+                {
+                    if (System.Array.IndexOf(ids, tutorial.Id) >= 0)
+                    {
+                        tutorial.Completed = false;
+                    }
+                }
+            });
+            Account account2 = Server.State.FindByUid(_uid);
+            Server.State.Push(_uid, Server.State.Read(s => LobbyReplies.UserState(s, account2)));
+        }
+
+        private bool Completed(string id)
+        {
+            return Server.State.Read(s => s.FindByUid(_uid).Tutorials.Find(t => t.Id == id).Completed);
+        }
+
+        private static string PopupText()
+        {
+            GameObject text = Find("_text");
+            return text == null ? null : text.GetComponent<UnityEngine.UI.Text>().text;
+        }
+
+        private static bool ScenarioRunning()
+        {
+            return typeof(TutorialsController).GetField("_currentScenario", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .GetValue(SimpleSingleton<TutorialsController>.Instance) != null;
+        }
+
+        /// <summary>A click on an object of the scene with no UI control, as the player's click does.</summary>
+        private static void ClickObject(GameObject target)
+        {
+            Input.PointAt(target);
+            Input.Press(KeyCode.Mouse0, true);
+            EngineLoop.Step();
+            EngineLoop.Step();
+            Input.PointAt(null);
+        }
+
+        /// <summary>Adds one more card of the grid (the commander's faction, then neutral) to the deck being edited.</summary>
+        private static void AddOneCard()
+        {
+            var deck = Assets.Scripts.UI.SceneContollers.DeckBuilder.DeckManager.Instance.CurrentDeck;
+            int before = deck.Count();
+            foreach (string faction in new[] { "terran", "neutral" })
+            {
+                Player.Player.Click(faction + "FactionToggle");
+                for (int page = 0; page < 4; page++)
+                {
+                    foreach (Assets.Scripts.Game.GameCompositeCard card in Object.FindObjectsOfType<Assets.Scripts.Game.GameCompositeCard>()
+                        .Where(c => c.gameObject.activeInHierarchy && c.transform.parent == Find("CardsField").transform).ToList())
+                    {
+                        ClickObject(card.Card.gameObject);
+                        if (deck.Count() > before)
+                        {
+                            return;
+                        }
+                    }
+                    Player.Player.Click("_nextButton");
+                }
+            }
+        }
+
+        [Fact]
+        public void DeckBuildingTutorialRunsFromTheHomeScreenThroughTheDeckBuilderAndIsCompleted()
+        {
+            OnHomeScreen();
+            Reopen("tutorial_5");
+            Assert.True(RunUntil(ScenarioRunning, 10f), "tutorial started");
+
+            Assert.True(RunUntil(() => Assets.Dependencies.GlobalRoot.Instance.ButtonCommandsStorage.HasActionOverride(Assets.Scripts.UI.Core.ButtonCommands.ButtonCommandTypes.OpenModeSelectionScreen), 10f), "the play button leads to the tutorial");
+            Player.Player.Click("_playButton");
+            Assert.True(RunUntil(() => PopupText() == "tutorial_4_1", 5f), "the play button shows the tutorial's first popup");
+            EngineLoop.RunFor(1f);
+            Player.Player.Click("_buttonRight");
+            Assert.True(RunUntil(() => ActiveScene == "DeckBuilderScene" && PopupText() == "tutorial_4_6", 20f), "deck builder");
+            EngineLoop.RunFor(1f);
+            Player.Player.Click("CreateDeckButton");
+            Assert.True(RunUntil(() => PopupText() == "tutorial_4_7", 5f));
+            EngineLoop.RunFor(1f);
+            Player.Player.Click("EmptyButton");
+            Assert.True(RunUntil(() => PopupText() == "tutorial_4_9", 5f));
+            EngineLoop.RunFor(1f);
+            Player.Player.Click("terranHeroToggle");
+            EngineLoop.Step();
+            EngineLoop.RunFor(1f);
+            Player.Player.Click("_selectHeroButton");
+            Assert.True(RunUntil(() => PopupText() == "tutorial_4_9_1", 5f));
+            EngineLoop.RunFor(1f);
+            Player.Player.Click("ModulesTabToggle");
+            Assert.True(RunUntil(() => PopupText() == "tutorial_4_9_2", 5f));
+            EngineLoop.RunFor(1f);
+            ClickObject(Find("ModulesPrefab(Clone)"));
+            Assert.True(RunUntil(() => PopupText() == "tutorial_4_9_3", 5f));
+            EngineLoop.RunFor(1f);
+            Player.Player.Click("_buttonRight");
+            Assert.True(RunUntil(() => PopupText() == "tutorial_4_9_4", 5f));
+            EngineLoop.RunFor(1f);
+            Player.Player.Click("CardsTabToggle");
+            // Then the player does what each popup asks: "ok", cards up to 25, then back to the deck list.
+            for (int i = 0; i < 80 && ScenarioRunning(); i++)
+            {
+                EngineLoop.Step();
+                if (Find("_popup") != null && Find("_buttonRight") != null)
+                {
+                    Player.Player.Click("_buttonRight");
+                }
+                else if (Assets.Scripts.UI.SceneContollers.DeckBuilder.DeckManager.Instance.CurrentDeck == null)
+                {
+                    break;
+                }
+                else if (Assets.Scripts.UI.SceneContollers.DeckBuilder.DeckManager.Instance.CurrentDeck.Count() < 25)
+                {
+                    AddOneCard();
+                }
+                else if (Find("BackButton") != null)
+                {
+                    Player.Player.Click("BackButton");
+                }
+            }
+
+            Assert.True(RunUntil(() => !ScenarioRunning(), 10f), "tutorial finished");
+            Assert.True(RunUntil(() => Completed("tutorial_5"), 10f), "completion recorded on the server");
+        }
+
+        [Fact]
+        public void CraftingTutorialLeadsFromTheHomeScreenToCraftingTheAttacheAndIsCompleted()
+        {
+            OnHomeScreen();
+            // A player with spare copies to disperse and no Attache yet, whose crafting tutorial is still to play.
+            Server.State.Update(_uid, account =>
+            {
+                account.Tutorials.Find(t => t.Id == "tutorial_6").Completed = false;
+                account.Cards["neut_u_Attache"] = 0;
+                account.Cards["neu_scout"] = 5;
+            });
+            Restart();
+            Player.Player.Click("GuestLoginButton");
+            Assert.True(RunUntil(() => ActiveScene == "HomeScene" && ScenarioRunning(), 30f), "tutorial started");
+
+            Assert.True(RunUntil(() => PopupText() == "tutorial_5_0", 10f), "the tutorial points at the decks button");
+            Player.Player.Click("_decksButton");
+            Assert.True(RunUntil(() => ActiveScene == "DeckBuilderScene", 20f), "deck builder");
+            EngineLoop.RunFor(1f);
+            Player.Player.Click("FusionButtonToggle");
+            Assert.True(RunUntil(() => PopupText() == "tutorial_5_2", 5f), "fusion factory");
+            EngineLoop.RunFor(1f);
+            Player.Player.Click("_buttonRight");
+            Assert.True(RunUntil(() => PopupText() == "tutorial_5_5", 5f), "pick the Attache");
+            EngineLoop.RunFor(1f);
+            ClickObject(Object.FindObjectsOfType<Assets.Scripts.Game.GameCompositeCard>()
+                .First(c => c.gameObject.activeInHierarchy && c.transform.parent == Find("CardsField").transform).Card.gameObject);
+            EngineLoop.RunFor(1f);
+            Player.Player.Click("CreateButton");
+            Assert.True(RunUntil(() => PopupText() == "tutorial_5_7", 5f), "crafted");
+            EngineLoop.RunFor(1f);
+            Player.Player.Click("_buttonRight");
+            Assert.True(RunUntil(() => PopupText() == "tutorial_5_9", 5f));
+            EngineLoop.RunFor(1f);
+            Player.Player.Click("_buttonRight");
+            Assert.True(RunUntil(() => PopupText() == "tutorial_5_10", 5f), "disperse the spare copies");
+            EngineLoop.RunFor(1f);
+            Player.Player.Click("DisperseAllButton");
+
+            Assert.True(RunUntil(() => !ScenarioRunning(), 10f), "tutorial finished");
+            Assert.True(RunUntil(() => Completed("tutorial_6"), 10f), "completion recorded on the server");
+            Assert.Equal(1, Server.State.Read(st => st.FindByUid(_uid).Cards["neut_u_Attache"]));
+        }
+
+        [Fact]
+        public void SkippingTheTutorialsFromTheTutorialOptionsCompletesEveryPendingOneAsSkipped()
+        {
+            OnHomeScreen();
+            Reopen("tutorial_5", "tutorial_6");
+            Assert.True(RunUntil(() => Assets.Dependencies.GlobalRoot.Instance.ButtonCommandsStorage.HasActionOverride(Assets.Scripts.UI.Core.ButtonCommands.ButtonCommandTypes.OpenModeSelectionScreen), 10f));
+            Player.Player.Click("_playButton");
+            Assert.True(RunUntil(() => PopupText() == "tutorial_4_1", 5f));
+
+            Player.Player.Click("_tutorialButton");
+            Player.Player.Click("_skipTutorialStepButton");
+            Player.Player.Click("SkipTutorialConfirmButton");
+            Player.Player.Click("YesButton");
+
+            Assert.False(ScenarioRunning());
+            Assert.True(RunUntil(() => Completed("tutorial_5") && Completed("tutorial_6"), 10f), "both recorded on the server");
+            Assert.Equal(new[] { "tutorial_5", "tutorial_6" }, Sent("in.completetutorial").Select(m => (string)m.Json!["tutorial_id"]!).OrderBy(id => id));
+            Assert.All(Sent("in.completetutorial"), m => Assert.True((bool)m.Json!["skipped"]!));
+            Assert.True(Assets.Scripts.Game.MainMenuManager.Instance.TutorialGamesFinished);
+        }
+
+        [Fact]
+        public void CraftingTutorialThePlayerCannotAffordIsReportedSkippedAndDoesNotComeBack()
+        {
+            OnHomeScreen();
+            Server.State.Update(_uid, account =>
+            {
+                account.Tutorials.Find(t => t.Id == "tutorial_6").Completed = false;
+                account.Cards["neut_u_Attache"] = 0;
+                account.Cards["neu_scout"] = 5;
+                account.Money["scrap"] = 0;
+            });
+            Restart();
+            Player.Player.Click("GuestLoginButton");
+
+            Assert.True(RunUntil(() => Completed("tutorial_6"), 30f), "completion recorded on the server");
+            Assert.True((bool)Sent("in.completetutorial").Single().Json!["skipped"]!);
+            Assert.False(ScenarioRunning());
+
+            Restart();
+            Player.Player.Click("GuestLoginButton");
+            Assert.True(RunUntil(() => ActiveScene == "HomeScene", 30f));
+            EngineLoop.RunFor(2f);
+            Assert.True(GlobalManager.Instance.GetRequest<UserState>().IsTutorialCompleted("tutorial_6"));
+            Assert.False(ScenarioRunning());
+            Assert.Single(Sent("in.completetutorial"));
+        }
+
+        [Fact]
+        public void NewGuestStartsTheFirstTutorialOnSignIn()
+        {
+            StartServer();
+            Server.State.TutorialsPending = true;
+            StartClient();
+            Assert.True(RunUntil(() => Find("GuestLoginButton") != null), "sign-in screen");
+            Player.Player.Click("GuestLoginButton");
+
+            Assert.True(RunUntil(() => Sent("in.playtutorial").Count > 0, 30f), "tutorial battle searched");
+            Assert.Equal("tutorial_1", (string)Sent("in.playtutorial").Single().Json!["tutorial_id"]!);
+            Assert.True(ScenarioRunning());
+            Assert.False(MainMenuManager.Instance.TutorialGamesFinished);
+        }
+
+        [Fact]
+        public void TutorialMenuStartsTheSecondTutorialOnceTheFirstIsDone()
+        {
+            StartServer();
+            Server.State.TutorialsPending = true;
+            StartClient();
+            Assert.True(RunUntil(() => Find("GuestLoginButton") != null), "sign-in screen");
+            Player.Player.Click("GuestLoginButton");
+            Assert.True(RunUntil(() => Sent("in.playtutorial").Count > 0, 30f));
+            _uid = Server.State.Accounts[0].Uid;
+            Server.State.Update(_uid, account => account.Tutorials.Find(t => t.Id == "tutorial_1").Completed = true);
+            Restart();
+            Player.Player.Click("GuestLoginButton");
+            Assert.True(RunUntil(() => Find("_TutorialButton2") != null, 30f), "tutorial menu");
+            Assert.Single(Sent("in.playtutorial"));
+
+            Player.Player.Click("_TutorialButton2");
+
+            Assert.True(RunUntil(() => Sent("in.playtutorial").Count == 2, 10f), "tutorial battle searched");
+            Assert.Equal("tutorial_2", (string)Sent("in.playtutorial").Last().Json!["tutorial_id"]!);
+        }
+
+        [Fact]
+        public void PostponingTheDeckBuildingTutorialOpensTheDeckBuilderWithoutCompletingIt()
+        {
+            OnHomeScreen();
+            Reopen("tutorial_5");
+            Assert.True(RunUntil(() => Assets.Dependencies.GlobalRoot.Instance.ButtonCommandsStorage.HasActionOverride(Assets.Scripts.UI.Core.ButtonCommands.ButtonCommandTypes.OpenModeSelectionScreen), 10f));
+            Player.Player.Click("_playButton");
+            Assert.True(RunUntil(() => PopupText() == "tutorial_4_1", 5f));
+
+            Player.Player.Click("_buttonLeft");
+
+            Assert.False(ScenarioRunning());
+            Assert.True(RunUntil(() => ActiveScene == "DeckBuilderScene", 20f), "deck builder");
+            Assert.Equal(1, SimpleSingleton<TutorialScenarios>.Instance.GetCurrentPostponeCountForScenario("tutorial_5"));
+            Assert.Empty(Sent("in.completetutorial"));
+            Assert.False(Completed("tutorial_5"));
+        }
+    }
+}
