@@ -46,6 +46,15 @@ namespace Player
             });
             // Battle (issue 8): the history visualizer sat under an anchor of the game board, not under its own child.
             EngineLoop.RegisterContent(typeof(Assets.Scripts.Game.History.HistoryVisualizer), c => ((Assets.Scripts.Game.History.HistoryVisualizer)c).Anchor = new GameObject("HistoryAnchor").transform);
+            // Matchmaking (issue 9): the deck screens' play button carried its play-button state.
+            EngineLoop.RegisterContent(typeof(Assets.Scripts.UI.SceneContollers.Common.CommonDeckRelatedUi), c =>
+            {
+                var ui = (Assets.Scripts.UI.SceneContollers.Common.CommonDeckRelatedUi)c;
+                if (ui.PlayButton2 != null && ui.PlayButton2.GetComponent<Assets.Scripts.UI.SceneContollers.ModeSelection.UiPlayButton>() == null)
+                {
+                    ui.PlayButton2.gameObject.AddComponent<Assets.Scripts.UI.SceneContollers.ModeSelection.UiPlayButton>();
+                }
+            });
         }
 
         /// <summary>Battle (issue 8): list entries a scene or prefab held, as children of the component's object.</summary>

@@ -31,6 +31,8 @@ namespace Player
             EngineLoop.RegisterScene("BoosterOpenerScene", typeof(BoosterOpenerSceneRoot), typeof(EventSystem));
             // Battle (issue 8)
             EngineLoop.RegisterScene("GameScene", typeof(tk2dCamera), typeof(Assets.Scripts.Game.History.HistoryVisualizer), typeof(GameSceneRoot), typeof(EventSystem));
+            // Matchmaking (issue 9)
+            EngineLoop.RegisterScene("ModeSelectionScene", typeof(Assets.Scripts.UI.SceneContollers.ModeSelection.ModeSelectionSceneRoot), typeof(EventSystem));
         }
     }
 }
