@@ -15,7 +15,7 @@ namespace GameServer;
 /// deals its damage and takes the target's, a tactic deals its power to its target (or destroys it when it
 /// has none; one that heals heals a hero), a hero at 0 health loses, the bot only passes (and answers an emote in kind).
 /// </summary>
-public sealed class GameRoom
+public sealed partial class GameRoom
 {
     public const int HeroHealth = 30;
     public const int StartHand = 4;
@@ -47,7 +47,7 @@ public sealed class GameRoom
 
     public string UserId { get; }
 
-    public string Mode => "play_with_bot";
+    public string Mode { get; private set; } = "play_with_bot";
 
     /// <summary>The account's side.</summary>
     public Side Player => _sides[0];
@@ -99,7 +99,7 @@ public sealed class GameRoom
         if (type == "in.roomauthorization")
         {
             GameRoom? found = Find(LobbyReplies.Text(message["room_id"]) ?? "");
-            bool ok = found != null && found.UserId == LobbyReplies.Text(message["user_id"]) && !found.Finished;
+            bool ok = found != null && found.Admits(LobbyReplies.Text(message["user_id"])) && !found.Finished;
             if (ok)
             {
                 BySocket.AddOrUpdate(socket, found!);
@@ -121,7 +121,7 @@ public sealed class GameRoom
         {
             lock (room._sync)
             {
-                replies = room.Answer(type, message);
+                replies = type == "in.ready" && room.Waiting ? room.Wait(socket) : room.Answer(type, message);
             }
         }
         else
