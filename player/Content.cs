@@ -46,6 +46,20 @@ namespace Player
             });
             // Battle (issue 8): the history visualizer sat under an anchor of the game board, not under its own child.
             EngineLoop.RegisterContent(typeof(Assets.Scripts.Game.History.HistoryVisualizer), c => ((Assets.Scripts.Game.History.HistoryVisualizer)c).Anchor = new GameObject("HistoryAnchor").transform);
+            // Matchmaking (issue 9): the duel popups' buttons (the invitation received, the challenge to a friend).
+            EngineLoop.RegisterContent(typeof(Assets.Scripts.Game.DuelInvitePopupController), c =>
+            {
+                var popup = (Assets.Scripts.Game.DuelInvitePopupController)c;
+                ButtonTo(c, "AcceptButton", popup.Accept);
+                ButtonTo(c, "DeclineButton", popup.Decline);
+                ButtonTo(c, "BlockButton", popup.Block);
+            });
+            EngineLoop.RegisterContent(typeof(Assets.Scripts.Game.Friends.DuelInviteController), c =>
+            {
+                var popup = (Assets.Scripts.Game.Friends.DuelInviteController)c;
+                ButtonTo(c, "ConfirmButton", popup.ConfirmClick);
+                ButtonTo(c, "CancelButton", popup.CancelClick);
+            });
             // Matchmaking (issue 9): the deck screens' play button carried its play-button state.
             EngineLoop.RegisterContent(typeof(Assets.Scripts.UI.SceneContollers.Common.CommonDeckRelatedUi), c =>
             {
@@ -55,6 +69,14 @@ namespace Player
                     ui.PlayButton2.gameObject.AddComponent<Assets.Scripts.UI.SceneContollers.ModeSelection.UiPlayButton>();
                 }
             });
+        }
+
+        /// <summary>Matchmaking (issue 9): a button that a prefab held, whose click the prefab bound to a method of the component.</summary>
+        private static void ButtonTo(Component owner, string name, UnityEngine.Events.UnityAction action)
+        {
+            var child = new GameObject(name);
+            child.transform.SetParent(owner.transform, false);
+            child.AddComponent<UnityEngine.UI.Button>().onClick.AddListener(action);
         }
 
         /// <summary>Battle (issue 8): list entries a scene or prefab held, as children of the component's object.</summary>

@@ -34,6 +34,10 @@ namespace Player
             Resources.RegisterPrefab(PopupsConsts.ShopPopupName, typeof(StorePopup));
             // Battle (issue 8): the result and rewards popup at the end of a match.
             Resources.RegisterPrefab(PopupsConsts.PrizesPopupName, typeof(PrizesPopup), typeof(Assets.Scripts.Game.UserStateModification.UserStateModificationPopupController));
+            // Matchmaking (issue 9): the deck-unfit popup of the play commands, the duel invitation.
+            Resources.RegisterPrefab(PopupsConsts.EditDeckPopupName, typeof(Assets.Scripts.Game.EditDeckPopupController));
+            Resources.RegisterPrefab(PopupsConsts.DuelInvitePopupName, typeof(Assets.Scripts.Game.DuelInvitePopupController));
+            Resources.RegisterPrefab(PopupsConsts.SocialDuelInvitePopupName, typeof(Assets.Scripts.Game.Friends.DuelInviteController));
         }
     }
 }

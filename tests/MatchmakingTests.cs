@@ -1,0 +1,184 @@
+using System.Collections.Concurrent;
+using System.Net.WebSockets;
+using System.Text;
+using System.Text.Json.Nodes;
+using Assets.Scripts.Engine;
+using Assets.Scripts.Game;
+using Assets.Scripts.Game.Data;
+using Assets.Scripts.Popups;
+using GameServer;
+using Xunit;
+using Object = UnityEngine.Object;
+
+namespace Tests
+{
+    /// <summary>Matchmaking: the mode selection screen's play buttons, the queue, duels between friends, the lobby.</summary>
+    public class MatchmakingTests : ClientTest
+    {
+        /// <summary>Another player: a client of the main socket signed in with an account of its own.</summary>
+        private sealed class Rival : IDisposable
+        {
+            private readonly ClientWebSocket _socket = new ClientWebSocket();
+            private readonly ConcurrentQueue<JsonObject> _received = new ConcurrentQueue<JsonObject>();
+
+            public Rival(GameServerHost server, string name)
+            {
+                Account = server.State.Create("device", name, name);
+                string sid = server.State.NewSession(Account);
+                _socket.ConnectAsync(server.SocketAddress, CancellationToken.None).GetAwaiter().GetResult();
+                Task.Run(ReceiveAsync);
+                Send(new JsonObject { ["type"] = "in.authorization", ["sid"] = sid });
+                Assert.True(RunUntil(() => Got("out.authorization") != null, 10f), "rival signed in");
+            }
+
+            public Account Account { get; }
+
+            public string Deck => Account.Decks[0].Uid;
+
+            public void Send(JsonObject message)
+            {
+                _socket.SendAsync(Encoding.UTF8.GetBytes(message.ToJsonString()), WebSocketMessageType.Text, true, CancellationToken.None).GetAwaiter().GetResult();
+            }
+
+            public JsonObject Got(string type)
+            {
+                return _received.FirstOrDefault(m => (string)m["type"] == type);
+            }
+
+            private async Task ReceiveAsync()
+            {
+                var buffer = new byte[1 << 16];
+                var text = new StringBuilder();
+                try
+                {
+                    while (_socket.State == WebSocketState.Open)
+                    {
+                        WebSocketReceiveResult result = await _socket.ReceiveAsync(buffer, CancellationToken.None);
+                        text.Append(Encoding.UTF8.GetString(buffer, 0, result.Count));
+                        if (result.EndOfMessage)
+                        {
+                            if (JsonNode.Parse(text.ToString()) is JsonObject message)
+                            {
+                                _received.Enqueue(message);
+                            }
+                            text.Clear();
+                        }
+                    }
+                }
+                catch (WebSocketException)
+                {
+                }
+            }
+
+            public void Dispose()
+            {
+                _socket.Dispose();
+            }
+        }
+
+        /// <summary>Signs in and opens the mode selection screen with the home screen's play button.</summary>
+        private void OnModeSelection()
+        {
+            SignInAsGuest();
+            Player.Player.Click("_playButton");
+            Assert.True(RunUntil(() => ActiveScene == "ModeSelectionScene", 20f), "mode selection");
+            Assert.True(RunUntil(() => MainMenuManager.Instance.SelectedDeck != null, 10f), "a deck selected");
+        }
+
+        private string MyUid => ((UserState)SimpleSingleton<GlobalManager>.Instance.Requests["userstate"]).Uid;
+
+        /// <summary>Casual: clicks the casual play button and waits in the game scene for an opponent.</summary>
+        private void SearchCasual()
+        {
+            Player.Player.Click("CasualButton");
+            Assert.True(RunUntil(() => ActiveScene == "GameScene" && Sent("in.ready").Count > 0, 30f), "waiting in the game scene");
+        }
+
+        [Fact]
+        public void PracticeStartsAMatchAgainstTheBotWithTheSelectedDeck()
+        {
+            OnModeSelection();
+            string deck = MainMenuManager.Instance.SelectedDeck.Deck.Id;
+
+            Player.Player.Click("PracticeButton");
+
+            Assert.True(RunUntil(() => ActiveScene == "GameScene" && Sent("in.ready").Count > 0, 30f), "match entered");
+            Assert.Equal(deck, Sent("in.playbot").Single().Json["collection"]!.ToString());
+            Assert.Equal("play_with_bot", GameRoom.Find(MainMenuManager.Instance.LastRoomId).Mode);
+        }
+
+        [Fact]
+        public void TwoCasualSearchesMeetInOneRoom()
+        {
+            OnModeSelection();
+            SearchCasual();
+            string room = MainMenuManager.Instance.LastRoomId;
+            Assert.True(GameRoom.Find(room).Waiting);
+
+            using var rival = new Rival(Server, "Rival");
+            rival.Send(new JsonObject { ["type"] = "in.play", ["signature"] = "casual", ["mode"] = "casual", ["collection"] = rival.Deck });
+
+            Assert.True(RunUntil(() => rival.Got("battle") != null && Find("SelectHandButton") != null, 20f), "match started");
+            Assert.Equal(0, (int)rival.Got("out.play")["rc"]);
+            Assert.Equal(room, (string)rival.Got("battle")["room_id"]);
+            Assert.Equal(rival.Account.Uid, GameRoom.Find(room).SecondUserId);
+        }
+
+        [Fact]
+        public void CancellingTheSearchLeavesTheQueue()
+        {
+            OnModeSelection();
+            SearchCasual();
+            string room = MainMenuManager.Instance.LastRoomId;
+
+            Player.Player.Click("CancelGameButton");
+
+            Assert.True(RunUntil(() => ActiveScene == "ModeSelectionScene" && Sent("in.stopsearchinggame").Count > 0, 20f), "back on mode selection");
+            Assert.True(RunUntil(() => GameRoom.Find(room) == null, 5f), "room closed");
+            using var rival = new Rival(Server, "Rival");
+            rival.Send(new JsonObject { ["type"] = "in.play", ["signature"] = "casual", ["mode"] = "casual", ["collection"] = rival.Deck });
+            Assert.True(RunUntil(() => rival.Got("battle") != null, 10f));
+            Assert.NotEqual(room, (string)rival.Got("battle")["room_id"]);
+        }
+
+        [Fact]
+        public void RankedIsRefusedUntilTheModeIsUnlocked()
+        {
+            OnModeSelection();
+            Server.State.Update(MyUid, a => a.Modes.Remove("rating"));
+            MainMenuManager.Instance.ConnectionHandler.GetMyModes();
+            Assert.True(RunUntil(() => !SimpleSingleton<AvailableModes>.Instance.IsUnlocked("rating"), 10f));
+
+            Player.Player.Click("RankedButton");
+            Assert.True(RunUntil(() => SimpleSingleton<PopupController>.Instance.HasPopup<InformationPopup>(), 5f), "locked notice");
+            Assert.Empty(Sent("in.play"));
+
+            Server.State.Update(MyUid, a => a.Modes.Add("rating"));
+            Server.State.Push(MyUid, new JsonObject { ["type"] = "out.modesunlocked", ["modes"] = new JsonArray("rating") });
+            Assert.True(RunUntil(() => SimpleSingleton<AvailableModes>.Instance.IsUnlocked("rating"), 10f));
+            Player.Player.Click("RankedButton");
+            Assert.True(RunUntil(() => Sent("in.play").Count > 0, 10f));
+            Assert.Equal("rating", Sent("in.play").Single().Json["mode"]!.ToString());
+        }
+
+        [Fact]
+        public void ADeckWithTooFewCardsIsRefusedBeforeTheSearch()
+        {
+            SignInAsGuest();
+            var decks = (AvailableDecks)SimpleSingleton<GlobalManager>.Instance.Requests["out.availablecollections"];
+            Assert.True(RunUntil(() => decks.AllDecks.Count > 0, 10f), "decks");
+            // The server's deck loses cards below the minimum; the client loads the decks again.
+            Server.State.Update(MyUid, a => a.Decks[0].Cards.RemoveRange(0, a.Decks[0].Cards.Count - 3));
+            MainMenuManager.Instance.ConnectionHandler.GetAllDecks();
+            Assert.True(RunUntil(() => ((AvailableDecks)SimpleSingleton<GlobalManager>.Instance.Requests["out.availablecollections"]).AllDecks[0].Count() == 3, 10f), "decks reloaded");
+            Player.Player.Click("_playButton");
+            Assert.True(RunUntil(() => ActiveScene == "ModeSelectionScene" && MainMenuManager.Instance.SelectedDeck != null, 20f));
+
+            Player.Player.Click("PracticeButton");
+
+            Assert.True(RunUntil(() => SimpleSingleton<PopupController>.Instance.HasPopup<EditDeckPopupController>(), 5f), "edit deck popup");
+            Assert.Empty(Sent("in.playbot"));
+            Assert.Equal("ModeSelectionScene", ActiveScene);
+        }
+    }
+}
