@@ -49,16 +49,14 @@ namespace Player
             // Matchmaking (issue 9): the duel popups' buttons (the invitation received, the challenge to a friend).
             EngineLoop.RegisterContent(typeof(Assets.Scripts.Game.DuelInvitePopupController), c =>
             {
-                var popup = (Assets.Scripts.Game.DuelInvitePopupController)c;
-                ButtonTo(c, "AcceptButton", popup.Accept);
-                ButtonTo(c, "DeclineButton", popup.Decline);
-                ButtonTo(c, "BlockButton", popup.Block);
+                ButtonTo(c, "AcceptButton", "Accept");
+                ButtonTo(c, "DeclineButton", "Decline");
+                ButtonTo(c, "BlockButton", "Block");
             });
             EngineLoop.RegisterContent(typeof(Assets.Scripts.Game.Friends.DuelInviteController), c =>
             {
-                var popup = (Assets.Scripts.Game.Friends.DuelInviteController)c;
-                ButtonTo(c, "ConfirmButton", popup.ConfirmClick);
-                ButtonTo(c, "CancelButton", popup.CancelClick);
+                ButtonTo(c, "ConfirmButton", "ConfirmClick");
+                ButtonTo(c, "CancelButton", "CancelClick");
             });
             // Matchmaking (issue 9): the deck screens' play button carried its play-button state.
             EngineLoop.RegisterContent(typeof(Assets.Scripts.UI.SceneContollers.Common.CommonDeckRelatedUi), c =>
@@ -72,11 +70,26 @@ namespace Player
         }
 
         /// <summary>Matchmaking (issue 9): a button that a prefab held, whose click the prefab bound to a method of the component.</summary>
-        private static void ButtonTo(Component owner, string name, UnityEngine.Events.UnityAction action)
+        private static void ButtonTo(Component owner, string name, string method)
         {
             var child = new GameObject(name);
             child.transform.SetParent(owner.transform, false);
-            child.AddComponent<UnityEngine.UI.Button>().onClick.AddListener(action);
+            child.AddComponent<UnityEngine.UI.Button>();
+            child.AddComponent<PrefabClick>().Method = method;
+        }
+
+        /// <summary>
+        /// Matchmaking (issue 9): the call that a prefab's button held in its onClick (a method of the popup's root, by
+        /// name), kept by the prefab's copies.
+        /// </summary>
+        public sealed class PrefabClick : MonoBehaviour
+        {
+            public string Method = "";
+
+            private void Awake()
+            {
+                GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() => transform.parent.gameObject.SendMessage(Method));
+            }
         }
 
         /// <summary>Battle (issue 8): list entries a scene or prefab held, as children of the component's object.</summary>

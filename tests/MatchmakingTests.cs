@@ -5,8 +5,10 @@ using System.Text.Json.Nodes;
 using Assets.Scripts.Engine;
 using Assets.Scripts.Game;
 using Assets.Scripts.Game.Data;
+using Assets.Scripts.Game.Friends;
 using Assets.Scripts.Popups;
 using GameServer;
+using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
@@ -179,6 +181,63 @@ namespace Tests
             Assert.True(RunUntil(() => SimpleSingleton<PopupController>.Instance.HasPopup<EditDeckPopupController>(), 5f), "edit deck popup");
             Assert.Empty(Sent("in.playbot"));
             Assert.Equal("ModeSelectionScene", ActiveScene);
+        }
+
+        /// <summary>The rival as the friends list holds it (the userstate shape the server lists players in).</summary>
+        private UserState AsFriend(Rival rival)
+        {
+            JsonObject user = Server.State.Read(state => LobbyReplies.User(state, rival.Account));
+            return (UserState)SimpleSingleton<GlobalManager>.Instance.Requests["userstate"].Create(new JSONObject(user.ToJsonString()));
+        }
+
+        [Fact]
+        public void AFriendChallengedToADuelMeetsThePlayerInTheDuelRoom()
+        {
+            SignInAsGuest();
+            using var rival = new Rival(Server, "Rival");
+            // The friends list's duel button opens the challenge popup (ChatController.ShowDuelInvitePopup).
+            SimpleSingleton<PopupController>.Instance.ShowSocialDuelInvitePopup().GetComponent<DuelInviteController>().Init(AsFriend(rival));
+            Player.Player.Click("ConfirmButton");
+            Assert.True(RunUntil(() => ActiveScene == "ModeSelectionScene" && MainMenuManager.Instance.SelectedDeck != null, 20f), "duel screen");
+
+            Player.Player.Click("PlayButton2");
+
+            Assert.True(RunUntil(() => rival.Got("calltobattle") != null && ActiveScene == "GameScene", 20f), "challenge sent");
+            Assert.Equal(rival.Account.Uid, Sent("in.requestbattle").Single().Json["uid"]!.ToString());
+            string room = (string)rival.Got("calltobattle")["room_id"];
+            rival.Send(new JsonObject { ["type"] = "in.preparelobbyroom", ["room_id"] = room, ["collection"] = rival.Deck });
+            Assert.True(RunUntil(() => rival.Got("out.preparelobbyroom") != null && Find("SelectHandButton") != null, 20f), "duel started");
+            Assert.Equal(0, (int)rival.Got("out.preparelobbyroom")["rc"]);
+            Assert.Equal(rival.Account.Uid, GameRoom.Find(room).SecondUserId);
+        }
+
+        [Fact]
+        public void ADuelInvitationIsAcceptedAndAnotherDeclined()
+        {
+            SignInAsGuest();
+            Assert.True(RunUntil(() => Object.FindObjectOfType<Assets.Scripts.Missions.NewMissions.NewMissionsListPopup>() != null, 10f));
+            Object.FindObjectOfType<Assets.Scripts.Missions.NewMissions.NewMissionsListPopup>().Close();
+            using var first = new Rival(Server, "First");
+            using var second = new Rival(Server, "Second");
+
+            second.Send(new JsonObject { ["type"] = "in.requestbattle", ["uid"] = MyUid, ["signature"] = MyUid, ["collection"] = second.Deck });
+            Assert.True(RunUntil(() => Find("DeclineButton") != null, 10f), "invitation shown");
+            EngineLoop.Step();
+            Player.Player.Click("DeclineButton");
+            Assert.True(RunUntil(() => second.Got("cancelbattle") != null, 10f), "declined");
+            Assert.Equal(second.Account.Uid, Sent("in.refusebattle").Single().Json["uid"]!.ToString());
+
+            first.Send(new JsonObject { ["type"] = "in.requestbattle", ["uid"] = MyUid, ["signature"] = MyUid, ["collection"] = first.Deck });
+            Assert.True(RunUntil(() => Find("AcceptButton") != null, 10f), "second invitation shown");
+            EngineLoop.Step();
+            Player.Player.Click("AcceptButton");
+            Assert.True(RunUntil(() => ActiveScene == "ModeSelectionScene" && MainMenuManager.Instance.SelectedDeck != null, 20f), "duel screen");
+            Player.Player.Click("PlayButton2");
+
+            Assert.True(RunUntil(() => ActiveScene == "GameScene" && Find("SelectHandButton") != null, 30f), "duel started");
+            string room = (string)first.Got("out.requestbattle")["room_id"];
+            Assert.Equal(room, Sent("in.preparelobbyroom").Single().Json["room_id"]!.ToString());
+            Assert.Equal(MyUid, GameRoom.Find(room).SecondUserId);
         }
     }
 }
