@@ -38,6 +38,9 @@ namespace Player
             Resources.RegisterPrefab(PopupsConsts.EditDeckPopupName, typeof(Assets.Scripts.Game.EditDeckPopupController));
             Resources.RegisterPrefab(PopupsConsts.DuelInvitePopupName, typeof(Assets.Scripts.Game.DuelInvitePopupController));
             Resources.RegisterPrefab(PopupsConsts.SocialDuelInvitePopupName, typeof(Assets.Scripts.Game.Friends.DuelInviteController));
+            // Matchmaking (issue 9): the running games list and its rows.
+            Resources.RegisterPrefab(PopupsConsts.GamesListPopupName, typeof(Assets.Scripts.Game.PopupControllers.GamesListPopupController));
+            Resources.RegisterPrefab("Duel", typeof(Assets.Scripts.Game.PopupControllers.GameContent));
         }
     }
 }

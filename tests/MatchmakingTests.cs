@@ -30,7 +30,7 @@ namespace Tests
                 _socket.ConnectAsync(server.SocketAddress, CancellationToken.None).GetAwaiter().GetResult();
                 Task.Run(ReceiveAsync);
                 Send(new JsonObject { ["type"] = "in.authorization", ["sid"] = sid });
-                Assert.True(RunUntil(() => Got("out.authorization") != null, 10f), "rival signed in");
+                Assert.True(Await("out.authorization"), "rival signed in");
             }
 
             public Account Account { get; }
@@ -40,6 +40,12 @@ namespace Tests
             public void Send(JsonObject message)
             {
                 _socket.SendAsync(Encoding.UTF8.GetBytes(message.ToJsonString()), WebSocketMessageType.Text, true, CancellationToken.None).GetAwaiter().GetResult();
+            }
+
+            /// <summary>Waits (real time: the server answers without the client's frames) for a message of a type.</summary>
+            public bool Await(string type)
+            {
+                return SpinWait.SpinUntil(() => Got(type) != null, 10000);
             }
 
             public JsonObject Got(string type)
@@ -238,6 +244,41 @@ namespace Tests
             string room = (string)first.Got("out.requestbattle")["room_id"];
             Assert.Equal(room, Sent("in.preparelobbyroom").Single().Json["room_id"]!.ToString());
             Assert.Equal(MyUid, GameRoom.Find(room).SecondUserId);
+        }
+
+        /// <summary>Two other players meet in a casual room; returns the room's id.</summary>
+        private string TwoRivalsPlaying(Rival first, Rival second)
+        {
+            first.Send(new JsonObject { ["type"] = "in.play", ["signature"] = "casual", ["mode"] = "casual", ["collection"] = first.Deck });
+            Assert.True(first.Await("battle"));
+            second.Send(new JsonObject { ["type"] = "in.play", ["signature"] = "casual", ["mode"] = "casual", ["collection"] = second.Deck });
+            Assert.True(second.Await("battle"));
+            return (string)second.Got("battle")["room_id"];
+        }
+
+        [Fact]
+        public void TheGamesListShowsTheRunningGamesAndWatchesOne()
+        {
+            StartServer();
+            using var first = new Rival(Server, "First");
+            using var second = new Rival(Server, "Second");
+            string room = TwoRivalsPlaying(first, second);
+            StartClient();
+            Assert.True(RunUntil(() => Find("GuestLoginButton") != null), "sign-in screen");
+            Player.Player.Click("GuestLoginButton");
+            Assert.True(RunUntil(() => ActiveScene == "HomeScene"), "home screen");
+            Assert.True(RunUntil(() => Object.FindObjectOfType<Assets.Scripts.Missions.NewMissions.NewMissionsListPopup>() != null, 10f));
+            Object.FindObjectOfType<Assets.Scripts.Missions.NewMissions.NewMissionsListPopup>().Close();
+
+            Player.Player.Click("_gamesListButton");
+
+            Assert.True(RunUntil(() => Object.FindObjectOfType<Assets.Scripts.Game.PopupControllers.GameContent>() != null, 10f), "a game listed");
+            var row = Object.FindObjectOfType<Assets.Scripts.Game.PopupControllers.GameContent>();
+            Assert.Equal("First", row.FirstPlayerName.text);
+            Assert.Equal("Second", row.SecondPlayerName.text);
+            Player.Player.Click("SpectateButton");
+            Assert.True(RunUntil(() => Sent("in.getspectatorkey").Count > 0, 10f));
+            Assert.Equal(room, Sent("in.getspectatorkey").Single().Json["room_id"]!.ToString());
         }
     }
 }

@@ -14,7 +14,7 @@ namespace GameServer;
 /// "calltobattle" push {user, room_id} to the friend (rc 1: the friend is not online). in.preparelobbyroom
 /// {room_id, collection}: joins a waiting room, out.preparelobbyroom {rc, room_id, user_id}.
 /// in.refusebattle {uid}: the invited player declines (or the challenger, with no uid, cancels); the other
-/// gets "cancelbattle" {loser}.
+/// gets "cancelbattle" {loser}. in.getrooms lists the open rooms; in.getspectatorkey gives a key to watch one.
 /// </summary>
 public static class MatchReplies
 {
@@ -36,6 +36,8 @@ public static class MatchReplies
         table["in.requestbattle"] = RequestBattle;
         table["in.preparelobbyroom"] = PrepareLobbyRoom;
         table["in.refusebattle"] = RefuseBattle;
+        table["in.getrooms"] = Rooms;
+        table["in.getspectatorkey"] = SpectatorKey;
     }
 
     private static Queues Of(ServerState state) => States.GetValue(state, _ => new Queues());
@@ -209,5 +211,44 @@ public static class MatchReplies
             duel.Room.Close();
             state.Push(duel.Friend, new JsonObject { ["type"] = "cancelbattle", ["loser"] = LobbyReplies.User(state, account) });
         }
+    }
+    /// <summary>in.getrooms: out.getrooms {rooms: [{room_id, users: [{uid, name}]}]}, the rooms open now with their players.</summary>
+    private static JsonObject Rooms(RequestContext context)
+    {
+        var rooms = new JsonArray();
+        foreach (GameRoom room in GameRoom.Open)
+        {
+            var users = new JsonArray();
+            foreach (string? uid in new[] { room.UserId, room.SecondUserId })
+            {
+                Account? player = uid == null ? null : context.State.FindByUid(uid);
+                if (player != null)
+                {
+                    users.Add(new JsonObject { ["type"] = "userinfo", ["uid"] = player.Uid, ["name"] = player.Name });
+                }
+            }
+            rooms.Add(new JsonObject { ["type"] = "lobbyroom", ["room_id"] = room.RoomId, ["users"] = users });
+        }
+        return new JsonObject { ["type"] = "out.getrooms", ["rooms"] = rooms };
+    }
+
+    /// <summary>
+    /// in.getspectatorkey {room_id, user_id}: out.getspectatorkey {rc, room_id, user_id, access_key}, a key to
+    /// watch a running match from that player's side; rc 1 when the room is not running or the player not in it.
+    /// </summary>
+    private static JsonObject SpectatorKey(RequestContext context)
+    {
+        string? roomId = LobbyReplies.Text(context.Request["room_id"]);
+        string? userId = LobbyReplies.Text(context.Request["user_id"]);
+        GameRoom? room = roomId == null ? null : GameRoom.Find(roomId);
+        var reply = new JsonObject { ["type"] = "out.getspectatorkey", ["room_id"] = roomId, ["user_id"] = userId };
+        if (room == null || room.Waiting || room.Closed || room.Finished || (userId != room.UserId && userId != room.SecondUserId))
+        {
+            reply["rc"] = 1;
+            return reply;
+        }
+        reply["rc"] = 0;
+        reply["access_key"] = room.SpectatorKey;
+        return reply;
     }
 }

@@ -20,6 +20,9 @@ public sealed partial class GameRoom
 
     public bool Closed { get; private set; }
 
+    /// <summary>The key a spectator of the room shows on the spectate socket.</summary>
+    public string SpectatorKey { get; } = Guid.NewGuid().ToString("N");
+
     public static GameRoom CreateWaiting(ServerState state, Account account, DeckState deck, string mode)
     {
         GameRoom room = Create(state, account, deck, null);
