@@ -280,5 +280,22 @@ namespace Tests
             Assert.True(RunUntil(() => Sent("in.getspectatorkey").Count > 0, 10f));
             Assert.Equal(room, Sent("in.getspectatorkey").Single().Json["room_id"]!.ToString());
         }
+
+        [Fact]
+        public void AnUnfinishedMatchIsResumedAfterSigningInAgain()
+        {
+            OnModeSelection();
+            Player.Player.Click("PracticeButton");
+            Assert.True(RunUntil(() => ActiveScene == "GameScene" && Sent("in.ready").Count > 0, 30f), "match entered");
+            string room = MainMenuManager.Instance.LastRoomId;
+
+            Restart();
+            Assert.True(RunUntil(() => Find("GuestLoginButton") != null, 30f), "sign-in screen");
+            Player.Player.Click("GuestLoginButton");
+
+            // The server names the unfinished match (openedconnection); the client goes back into its room.
+            Assert.True(RunUntil(() => ActiveScene == "GameScene" && MainMenuManager.Instance.LastRoomId == room, 60f), "match resumed");
+            Assert.Equal(room, ((Assets.Scripts.Game.Data.Lobby.PrepareRoom)SimpleSingleton<GlobalManager>.Instance.Requests["out.preparelobbyroom"]).RoomId);
+        }
     }
 }
