@@ -256,8 +256,8 @@ namespace Tests
             return (string)second.Got("battle")["room_id"];
         }
 
-        [Fact]
-        public void TheGamesListShowsTheRunningGamesAndWatchesOne()
+        /// <summary>Two other players meet in a casual room, then the player signs in and opens the games list; returns the room's id.</summary>
+        private string OpenGamesListOfTwoRivals()
         {
             StartServer();
             using var first = new Rival(Server, "First");
@@ -271,14 +271,31 @@ namespace Tests
             Object.FindObjectOfType<Assets.Scripts.Missions.NewMissions.NewMissionsListPopup>().Close();
 
             Player.Player.Click("_gamesListButton");
-
             Assert.True(RunUntil(() => Object.FindObjectOfType<Assets.Scripts.Game.PopupControllers.GameContent>() != null, 10f), "a game listed");
+            return room;
+        }
+
+        [Fact]
+        public void TheGamesListShowsTheRunningGames()
+        {
+            OpenGamesListOfTwoRivals();
+
             var row = Object.FindObjectOfType<Assets.Scripts.Game.PopupControllers.GameContent>();
             Assert.Equal("First", row.FirstPlayerName.text);
             Assert.Equal("Second", row.SecondPlayerName.text);
+        }
+
+        [Fact]
+        public void AGameOfTheListIsWatched()
+        {
+            string room = OpenGamesListOfTwoRivals();
+
             Player.Player.Click("SpectateButton");
-            Assert.True(RunUntil(() => Sent("in.getspectatorkey").Count > 0, 10f));
+
+            Assert.True(RunUntil(() => ActiveScene == "GameScene" && Sent("in.spectatorconnect").Count > 0, 30f), "watching");
             Assert.Equal(room, Sent("in.getspectatorkey").Single().Json["room_id"]!.ToString());
+            Assert.Equal(room, Sent("in.spectatorconnect").Single().Json["room_id"]!.ToString());
+            Assert.True(RunUntil(() => NoSingleton<GameManager>.Instance.IsSpectator && NoSingleton<GameManager>.Instance.BoardState != null, 20f), "the board shown");
         }
 
         [Fact]

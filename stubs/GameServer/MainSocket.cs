@@ -90,6 +90,11 @@ public sealed class MainSocket
             await GameRoom.HandleAsync(_state, this, type, message, stopping);
             return;
         }
+        if (_path == "/spectate")
+        {
+            await GameRoom.SpectateAsync(this, type, message, stopping);
+            return;
+        }
         if (!IsMain)
         {
             _logger.LogInformation("Socket {Path}: {Type} is not handled by the stand-in, answered with nothing: {Text}", _path, type, text);

@@ -1,4 +1,4 @@
-// Stand-in for the game's server: a room of the game socket that two players share (a matchmaking pair, a duel), waiting for its second player.
+// Stand-in for the game's server: a room of the game socket that two players share (a matchmaking pair, a duel), waiting for its second player; its spectators (the spectate socket).
 using System.Text.Json.Nodes;
 
 namespace GameServer;
@@ -73,5 +73,51 @@ public sealed partial class GameRoom
     {
         Closed = true;
         Rooms.TryRemove(RoomId, out _);
+    }
+    private int _spectators;
+
+    /// <summary>
+    /// A message of the spectate socket: in.spectatorconnect {room_id, user_id, access_key} with the room's key
+    /// answers out.spectatorconnect {rc, index, spectator_count, show_cards, planet} and the match as it stands
+    /// (opponents, room, board); rc 1 for a room not running, a wrong key or a player not in the room.
+    /// </summary>
+    public static async Task SpectateAsync(MainSocket socket, string type, JsonObject message, CancellationToken stopping)
+    {
+        var replies = new List<JsonObject>();
+        if (type == "in.spectatorconnect")
+        {
+            GameRoom? room = Find(LobbyReplies.Text(message["room_id"]) ?? "");
+            string? userId = LobbyReplies.Text(message["user_id"]);
+            if (room == null || room.Waiting || room.Finished || LobbyReplies.Text(message["access_key"]) != room.SpectatorKey
+                || userId == null || (userId != room.UserId && userId != room.SecondUserId))
+            {
+                replies.Add(Rc("out.spectatorconnect", 1));
+            }
+            else
+            {
+                lock (room._sync)
+                {
+                    room._spectators++;
+                    replies.Add(new JsonObject
+                    {
+                        ["type"] = "out.spectatorconnect",
+                        ["rc"] = 0,
+                        ["index"] = userId == room.UserId ? room.Player.Index : room.Bot.Index,
+                        ["spectator_count"] = room._spectators,
+                        ["show_cards"] = false,
+                        ["planet"] = "planet_1",
+                    });
+                    replies.AddRange(room.Answer("in.ready", new JsonObject()).Where(r => (string?)r["type"] is not ("out.ready" or "starthand" or "steptime")));
+                }
+            }
+        }
+        else if (type == "in.ping")
+        {
+            replies.Add(Rc("out.ping", 0));
+        }
+        foreach (JsonObject reply in replies)
+        {
+            await socket.SendAsync(reply, stopping);
+        }
     }
 }
