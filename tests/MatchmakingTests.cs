@@ -314,5 +314,24 @@ namespace Tests
             Assert.True(RunUntil(() => ActiveScene == "GameScene" && MainMenuManager.Instance.LastRoomId == room, 60f), "match resumed");
             Assert.Equal(room, ((Assets.Scripts.Game.Data.Lobby.PrepareRoom)SimpleSingleton<GlobalManager>.Instance.Requests["out.preparelobbyroom"]).RoomId);
         }
+
+        [Fact]
+        public void ADeckOfALockedFactionOffersAFightWithItsCommander()
+        {
+            OnModeSelection();
+            string faction = MainMenuManager.Instance.SelectedDeck.Deck.Hero.Faction;
+            Server.State.Update(MyUid, a => a.Factions.Remove(faction));
+            MainMenuManager.Instance.ConnectionHandler.GetMyFactions();
+            Assert.True(RunUntil(() => !SimpleSingleton<AvailableFactions>.Instance.IsUnlocked(faction), 10f));
+
+            Player.Player.Click("PracticeButton");
+            Assert.True(RunUntil(() => Find("YesButton") != null, 5f), "the commander's fight offered");
+            EngineLoop.Step();
+            Player.Player.Click("YesButton");
+
+            Assert.True(RunUntil(() => ActiveScene == "GameScene" && Sent("in.ready").Count > 0, 30f), "match entered");
+            Assert.Equal(faction, Sent("in.playbot").Single().Json["faction"]!.ToString());
+            Assert.Null(Sent("in.playbot").Single().Json["collection"]);
+        }
     }
 }
