@@ -5,6 +5,7 @@ using System.Text.Json.Nodes;
 using Assets.Scripts.Engine;
 using Assets.Scripts.Game;
 using Assets.Scripts.Game.Data;
+using Assets.Scripts.Game.Data.Lobby;
 using Assets.Scripts.Game.Friends;
 using Assets.Scripts.Popups;
 using GameServer;
@@ -332,6 +333,46 @@ namespace Tests
             Assert.True(RunUntil(() => ActiveScene == "GameScene" && Sent("in.ready").Count > 0, 30f), "match entered");
             Assert.Equal(faction, Sent("in.playbot").Single().Json["faction"]!.ToString());
             Assert.Null(Sent("in.playbot").Single().Json["collection"]);
+        }
+
+        [Fact]
+        public void TheLobbyListsTheRoomsAndThePlayersOnline()
+        {
+            StartServer();
+            using var first = new Rival(Server, "First");
+            using var second = new Rival(Server, "Second");
+            string room = TwoRivalsPlaying(first, second);
+
+            StartClient();
+            Assert.True(RunUntil(() => Find("GuestLoginButton") != null), "sign-in screen");
+            Player.Player.Click("GuestLoginButton");
+            Assert.True(RunUntil(() => ActiveScene == "HomeScene"), "home screen");
+
+            var rooms = (RoomList)SimpleSingleton<GlobalManager>.Instance.Requests["out.getrooms"];
+            var online = (ActiveLobbyUsers)SimpleSingleton<GlobalManager>.Instance.Requests["out.getonline"];
+            Assert.True(RunUntil(() => rooms.Rooms.Any() && online.Users.Count == 2, 10f), "lobby loaded");
+            Assert.Equal(new[] { "First", "Second" }, rooms.Rooms.Single(r => r.RoomId == room).Players.Select(p => p.Name));
+            Assert.Equal(new[] { "First", "Second" }, online.Users.Select(u => u.Name).OrderBy(n => n));
+        }
+
+        [Fact]
+        public void AnOpenLobbyRoomIsJoined()
+        {
+            SignInAsGuest();
+            using var rival = new Rival(Server, "Rival");
+            rival.Send(new JsonObject { ["type"] = "in.play", ["signature"] = "casual", ["mode"] = "casual", ["collection"] = rival.Deck });
+            Assert.True(rival.Await("battle"));
+            string roomId = (string)rival.Got("battle")["room_id"];
+            MainMenuManager.Instance.ConnectionHandler.LoadLobbyRooms();
+            Assert.True(RunUntil(() => ((RoomList)SimpleSingleton<GlobalManager>.Instance.Requests["out.getrooms"]).Rooms.Any(r => r.RoomId == roomId), 10f), "room listed");
+
+            // The lobby window's "Join game" of a room with one player.
+            LobbyRoom room = ((RoomList)SimpleSingleton<GlobalManager>.Instance.Requests["out.getrooms"]).Rooms.Single(r => r.RoomId == roomId);
+            MainMenuManager.Instance.JoinLobby(room, MyUid);
+
+            Assert.True(RunUntil(() => ActiveScene == "GameScene" && Find("SelectHandButton") != null, 30f), "match started");
+            Assert.Equal(roomId, Sent("in.preparelobbyroom").Single().Json["room_id"]!.ToString());
+            Assert.Equal(MyUid, GameRoom.Find(roomId).SecondUserId);
         }
     }
 }
