@@ -216,7 +216,7 @@ public static class MatchReplies
     private static JsonObject Rooms(RequestContext context)
     {
         var rooms = new JsonArray();
-        foreach (GameRoom room in GameRoom.Open)
+        foreach (GameRoom room in GameRoom.OpenIn(context.State))
         {
             var users = new JsonArray();
             foreach (string? uid in new[] { room.UserId, room.SecondUserId })

@@ -31,8 +31,8 @@ public sealed partial class GameRoom
         return room;
     }
 
-    /// <summary>The rooms open now (waiting or in a match).</summary>
-    public static IEnumerable<GameRoom> Open => Rooms.Values.Where(r => !r.Closed && !r.Finished);
+    /// <summary>The rooms of a server open now (waiting or in a match).</summary>
+    public static IEnumerable<GameRoom> OpenIn(ServerState state) => Rooms.Values.Where(r => r._state == state && !r.Closed && !r.Finished);
 
     private bool Admits(string? userId)
     {
