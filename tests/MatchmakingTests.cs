@@ -131,6 +131,7 @@ namespace Tests
             Assert.Equal(0, (int)rival.Got("out.play")["rc"]);
             Assert.Equal(room, (string)rival.Got("battle")["room_id"]);
             Assert.Equal(rival.Account.Uid, GameRoom.Find(room).SecondUserId);
+            Assert.Equal("Rival", GameRoom.Find(room).Bot.Name);
         }
 
         [Fact]

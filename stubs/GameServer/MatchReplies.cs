@@ -84,7 +84,7 @@ public static class MatchReplies
         {
             queues.Searching.Remove(mode);
             room = waiting;
-            room.Meet(account.Uid);
+            room.Meet(account, deck);
         }
         else
         {
@@ -179,7 +179,7 @@ public static class MatchReplies
         {
             queues.Searching.Remove(entry.Key);
         }
-        room!.Meet(account.Uid);
+        room!.Meet(account, deck!);
         account.OpenedRoom = (room.RoomId, account.Uid);
         reply["user_id"] = account.Uid;
         return reply;

@@ -6,8 +6,8 @@ namespace GameServer;
 /// <summary>
 /// A room made by a search or a duel challenge waits for its second player (see <see cref="MatchReplies"/>):
 /// until then in.ready is answered with out.ready only (the client shows the search); when the second player
-/// comes the match starts for those that are ready. The match itself is the bot room's: the second player
-/// takes the bot's side.
+/// comes the match starts for those that are ready. The second player takes the second side (name, commander,
+/// deck); its turns are still played as the bot's are (it passes), the game socket speaks for the first side.
 /// </summary>
 public sealed partial class GameRoom
 {
@@ -45,14 +45,33 @@ public sealed partial class GameRoom
         return new List<JsonObject> { Rc("out.ready", 0) };
     }
 
-    /// <summary>The second player comes: the match starts for the sockets that are ready.</summary>
-    public void Meet(string userId)
+    /// <summary>
+    /// The second player comes with a deck: it takes the second side (its name, commander and cards in place of the
+    /// bot's) and the match starts for the sockets that are ready.
+    /// </summary>
+    public void Meet(Account account, DeckState deck)
     {
         var sends = new List<(MainSocket Socket, List<JsonObject> Replies)>();
         lock (_sync)
         {
-            SecondUserId = userId;
+            SecondUserId = account.Uid;
             Waiting = false;
+            var side = new Side(1, account.Uid, account.Name, account.Avatar, account.CurrentShirt, account.Rank, deck.Hero, deck.Skills.FirstOrDefault());
+            Catalogue catalogue = _state.Catalogue;
+            foreach (string card in deck.Cards)
+            {
+                side.Deck.Add(NewCard(catalogue, card));
+            }
+            if (side.Skill != null)
+            {
+                side.SkillInfo = catalogue.HeroSkills.FirstOrDefault(k => (string?)k!["uniquestringid"] == side.Skill)?.AsObject();
+                side.SkillPower = (int?)catalogue.Skills.FirstOrDefault(k => (string?)k!["uniquestringid"] == side.Skill)?["params"]?["power"] ?? 0;
+            }
+            _sides[1] = side;
+            for (int i = 0; i < StartHand; i++)
+            {
+                Draw(side);
+            }
             foreach (MainSocket socket in _waiting)
             {
                 sends.Add((socket, Answer("in.ready", new JsonObject())));
