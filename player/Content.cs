@@ -271,6 +271,28 @@ namespace Player
             // Battle (issue 8): the history visualizer sat under an anchor of the game board, not under its own child.
             EngineLoop.RegisterContent(typeof(Assets.Scripts.Game.History.HistoryVisualizer), c => ((Assets.Scripts.Game.History.HistoryVisualizer)c).Anchor = new GameObject("HistoryAnchor").transform);
 
+            // Matchmaking (issue 9): the duel popups' buttons (the invitation received, the challenge to a friend).
+            EngineLoop.RegisterContent(typeof(Assets.Scripts.Game.DuelInvitePopupController), c =>
+            {
+                ButtonTo(c, "AcceptButton", "Accept");
+                ButtonTo(c, "DeclineButton", "Decline");
+                ButtonTo(c, "BlockButton", "Block");
+            });
+            EngineLoop.RegisterContent(typeof(Assets.Scripts.Game.Friends.DuelInviteController), c =>
+            {
+                ButtonTo(c, "ConfirmButton", "ConfirmClick");
+                ButtonTo(c, "CancelButton", "CancelClick");
+            });
+            // Matchmaking (issue 9): the deck screens' play button carried its play-button state.
+            EngineLoop.RegisterContent(typeof(Assets.Scripts.UI.SceneContollers.Common.CommonDeckRelatedUi), c =>
+            {
+                var ui = (Assets.Scripts.UI.SceneContollers.Common.CommonDeckRelatedUi)c;
+                if (ui.PlayButton2 != null && ui.PlayButton2.GetComponent<Assets.Scripts.UI.SceneContollers.ModeSelection.UiPlayButton>() == null)
+                {
+                    ui.PlayButton2.gameObject.AddComponent<Assets.Scripts.UI.SceneContollers.ModeSelection.UiPlayButton>();
+                }
+            });
+
             // Raid (issue 10)
             EngineLoop.RegisterContent(typeof(RaidSceneUi), c => RaidScene((RaidSceneUi)c));
 
@@ -378,6 +400,29 @@ namespace Player
                 selector.HeroesToggle[i] = toggleObject.AddComponent<Toggle>();
                 FactionFilterButton button = toggleObject.AddComponent<FactionFilterButton>();
                 SetField(button, "_factionFilterValue", factions[i]);
+            }
+        }
+
+        /// <summary>Matchmaking (issue 9): a button that a prefab held, whose click the prefab bound to a method of the component.</summary>
+        private static void ButtonTo(Component owner, string name, string method)
+        {
+            var child = new GameObject(name);
+            child.transform.SetParent(owner.transform, false);
+            child.AddComponent<UnityEngine.UI.Button>();
+            child.AddComponent<PrefabClick>().Method = method;
+        }
+
+        /// <summary>
+        /// Matchmaking (issue 9): the call that a prefab's button held in its onClick (a method of the popup's root, by
+        /// name), kept by the prefab's copies.
+        /// </summary>
+        public sealed class PrefabClick : MonoBehaviour
+        {
+            public string Method = "";
+
+            private void Awake()
+            {
+                GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() => transform.parent.gameObject.SendMessage(Method));
             }
         }
 

@@ -74,6 +74,14 @@ namespace Player
             // Tutorials (issue 11): the tutorial's pointer arrow effect.
             Resources.RegisterPrefab("TutorialMenu", typeof(Assets.Scripts.UI.SceneContollers.Splash.TutorialMenuRoot));
             Resources.RegisterPrefab("tire_tutor", typeof(Assets.A_A_Test_place.Script.EffectSkeleton), typeof(Assets.Scripts.Game.Tutorial.TutorialArrowController));
+
+            // Matchmaking (issue 9): the deck-unfit popup of the play commands, the duel invitation.
+            Resources.RegisterPrefab(PopupsConsts.EditDeckPopupName, typeof(Assets.Scripts.Game.EditDeckPopupController));
+            Resources.RegisterPrefab(PopupsConsts.DuelInvitePopupName, typeof(Assets.Scripts.Game.DuelInvitePopupController));
+            Resources.RegisterPrefab(PopupsConsts.SocialDuelInvitePopupName, typeof(Assets.Scripts.Game.Friends.DuelInviteController));
+            // Matchmaking (issue 9): the running games list and its rows.
+            Resources.RegisterPrefab(PopupsConsts.GamesListPopupName, typeof(Assets.Scripts.Game.PopupControllers.GamesListPopupController));
+            Resources.RegisterPrefab("Duel", typeof(Assets.Scripts.Game.PopupControllers.GameContent));
         }
     }
 

@@ -16,7 +16,7 @@ namespace GameServer;
 /// has none; one that heals heals a hero), a unit that draws a card offers the next three of the deck to choose
 /// from (selection, in.select), a hero at 0 health loses, the bot only passes (and answers an emote in kind).
 /// </summary>
-public sealed class GameRoom
+public sealed partial class GameRoom
 {
     public const int HeroHealth = 30;
     public const int StartHand = 4;
@@ -117,7 +117,7 @@ public sealed class GameRoom
         if (type == "in.roomauthorization")
         {
             GameRoom? found = Find(LobbyReplies.Text(message["room_id"]) ?? "");
-            bool ok = found != null && found.UserId == LobbyReplies.Text(message["user_id"]) && !found.Finished;
+            bool ok = found != null && found.Admits(LobbyReplies.Text(message["user_id"])) && !found.Finished;
             if (ok)
             {
                 BySocket.AddOrUpdate(socket, found!);
@@ -140,7 +140,7 @@ public sealed class GameRoom
         {
             lock (room._sync)
             {
-                replies = room.Answer(type, message);
+                replies = type == "in.ready" && room.Waiting ? room.Wait(socket) : room.Answer(type, message);
             }
         }
         else

@@ -1,0 +1,142 @@
+// Stand-in for the game's server: a room of the game socket that two players share (a matchmaking pair, a duel), waiting for its second player; its spectators (the spectate socket).
+using System.Text.Json.Nodes;
+
+namespace GameServer;
+
+/// <summary>
+/// A room made by a search or a duel challenge waits for its second player (see <see cref="MatchReplies"/>):
+/// until then in.ready is answered with out.ready only (the client shows the search); when the second player
+/// comes the match starts for those that are ready. The second player takes the second side (name, commander,
+/// deck); its turns are still played as the bot's are (it passes), the game socket speaks for the first side.
+/// </summary>
+public sealed partial class GameRoom
+{
+    private readonly List<MainSocket> _waiting = new();
+
+    /// <summary>The account that joined the room second; null while it waits (and against the bot).</summary>
+    public string? SecondUserId { get; private set; }
+
+    public bool Waiting { get; private set; }
+
+    public bool Closed { get; private set; }
+
+    /// <summary>The key a spectator of the room shows on the spectate socket.</summary>
+    public string SpectatorKey { get; } = Guid.NewGuid().ToString("N");
+
+    public static GameRoom CreateWaiting(ServerState state, Account account, DeckState deck, string mode)
+    {
+        GameRoom room = Create(state, account, deck, null);
+        room.Mode = mode;
+        room.Waiting = true;
+        return room;
+    }
+
+    /// <summary>The rooms of a server open now (waiting or in a match).</summary>
+    public static IEnumerable<GameRoom> OpenIn(ServerState state) => Rooms.Values.Where(r => r._state == state && !r.Closed && !r.Finished);
+
+    private bool Admits(string? userId)
+    {
+        return userId != null && (userId == UserId || userId == SecondUserId);
+    }
+
+    private List<JsonObject> Wait(MainSocket socket)
+    {
+        _waiting.Add(socket);
+        return new List<JsonObject> { Rc("out.ready", 0) };
+    }
+
+    /// <summary>
+    /// The second player comes with a deck: it takes the second side (its name, commander and cards in place of the
+    /// bot's) and the match starts for the sockets that are ready.
+    /// </summary>
+    public void Meet(Account account, DeckState deck)
+    {
+        var sends = new List<(MainSocket Socket, List<JsonObject> Replies)>();
+        lock (_sync)
+        {
+            SecondUserId = account.Uid;
+            Waiting = false;
+            var side = new Side(1, account.Uid, account.Name, account.Avatar, account.CurrentShirt, account.Rank, deck.Hero, deck.Skills.FirstOrDefault());
+            Catalogue catalogue = _state.Catalogue;
+            foreach (string card in deck.Cards)
+            {
+                side.Deck.Add(NewCard(catalogue, card));
+            }
+            if (side.Skill != null)
+            {
+                side.SkillInfo = catalogue.HeroSkills.FirstOrDefault(k => (string?)k!["uniquestringid"] == side.Skill)?.AsObject();
+                side.SkillPower = (int?)catalogue.Skills.FirstOrDefault(k => (string?)k!["uniquestringid"] == side.Skill)?["params"]?["power"] ?? 0;
+            }
+            _sides[1] = side;
+            for (int i = 0; i < StartHand; i++)
+            {
+                Draw(side);
+            }
+            foreach (MainSocket socket in _waiting)
+            {
+                sends.Add((socket, Answer("in.ready", new JsonObject())));
+            }
+            _waiting.Clear();
+        }
+        foreach ((MainSocket socket, List<JsonObject> replies) in sends)
+        {
+            foreach (JsonObject reply in replies)
+            {
+                socket.SendAsync(reply, CancellationToken.None).GetAwaiter().GetResult();
+            }
+        }
+    }
+
+    /// <summary>The search or the challenge ended before the match: the room is gone.</summary>
+    public void Close()
+    {
+        Closed = true;
+        Rooms.TryRemove(RoomId, out _);
+    }
+    private int _spectators;
+
+    /// <summary>
+    /// A message of the spectate socket: in.spectatorconnect {room_id, user_id, access_key} with the room's key
+    /// answers out.spectatorconnect {rc, index, spectator_count, show_cards, planet} and the match as it stands
+    /// (opponents, room, board); rc 1 for a room not running, a wrong key or a player not in the room.
+    /// </summary>
+    public static async Task SpectateAsync(MainSocket socket, string type, JsonObject message, CancellationToken stopping)
+    {
+        var replies = new List<JsonObject>();
+        if (type == "in.spectatorconnect")
+        {
+            GameRoom? room = Find(LobbyReplies.Text(message["room_id"]) ?? "");
+            string? userId = LobbyReplies.Text(message["user_id"]);
+            if (room == null || room.Waiting || room.Finished || LobbyReplies.Text(message["access_key"]) != room.SpectatorKey
+                || userId == null || (userId != room.UserId && userId != room.SecondUserId))
+            {
+                replies.Add(Rc("out.spectatorconnect", 1));
+            }
+            else
+            {
+                lock (room._sync)
+                {
+                    room._spectators++;
+                    replies.Add(new JsonObject
+                    {
+                        ["type"] = "out.spectatorconnect",
+                        ["rc"] = 0,
+                        ["index"] = userId == room.UserId ? room.Player.Index : room.Bot.Index,
+                        ["spectator_count"] = room._spectators,
+                        ["show_cards"] = false,
+                        ["planet"] = "planet_1",
+                    });
+                    replies.AddRange(room.Answer("in.ready", new JsonObject()).Where(r => (string?)r["type"] is not ("out.ready" or "starthand" or "steptime")));
+                }
+            }
+        }
+        else if (type == "in.ping")
+        {
+            replies.Add(Rc("out.ping", 0));
+        }
+        foreach (JsonObject reply in replies)
+        {
+            await socket.SendAsync(reply, stopping);
+        }
+    }
+}
