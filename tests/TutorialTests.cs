@@ -98,6 +98,7 @@ namespace Tests
         public void DeckBuildingTutorialRunsFromTheHomeScreenThroughTheDeckBuilderAndIsCompleted()
         {
             OnHomeScreen();
+            int queued = Infinario.Infinario.GetInstance().QueuedEvents.Count;
             Reopen("tutorial_5");
             Assert.True(RunUntil(ScenarioRunning, 10f), "tutorial started");
 
@@ -154,6 +155,11 @@ namespace Tests
 
             Assert.True(RunUntil(() => !ScenarioRunning(), 10f), "tutorial finished");
             Assert.True(RunUntil(() => Completed("tutorial_5"), 10f), "completion recorded on the server");
+            // The tutorial funnel reaches the analytics (N5): its start, its steps and its end.
+            var funnel = Infinario.Infinario.GetInstance().QueuedEvents.Skip(queued).Select(e => e.Type).ToList();
+            Assert.Contains("tutorial_start_client", funnel);
+            Assert.Contains("tutorial_step_client", funnel);
+            Assert.Contains("tutorial_end_client", funnel);
         }
 
         [Fact]
