@@ -295,6 +295,23 @@ namespace Player
 
             // Raid (issue 10)
             EngineLoop.RegisterContent(typeof(RaidSceneUi), c => RaidScene((RaidSceneUi)c));
+            // Raid (issue 10): the raid popups' buttons that the prefabs bind in the editor to methods no field reaches.
+            EngineLoop.RegisterContent(typeof(Assets.Scripts.Popups.TicketRaidPopup), c =>
+            {
+                var popup = (Assets.Scripts.Popups.TicketRaidPopup)c;
+                Bind(AddChild<Button>(c, "OkButton").onClick, new UnityAction(popup.OnOkClicked));
+                Bind(AddChild<Button>(c, "CloseButton").onClick, new UnityAction(popup.CloseRequest));
+            });
+            EngineLoop.RegisterContent(typeof(Assets.Scripts.Game.PopupControllers.RaidDeclinePopupController), c =>
+            {
+                var popup = (Assets.Scripts.Game.PopupControllers.RaidDeclinePopupController)c;
+                Bind(AddChild<Button>(c, "AcceptButton").onClick, new UnityAction(popup.Accept));
+                Bind(AddChild<Button>(c, "DeclineButton").onClick, new UnityAction(popup.Decline));
+            });
+            EngineLoop.RegisterContent(typeof(Assets.Scripts.Popups.RaidSummaryPopup), c =>
+            {
+                Bind(AddChild<Button>(c, "CloseButton").onClick, new UnityAction(((Assets.Scripts.Popups.RaidSummaryPopup)c).Close));
+            });
 
             // Tutorials (issue 11): the tutorial popup's buttons call its click handlers.
             EngineLoop.RegisterContent(typeof(Assets.Scripts.Game.Tutorial.TutorialPopup), c =>

@@ -52,7 +52,8 @@ namespace Tests
             OnHomeWithRaidOpen();
             Player.Player.Click("_raidButton");
             Assert.True(RunUntil(() => Popups.HasPopup<TicketRaidPopup>(), 5f));
-            Popups.Get<TicketRaidPopup>().OnOkClicked();
+            EngineLoop.Step();
+            Player.Player.Click("Pop_Up_TicketRaid(Clone)/OkButton");
             Assert.True(RunUntil(() => ActiveScene == "RaidScene" && Raid.SelectingHero));
         }
 
@@ -107,7 +108,8 @@ namespace Tests
 
             Player.Player.Click("_raidButton");
             Assert.True(RunUntil(() => Popups.HasPopup<TicketRaidPopup>(), 5f));
-            Popups.Get<TicketRaidPopup>().OnOkClicked();
+            EngineLoop.Step();
+            Player.Player.Click("Pop_Up_TicketRaid(Clone)/OkButton");
 
             Assert.True(RunUntil(() => ActiveScene == "RaidScene" && Raid.SelectingHero));
             Assert.Equal("raid_key_1", (string)Sent("in.startraid").Single().Json["itemid"]!);
@@ -271,7 +273,8 @@ namespace Tests
             Assert.True(RunUntil(() => Popups.HasPopup<RaidSummaryPopup>(), 10f));
             Assert.True(RunUntil(() => Popups.Get<RaidSummaryPopup>().BattlesLost.text == "3", 5f));
             Assert.Null(ServerRaid);
-            Popups.Get<RaidSummaryPopup>().Close();
+            EngineLoop.Step();
+            Player.Player.Click("Pop_up_RaidSummary(Clone)/CloseButton");
             Assert.True(RunUntil(() => ActiveScene == "HomeScene" && Raid.CurrentState == RaidState.NotStarted));
         }
 
@@ -298,12 +301,14 @@ namespace Tests
 
             Player.Player.Click("_retreatButton");
             Assert.True(Popups.HasPopup<RaidDeclinePopupController>());
-            Popups.Get<RaidDeclinePopupController>().Accept();
+            EngineLoop.Step();
+            Player.Player.Click("AcceptButton");
 
             Assert.True(RunUntil(() => Popups.HasPopup<RaidSummaryPopup>(), 10f));
             Assert.Single(Sent("in.stopraid"));
             Assert.Null(ServerRaid);
-            Popups.Get<RaidSummaryPopup>().Close();
+            EngineLoop.Step();
+            Player.Player.Click("Pop_up_RaidSummary(Clone)/CloseButton");
             Assert.True(RunUntil(() => ActiveScene == "HomeScene" && Raid.CurrentState == RaidState.NotStarted));
         }
 
