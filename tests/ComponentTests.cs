@@ -1,0 +1,136 @@
+using System.Reflection;
+using Assets.Scripts;
+using Assets.Scripts.Analytics;
+using Assets.Scripts.Animations;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>The test and helper components a scene or the editor adds, each on an object over frames (issues 5, 13).</summary>
+    public class ComponentTests : GameTest
+    {
+        private static void SetField(object target, string name, object value)
+        {
+            target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public)!.SetValue(target, value);
+        }
+
+        [Fact]
+        public void TweenTestComponentsMoveTheirObjectsByTheRelativeOffsets()
+        {
+            Transform single = new GameObject("single").AddComponent<TestHotweenScript>().transform;
+            Transform repeating = new GameObject("repeating").AddComponent<HotweenTest>().transform;
+            Transform sequence = new GameObject("sequence").AddComponent<SequenceTest>().transform;
+
+            EngineLoop.RunFor(0.1f);
+            Assert.InRange(sequence.localPosition.x, 150f, 200f);
+
+            EngineLoop.RunFor(2.1f);
+            Assert.Equal(new Vector3(100f, 100f, 0f), single.localPosition);
+            Assert.Equal(0f, sequence.localPosition.x, 3);
+            float repeated = repeating.position.x;
+            Assert.True(repeated >= 200f, "x " + repeated);
+
+            EngineLoop.RunFor(3f);
+            Assert.Equal(200f, sequence.localPosition.x, 3);
+            Assert.True(repeating.position.x >= repeated + 250f, "x " + repeating.position.x);
+        }
+
+        [Fact]
+        public void HoTestsScaleMoveAndHideTheirTargets()
+        {
+            ho_scale_test scaler = new GameObject("scaler").AddComponent<ho_scale_test>();
+            ho_test mover = new GameObject("mover").AddComponent<ho_test>();
+            ho_only_test hider = new GameObject("hider").AddComponent<ho_only_test>();
+
+            EngineLoop.Step();
+            Assert.False(hider.Tst2.activeSelf);
+            Assert.True(hider.Tst1.activeSelf);
+
+            EngineLoop.RunFor(2.5f);
+            Assert.Equal(5f, mover.Obj1.transform.position.x, 3);
+            Assert.Equal(new Vector3(1f, 1f, 0f), mover.Obj1.transform.localScale);
+
+            EngineLoop.RunFor(3.3f);
+            Assert.Equal(new Vector3(0f, -0.5f, 0f), scaler.Obj1.transform.localScale);
+            Assert.NotEqual(Vector3.zero, mover.Obj2.transform.eulerAngles);
+        }
+
+        [Fact]
+        public void ShowHotweenTestWalksXFromStartToEndAndHolds()
+        {
+            ShowHOTWeenTest walker = new GameObject("walker").AddComponent<ShowHOTWeenTest>();
+
+            EngineLoop.RunFor(1f);
+            Assert.InRange(walker.X, -10f, 10f);
+
+            EngineLoop.RunFor(2f);
+            Assert.Equal(100f, walker.X);
+        }
+
+        [Fact]
+        public void ClipPlaneTestShowsTheCamerasClipPlanes()
+        {
+            GameObject eye = new GameObject("eye");
+            Camera camera = eye.AddComponent<Camera>();
+            camera.nearClipPlane = 0.5f;
+            camera.farClipPlane = 250f;
+            ClipPlaneTest probe = eye.AddComponent<ClipPlaneTest>();
+
+            EngineLoop.Step();
+
+            Assert.Equal(0.5f, probe.NearClipPlane);
+            Assert.Equal(250f, probe.FarClipPlane);
+        }
+
+        [Fact]
+        public void TestQualityLogsVSyncAndTargetFrameRate()
+        {
+            List<string> errors = new List<string>();
+            Action<LogType, string> record = (type, message) => { if (type == LogType.Error) errors.Add(message); };
+            Debug.LogWritten += record;
+            try
+            {
+                QualitySettings.vSyncCount = 1;
+                Application.targetFrameRate = 45;
+                new GameObject("quality").AddComponent<TestQuality>();
+                EngineLoop.Step();
+            }
+            finally
+            {
+                Debug.LogWritten -= record;
+            }
+            Assert.Equal(new[] { "1", "45" }, errors);
+        }
+
+        [Fact]
+        public void ParentModifierTestPushesThenPopsBackToTheSavedParent()
+        {
+            GameObject holder = new GameObject("holder");
+            ParentModifierTest test = holder.AddComponent<ParentModifierTest>();
+            Transform original = new GameObject("original").transform;
+            test.ObjectToModify.transform.SetParent(original);
+            test.ObjectToModify.Awake();
+
+            EngineLoop.RunFor(2.1f);
+            Assert.Same(holder.transform, test.ObjectToModify.transform.parent);
+
+            EngineLoop.RunFor(2f);
+            Assert.Null(test.ObjectToModify.transform.parent);
+
+            EngineLoop.RunFor(4f);
+            Assert.Same(original, test.ObjectToModify.transform.parent);
+        }
+
+        [Fact]
+        public void InfinarioTestsEventReachesTheQueue()
+        {
+            int before = Infinario.Infinario.GetInstance().QueuedEvents.Count;
+            new GameObject("analytics").AddComponent<InfinarioTest>();
+
+            EngineLoop.Step();
+
+            Assert.Contains(Infinario.Infinario.GetInstance().QueuedEvents.Skip(before), e => e.Type == "test_event_0");
+        }
+    }
+}
