@@ -3,7 +3,9 @@ using Assets.Scripts;
 using Assets.Scripts.Analytics;
 using Assets.Scripts.Animations;
 using UnityEngine;
+using Assets.Scripts.Popups;
 using Xunit;
+using Object = UnityEngine.Object;
 
 namespace Tests
 {
@@ -131,6 +133,55 @@ namespace Tests
             EngineLoop.Step();
 
             Assert.Contains(Infinario.Infinario.GetInstance().QueuedEvents.Skip(before), e => e.Type == "test_event_0");
+        }
+
+        [Fact]
+        public void TestSteamListsTheFriendsOnAClick()
+        {
+            List<string> lines = new List<string>();
+            Action<LogType, string> record = (type, message) => lines.Add(message);
+            new GameObject("steam").AddComponent<Assets.Scripts.Tests.TestSteam>();
+            EngineLoop.Step();
+            Debug.LogWritten += record;
+            try
+            {
+                EngineLoop.Step();
+                Assert.DoesNotContain(lines, l => l.Contains("Friends."));
+                Input.Press(KeyCode.Mouse0, true);
+                EngineLoop.Step();
+            }
+            finally
+            {
+                Debug.LogWritten -= record;
+            }
+            Assert.Contains(lines, l => l.Contains("Listing 0 Friends."));
+        }
+    }
+
+    /// <summary>The test components that reach the signed-in client's popups and UI stack.</summary>
+    public class SignedInComponentTests : ClientTest
+    {
+        private static T Shown<T>() where T : Object
+        {
+            Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<T>() != null, 5f), typeof(T).Name);
+            return Object.FindObjectOfType<T>();
+        }
+
+        [Fact]
+        public void TestNotificationsShowsThePrizesOrTheSalvagePopup()
+        {
+            SignInAsGuest();
+            GameObject holder = new GameObject("notifications");
+            holder.AddComponent<Assets.Scripts.Tests.TestNotifications>();
+            Shown<PrizesPopup>();
+
+            Object.Destroy(holder);
+            GameObject salvage = new GameObject("salvage");
+            salvage.SetActive(false);
+            Assets.Scripts.Tests.TestNotifications test = salvage.AddComponent<Assets.Scripts.Tests.TestNotifications>();
+            test.GetType().GetField("_showSalvagePopup", BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(test, true);
+            salvage.SetActive(true);
+            Shown<SalvagePopupController>();
         }
     }
 }
