@@ -4,6 +4,8 @@ using Assets.Scripts.Analytics;
 using Assets.Scripts.Animations;
 using UnityEngine;
 using Assets.Scripts.Popups;
+using Assets.Scripts.UI.Core.Carousel;
+using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
 
@@ -182,6 +184,36 @@ namespace Tests
             test.GetType().GetField("_showSalvagePopup", BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(test, true);
             salvage.SetActive(true);
             Shown<SalvagePopupController>();
+        }
+
+        [Fact]
+        public void TestCarouselFillsTheCarouselWithNineLabelledItemsAndSelectsTheFirst()
+        {
+            SignInAsGuest();
+            GameObject holder = new GameObject("carouselTest");
+            holder.SetActive(false);
+            Assets.Scripts.Tests.TestCarousel test = holder.AddComponent<Assets.Scripts.Tests.TestCarousel>();
+            GameObject prototype = new GameObject("item", typeof(RectTransform));
+            new GameObject("label", typeof(RectTransform)).AddComponent<Text>().transform.SetParent(prototype.transform, false);
+            test.ContainerCarouselItemPrototype = prototype.AddComponent<ContainerCarouselItem>();
+            test.CarouselScroll = new GameObject("carousel", typeof(RectTransform)).AddComponent<CarouselControl>();
+            List<string> errors = new List<string>();
+            Action<LogType, string> record = (type, message) => errors.Add(type + message);
+            Debug.LogWritten += record;
+            try
+            {
+                holder.SetActive(true);
+                EngineLoop.Step();
+            }
+            finally
+            {
+                Debug.LogWritten -= record;
+            }
+
+            Assert.Equal(Enumerable.Range(0, 9).Select(i => i.ToString()), test.CarouselScroll.Items.Select(i => ((ContainerCarouselItem)i).GetComponentInChildren<Text>().text));
+            Assert.Equal(0, test.CarouselScroll.SelectedIndex);
+            Assert.Contains(LogType.Error + "item index changed: 0", errors);
+            Assert.False(prototype.activeSelf);
         }
     }
 }

@@ -25,7 +25,7 @@ namespace Assets.Scripts.Tests
 			for (int i = 0; i < 9; i++)
 			{
 				ContainerCarouselItem containerCarouselItem = Instantiate<ContainerCarouselItem>(ContainerCarouselItemPrototype);
-				containerCarouselItem.Init(binder, new RectTransform(),b =>{});
+				containerCarouselItem.Init(binder, (RectTransform)new GameObject("Child", typeof(RectTransform)).transform, b =>{});
 				items.Add(containerCarouselItem);
 
 				containerCarouselItem.GetComponentInChildren<Text>().text = i + string.Empty;
