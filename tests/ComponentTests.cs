@@ -2,6 +2,7 @@ using System.Reflection;
 using Assets.Scripts;
 using Assets.Scripts.Analytics;
 using Assets.Scripts.Animations;
+using Assets.Scripts.Engine;
 using UnityEngine;
 using Assets.Scripts.Popups;
 using Assets.Scripts.UI.Core.Carousel;
@@ -157,6 +158,32 @@ namespace Tests
                 Debug.LogWritten -= record;
             }
             Assert.Contains(lines, l => l.Contains("Listing 0 Friends."));
+        }
+
+        [Fact]
+        public void GatesScriptCrossFadesItsAnimatorIntoTheLoadingState()
+        {
+            GameObject gates = new GameObject("gates");
+            Animator animator = gates.AddComponent<Animator>();
+            gates.AddComponent<Assets.Scripts.Engine.GatesScript>();
+
+            UnitySingleton<Assets.Scripts.Engine.GatesScript>.Instance.LoadNextScene();
+
+            Assert.True(animator.GetCurrentAnimatorStateInfo(0).IsName("Loading_anim"));
+        }
+
+        [Fact]
+        public void SetTipOnEnableShowsOneLoadedTipOnEveryLabel()
+        {
+            SimpleSingleton<Assets.Scripts.Localization.Strings>.Instance.OverrideStrings(new Dictionary<string, string> { { "splash_tip_1", "Scrap old cards for new ones" } });
+            GameObject splash = new GameObject("splash");
+            splash.SetActive(false);
+            Assets.Scripts.Tips.SetTipOnEnable tip = splash.AddComponent<Assets.Scripts.Tips.SetTipOnEnable>();
+            tip.Texts = new[] { new GameObject("tip1").AddComponent<TMPro.TextMeshProUGUI>(), new GameObject("tip2").AddComponent<TMPro.TextMeshProUGUI>() };
+
+            splash.SetActive(true);
+
+            Assert.All(tip.Texts, t => Assert.Equal("Scrap old cards for new ones", t.text));
         }
     }
 
