@@ -242,5 +242,25 @@ namespace Tests
             Assert.Contains(LogType.Error + "item index changed: 0", errors);
             Assert.False(prototype.activeSelf);
         }
+
+        [Fact]
+        public void RssTesterListsTheServersNewsUnderItsContent()
+        {
+            SignInAsGuest();
+            string uid = Server.State.Accounts.Single().Uid;
+            Server.State.Update(uid, a => a.Notifications.Add(new System.Text.Json.Nodes.JsonObject { ["uid"] = "n1", ["description"] = new System.Text.Json.Nodes.JsonObject { ["en"] = "Season two begins" }, ["is_news"] = true, ["read"] = false, ["news_url"] = "http://news.example/season-two" }));
+            GameObject tester = new GameObject("rss");
+            tester.SetActive(false);
+            rsstester rss = tester.AddComponent<rsstester>();
+            rss.Content = new GameObject("news", typeof(RectTransform));
+            rss.Content.GetComponent<RectTransform>().sizeDelta = new Vector2(800f, 600f);
+            tester.SetActive(true);
+
+            Assert.True(RunUntil(() => rss.Content.transform.childCount == 1, 10f));
+            Assert.Equal("News", rss.rowNews.title);
+            Assets.Scripts.Rss.RssFeed feed = rss.Content.transform.GetChild(0).GetComponent<Assets.Scripts.Rss.RssFeed>();
+            Assert.Equal("Season two begins", feed.TitleText.text);
+            Assert.True(rss.Content.transform.GetChild(0).gameObject.activeSelf);
+        }
     }
 }

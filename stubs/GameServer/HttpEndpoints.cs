@@ -39,6 +39,7 @@ public static partial class HttpEndpoints
             Dictionary<string, string> form = await FieldsAsync(context.Request);
             return Json(SendCrash(state, context.Request, form));
         });
+        FeedReplies.Map(app, state);
         app.MapFallback((HttpContext context) =>
         {
             logger.LogInformation("HTTP {Method} {Path} is not served by the stand-in", context.Request.Method, context.Request.Path);
