@@ -262,5 +262,22 @@ namespace Tests
             Assert.Equal("Season two begins", feed.TitleText.text);
             Assert.True(rss.Content.transform.GetChild(0).gameObject.activeSelf);
         }
+
+        [Fact]
+        public void ScreenSizeCheckerSurvivesLogoutWhereOtherSingletonsGo()
+        {
+            SignInAsGuest();
+            ScreenSizeCheckerComponent checker = new GameObject("screenSize").AddComponent<ScreenSizeCheckerComponent>();
+            Assets.Scripts.Engine.GatesScript gates = new GameObject("gates").AddComponent<Assets.Scripts.Engine.GatesScript>();
+
+            Player.Player.Click("_optionsButton");
+            Player.Player.Click("LogoutButton");
+            Player.Player.Click("LogoutExdendedNode");
+            Assert.True(RunUntil(() => Find("GuestLoginButton") != null));
+
+            Assert.True(gates == null);
+            Assert.False(checker == null);
+            Assert.Same(checker, UnitySingleton<ScreenSizeCheckerComponent>.Instance);
+        }
     }
 }
