@@ -361,6 +361,12 @@ namespace Player
                 confirm.transform.SetParent(popup.SkipTutorialExdendedNode.transform, false);
                 Bind(confirm.AddComponent<Button>().onClick, new UnityAction(popup.SkipTutorialClick));
             });
+            // Test components (faction colours): a deck button's frame tinted in its deck's faction colour.
+            EngineLoop.RegisterContent(typeof(Assets.Scripts.Game.SelectDeckButton), c =>
+            {
+                var button = (Assets.Scripts.Game.SelectDeckButton)c;
+                button.FactionColors = new[] { AddChild<Image>(button, "FactionFrame") };
+            });
         }
 
         /// <summary>

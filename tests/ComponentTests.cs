@@ -3,6 +3,7 @@ using Assets.Scripts;
 using Assets.Scripts.Analytics;
 using Assets.Scripts.Animations;
 using Assets.Scripts.Engine;
+using Assets.Scripts.Game;
 using UnityEngine;
 using Assets.Scripts.Popups;
 using Assets.Scripts.UI.Core.Carousel;
@@ -278,6 +279,20 @@ namespace Tests
             Assert.True(gates == null);
             Assert.False(checker == null);
             Assert.Same(checker, UnitySingleton<ScreenSizeCheckerComponent>.Instance);
+        }
+
+        [Fact]
+        public void DeckButtonsAreTintedInTheirDecksFactionColour()
+        {
+            SignInAsGuest();
+            Player.Player.Click("_decksButton");
+            Assert.True(RunUntil(() => Object.FindObjectsOfType<SelectDeckButton>().Any(b => b.Deck != null), 10f), "deck builder");
+
+            SelectDeckButton button = Object.FindObjectsOfType<SelectDeckButton>().First(b => b.Deck != null);
+            Assert.NotEmpty(button.FactionColors);
+            Color expected = SimpleSingleton<Assets.Scripts.Game.FactionColors>.Instance.GetFactionColor(button.Deck.Hero.Faction);
+            Assert.NotEqual((Color)new Color32(145, 179, 238, 255), expected);
+            Assert.All(button.FactionColors, image => Assert.Equal(expected, image.color));
         }
     }
 }
