@@ -294,5 +294,22 @@ namespace Tests
             Assert.NotEqual((Color)new Color32(145, 179, 238, 255), expected);
             Assert.All(button.FactionColors, image => Assert.Equal(expected, image.color));
         }
+
+        [Fact]
+        public void PlanetObjectShowsAPlanetOfTheAvailablePlanetsOnTheHomeScreen()
+        {
+            SignInAsGuest();
+            GameObject backdrop = new GameObject("backdrop");
+            backdrop.SetActive(false);
+            PlanetObject planets = backdrop.AddComponent<PlanetObject>();
+            planets.CurrentPlanet = null;
+            planets.CurrentStaticPlanet = null;
+            backdrop.SetActive(true);
+
+            Func<Transform> planet = () => Enumerable.Range(0, backdrop.transform.childCount).Select(backdrop.transform.GetChild).FirstOrDefault(t => t.name == "planet_1(Clone)");
+            Assert.True(RunUntil(() => planet() != null, 5f));
+            Assert.True(planet().gameObject.activeSelf);
+            Assert.Contains(planet().gameObject, new[] { planets.CurrentPlanet, planets.CurrentStaticPlanet });
+        }
     }
 }
