@@ -58,7 +58,6 @@ public static class GPGManager
 /// <summary>The signed-in player's profile.</summary>
 public class GPGPlayerInfo
 {
-    public string playerId = string.Empty;
     public string name = string.Empty;
 }
 

@@ -24,7 +24,6 @@ namespace Steamworks
     /// <summary>A Steam account id (0 is no account).</summary>
     public struct CSteamID
     {
-        public ulong m_SteamID;
     }
 
     /// <summary>A Steam application id (0 is none).</summary>
@@ -61,20 +60,17 @@ namespace Steamworks
     {
         public static readonly HAuthTicket Invalid = new HAuthTicket();
 
-        public uint m_HAuthTicket;
     }
 
     /// <summary>Posted when a session ticket is ready (never, without a Steam client).</summary>
     public struct GetAuthSessionTicketResponse_t
     {
-        public HAuthTicket m_hAuthTicket;
         public EResult m_eResult;
     }
 
     /// <summary>Posted when the Steam overlay opens or closes (never, without a Steam client).</summary>
     public struct GameOverlayActivated_t
     {
-        public byte m_bActive;
     }
 
     /// <summary>Posted when the user's stats arrive.</summary>

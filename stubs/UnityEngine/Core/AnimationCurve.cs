@@ -88,14 +88,5 @@ namespace UnityEngine
             return h00 * k0.value + h10 * dt * k0.outTangent + h01 * k1.value + h11 * dt * k1.inTangent;
         }
 
-        public int AddKey(float time, float value)
-        {
-            Keyframe[] grown = new Keyframe[keys.Length + 1];
-            keys.CopyTo(grown, 0);
-            grown[keys.Length] = new Keyframe(time, value);
-            Array.Sort(grown, (a, b) => a.time.CompareTo(b.time));
-            keys = grown;
-            return Array.FindIndex(keys, k => k.time == time);
-        }
     }
 }

@@ -56,8 +56,6 @@ namespace UnityEngine
 
         public static int targetFrameRate { get; set; } = -1;
 
-        public static bool runInBackground { get; set; }
-
         public static SystemLanguage systemLanguage
         {
             get { return SystemLanguage.English; }

@@ -124,8 +124,6 @@ namespace UnityEngine
             get { return _isDone ? 1f : 0f; }
         }
 
-        public bool allowSceneActivation { get; set; } = true;
-
         public int priority { get; set; }
 
         internal void Complete()

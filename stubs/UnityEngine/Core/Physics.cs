@@ -13,10 +13,6 @@ namespace UnityEngine
         public Vector3 origin { get; set; }
         public Vector3 direction { get; set; }
 
-        public Vector3 GetPoint(float distance)
-        {
-            return origin + direction * distance;
-        }
     }
 
     public struct RaycastHit
@@ -41,7 +37,6 @@ namespace UnityEngine
             set { _enabled = value; }
         }
 
-        public bool isTrigger { get; set; }
     }
 
     public class BoxCollider : Collider
@@ -105,11 +100,8 @@ namespace UnityEngine
         public float fieldOfView { get; set; } = 60f;
         public float nearClipPlane { get; set; } = 0.3f;
         public float farClipPlane { get; set; } = 1000f;
-        public bool orthographic { get; set; }
-        public float orthographicSize { get; set; } = 5f;
         public int cullingMask { get; set; } = -1;
         public float depth { get; set; }
-        public Color backgroundColor { get; set; }
 
         public float aspect
         {
@@ -131,10 +123,5 @@ namespace UnityEngine
             return transform.position + new Vector3(position.x - Screen.width / 2f, position.y - Screen.height / 2f, position.z);
         }
 
-        public Vector3 WorldToScreenPoint(Vector3 position)
-        {
-            Vector3 offset = position - transform.position;
-            return new Vector3(offset.x + Screen.width / 2f, offset.y + Screen.height / 2f, offset.z);
-        }
     }
 }

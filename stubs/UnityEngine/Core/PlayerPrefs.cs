@@ -101,18 +101,6 @@ namespace UnityEngine
             return Values.ContainsKey(key);
         }
 
-        public static void DeleteKey(string key)
-        {
-            Values.Remove(key);
-            Save();
-        }
-
-        public static void DeleteAll()
-        {
-            Values.Clear();
-            Save();
-        }
-
         /// <summary>Writes the values to the file; sets are saved at once too, so nothing is lost if the player is killed.</summary>
         public static void Save()
         {

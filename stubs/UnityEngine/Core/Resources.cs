@@ -159,10 +159,6 @@ namespace UnityEngine
             return operation;
         }
 
-        public static void UnloadAsset(Object assetToUnload)
-        {
-        }
-
         private static Object Create(string path, Type type)
         {
             string name = path.Substring(path.LastIndexOf('/') + 1);

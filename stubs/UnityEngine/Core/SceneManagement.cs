@@ -55,18 +55,6 @@ namespace UnityEngine.SceneManagement
             return _name == null ? 0 : _name.GetHashCode();
         }
 
-        public GameObject[] GetRootGameObjects()
-        {
-            List<GameObject> roots = new List<GameObject>();
-            foreach (GameObject go in EngineLoop.LiveGameObjects())
-            {
-                if (ReferenceEquals(go.transform.parent, null) && go.SceneName == _name)
-                {
-                    roots.Add(go);
-                }
-            }
-            return roots.ToArray();
-        }
     }
 
     public static class SceneManager
@@ -105,21 +93,6 @@ namespace UnityEngine.SceneManagement
         {
             name = NameOf(name);
             return Loaded.Contains(name) ? new Scene(name) : new Scene(null);
-        }
-
-        public static Scene GetSceneAt(int index)
-        {
-            return new Scene(Loaded[index]);
-        }
-
-        public static bool SetActiveScene(Scene scene)
-        {
-            if (!scene.isLoaded)
-            {
-                return false;
-            }
-            _active = scene.name;
-            return true;
         }
 
         /// <summary>Loads at the start of the next frame, as Unity does.</summary>

@@ -147,11 +147,6 @@ namespace UnityEngine
             return Children[index];
         }
 
-        public int GetSiblingIndex()
-        {
-            return ReferenceEquals(ParentField, null) ? 0 : ParentField.Children.IndexOf(this);
-        }
-
         public void SetSiblingIndex(int index)
         {
             if (ReferenceEquals(ParentField, null))
@@ -161,16 +156,6 @@ namespace UnityEngine
             List<Transform> siblings = ParentField.Children;
             siblings.Remove(this);
             siblings.Insert(Math.Max(0, Math.Min(index, siblings.Count)), this);
-        }
-
-        public void SetAsFirstSibling()
-        {
-            SetSiblingIndex(0);
-        }
-
-        public void SetAsLastSibling()
-        {
-            SetSiblingIndex(int.MaxValue);
         }
 
         public Transform Find(string name)
@@ -214,14 +199,6 @@ namespace UnityEngine
             return false;
         }
 
-        public void DetachChildren()
-        {
-            foreach (Transform child in Children.ToArray())
-            {
-                child.SetParent(null, true);
-            }
-        }
-
         public void Rotate(float xAngle, float yAngle, float zAngle)
         {
             localRotation = localRotation * Quaternion.Euler(xAngle, yAngle, zAngle);
@@ -230,11 +207,6 @@ namespace UnityEngine
         public void Rotate(Vector3 eulers)
         {
             Rotate(eulers.x, eulers.y, eulers.z);
-        }
-
-        public void Translate(Vector3 translation)
-        {
-            position = position + rotation * translation;
         }
 
         public void LookAt(Transform target)
@@ -265,12 +237,6 @@ namespace UnityEngine
             Right,
             Top,
             Bottom
-        }
-
-        public enum Axis
-        {
-            Horizontal,
-            Vertical
         }
 
         public Vector2 anchorMin { get; set; } = new Vector2(0.5f, 0.5f);
@@ -331,20 +297,6 @@ namespace UnityEngine
             }
         }
 
-        public void SetSizeWithCurrentAnchors(Axis axis, float size)
-        {
-            Vector2 s = sizeDelta;
-            if (axis == Axis.Horizontal)
-            {
-                s.x = size;
-            }
-            else
-            {
-                s.y = size;
-            }
-            sizeDelta = s;
-        }
-
         public void SetInsetAndSizeFromParentEdge(Edge edge, float inset, float size)
         {
             bool horizontal = edge == Edge.Left || edge == Edge.Right;
@@ -374,13 +326,5 @@ namespace UnityEngine
             anchoredPosition = pos;
         }
 
-        public void GetWorldCorners(Vector3[] fourCornersArray)
-        {
-            Rect r = rect;
-            fourCornersArray[0] = TransformPoint(new Vector3(r.xMin, r.yMin, 0f));
-            fourCornersArray[1] = TransformPoint(new Vector3(r.xMin, r.yMax, 0f));
-            fourCornersArray[2] = TransformPoint(new Vector3(r.xMax, r.yMax, 0f));
-            fourCornersArray[3] = TransformPoint(new Vector3(r.xMax, r.yMin, 0f));
-        }
     }
 }

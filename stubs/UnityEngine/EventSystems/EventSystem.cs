@@ -32,10 +32,6 @@ namespace UnityEngine.EventSystems
             }
         }
 
-        public bool sendNavigationEvents { get; set; } = true;
-
-        public int pixelDragThreshold { get; set; } = 10;
-
         public GameObject firstSelectedGameObject
         {
             get { return _firstSelected; }

@@ -89,10 +89,6 @@ namespace UnityEngine.Events
             _listeners.Clear();
         }
 
-        public int GetPersistentEventCount()
-        {
-            return _persistent.Count;
-        }
     }
 
     [Serializable]

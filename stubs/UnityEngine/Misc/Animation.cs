@@ -13,10 +13,6 @@ namespace UnityEngine
         public float length { get; internal set; }
     }
 
-    public class RuntimeAnimatorController : Object
-    {
-    }
-
     public struct AnimatorClipInfo
     {
         public AnimationClip clip { get; internal set; }
@@ -30,8 +26,6 @@ namespace UnityEngine
     {
         private readonly HashSet<string> _triggers = new HashSet<string>();
         private string _state;
-
-        public RuntimeAnimatorController runtimeAnimatorController { get; set; }
 
         public void Play(string stateName)
         {

@@ -85,18 +85,9 @@ namespace UnityEngine
         ForceSoftware = 1
     }
 
-    public enum CursorLockMode
-    {
-        None = 0,
-        Locked = 1,
-        Confined = 2
-    }
-
     public static class Cursor
     {
         public static bool visible { get; set; } = true;
-
-        public static CursorLockMode lockState { get; set; }
 
         /// <summary>The cursor image last set (null: the system arrow).</summary>
         internal static Texture2D Texture { get; private set; }

@@ -43,11 +43,6 @@ namespace UnityEngine.Networking
             return request;
         }
 
-        public void SetRequestHeader(string name, string value)
-        {
-            _headers[name] = value;
-        }
-
         public string GetResponseHeader(string name)
         {
             string value;

@@ -104,7 +104,6 @@ namespace UnityEngine
 
         public Color color { get; set; } = Color.white;
 
-        public bool flipX { get; set; }
     }
 
     public sealed class MeshFilter : Component

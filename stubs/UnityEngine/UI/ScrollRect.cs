@@ -10,13 +10,6 @@ namespace UnityEngine.UI
     public class ScrollRect : UIBehaviour, IInitializePotentialDragHandler, IBeginDragHandler, IDragHandler, IEndDragHandler,
         IScrollHandler
     {
-        public enum MovementType
-        {
-            Unrestricted = 0,
-            Elastic = 1,
-            Clamped = 2
-        }
-
         [Serializable]
         public class ScrollRectEvent : UnityEvent<Vector2>
         {
@@ -53,8 +46,6 @@ namespace UnityEngine.UI
         public bool horizontal { get; set; } = true;
 
         public bool vertical { get; set; } = true;
-
-        public MovementType movementType { get; set; } = MovementType.Elastic;
 
         public bool inertia { get; set; } = true;
 
@@ -107,11 +98,6 @@ namespace UnityEngine.UI
                 verticalScrollbar.value = next.y;
             }
             _onValueChanged.Invoke(next);
-        }
-
-        public virtual void StopMovement()
-        {
-            velocity = Vector2.zero;
         }
 
         public virtual void OnInitializePotentialDrag(PointerEventData eventData)

@@ -184,21 +184,5 @@ namespace UnityEngine.UI
             return Members().FindAll(t => t.isOn);
         }
 
-        public void SetAllTogglesOff()
-        {
-            bool oldAllowSwitchOff = allowSwitchOff;
-            allowSwitchOff = true;
-            try
-            {
-                foreach (Toggle toggle in Members())
-                {
-                    toggle.isOn = false;
-                }
-            }
-            finally
-            {
-                allowSwitchOff = oldAllowSwitchOff;
-            }
-        }
     }
 }
