@@ -1,4 +1,5 @@
 using System.Text;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
@@ -203,9 +204,16 @@ namespace Player
             return found;
         }
 
-        /// <summary>The active object of that name or path; one with a UI control first.</summary>
+        /// <summary>The active object of that name or path; one with a UI control first. A name ending in [N]
+        /// (e.g. PlayerHand/CardPrefab(Clone)[2]) takes the N-th active object of that path, in the order `show` lists them.</summary>
         public static GameObject Find(string name)
         {
+            Match nth = Regex.Match(name, @"^(.*)\[(\d+)\]$");
+            if (nth.Success)
+            {
+                return Roots().SelectMany(root => root.GetComponentsInChildren<Transform>()).Select(t => t.gameObject)
+                    .Where(go => go.activeInHierarchy && Matches(go, nth.Groups[1].Value)).Skip(int.Parse(nth.Groups[2].Value) - 1).FirstOrDefault();
+            }
             GameObject first = null;
             foreach (GameObject root in Roots())
             {
