@@ -31,7 +31,8 @@ namespace Player
             EngineLoop.RegisterScene("RaidScene", typeof(RaidSceneRoot), typeof(EventSystem));
             EngineLoop.RegisterScene("BoosterOpenerScene", typeof(BoosterOpenerSceneRoot), typeof(EventSystem));
             // Battle (issue 8)
-            EngineLoop.RegisterScene("GameScene", typeof(tk2dCamera), typeof(Assets.Scripts.Game.History.HistoryVisualizer), typeof(TestGameSceneInit), typeof(GameSceneRoot), typeof(EventSystem));
+            EngineLoop.RegisterScene("GameScene", typeof(tk2dCamera), typeof(Assets.Scripts.Game.History.HistoryVisualizer), typeof(TestGameSceneInit), typeof(GameSceneRoot), typeof(EventSystem),
+                typeof(Assets.Scripts.Effects.BackgroundEffectsController)); // UI (issue 5, P4): the background effects object of the game scene
             // Matchmaking (issue 9)
             EngineLoop.RegisterScene("ModeSelectionScene", typeof(Assets.Scripts.UI.SceneContollers.ModeSelection.ModeSelectionSceneRoot), typeof(EventSystem));
         }

@@ -128,6 +128,32 @@ namespace Tests
             Assert.Equal("The map is great", LobbyText(Sent("in.sendfeedback").Single(), "message"));
         }
 
+        [Fact]
+        public void P4_ADeployInABattlePlaysTheBackgroundEffectOfItsRule()
+        {
+            SignInAsGuest();
+            var decks = (AvailableDecks)SimpleSingleton<GlobalManager>.Instance.Requests["out.availablecollections"];
+            Assert.True(RunUntil(() => decks.AllDecks.Count > 0, 10f));
+            UnitySingleton<MainMenuManager>.Instance.ConnectionHandler.SearchGameWithBot(decks.AllDecks[0].Id);
+            Assert.True(RunUntil(() => ActiveScene == "GameScene" && NoSingleton<GameManager>.Instance.StartHandGameObject.activeSelf, 30f), "start hand");
+            GameManager game = NoSingleton<GameManager>.Instance;
+            Player.Player.Click("SelectHandButton");
+            Transform hand = game.BoardGameObject.PlayerHand.transform;
+            Assert.True(RunUntil(() => game.IsStarted && game.CurrentPlayerIndex == game.PlayerIndex && hand.GetComponentsInChildren<GameCompositeCard>().Any(c => c.Card.Card.StringId == "ter_marine"), 30f), "first turn");
+
+            // The player drags the marine onto the field; the rule of background_effect_rules fires on the deploy.
+            Input.PointAt(hand.GetComponentsInChildren<GameCompositeCard>().First(c => c.Card.Card.StringId == "ter_marine").Card.gameObject);
+            Input.Press(KeyCode.Mouse0, false);
+            EngineLoop.RunFor(0.1f);
+            Input.PointAt(game.BoardGameObject.PlayerHeroPanel.Field);
+            EngineLoop.Step();
+            Input.Release(KeyCode.Mouse0);
+            EngineLoop.Step();
+            Input.PointAt(null);
+
+            Assert.True(RunUntil(() => UnitySingleton<Assets.Scripts.Effects.BackgroundEffectsController>.Instance.GetComponentsInChildren<Assets.A_A_Test_place.Script.EffectSkeleton>().Any(e => e.name.EndsWith("bg_deploy")), 10f));
+        }
+
         private static string UserName()
         {
             return ((UserState)SimpleSingleton<GlobalManager>.Instance.Requests["userstate"]).Name;
