@@ -154,6 +154,20 @@ namespace Tests
             Assert.True(RunUntil(() => UnitySingleton<Assets.Scripts.Effects.BackgroundEffectsController>.Instance.GetComponentsInChildren<Assets.A_A_Test_place.Script.EffectSkeleton>().Any(e => e.name.EndsWith("bg_deploy")), 10f));
         }
 
+        [Fact]
+        public void L12_AFriendRequestWhileTheWindowIsOutOfFocusPlaysTheAlert()
+        {
+            OnHomeScreen();
+            // The settings popup makes the checker (its notifications toggle reads it); the alert is on by default.
+            OpenSettings();
+            GameServer.Account other = Server.State.Create("anonymous", "other-Dana", "Dana");
+
+            EngineLoop.Broadcast("OnApplicationFocus", false);
+            Assert.True(GameServer.SocialReplies.FriendRequestFrom(Server.State, other.Uid, ((UserState)SimpleSingleton<GlobalManager>.Instance.Requests["userstate"]).Uid));
+
+            Assert.True(RunUntil(() => UnitySingleton<AudioStorage>.Instance.GetComponentsInChildren<AudioSource>().Any(a => a.clip != null && a.clip.name.EndsWith("sfx_background_alert")), 10f));
+        }
+
         private static string UserName()
         {
             return ((UserState)SimpleSingleton<GlobalManager>.Instance.Requests["userstate"]).Name;
