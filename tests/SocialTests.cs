@@ -178,6 +178,28 @@ namespace Tests
             MainMenuManager menu = UnitySingleton<MainMenuManager>.Instance;
             Assert.True(RunUntil(() => menu.ChatList[other.Uid].Count == 2));
         }
+        /// <summary>
+        /// K11: no window of the client asks for or shows a friend's decks; the reply to the request that
+        /// ClientServerConst names (sent as it is) is parsed into the friend's decks and kept among the responses.
+        /// </summary>
+        [Fact]
+        public void K11_AFriendsDecksAreParsedFromTheViewCollectionsReply()
+        {
+            Account other = SignInWithOther("Erin");
+            MakeFriends(other);
+
+            var request = new JSONObject();
+            request.AddField("type", "in.viewcollections");
+            request.AddField("uid", other.Uid);
+            UnitySingleton<MainMenuManager>.Instance.ConnectionHandler.SendJson(request);
+
+            Assert.True(RunUntil(() => SimpleSingleton<GlobalManager>.Instance.Requests["out.viewcollections"] is ViewFriendCollections v && v.Uid == other.Uid));
+            var view = (ViewFriendCollections)SimpleSingleton<GlobalManager>.Instance.Requests["out.viewcollections"];
+            Assert.NotEmpty(view.Decks);
+            Assert.Equal(other.Decks.Select(d => d.Name), view.Decks.Select(d => d.Name));
+            Assert.Equal(other.Decks[0].Cards.Count, view.Decks[0].CardsList.Sum(c => c.Count));
+        }
+
         private static AllQuests Quests => (AllQuests)SimpleSingleton<GlobalManager>.Instance.Requests["out.dailyquests"];
 
         private static UserState Me => (UserState)SimpleSingleton<GlobalManager>.Instance.Requests["userstate"];
