@@ -5,6 +5,7 @@ using Assets.Scripts.Game.Data;
 using Assets.Scripts.Missions.NewMissions;
 using Assets.Scripts.Popups;
 using Assets.Scripts.Serialization;
+using Assets.Scripts.UI.SceneContollers.DeckBuilder;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -166,6 +167,29 @@ namespace Tests
             Assert.True(GameServer.SocialReplies.FriendRequestFrom(Server.State, other.Uid, ((UserState)SimpleSingleton<GlobalManager>.Instance.Requests["userstate"]).Uid));
 
             Assert.True(RunUntil(() => UnitySingleton<AudioStorage>.Instance.GetComponentsInChildren<AudioSource>().Any(a => a.clip != null && a.clip.name.EndsWith("sfx_background_alert")), 10f));
+        }
+
+        [Fact]
+        public void P3_TheHomeScreenShowsTheNameOfThePlayersRank()
+        {
+            OnHomeScreen();
+
+            // RanksStorage's name of rank 20 (no translation here, so its key with a capital) and the rank number.
+            Assert.Equal("Rank_name_20 (20)", Object.FindObjectOfType<RankInfoPanel>().Rank.text);
+        }
+
+        [Fact]
+        public void P3_TheDeckEditorShowsTheCommandersFactionIconAndTheCardArt()
+        {
+            SignInAsGuest();
+            Player.Player.Click("_decksButton");
+            Assert.True(RunUntil(() => ActiveScene == "DeckBuilderScene" && DeckManager.HasInstance(), 10f));
+            Player.Player.Click("_editDeckButton");
+
+            Deck deck = DeckManager.Instance.CurrentDeck;
+            Assert.Equal(deck.Hero.Faction.ToLower(), Find("_faction").GetComponent<Image>().sprite.name);
+            GameCompositeCard card = Object.FindObjectsOfType<GameCompositeCard>().First(c => c.gameObject.activeInHierarchy && c.transform.parent == Find("CardsField").transform);
+            Assert.EndsWith(card.Card.Card.StringId, card.Card.image.sprite.name);
         }
 
         private static string UserName()
