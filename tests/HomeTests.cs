@@ -5,6 +5,7 @@ using Assets.Scripts.Game.Data;
 using Assets.Scripts.Missions.NewMissions;
 using Assets.Scripts.Popups;
 using Assets.Scripts.Serialization;
+using Assets.Scripts.UI.SceneContollers.DeckBuilder;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -126,6 +127,69 @@ namespace Tests
 
             Assert.True(RunUntil(() => Sent("in.sendfeedback").Count == 1, 10f));
             Assert.Equal("The map is great", LobbyText(Sent("in.sendfeedback").Single(), "message"));
+        }
+
+        [Fact]
+        public void P4_ADeployInABattlePlaysTheBackgroundEffectOfItsRule()
+        {
+            SignInAsGuest();
+            var decks = (AvailableDecks)SimpleSingleton<GlobalManager>.Instance.Requests["out.availablecollections"];
+            Assert.True(RunUntil(() => decks.AllDecks.Count > 0, 10f));
+            UnitySingleton<MainMenuManager>.Instance.ConnectionHandler.SearchGameWithBot(decks.AllDecks[0].Id);
+            Assert.True(RunUntil(() => ActiveScene == "GameScene" && NoSingleton<GameManager>.Instance.StartHandGameObject.activeSelf, 30f), "start hand");
+            GameManager game = NoSingleton<GameManager>.Instance;
+            Player.Player.Click("SelectHandButton");
+            Transform hand = game.BoardGameObject.PlayerHand.transform;
+            Assert.True(RunUntil(() => game.IsStarted && game.CurrentPlayerIndex == game.PlayerIndex && hand.GetComponentsInChildren<GameCompositeCard>().Any(c => c.Card.Card.StringId == "ter_marine"), 30f), "first turn");
+
+            // The player drags the marine onto the field; the rule of background_effect_rules fires on the deploy.
+            Input.PointAt(hand.GetComponentsInChildren<GameCompositeCard>().First(c => c.Card.Card.StringId == "ter_marine").Card.gameObject);
+            Input.Press(KeyCode.Mouse0, false);
+            EngineLoop.RunFor(0.1f);
+            Input.PointAt(game.BoardGameObject.PlayerHeroPanel.Field);
+            EngineLoop.Step();
+            Input.Release(KeyCode.Mouse0);
+            EngineLoop.Step();
+            Input.PointAt(null);
+
+            Assert.True(RunUntil(() => UnitySingleton<Assets.Scripts.Effects.BackgroundEffectsController>.Instance.GetComponentsInChildren<Assets.A_A_Test_place.Script.EffectSkeleton>().Any(e => e.name.EndsWith("bg_deploy")), 10f));
+        }
+
+        [Fact]
+        public void L12_AFriendRequestWhileTheWindowIsOutOfFocusPlaysTheAlert()
+        {
+            OnHomeScreen();
+            // The settings popup makes the checker (its notifications toggle reads it); the alert is on by default.
+            OpenSettings();
+            GameServer.Account other = Server.State.Create("anonymous", "other-Dana", "Dana");
+
+            EngineLoop.Broadcast("OnApplicationFocus", false);
+            Assert.True(GameServer.SocialReplies.FriendRequestFrom(Server.State, other.Uid, ((UserState)SimpleSingleton<GlobalManager>.Instance.Requests["userstate"]).Uid));
+
+            Assert.True(RunUntil(() => UnitySingleton<AudioStorage>.Instance.GetComponentsInChildren<AudioSource>().Any(a => a.clip != null && a.clip.name.EndsWith("sfx_background_alert")), 10f));
+        }
+
+        [Fact]
+        public void P3_TheHomeScreenShowsTheNameOfThePlayersRank()
+        {
+            OnHomeScreen();
+
+            // RanksStorage's name of rank 20 (no translation here, so its key with a capital) and the rank number.
+            Assert.Equal("Rank_name_20 (20)", Object.FindObjectOfType<RankInfoPanel>().Rank.text);
+        }
+
+        [Fact]
+        public void P3_TheDeckEditorShowsTheCommandersFactionIconAndTheCardArt()
+        {
+            SignInAsGuest();
+            Player.Player.Click("_decksButton");
+            Assert.True(RunUntil(() => ActiveScene == "DeckBuilderScene" && DeckManager.HasInstance(), 10f));
+            Player.Player.Click("_editDeckButton");
+
+            Deck deck = DeckManager.Instance.CurrentDeck;
+            Assert.Equal(deck.Hero.Faction.ToLower(), Find("_faction").GetComponent<Image>().sprite.name);
+            GameCompositeCard card = Object.FindObjectsOfType<GameCompositeCard>().First(c => c.gameObject.activeInHierarchy && c.transform.parent == Find("CardsField").transform);
+            Assert.EndsWith(card.Card.Card.StringId, card.Card.image.sprite.name);
         }
 
         private static string UserName()
