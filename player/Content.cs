@@ -367,6 +367,17 @@ namespace Player
                 var button = (Assets.Scripts.Game.SelectDeckButton)c;
                 button.FactionColors = new[] { AddChild<Image>(button, "FactionFrame") };
             });
+            // Tutorial battles (issue 11, session 3): the commissar popup's bubble (shown with the commissar): its text and
+            // its button, which clicks the tutorial popup's right button.
+            EngineLoop.RegisterContent(typeof(Assets.Scripts.Game.Tutorial.TutorialCommissarPopup), c =>
+            {
+                var bubble = AddChild<RectTransform>(Field<Assets.A_A_Test_place.Script.EffectSkeleton>(c, "_commisar"), "CommissarBubble");
+                Field<System.Collections.Generic.List<Text>>(c, "_textElements").Add(AddChild<Text>(bubble, "CommissarText"));
+                Button button = AddChild<Button>(bubble, "CommissarButton");
+                Bind(button.onClick, new UnityAction(c.GetComponentInParent<Assets.Scripts.Game.Tutorial.TutorialPopup>().RightClick));
+                SetField(c, "_comissarButtons", new[] { button.gameObject });
+                SetField(c, "_activeElements", new GameObject[0]);
+            });
         }
 
         /// <summary>

@@ -94,6 +94,90 @@ namespace Tests
             }
         }
 
+        /// <summary>The commissar's text in the tutorial battle, or null while it is hidden.</summary>
+        private static string CommissarText()
+        {
+            GameObject text = Find("CommissarText");
+            return text == null ? null : text.GetComponent<UnityEngine.UI.Text>().text;
+        }
+
+        /// <summary>A drag from one board object to another, as the player's drag does.</summary>
+        private static void DragOnto(GameObject source, GameObject target)
+        {
+            Input.PointAt(source);
+            Input.Press(KeyCode.Mouse0, false);
+            for (int i = 0; i < 4; i++)
+            {
+                EngineLoop.Step();
+            }
+            Input.PointAt(target);
+            EngineLoop.Step();
+            Input.Release(KeyCode.Mouse0);
+            EngineLoop.Step();
+            Input.PointAt(null);
+        }
+
+        /// <summary>
+        /// Plays a tutorial battle as its steps ask: "ok" on the commissar's first two messages, keep the start hand,
+        /// play a card, end the turn, attack the enemy commander with the unit; the battle is won.
+        /// </summary>
+        private void PlayTutorialBattle(string id)
+        {
+            Assert.True(RunUntil(() => ActiveScene == "GameScene" && CommissarText() == "tutorial_battle_" + id + "_1", 60f), "the battle's first step");
+            GameManager game = NoSingleton<GameManager>.Instance;
+            Assert.True(game.IsTutorialGame);
+            Player.Player.Click("CommissarButton");
+            Assert.True(RunUntil(() => CommissarText() == "tutorial_battle_" + id + "_2", 10f), "the next step on ok");
+            Player.Player.Click("CommissarButton");
+            Player.Player.Click("SelectHandButton");
+            Assert.True(RunUntil(() => CommissarText() == "tutorial_battle_" + id + "_3" && game.IsStarted && game.CurrentPlayerIndex == game.PlayerIndex, 30f), "play a card");
+            Assert.True(game.BlockEndTurn);
+            Player.Player.Click("CommissarButton");
+            Transform hand = game.BoardGameObject.PlayerHand.transform;
+            Assert.True(RunUntil(() => hand.GetComponentsInChildren<GameCompositeCard>().Any(c => c.transform.parent == hand && c.gameObject.activeSelf), 10f));
+            DragOnto(hand.GetComponentsInChildren<GameCompositeCard>().First(c => c.transform.parent == hand && c.gameObject.activeSelf).Card.gameObject, game.BoardGameObject.PlayerHeroPanel.Field);
+            Assert.True(RunUntil(() => CommissarText() == "tutorial_battle_" + id + "_4" && !game.BlockEndTurn, 10f), "end the turn");
+            Player.Player.Click("CommissarButton");
+            Player.Player.Click("EndTurnButton");
+            Assert.True(RunUntil(() => CommissarText() == "tutorial_battle_" + id + "_5" && ((Variants)SimpleSingleton<GlobalManager>.Instance.Requests["variants"]).Actions.Count > 0, 20f), "attack");
+            Player.Player.Click("CommissarButton");
+            DragOnto(game.UnitsList[game.PlayerIndex][0].Unit.gameObject, game.BoardGameObject.EnemyHeroPanel.Hero.gameObject);
+            Assert.True(RunUntil(() => game.IsGameFinished, 20f), "the battle won");
+            Assert.Equal("winner", ((Result)SimpleSingleton<GlobalManager>.Instance.Requests["result"]).Res);
+        }
+
+        /// <summary>The prizes of the battle, then "next" until they close; the player leaves the battle.</summary>
+        private static void LeaveTheBattle()
+        {
+            Assert.True(RunUntil(() => Object.FindObjectOfType<Assets.Scripts.Popups.PrizesPopup>() != null, 20f), "prizes popup");
+            for (int i = 0; i < 10 && Object.FindObjectOfType<Assets.Scripts.Popups.PrizesPopup>() != null; i++)
+            {
+                Player.Player.Click("NextButton");
+                EngineLoop.RunFor(2f);
+            }
+            Assert.True(RunUntil(() => ActiveScene != "GameScene", 30f), "left the battle");
+        }
+
+        [Fact]
+        public void FirstTutorialBattleRunsThroughItsStepsAndItsCompletionIsRecorded()
+        {
+            StartServer();
+            Server.State.TutorialsPending = true;
+            StartClient();
+            Assert.True(RunUntil(() => Find("GuestLoginButton") != null), "sign-in screen");
+            Player.Player.Click("GuestLoginButton");
+            Assert.True(RunUntil(() => Sent("in.playtutorial").Count > 0, 30f));
+            _uid = Server.State.Accounts[0].Uid;
+
+            PlayTutorialBattle("1");
+            Assert.True(RunUntil(() => Completed("tutorial_1"), 10f), "completion recorded on the server");
+            Assert.False((bool)Sent("in.completetutorial").Single().Json!["skipped"]!);
+            Assert.Equal("tutorial_1", (string)Sent("in.completetutorial").Single().Json!["tutorial_id"]!);
+            LeaveTheBattle();
+            Assert.True(RunUntil(() => Find("_TutorialButton2") != null, 30f), "the tutorial menu, for the next one");
+            Assert.Single(Sent("in.playtutorial"));
+        }
+
         [Fact]
         public void DeckBuildingTutorialRunsFromTheHomeScreenThroughTheDeckBuilderAndIsCompleted()
         {

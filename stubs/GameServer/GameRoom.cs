@@ -140,7 +140,7 @@ public sealed partial class GameRoom
         {
             lock (room._sync)
             {
-                replies = type == "in.ready" && room.Waiting ? room.Wait(socket) : room.Answer(type, message);
+                replies = type == "in.ready" && room.Waiting ? room.Wait(socket) : room.Scripted(type, room.Answer(type, message));
             }
         }
         else
@@ -466,9 +466,9 @@ public sealed partial class GameRoom
             });
         });
         Rooms.TryRemove(RoomId, out _);
-        if (won && Mode != "raid")
+        if (won && Mode != "raid" && Mode != "tutorial")
         {
-            // A won game counts down the wins that each locked mode still asks for.
+            // A won game (not a raid's or a tutorial's battle) counts down the wins that each locked mode still asks for.
             foreach (KeyValuePair<string, int> counter in _state.Read(s => s.FindByUid(UserId)!.ModeCounters.Where(c => c.Value > 0).ToList()))
             {
                 SocialReplies.ModeCounter(_state, UserId, counter.Key, counter.Value - 1);

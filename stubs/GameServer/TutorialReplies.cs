@@ -1,4 +1,4 @@
-// Stand-in for the game's server: the tutorials' replies (completion of a tutorial, played or skipped).
+// Stand-in for the game's server: the tutorials' replies (a tutorial battle's start, completion of a tutorial, played or skipped).
 using System.Text.Json.Nodes;
 
 namespace GameServer;
@@ -12,6 +12,31 @@ public static class TutorialReplies
     public static void Register(IDictionary<string, Func<RequestContext, JsonObject?>> table)
     {
         table["in.completetutorial"] = CompleteTutorial;
+        table["in.playtutorial"] = PlayTutorial;
+    }
+
+    /// <summary>
+    /// {tutorial_id, signature}: a tutorial battle of the account's (see <see cref="GameRoom.CreateTutorial"/>),
+    /// answered out.searchgame {rc, user_id, room_id, signature: the tutorial's id}; rc 404: no such tutorial or
+    /// no scripted battle for it.
+    /// </summary>
+    private static JsonObject PlayTutorial(RequestContext context)
+    {
+        string? id = LobbyReplies.Text(context.Request["tutorial_id"]);
+        if (!context.Account.Tutorials.Any(t => t.Id == id) || !GameRoom.HasTutorial(id))
+        {
+            return new JsonObject { ["type"] = "out.searchgame", ["rc"] = 404 };
+        }
+        GameRoom room = GameRoom.CreateTutorial(context.State, context.Account, id!);
+        context.Account.OpenedRoom = (room.RoomId, room.UserId);
+        return new JsonObject
+        {
+            ["type"] = "out.searchgame",
+            ["rc"] = 0,
+            ["user_id"] = room.UserId,
+            ["room_id"] = room.RoomId,
+            ["signature"] = id,
+        };
     }
 
     /// <summary>

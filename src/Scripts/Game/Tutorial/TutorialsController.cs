@@ -2,6 +2,7 @@ namespace Assets.Scripts.Game.Tutorial
 {
     using System.Collections.Generic;
     using Assets.Dependencies;
+    using Assets.Scripts.AssetManagement;
     using Assets.Scripts.Configs;
     using Assets.Scripts.Engine;
     using Assets.Scripts.Engine.MonoBehaviourSimulation;
@@ -14,7 +15,7 @@ namespace Assets.Scripts.Game.Tutorial
     /// action running once its condition holds. A scenario that runs out of steps is completed on
     /// the server and the next pending one is picked from the user state; a skipped one is completed
     /// as skipped, a postponed one only uses up one postpone. Every way out applies the scenario's
-    /// finalizator.
+    /// finalizator. During a tutorial battle the steps wait; a won one completes its tutorial.
     /// </summary>
     public class TutorialsController : SimpleSingleton<TutorialsController>, IUpdatable
     {
@@ -123,6 +124,17 @@ namespace Assets.Scripts.Game.Tutorial
 
         public void UpdateT(float deltaTime)
         {
+            string battle = TutorialBattle();
+            if (battle != null)
+            {
+                Result result = GlobalManager.Instance.Requests["result"] as Result;
+                if (result != null && result.Res == "winner")
+                {
+                    BattleWon(battle);
+                }
+                return;
+            }
+
             if (_currentScenario == null)
             {
                 return;
@@ -147,6 +159,41 @@ namespace Assets.Scripts.Game.Tutorial
             TutorialScenarioStep step = _currentStep;
             _currentStep = null;
             step.PerformAction();
+        }
+
+        /// <summary>
+        /// The tutorial whose battle the game scene plays (a search answered with a tutorial's
+        /// signature), or null. The server scripts a tutorial battle's steps, so the scenario's
+        /// steps wait until the player has left it.
+        /// </summary>
+        private static string TutorialBattle()
+        {
+            SearchGameResponse search = GlobalManager.Instance.Requests["out.searchgame"] as SearchGameResponse;
+            if (search == null || !search.IsTutorial || !NoSingleton<GameManager>.HasInstance() ||
+                SimpleSingleton<ResourceManager>.Instance.GetLoadedSceneName() != "GameScene")
+            {
+                return null;
+            }
+            return search.Signature;
+        }
+
+        /// <summary>
+        /// A won tutorial battle completes its tutorial on the server (once); the scenario of that
+        /// tutorial ends with it and the next pending one is picked.
+        /// </summary>
+        private void BattleWon(string id)
+        {
+            UserState userState = GlobalManager.Instance.Requests["userstate"] as UserState;
+            if (userState == null || userState.Tutorials == null || !userState.NonCompleteTutorialIds().Contains(id))
+            {
+                return;
+            }
+            CompleteOnServer(id, false);
+            if (_currentScenario != null && _currentScenario.Id == id)
+            {
+                StopCurrentScenario();
+            }
+            userState.PerformTutorials();
         }
 
         private void CompleteCurrentScenario()
