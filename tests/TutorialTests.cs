@@ -354,7 +354,7 @@ namespace Tests
         }
 
         [Fact]
-        public void TutorialMenuStartsTheSecondTutorialOnceTheFirstIsDone()
+        public void TutorialMenuRunsTheSecondAndThirdTutorialBattlesToCompletion()
         {
             StartServer();
             Server.State.TutorialsPending = true;
@@ -373,6 +373,15 @@ namespace Tests
 
             Assert.True(RunUntil(() => Sent("in.playtutorial").Count == 2, 10f), "tutorial battle searched");
             Assert.Equal("tutorial_2", (string)Sent("in.playtutorial").Last().Json!["tutorial_id"]!);
+            PlayTutorialBattle("2");
+            Assert.True(RunUntil(() => Completed("tutorial_2"), 10f), "completion recorded on the server");
+            LeaveTheBattle();
+
+            Assert.True(RunUntil(() => Find("_TutorialButton3") != null, 30f), "the tutorial menu, for the third one");
+            Player.Player.Click("_TutorialButton3");
+            PlayTutorialBattle("3");
+            Assert.True(RunUntil(() => Completed("tutorial_3"), 10f), "completion recorded on the server");
+            Assert.Equal(new[] { "tutorial_2", "tutorial_3" }, Sent("in.completetutorial").Select(m => (string)m.Json!["tutorial_id"]!));
         }
 
         [Fact]

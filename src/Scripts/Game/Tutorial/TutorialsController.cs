@@ -15,7 +15,8 @@ namespace Assets.Scripts.Game.Tutorial
     /// action running once its condition holds. A scenario that runs out of steps is completed on
     /// the server and the next pending one is picked from the user state; a skipped one is completed
     /// as skipped, a postponed one only uses up one postpone. Every way out applies the scenario's
-    /// finalizator. During a tutorial battle the steps wait; a won one completes its tutorial.
+    /// finalizator. A tutorial battle sets the scenario aside until the player leaves it; a won one
+    /// completes its tutorial.
     /// </summary>
     public class TutorialsController : SimpleSingleton<TutorialsController>, IUpdatable
     {
@@ -26,6 +27,7 @@ namespace Assets.Scripts.Game.Tutorial
         private TutorialScenario _currentScenario;
         private IEnumerator<TutorialScenarioStep> _steps;
         private TutorialScenarioStep _currentStep;
+        private bool _inTutorialBattle;
 
         public TutorialsController()
         {
@@ -127,12 +129,28 @@ namespace Assets.Scripts.Game.Tutorial
             string battle = TutorialBattle();
             if (battle != null)
             {
+                _inTutorialBattle = true;
+                if (_currentScenario != null)
+                {
+                    StopCurrentScenario();
+                }
                 Result result = GlobalManager.Instance.Requests["result"] as Result;
                 if (result != null && result.Res == "winner")
                 {
-                    BattleWon(battle);
+                    CompleteOnServer(battle, false);
                 }
                 return;
+            }
+
+            // Out of a tutorial battle, the pending tutorial's scenario is picked again.
+            if (_inTutorialBattle)
+            {
+                _inTutorialBattle = false;
+                UserState userState = GlobalManager.Instance.Requests["userstate"] as UserState;
+                if (userState != null)
+                {
+                    userState.PerformTutorials();
+                }
             }
 
             if (_currentScenario == null)
@@ -163,8 +181,8 @@ namespace Assets.Scripts.Game.Tutorial
 
         /// <summary>
         /// The tutorial whose battle the game scene plays (a search answered with a tutorial's
-        /// signature), or null. The server scripts a tutorial battle's steps, so the scenario's
-        /// steps wait until the player has left it.
+        /// signature), or null. The server scripts a tutorial battle's steps, so the running
+        /// scenario is set aside (its finalizator lifts its locks) until the player has left it.
         /// </summary>
         private static string TutorialBattle()
         {
@@ -175,25 +193,6 @@ namespace Assets.Scripts.Game.Tutorial
                 return null;
             }
             return search.Signature;
-        }
-
-        /// <summary>
-        /// A won tutorial battle completes its tutorial on the server (once); the scenario of that
-        /// tutorial ends with it and the next pending one is picked.
-        /// </summary>
-        private void BattleWon(string id)
-        {
-            UserState userState = GlobalManager.Instance.Requests["userstate"] as UserState;
-            if (userState == null || userState.Tutorials == null || !userState.NonCompleteTutorialIds().Contains(id))
-            {
-                return;
-            }
-            CompleteOnServer(id, false);
-            if (_currentScenario != null && _currentScenario.Id == id)
-            {
-                StopCurrentScenario();
-            }
-            userState.PerformTutorials();
         }
 
         private void CompleteCurrentScenario()
