@@ -2,6 +2,7 @@ namespace Assets.Scripts.Game.Tutorial
 {
     using System.Collections.Generic;
     using Assets.Dependencies;
+    using Assets.Scripts.AssetManagement;
     using Assets.Scripts.Configs;
     using Assets.Scripts.Engine;
     using Assets.Scripts.Engine.MonoBehaviourSimulation;
@@ -14,7 +15,8 @@ namespace Assets.Scripts.Game.Tutorial
     /// action running once its condition holds. A scenario that runs out of steps is completed on
     /// the server and the next pending one is picked from the user state; a skipped one is completed
     /// as skipped, a postponed one only uses up one postpone. Every way out applies the scenario's
-    /// finalizator.
+    /// finalizator. A tutorial battle sets the scenario aside until the player leaves it; a won one
+    /// completes its tutorial.
     /// </summary>
     public class TutorialsController : SimpleSingleton<TutorialsController>, IUpdatable
     {
@@ -25,6 +27,7 @@ namespace Assets.Scripts.Game.Tutorial
         private TutorialScenario _currentScenario;
         private IEnumerator<TutorialScenarioStep> _steps;
         private TutorialScenarioStep _currentStep;
+        private bool _inTutorialBattle;
 
         public TutorialsController()
         {
@@ -123,6 +126,33 @@ namespace Assets.Scripts.Game.Tutorial
 
         public void UpdateT(float deltaTime)
         {
+            string battle = TutorialBattle();
+            if (battle != null)
+            {
+                _inTutorialBattle = true;
+                if (_currentScenario != null)
+                {
+                    StopCurrentScenario();
+                }
+                Result result = GlobalManager.Instance.Requests["result"] as Result;
+                if (result != null && result.Res == "winner")
+                {
+                    CompleteOnServer(battle, false);
+                }
+                return;
+            }
+
+            // Out of a tutorial battle, the pending tutorial's scenario is picked again.
+            if (_inTutorialBattle)
+            {
+                _inTutorialBattle = false;
+                UserState userState = GlobalManager.Instance.Requests["userstate"] as UserState;
+                if (userState != null)
+                {
+                    userState.PerformTutorials();
+                }
+            }
+
             if (_currentScenario == null)
             {
                 return;
@@ -147,6 +177,22 @@ namespace Assets.Scripts.Game.Tutorial
             TutorialScenarioStep step = _currentStep;
             _currentStep = null;
             step.PerformAction();
+        }
+
+        /// <summary>
+        /// The tutorial whose battle the game scene plays (a search answered with a tutorial's
+        /// signature), or null. The server scripts a tutorial battle's steps, so the running
+        /// scenario is set aside (its finalizator lifts its locks) until the player has left it.
+        /// </summary>
+        private static string TutorialBattle()
+        {
+            SearchGameResponse search = GlobalManager.Instance.Requests["out.searchgame"] as SearchGameResponse;
+            if (search == null || !search.IsTutorial || !NoSingleton<GameManager>.HasInstance() ||
+                SimpleSingleton<ResourceManager>.Instance.GetLoadedSceneName() != "GameScene")
+            {
+                return null;
+            }
+            return search.Signature;
         }
 
         private void CompleteCurrentScenario()
