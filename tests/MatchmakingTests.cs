@@ -305,16 +305,27 @@ namespace Tests
         {
             OnModeSelection();
             Player.Player.Click("PracticeButton");
-            Assert.True(RunUntil(() => ActiveScene == "GameScene" && Sent("in.ready").Count > 0, 30f), "match entered");
+            Assert.True(RunUntil(() => ActiveScene == "GameScene" && Find("SelectHandButton") != null, 30f), "match entered");
+            Player.Player.Click("SelectHandButton");
+            Assert.True(RunUntil(() => NoSingleton<GameManager>.Instance.IsStarted && Sent("in.changemycardsandstart").Count > 0, 30f), "first turn");
             string room = MainMenuManager.Instance.LastRoomId;
 
             Restart();
             Assert.True(RunUntil(() => Find("GuestLoginButton") != null, 30f), "sign-in screen");
             Player.Player.Click("GuestLoginButton");
 
-            // The server names the unfinished match (openedconnection); the client goes back into its room.
+            // The server names the unfinished match (openedconnection); the client goes back into its room and the match carries on.
             Assert.True(RunUntil(() => ActiveScene == "GameScene" && MainMenuManager.Instance.LastRoomId == room, 60f), "match resumed");
-            Assert.Equal(room, ((Assets.Scripts.Game.Data.Lobby.PrepareRoom)SimpleSingleton<GlobalManager>.Instance.Requests["out.preparelobbyroom"]).RoomId);
+            Assert.True(RunUntil(() => NoSingleton<GameManager>.Instance != null && NoSingleton<GameManager>.Instance.IsStarted
+                && NoSingleton<GameManager>.Instance.CurrentPlayerIndex == NoSingleton<GameManager>.Instance.PlayerIndex
+                && NoSingleton<GameManager>.Instance.EndTurnButton.interactable, 30f), "the player's turn shown again");
+            GameManager game = NoSingleton<GameManager>.Instance;
+            int step = game.BoardState.StepNumber;
+            Player.Player.Click("EndTurnButton");
+            Assert.True(RunUntil(() => game.BoardState.StepNumber == step + 2 && game.CurrentPlayerIndex == game.PlayerIndex, 20f), "the turn ended and the next one came");
+            Assert.Single(Sent("in.nextstep"));
+            Assert.Equal(2, Sent("in.roomauthorization").Count);
+            Assert.False(RunUntil(() => ActiveScene != "GameScene" || NoSingleton<GameManager>.Instance != game, 5f), "stays in the match");
         }
 
         [Fact]

@@ -118,6 +118,8 @@ public sealed partial class GameRoom
         {
             GameRoom? found = Find(LobbyReplies.Text(message["room_id"]) ?? "");
             bool ok = found != null && found.Admits(LobbyReplies.Text(message["user_id"])) && !found.Finished;
+            // A player coming back to a match already under way (a new socket after sign-in, a dropped link).
+            bool reentry = ok && found!._stage == 4;
             if (ok)
             {
                 BySocket.AddOrUpdate(socket, found!);
@@ -135,6 +137,11 @@ public sealed partial class GameRoom
                     ["first_login"] = false,
                 },
             };
+            if (reentry)
+            {
+                // The client drops the start hand's choice and rebuilds the board from the state that in.ready sends.
+                replies.Add(new JsonObject { ["type"] = "reconnected" });
+            }
         }
         else if (BySocket.TryGetValue(socket, out GameRoom? room))
         {

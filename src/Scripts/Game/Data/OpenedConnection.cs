@@ -6,7 +6,8 @@ namespace Assets.Scripts.Game.Data
 {
     /// <summary>
     /// Reply to "in.activegames": the room and user of a match that is still running for this
-    /// player, if any. When there is one and no match is on screen, the client rejoins it.
+    /// player, if any. When there is one and neither a match nor the splash is on screen, the client
+    /// rejoins it (the sign-in's answer comes during the splash; the home screen asks again).
     /// </summary>
     public class OpenedConnection : BaseResponse
     {
@@ -52,7 +53,7 @@ namespace Assets.Scripts.Game.Data
             {
                 return;
             }
-            if (SimpleSingleton<ResourceManager>.Instance.GetLoadedSceneName() == "GameScene")
+            if (SimpleSingleton<ResourceManager>.Instance.GetLoadedSceneName() == "GameScene" || SimpleSingleton<ResourceManager>.Instance.GetLoadedSceneName() == "SplashScene")
             {
                 return;
             }
