@@ -23,13 +23,16 @@ namespace Tests
         {
             private readonly ClientWebSocket _socket = new ClientWebSocket();
             private readonly ConcurrentQueue<JsonObject> _received = new ConcurrentQueue<JsonObject>();
+            private readonly GameServerHost _server;
+            private readonly ClientWebSocket _game = new ClientWebSocket();
 
             public Rival(GameServerHost server, string name)
             {
+                _server = server;
                 Account = server.State.Create("device", name, name);
                 string sid = server.State.NewSession(Account);
                 _socket.ConnectAsync(server.SocketAddress, CancellationToken.None).GetAwaiter().GetResult();
-                Task.Run(ReceiveAsync);
+                Task.Run(() => ReceiveAsync(_socket));
                 Send(new JsonObject { ["type"] = "in.authorization", ["sid"] = sid });
                 Assert.True(Await("out.authorization"), "rival signed in");
             }
@@ -38,9 +41,24 @@ namespace Tests
 
             public string Deck => Account.Decks[0].Uid;
 
-            public void Send(JsonObject message)
+            public void Send(JsonObject message, bool game = false)
             {
-                _socket.SendAsync(Encoding.UTF8.GetBytes(message.ToJsonString()), WebSocketMessageType.Text, true, CancellationToken.None).GetAwaiter().GetResult();
+                (game ? _game : _socket).SendAsync(Encoding.UTF8.GetBytes(message.ToJsonString()), WebSocketMessageType.Text, true, CancellationToken.None).GetAwaiter().GetResult();
+            }
+
+            /// <summary>Opens the game socket of a room found by a search and gets ready, as the client does when it enters the game scene.</summary>
+            public void EnterRoom(string roomId)
+            {
+                _game.ConnectAsync(new Uri(_server.SocketAddress, "room"), CancellationToken.None).GetAwaiter().GetResult();
+                Task.Run(() => ReceiveAsync(_game));
+                Send(new JsonObject { ["type"] = "in.roomauthorization", ["user_id"] = Account.Uid, ["room_id"] = roomId }, true);
+                Assert.True(Await("out.roomauthorization"), "room entered");
+                Send(new JsonObject { ["type"] = "in.ready" }, true);
+            }
+
+            public List<JsonObject> All(string type)
+            {
+                return _received.Where(m => (string)m["type"] == type).ToList();
             }
 
             /// <summary>Waits (real time: the server answers without the client's frames) for a message of a type.</summary>
@@ -54,15 +72,15 @@ namespace Tests
                 return _received.FirstOrDefault(m => (string)m["type"] == type);
             }
 
-            private async Task ReceiveAsync()
+            private async Task ReceiveAsync(ClientWebSocket socket)
             {
                 var buffer = new byte[1 << 16];
                 var text = new StringBuilder();
                 try
                 {
-                    while (_socket.State == WebSocketState.Open)
+                    while (socket.State == WebSocketState.Open)
                     {
-                        WebSocketReceiveResult result = await _socket.ReceiveAsync(buffer, CancellationToken.None);
+                        WebSocketReceiveResult result = await socket.ReceiveAsync(buffer, CancellationToken.None);
                         text.Append(Encoding.UTF8.GetString(buffer, 0, result.Count));
                         if (result.EndOfMessage)
                         {
@@ -82,6 +100,7 @@ namespace Tests
             public void Dispose()
             {
                 _socket.Dispose();
+                _game.Dispose();
             }
         }
 
@@ -132,6 +151,38 @@ namespace Tests
             Assert.Equal(room, (string)rival.Got("battle")["room_id"]);
             Assert.Equal(rival.Account.Uid, GameRoom.Find(room).SecondUserId);
             Assert.Equal("Rival", GameRoom.Find(room).Bot.Name);
+        }
+
+        [Fact]
+        public void TwoPlayersOfACasualRoomEachPlayTheirOwnSide()
+        {
+            OnModeSelection();
+            using var rival = new Rival(Server, "Rival");
+            rival.Send(new JsonObject { ["type"] = "in.play", ["signature"] = "casual", ["mode"] = "casual", ["collection"] = rival.Deck });
+            Assert.True(rival.Await("battle"), "the rival waits in a room");
+            string room = (string)rival.Got("battle")["room_id"];
+            rival.EnterRoom(room);
+
+            SearchCasual();
+            Assert.Equal(room, MainMenuManager.Instance.LastRoomId);
+            GameManager game = NoSingleton<GameManager>.Instance;
+            Assert.True(RunUntil(() => Find("SelectHandButton") != null && game.PlayerIndex == 1 && rival.Await("starthand"), 30f), "both see their start hands, the player as the second side");
+            // The rival searched first and plays the first side; the player the second, with its own cards.
+            Assert.Equal(0, (int)rival.Got("roomready")["index"]);
+            Assert.Equal(GameRoom.Find(room).Player.Hand.Select(c => c.Id), rival.Got("starthand")["cards"]!.AsArray().Select(c => (string)c!["id"]));
+            Player.Player.Click("SelectHandButton");
+            rival.Send(new JsonObject { ["type"] = "in.changemycardsandstart", ["cards"] = new JsonArray() }, true);
+            Assert.True(RunUntil(() => game.IsStarted && !game.StartHandGameObject.activeSelf && game.CurrentPlayerIndex == 0, 30f), "the rival's turn");
+            Func<List<string>> hand = () => game.BoardGameObject.PlayerHand.GetComponentsInChildren<Assets.Scripts.Game.GameCompositeCard>()
+                .Where(c => c.transform.parent == game.BoardGameObject.PlayerHand.transform && c.gameObject.activeSelf).Select(c => c.Id).ToList();
+            Assert.True(RunUntil(() => hand().OrderBy(i => i).SequenceEqual(GameRoom.Find(room).Bot.Hand.Select(c => c.Id).OrderBy(i => i)), 10f), "the player's own hand");
+
+            // The first player ends its turn: the second sees its own turn, with the card it drew.
+            rival.Send(new JsonObject { ["type"] = "in.nextstep" }, true);
+
+            Assert.True(RunUntil(() => game.CurrentPlayerIndex == game.PlayerIndex && game.EndTurnButton.interactable && hand().Count == GameRoom.StartHand + 1, 30f), "the player's turn");
+            Player.Player.Click("EndTurnButton");
+            Assert.True(RunUntil(() => Sent("in.nextstep").Count == 2 && rival.All("steptime").Count > 0 && (int)rival.All("steptime").Last()["player_index"] == 0, 20f), "the rival's turn again");
         }
 
         [Fact]

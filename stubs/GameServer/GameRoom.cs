@@ -33,7 +33,14 @@ public sealed partial class GameRoom
     private int _stage = 3;
     private int _step;
     private int _current;
-    private bool _mulliganDone;
+    /// <summary>Whether each side has kept its start hand (the bot's always has).</summary>
+    private readonly bool[] _mulliganDone = { false, true };
+    /// <summary>The game socket of each side's client (the bot's stays null).</summary>
+    private readonly MainSocket?[] _sockets = new MainSocket?[2];
+    /// <summary>The side whose view the replies being made are for (the side whose socket asked).</summary>
+    private int _viewer;
+    /// <summary>The result of a finished match for each side that has an account.</summary>
+    private readonly JsonObject?[] _results = new JsonObject?[2];
     private bool _finished;
     private List<CardState>? _selection;
 
@@ -58,7 +65,15 @@ public sealed partial class GameRoom
     public bool Finished => _finished;
 
     /// <summary>The game socket the player's client authorized last.</summary>
-    public MainSocket? Socket { get; private set; }
+    public MainSocket? Socket => _sockets[0];
+
+    /// <summary>The side of the client whose replies are being made, and the other side.</summary>
+    private Side Me => _sides[_viewer];
+
+    private Side Foe => _sides[1 - _viewer];
+
+    /// <summary>Both sides are players' clients (a matchmaking pair, a duel), none a bot.</summary>
+    private bool Paired => _sides[1].Uid != null;
 
     /// <summary>Closes the player's game socket (a dropped link, as the client sees it); the room stays.</summary>
     public Task DropAsync() => Socket?.DropAsync() ?? Task.CompletedTask;
@@ -114,6 +129,8 @@ public sealed partial class GameRoom
     public static async Task HandleAsync(ServerState state, MainSocket socket, string type, JsonObject message, CancellationToken stopping)
     {
         List<JsonObject> replies;
+        List<JsonObject> relayed = new();
+        MainSocket? other = null;
         if (type == "in.roomauthorization")
         {
             GameRoom? found = Find(LobbyReplies.Text(message["room_id"]) ?? "");
@@ -123,7 +140,7 @@ public sealed partial class GameRoom
             if (ok)
             {
                 BySocket.AddOrUpdate(socket, found!);
-                found!.Socket = socket;
+                found!._sockets[LobbyReplies.Text(message["user_id"]) == found.UserId ? 0 : 1] = socket;
             }
             replies = new List<JsonObject>
             {
@@ -143,11 +160,15 @@ public sealed partial class GameRoom
                 replies.Add(new JsonObject { ["type"] = "reconnected" });
             }
         }
-        else if (BySocket.TryGetValue(socket, out GameRoom? room))
+        else if (BySocket.TryGetValue(socket, out GameRoom? room) && Array.IndexOf(room._sockets, socket) is int index and >= 0)
         {
             lock (room._sync)
             {
+                room._viewer = index;
                 replies = type == "in.ready" && room.Waiting ? room.Wait(socket) : room.Answer(type, message);
+                other = room.Paired && type != "in.ready" ? room._sockets[1 - index] : null;
+                relayed = other == null ? new List<JsonObject>() : room.Relay(replies, type, message);
+                replies = room.View(replies, false);
             }
         }
         else
@@ -158,6 +179,63 @@ public sealed partial class GameRoom
         {
             await socket.SendAsync(reply, stopping);
         }
+        foreach (JsonObject reply in relayed)
+        {
+            await other!.SendAsync(reply, stopping);
+        }
+    }
+
+    /// <summary>
+    /// What the other player of a paired room sees of a move: the pushes that follow it (not the mover's replies,
+    /// start hand or choice of cards), in the other's view (see <see cref="View"/>), and an emote as the mover's.
+    /// </summary>
+    private List<JsonObject> Relay(List<JsonObject> replies, string type, JsonObject message)
+    {
+        int mover = _viewer;
+        _viewer = 1 - mover;
+        List<JsonObject> relayed = View(replies.Where(r => (string?)r["type"] is { } t && !t.StartsWith("out.") && t is not ("starthand" or "selection" or "heromessage")).ToList(), true);
+        if (type == "in.heromessage")
+        {
+            relayed.Add(new JsonObject { ["type"] = "heromessage", ["message_id"] = LobbyReplies.Text(message["message_id"]), ["index"] = mover });
+        }
+        _viewer = mover;
+        return relayed;
+    }
+
+    /// <summary>
+    /// The messages as the viewer's client gets them: its result, the cards drawn by the other side hidden; when
+    /// they were made for the other side (<paramref name="other"/>), its own hand and the moves it can make now.
+    /// </summary>
+    private List<JsonObject> View(List<JsonObject> messages, bool other)
+    {
+        var view = new List<JsonObject>();
+        foreach (JsonObject message in messages)
+        {
+            switch ((string?)message["type"])
+            {
+                case "cardsonhands" when other:
+                    view.Add(Hand());
+                    break;
+                case "variants" when other:
+                    view.Add(Variants());
+                    break;
+                case "result":
+                    view.Add(_results[_viewer]?.DeepClone().AsObject() ?? message);
+                    break;
+                case "listofmessages":
+                    JsonObject copy = message.DeepClone().AsObject();
+                    foreach (JsonObject pull in copy["messages"]!.AsArray().OfType<JsonObject>().Where(m => (string?)m["type"] == "pullcards" && (int?)m["n"] != _viewer))
+                    {
+                        pull["cards"] = null;
+                    }
+                    view.Add(copy);
+                    break;
+                default:
+                    view.Add(message);
+                    break;
+            }
+        }
+        return view;
     }
 
     private List<JsonObject> Answer(string type, JsonObject message)
@@ -172,37 +250,41 @@ public sealed partial class GameRoom
                     ["type"] = "gameopponents",
                     ["players"] = new JsonArray(_sides.Select(s => (JsonNode)new JsonObject { ["index"] = s.Index, ["name"] = s.Name }).ToArray()),
                 });
-                replies.Add(new JsonObject { ["type"] = "roomready", ["index"] = Player.Index, ["planet"] = "planet_1" });
+                replies.Add(new JsonObject { ["type"] = "roomready", ["index"] = Me.Index, ["planet"] = "planet_1" });
                 replies.Add(BoardState());
-                if (_mulliganDone)
+                if (_stage == 4)
                 {
                     replies.Add(Rc("startroom", 0));
                     replies.AddRange(TurnStart());
                 }
                 else
                 {
-                    replies.Add(new JsonObject { ["type"] = "starthand", ["cards"] = Cards(Player.Hand), ["index"] = Player.Index, ["changeable"] = true });
+                    replies.Add(new JsonObject { ["type"] = "starthand", ["cards"] = Cards(Me.Hand), ["index"] = Me.Index, ["changeable"] = !_mulliganDone[_viewer] });
                     replies.Add(StepTime());
                 }
                 break;
             case "in.changemycardsandstart":
-                if (_mulliganDone)
+                if (_mulliganDone[_viewer])
                 {
                     replies.Add(Rc("out.changemycardsandstart", 1));
                     break;
                 }
-                _mulliganDone = true;
-                foreach (int index in Ints(message["cards"]).Where(i => i >= 0 && i < Player.Hand.Count).Distinct().OrderByDescending(i => i))
+                _mulliganDone[_viewer] = true;
+                foreach (int index in Ints(message["cards"]).Where(i => i >= 0 && i < Me.Hand.Count).Distinct().OrderByDescending(i => i))
                 {
-                    CardState card = Player.Hand[index];
-                    Player.Deck.Add(card);
-                    Player.Hand[index] = Player.Deck[0];
-                    Player.Deck.RemoveAt(0);
+                    CardState card = Me.Hand[index];
+                    Me.Deck.Add(card);
+                    Me.Hand[index] = Me.Deck[0];
+                    Me.Deck.RemoveAt(0);
                 }
-                _stage = 4;
                 replies.Add(Rc("out.changemycardsandstart", 0));
-                replies.Add(Rc("startroom", 0));
-                replies.AddRange(BeginTurn(0));
+                // The match starts when both sides have kept their start hands.
+                if (_mulliganDone.All(done => done))
+                {
+                    _stage = 4;
+                    replies.Add(Rc("startroom", 0));
+                    replies.AddRange(BeginTurn(0));
+                }
                 break;
             case "in.putcard":
                 replies.AddRange(PutCard(message));
@@ -214,7 +296,7 @@ public sealed partial class GameRoom
                 replies.AddRange(Select(message));
                 break;
             case "in.nextstep":
-                if (_current != Player.Index || _finished)
+                if (_current != Me.Index || _finished)
                 {
                     replies.Add(Rc("out.nextstep", 1));
                     break;
@@ -222,20 +304,24 @@ public sealed partial class GameRoom
                 // The bot's turn: it passes at once. The reply carries no player index (a signature): the client
                 // would give the turn times queued behind it, both turns', to that player.
                 replies.Add(Rc("out.nextstep", 0));
-                replies.AddRange(BeginTurn(Bot.Index));
-                replies.AddRange(BeginTurn(Player.Index));
+                replies.AddRange(BeginTurn(Foe.Index));
+                if (!Paired)
+                {
+                    replies.AddRange(BeginTurn(Me.Index));
+                }
                 break;
             case "in.surrender":
                 replies.Add(Rc("out.surrender", 0));
                 if (!_finished)
                 {
-                    replies.AddRange(Finish(Player));
+                    replies.AddRange(Finish(Me));
                 }
                 break;
             case "in.heromessage":
                 replies.Add(Rc("out.heromessage", 0));
-                // The bot answers a phrase with the same phrase.
-                replies.Add(new JsonObject { ["type"] = "heromessage", ["message_id"] = LobbyReplies.Text(message["message_id"]), ["index"] = Bot.Index });
+                // The bot answers a phrase with the same phrase (another player sees it, see Relay).
+                if (!Paired)
+                    replies.Add(new JsonObject { ["type"] = "heromessage", ["message_id"] = LobbyReplies.Text(message["message_id"]), ["index"] = Foe.Index });
                 break;
             case "in.tacticactivity":
             case "in.unitactivity":
@@ -258,38 +344,38 @@ public sealed partial class GameRoom
         var replies = new List<JsonObject>();
         string? signature = LobbyReplies.Text(message["signature"]);
         string? id = LobbyReplies.Text(message["card"]);
-        CardState? card = Player.Hand.FirstOrDefault(c => c.Id == id);
+        CardState? card = Me.Hand.FirstOrDefault(c => c.Id == id);
         string? target = LobbyReplies.Text(message["target"]);
         bool isUnit = card?.CardType == "unit";
-        bool targetOk = isUnit || target == null ? true : Targets(Player).Contains(target);
-        if (_finished || _current != Player.Index || card == null || card.Cost > Player.Mana || !targetOk || (isUnit && Player.Units.Count >= 7))
+        bool targetOk = isUnit || target == null ? true : Targets(Me).Contains(target);
+        if (_finished || _current != Me.Index || card == null || card.Cost > Me.Mana || !targetOk || (isUnit && Me.Units.Count >= 7))
         {
             replies.Add(new JsonObject { ["type"] = "out.putcard", ["rc"] = 1, ["signature"] = signature });
             replies.Add(Hand());
             return replies;
         }
-        Player.Hand.Remove(card);
-        Player.Mana -= card.Cost;
+        Me.Hand.Remove(card);
+        Me.Mana -= card.Cost;
         var messages = new JsonArray();
         messages.Add(Log("log.putcard", CardJson(card)));
         if (isUnit)
         {
-            int position = Math.Clamp((int?)message["position"] ?? Player.Units.Count, 0, Player.Units.Count);
+            int position = Math.Clamp((int?)message["position"] ?? Me.Units.Count, 0, Me.Units.Count);
             var unit = new UnitState(card);
-            Player.Units.Insert(position, unit);
+            Me.Units.Insert(position, unit);
             messages.Add(new JsonObject
             {
                 ["type"] = "deploy",
-                ["_from"] = new JsonObject { ["y"] = Player.Index, ["x"] = 0 },
-                ["_to"] = new JsonObject { ["y"] = Player.Index, ["x"] = position },
+                ["_from"] = new JsonObject { ["y"] = Me.Index, ["x"] = 0 },
+                ["_to"] = new JsonObject { ["y"] = Me.Index, ["x"] = position },
                 ["card_id"] = card.Id,
                 ["unit"] = UnitJson(unit),
                 ["source"] = "hand",
             });
             // A unit that draws a card lets the player choose it among the next cards of the deck.
-            if (card.Description.Contains("Draws a card") && Player.Deck.Count > 0)
+            if (card.Description.Contains("Draws a card") && Me.Deck.Count > 0)
             {
-                _selection = Player.Deck.Take(3).ToList();
+                _selection = Me.Deck.Take(3).ToList();
             }
         }
         else if (target != null)
@@ -331,9 +417,9 @@ public sealed partial class GameRoom
         string? signature = LobbyReplies.Text(message["signature"]);
         var messages = new JsonArray();
         bool ok = false;
-        if (!_finished && _current == Player.Index && to != null)
+        if (!_finished && _current == Me.Index && to != null)
         {
-            UnitState? attacker = Player.Units.FirstOrDefault(u => u.Id == from);
+            UnitState? attacker = Me.Units.FirstOrDefault(u => u.Id == from);
             if (attacker != null && Actions().Any(a => a.From == from && a.To == to))
             {
                 ok = true;
@@ -346,15 +432,15 @@ public sealed partial class GameRoom
                 }
                 messages.Add(Log("log.attack", UnitJson(attacker), null, FindUnit(to) is { } hit ? UnitJson(hit.Unit) : HeroJson(_sides.First(s => s.HeroId == to))));
             }
-            else if (from == Player.SkillId && Player.Skill != null && !Player.SkillUsed && Player.SkillCost <= Player.Mana
-                && SkillTargets(Player).Contains(to))
+            else if (from == Me.SkillId && Me.Skill != null && !Me.SkillUsed && Me.SkillCost <= Me.Mana
+                && SkillTargets(Me).Contains(to))
             {
                 ok = true;
-                Player.SkillUsed = true;
-                Player.Mana -= Player.SkillCost;
-                int power = Player.SkillPower;
-                messages.Add(to == Player.HeroId ? Heal(from, to, power) : Damage(from, to, power));
-                messages.Add(Log("log.skill", HeroJson(Player), SkillJson(Player)));
+                Me.SkillUsed = true;
+                Me.Mana -= Me.SkillCost;
+                int power = Me.SkillPower;
+                messages.Add(to == Me.HeroId ? Heal(from, to, power) : Damage(from, to, power));
+                messages.Add(Log("log.skill", HeroJson(Me), SkillJson(Me)));
             }
             AddDeaths(messages);
         }
@@ -379,8 +465,8 @@ public sealed partial class GameRoom
             return replies;
         }
         _selection = null;
-        Player.Deck.Remove(chosen);
-        Player.Hand.Add(chosen);
+        Me.Deck.Remove(chosen);
+        Me.Hand.Add(chosen);
         replies.Add(new JsonObject
         {
             ["type"] = "listofmessages",
@@ -389,8 +475,8 @@ public sealed partial class GameRoom
                 ["type"] = "pullcards",
                 ["cards"] = Cards(new[] { chosen }),
                 ["count"] = 1,
-                ["n"] = Player.Index,
-                ["cards_in_deck"] = Player.Deck.Count,
+                ["n"] = Me.Index,
+                ["cards_in_deck"] = Me.Deck.Count,
             }),
         });
         replies.AddRange(AfterMove());
@@ -432,7 +518,7 @@ public sealed partial class GameRoom
                 ["messages"] = new JsonArray(new JsonObject
                 {
                     ["type"] = "pullcards",
-                    ["cards"] = index == Player.Index ? Cards(new[] { drawn }) : null,
+                    ["cards"] = Cards(new[] { drawn }),
                     ["count"] = 1,
                     ["n"] = index,
                     ["cards_in_deck"] = side.Deck.Count,
@@ -448,40 +534,44 @@ public sealed partial class GameRoom
         return new[] { BoardState(), Hand(), StepTime(), Variants() };
     }
 
+    /// <summary>The match ends: each side with an account gets its result (the viewer's is returned; see View for the other's).</summary>
     private List<JsonObject> Finish(Side loser)
     {
         _finished = true;
-        bool won = loser != Player;
-        int credits = won ? WinCredits : 0;
-        var replies = new List<JsonObject>();
-        JsonObject? raidRewards = Mode == "raid" ? RaidReplies.BattleFinished(_state, UserId, won) : null;
-        _state.Update(UserId, account =>
+        foreach (Side side in _sides.Where(s => s.Uid != null))
         {
-            account.OpenedRoom = null;
-            account.Money["credits"] = account.Money.GetValueOrDefault("credits") + credits;
-            replies.Add(new JsonObject
+            string uid = side.Uid!;
+            bool won = loser != side;
+            int credits = won ? WinCredits : 0;
+            JsonObject? raidRewards = Mode == "raid" ? RaidReplies.BattleFinished(_state, uid, won) : null;
+            _state.Update(uid, account =>
             {
-                ["type"] = "result",
-                ["state"] = won ? "winner" : "loser",
-                ["money"] = new JsonObject(account.Money.Select(m => KeyValuePair.Create(m.Key, (JsonNode?)m.Value))),
-                ["faction_rewards"] = new JsonObject { ["credits"] = credits },
-                ["rewards"] = raidRewards ?? new JsonObject(),
-                ["raiting"] = account.Elo,
-                ["old_rank"] = new JsonObject { ["rank"] = account.Rank, ["stars"] = account.Stars, ["stars_max"] = account.StarsMax },
-                ["new_rank"] = new JsonObject { ["rank"] = account.Rank, ["stars"] = account.Stars, ["stars_max"] = account.StarsMax },
-                ["enemy"] = null,
+                account.OpenedRoom = null;
+                account.Money["credits"] = account.Money.GetValueOrDefault("credits") + credits;
+                _results[side.Index] = new JsonObject
+                {
+                    ["type"] = "result",
+                    ["state"] = won ? "winner" : "loser",
+                    ["money"] = new JsonObject(account.Money.Select(m => KeyValuePair.Create(m.Key, (JsonNode?)m.Value))),
+                    ["faction_rewards"] = new JsonObject { ["credits"] = credits },
+                    ["rewards"] = raidRewards ?? new JsonObject(),
+                    ["raiting"] = account.Elo,
+                    ["old_rank"] = new JsonObject { ["rank"] = account.Rank, ["stars"] = account.Stars, ["stars_max"] = account.StarsMax },
+                    ["new_rank"] = new JsonObject { ["rank"] = account.Rank, ["stars"] = account.Stars, ["stars_max"] = account.StarsMax },
+                    ["enemy"] = null,
+                };
             });
-        });
-        Rooms.TryRemove(RoomId, out _);
-        if (won && Mode != "raid")
-        {
-            // A won game counts down the wins that each locked mode still asks for.
-            foreach (KeyValuePair<string, int> counter in _state.Read(s => s.FindByUid(UserId)!.ModeCounters.Where(c => c.Value > 0).ToList()))
+            if (won && Mode != "raid")
             {
-                SocialReplies.ModeCounter(_state, UserId, counter.Key, counter.Value - 1);
+                // A won game counts down the wins that each locked mode still asks for.
+                foreach (KeyValuePair<string, int> counter in _state.Read(s => s.FindByUid(uid)!.ModeCounters.Where(c => c.Value > 0).ToList()))
+                {
+                    SocialReplies.ModeCounter(_state, uid, counter.Key, counter.Value - 1);
+                }
             }
         }
-        return replies;
+        Rooms.TryRemove(RoomId, out _);
+        return new List<JsonObject> { _results[_viewer]!.DeepClone().AsObject() };
     }
 
     /// <summary>Destroys the units at 0 health, and tells of it.</summary>
@@ -550,14 +640,14 @@ public sealed partial class GameRoom
     private List<(string From, string To)> Actions()
     {
         var actions = new List<(string, string)>();
-        if (_current != Player.Index || _finished)
+        if (_current != Me.Index || _finished)
         {
             return actions;
         }
-        foreach (UnitState unit in Player.Units.Where(u => !u.Sleep && u.Attacks > 0 && u.Damage > 0))
+        foreach (UnitState unit in Me.Units.Where(u => !u.Sleep && u.Attacks > 0 && u.Damage > 0))
         {
-            actions.AddRange(Bot.Units.Select(e => (unit.Id, e.Id)));
-            actions.Add((unit.Id, Bot.HeroId));
+            actions.AddRange(Foe.Units.Select(e => (unit.Id, e.Id)));
+            actions.Add((unit.Id, Foe.HeroId));
         }
         return actions;
     }
@@ -599,8 +689,8 @@ public sealed partial class GameRoom
                 ["type"] = "action",
                 ["_from"] = a.From,
                 ["_to"] = a.To,
-                ["dead"] = FindUnit(a.To) is { } t && t.Unit.Health <= Player.Units.First(u => u.Id == a.From).Damage,
-                ["idead"] = FindUnit(a.To) is { } d && Player.Units.First(u => u.Id == a.From).Health <= d.Unit.Damage,
+                ["dead"] = FindUnit(a.To) is { } t && t.Unit.Health <= Me.Units.First(u => u.Id == a.From).Damage,
+                ["idead"] = FindUnit(a.To) is { } d && Me.Units.First(u => u.Id == a.From).Health <= d.Unit.Damage,
             }).ToArray()),
         };
     }
@@ -612,7 +702,7 @@ public sealed partial class GameRoom
 
     private JsonObject Hand()
     {
-        return new JsonObject { ["type"] = "cardsonhands", ["cards"] = Cards(Player.Hand), ["index"] = Player.Index, ["show_cards"] = true };
+        return new JsonObject { ["type"] = "cardsonhands", ["cards"] = Cards(Me.Hand), ["index"] = Me.Index, ["show_cards"] = true };
     }
 
     private JsonObject BoardState()
@@ -725,7 +815,7 @@ public sealed partial class GameRoom
             ["id"] = card.Id,
             ["params"] = card.Info["params"]?.DeepClone() ?? new JsonObject(),
             ["card_type"] = card.CardType,
-            ["targets"] = targeted ? new JsonArray(Targets(Player).Select(t => (JsonNode)t).ToArray()) : null,
+            ["targets"] = targeted ? new JsonArray(Targets(Me).Select(t => (JsonNode)t).ToArray()) : null,
             ["mana"] = card.Cost,
             ["energy"] = 0,
             ["effects"] = new JsonArray(),

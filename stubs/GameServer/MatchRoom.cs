@@ -7,7 +7,8 @@ namespace GameServer;
 /// A room made by a search or a duel challenge waits for its second player (see <see cref="MatchReplies"/>):
 /// until then in.ready is answered with out.ready only (the client shows the search); when the second player
 /// comes the match starts for those that are ready. The second player takes the second side (name, commander,
-/// deck); its turns are still played as the bot's are (it passes), the game socket speaks for the first side.
+/// deck) and plays it from its own game socket: each client gets its own view (its side in roomready, its start
+/// hand and hand, its moves), the turns alternate between the two, and each one's moves are relayed to the other.
 /// </summary>
 public sealed partial class GameRoom
 {
@@ -68,12 +69,14 @@ public sealed partial class GameRoom
                 side.SkillPower = (int?)catalogue.Skills.FirstOrDefault(k => (string?)k!["uniquestringid"] == side.Skill)?["params"]?["power"] ?? 0;
             }
             _sides[1] = side;
+            _mulliganDone[1] = false;
             for (int i = 0; i < StartHand; i++)
             {
                 Draw(side);
             }
-            foreach (MainSocket socket in _waiting)
+            foreach (MainSocket socket in _waiting.Where(s => Array.IndexOf(_sockets, s) >= 0))
             {
+                _viewer = Array.IndexOf(_sockets, socket);
                 sends.Add((socket, Answer("in.ready", new JsonObject())));
             }
             _waiting.Clear();
@@ -117,6 +120,7 @@ public sealed partial class GameRoom
                 lock (room._sync)
                 {
                     room._spectators++;
+                    room._viewer = userId == room.UserId ? 0 : 1;
                     replies.Add(new JsonObject
                     {
                         ["type"] = "out.spectatorconnect",
