@@ -1,4 +1,4 @@
-// Stand-in for the game's server: one match on the game socket ("/room") between an account and a bot that passes its turns, in the message shapes the client's game handlers read.
+// Stand-in for the game's server: one match on the game socket ("/room") between an account and a bot that passes its turns (or two accounts, see MatchRoom.cs), in the message shapes the client's game handlers read.
 using System.Collections.Concurrent;
 using System.Runtime.CompilerServices;
 using System.Text.Json.Nodes;
@@ -6,15 +6,17 @@ using System.Text.Json.Nodes;
 namespace GameServer;
 
 /// <summary>
-/// A room made by a match search (see <see cref="GameReplies"/>): the player is side 0, the bot side 1.
+/// A room made by a match search (see <see cref="GameReplies"/>): the player is side 0, the bot side 1 (or a second
+/// player, see <see cref="Meet"/>: each socket's replies are made in its side's view, <see cref="Me"/>).
 /// The game socket authorizes with in.roomauthorization {user_id, room_id}; in.ready starts the match
 /// (opponents, room ready, board state, start hand); in.changemycardsandstart replaces the chosen start cards
-/// and starts the first turn; in.putcard, in.makeaction, in.select, in.nextstep and in.surrender are answered
+/// and starts the first turn once both sides have kept theirs; in.putcard, in.makeaction, in.select, in.nextstep and in.surrender are answered
 /// with their replies and the pushes that show what they did (deploy, attack, damage, destroy, board state,
 /// hand, turn time, the moves now possible). No game rules beyond that: a card costs its supply, a unit
 /// deals its damage and takes the target's, a tactic deals its power to its target (or destroys it when it
 /// has none; one that heals heals a hero), a unit that draws a card offers the next three of the deck to choose
 /// from (selection, in.select), a hero at 0 health loses, the bot only passes (and answers an emote in kind).
+/// A socket that comes back to a match under way is told "reconnected" before the state that in.ready sends.
 /// </summary>
 public sealed partial class GameRoom
 {
@@ -165,7 +167,9 @@ public sealed partial class GameRoom
             lock (room._sync)
             {
                 room._viewer = index;
-                replies = type == "in.ready" && room.Waiting ? room.Wait(socket) : room.Answer(type, message);
+                // A room waiting for its second player answers only the wait (and the ping); a move is refused.
+                replies = !room.Waiting || type == "in.ping" ? room.Answer(type, message)
+                    : type == "in.ready" ? room.Wait(socket) : new List<JsonObject> { Rc("out." + (type.StartsWith("in.") ? type[3..] : type), 1) };
                 other = room.Paired && type != "in.ready" ? room._sockets[1 - index] : null;
                 relayed = other == null ? new List<JsonObject>() : room.Relay(replies, type, message);
                 replies = room.View(replies, false);

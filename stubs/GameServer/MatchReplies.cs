@@ -80,7 +80,13 @@ public static class MatchReplies
         Queues queues = Of(context.State);
         LeaveQueue(queues, account.Uid);
         GameRoom room;
-        if (queues.Searching.TryGetValue(mode, out GameRoom? waiting) && !waiting.Closed)
+        if (queues.Searching.TryGetValue(mode, out GameRoom? waiting) && !waiting.Closed && !context.State.IsOnline(waiting.UserId))
+        {
+            // Its player left the game while searching: the room leaves the queue.
+            LeaveQueue(queues, waiting.UserId);
+            context.State.FindByUid(waiting.UserId)!.OpenedRoom = null;
+        }
+        if (waiting != null && !waiting.Closed)
         {
             queues.Searching.Remove(mode);
             room = waiting;
