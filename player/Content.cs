@@ -90,6 +90,13 @@ namespace Player
                 face.AddComponent<BoxCollider>();
                 composite.Card = face.AddComponent<GameCard>();
                 UnityEngine.Object.DestroyImmediate(wired);
+                // Its Unit is one of its two unit variants (UpdateGameUnit picks which), not a third unit with no data
+                // that a drag on the board could pick.
+                if (composite.FriendlyUnit != null && composite.Unit != null && composite.Unit != composite.FriendlyUnit)
+                {
+                    UnityEngine.Object.DestroyImmediate(composite.Unit.gameObject);
+                    composite.Unit = composite.FriendlyUnit;
+                }
             });
             // Profile (issue 12): the commanders' tab holds one faction toggle per faction with a commander, shown
             // through the faction carousel, whose carousel is the tab's own.

@@ -176,6 +176,21 @@ namespace Tests
         }
     
         [Fact]
+        public void ThePlayersDragOfTheUnitOnTheBoardAttacks()
+        {
+            GameManager game = WithAUnitOnTheBoard();
+            Player.Player.Click("EndTurnButton");
+            Assert.True(RunUntil(() => game.BoardState.StepNumber == 3 && ((Variants)SimpleSingleton<GlobalManager>.Instance.Requests["variants"]).Actions.Count > 0, 10f), "the unit can attack");
+            // The board card shows its unit once, as the unit variant that holds the unit's data.
+            Assert.Null(Find("PlayerHeroPanel/FieldPanel/Field/CardPrefab(Clone)/UnitPanel/Unit"));
+
+            Player.Player.Drag("PlayerHeroPanel/FieldPanel/Field/CardPrefab(Clone)/FriendlyUnitPanel/FriendlyUnit", "EnemyHeroPanel/HeroPanel/Hero");
+
+            Assert.True(RunUntil(() => Sent("in.makeaction").Count == 1, 10f), "makeaction sent");
+            Assert.Contains("\"_to\":\"hero1\"", Sent("in.makeaction")[0].Text);
+        }
+
+        [Fact]
         public void SurrenderFromTheOptionsEndsTheMatchWithADefeat()
         {
             GameManager game = StartPlaying();
