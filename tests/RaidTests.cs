@@ -167,6 +167,23 @@ namespace Tests
         }
 
         [Fact]
+        public void H3_AnOfferedCardIsShownInItsChoice()
+        {
+            StartWithTicket();
+            PickCommander("terran");
+            for (int i = 0; i < RaidReplies.Modules; i++)
+            {
+                int sent = Sent("in.raidmakechoice").Count;
+                Player.Player.Click("Choice1/_chooseButtonPanel/_chooseButton");
+                Assert.True(RunUntil(() => Sent("in.raidmakechoice").Count > sent, 5f));
+                RunUntil(() => !SimpleSingleton<GlobalManager>.Instance.Requests["out.raidmakechoice"].InProgress, 5f);
+            }
+
+            GameObject card = Find("Choice1/_cardAnchorPanel/_cardAnchor/CardPrefab(Clone)");
+            Assert.Equal(((CompressedCard)Raid.Cards[0]).StringId, card.GetComponent<GameCompositeCard>().Card.Card.StringId);
+        }
+
+        [Fact]
         public void H4_FinishingTheDeckAfterConfirmingStartsTheMap()
         {
             StartWithTicket();
