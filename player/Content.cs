@@ -259,7 +259,11 @@ namespace Player
                     child.transform.SetParent(c.transform, false);
                     child.SetActive(false);
                 }
+                // Raid (issue 10): the raid's prizes (the planet captured caption, the systems' scrap and credits).
+                RewardVisuals(c, true, "Text");
             });
+            // Raid (issue 10): the planet captured popup's reward visuals (its animator shows them), each showing its item's value.
+            EngineLoop.RegisterContent(typeof(SalvagePopupController), c => RewardVisuals(c, false, "Credits", "Scrap", "Fleets", "NewCard", "AdditionalRewards"));
             // Battle (issue 8): the offline simulator's messages, text assets of the game scene.
             EngineLoop.RegisterContent(typeof(Assets.Scripts.Game.TestGameSceneInit), c =>
             {
@@ -413,6 +417,19 @@ namespace Player
 
             controller.RaidMapVisualizer.transform.parent.SetParent(map.transform, false);
             ui.DisplayStatistics.transform.parent.SetParent(map.transform, false);
+        }
+
+        /// <summary>Raid (issue 10): a rewards popup's children named after the state changes it shows (hidden until
+        /// shown if the popup shows them one by one), each with the controller that puts the change's value in its text.</summary>
+        private static void RewardVisuals(Component popup, bool hidden, params string[] visuals)
+        {
+            foreach (string visual in visuals)
+            {
+                var child = new GameObject(visual);
+                child.transform.SetParent(popup.transform, false);
+                child.AddComponent<Assets.Scripts.Game.UserStateModification.BaseGameObjectModificationController>();
+                child.SetActive(!hidden);
+            }
         }
 
         /// <summary>The commander choice's faction toggles, one a faction, in one row.</summary>

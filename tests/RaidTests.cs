@@ -265,12 +265,15 @@ namespace Tests
             Assert.True(RunUntil(() => Raid.Map.Systems["sys_vega"].BattlesLeft == 0 && Raid.Map.BonusReward != null, 5f));
             // Back from the battle to the raid scene (what the battle's end does).
             UnitySingleton<SceneLoader>.Instance.GoToNextScene("RaidScene");
-            Assert.True(RunUntil(() => Popups.HasPopup<PrizesPopup>(), 10f));
-            // The prizes popup's close button (the prefab's).
-            Object.DestroyImmediate(Popups.Get<PrizesPopup>().gameObject);
+            Assert.True(RunUntil(() => Find("PrizesPopup(Clone)/Text") != null, 10f), "the planet captured caption");
+            Player.Player.Click("PrizesPopup(Clone)/NextButtonPanel/NextButton");
 
             Assert.True(RunUntil(() => Popups.HasPopup<SalvagePopupController>(), 5f));
             Assert.Equal("+ 25", Popups.Get<SalvagePopupController>().ScrapText.text);
+            // The planet's popup stays until the player goes on through its rewards.
+            Assert.False(RunUntil(() => !Popups.HasPopup<SalvagePopupController>(), 3f), "the popup waits for the player");
+            Assert.True(RunUntil(() => { Player.Player.Execute("key Return"); return Find("Pop_up_Salvage(Clone)/Scrap/ValueTextPanel/ValueText").GetComponent<Text>().text == "+25"; }, 10f), "the prize shown");
+            Assert.True(RunUntil(() => { Player.Player.Execute("key Return"); return !Popups.HasPopup<SalvagePopupController>(); }, 30f), "the popup closed");
             // 100 to start, 10 the won battle, 25 the prize.
             Assert.Equal(135, Server.State.Read(s => s.FindByUid(MyUid)!.Money["scrap"]));
         }
