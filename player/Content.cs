@@ -90,6 +90,13 @@ namespace Player
                 face.AddComponent<BoxCollider>();
                 composite.Card = face.AddComponent<GameCard>();
                 UnityEngine.Object.DestroyImmediate(wired);
+                // Its Unit is one of its two unit variants (UpdateGameUnit picks which), not a third unit with no data
+                // that a drag on the board could pick.
+                if (composite.FriendlyUnit != null && composite.Unit != null && composite.Unit != composite.FriendlyUnit)
+                {
+                    UnityEngine.Object.DestroyImmediate(composite.Unit.gameObject);
+                    composite.Unit = composite.FriendlyUnit;
+                }
             });
             // Profile (issue 12): the commanders' tab holds one faction toggle per faction with a commander, shown
             // through the faction carousel, whose carousel is the tab's own.
@@ -252,7 +259,11 @@ namespace Player
                     child.transform.SetParent(c.transform, false);
                     child.SetActive(false);
                 }
+                // Raid (issue 10): the raid's prizes (the planet captured caption, the systems' scrap and credits).
+                RewardVisuals(c, true, "Text");
             });
+            // Raid (issue 10): the planet captured popup's reward visuals (its animator shows them), each showing its item's value.
+            EngineLoop.RegisterContent(typeof(SalvagePopupController), c => RewardVisuals(c, false, "Credits", "Scrap", "Fleets", "NewCard", "AdditionalRewards"));
             // Battle (issue 8): the offline simulator's messages, text assets of the game scene.
             EngineLoop.RegisterContent(typeof(Assets.Scripts.Game.TestGameSceneInit), c =>
             {
@@ -417,6 +428,19 @@ namespace Player
 
             controller.RaidMapVisualizer.transform.parent.SetParent(map.transform, false);
             ui.DisplayStatistics.transform.parent.SetParent(map.transform, false);
+        }
+
+        /// <summary>Raid (issue 10): a rewards popup's children named after the state changes it shows (hidden until
+        /// shown if the popup shows them one by one), each with the controller that puts the change's value in its text.</summary>
+        private static void RewardVisuals(Component popup, bool hidden, params string[] visuals)
+        {
+            foreach (string visual in visuals)
+            {
+                var child = new GameObject(visual);
+                child.transform.SetParent(popup.transform, false);
+                child.AddComponent<Assets.Scripts.Game.UserStateModification.BaseGameObjectModificationController>();
+                child.SetActive(!hidden);
+            }
         }
 
         /// <summary>The commander choice's faction toggles, one a faction, in one row.</summary>
