@@ -310,11 +310,8 @@ namespace Tests
         }
 
         /// <summary>Two other players meet in a casual room, then the player signs in and opens the games list; returns the room's id.</summary>
-        private string OpenGamesListOfTwoRivals()
+        private string OpenGamesListOfTwoRivals(Rival first, Rival second)
         {
-            StartServer();
-            using var first = new Rival(Server, "First");
-            using var second = new Rival(Server, "Second");
             string room = TwoRivalsPlaying(first, second);
             StartClient();
             Assert.True(RunUntil(() => Find("GuestLoginButton") != null), "sign-in screen");
@@ -331,7 +328,10 @@ namespace Tests
         [Fact]
         public void TheGamesListShowsTheRunningGames()
         {
-            OpenGamesListOfTwoRivals();
+            StartServer();
+            using var first = new Rival(Server, "First");
+            using var second = new Rival(Server, "Second");
+            OpenGamesListOfTwoRivals(first, second);
 
             var row = Object.FindObjectOfType<Assets.Scripts.Game.PopupControllers.GameContent>();
             Assert.Equal("First", row.FirstPlayerName.text);
@@ -341,14 +341,28 @@ namespace Tests
         [Fact]
         public void AGameOfTheListIsWatched()
         {
-            string room = OpenGamesListOfTwoRivals();
+            StartServer();
+            using var first = new Rival(Server, "First");
+            using var second = new Rival(Server, "Second");
+            string room = OpenGamesListOfTwoRivals(first, second);
+            first.EnterRoom(room);
+            second.EnterRoom(room);
+            first.Send(new JsonObject { ["type"] = "in.changemycardsandstart", ["cards"] = new JsonArray() }, true);
+            second.Send(new JsonObject { ["type"] = "in.changemycardsandstart", ["cards"] = new JsonArray() }, true);
+            Assert.True(first.Await("steptime"), "the match under way");
 
             Player.Player.Click("SpectateButton");
 
             Assert.True(RunUntil(() => ActiveScene == "GameScene" && Sent("in.spectatorconnect").Count > 0, 30f), "watching");
             Assert.Equal(room, Sent("in.getspectatorkey").Single().Json["room_id"]!.ToString());
             Assert.Equal(room, Sent("in.spectatorconnect").Single().Json["room_id"]!.ToString());
-            Assert.True(RunUntil(() => NoSingleton<GameManager>.Instance.IsSpectator && NoSingleton<GameManager>.Instance.BoardState != null, 20f), "the board shown");
+            GameManager game = NoSingleton<GameManager>.Instance;
+            Assert.True(RunUntil(() => game.IsSpectator && game.BoardState != null && game.CurrentPlayerIndex == 0, 20f), "the board shown");
+            Assert.True(first.Await("out.updatespectatorcount"), "the players are told of the spectator");
+
+            // The first player ends its turn: the spectator sees the second player's turn.
+            first.Send(new JsonObject { ["type"] = "in.nextstep" }, true);
+            Assert.True(RunUntil(() => game.CurrentPlayerIndex == 1, 20f), "the move seen");
         }
 
         [Fact]

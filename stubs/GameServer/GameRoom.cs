@@ -133,6 +133,7 @@ public sealed partial class GameRoom
         List<JsonObject> replies;
         List<JsonObject> relayed = new();
         MainSocket? other = null;
+        var watchers = new List<(MainSocket Socket, List<JsonObject> Messages)>();
         if (type == "in.roomauthorization")
         {
             GameRoom? found = Find(LobbyReplies.Text(message["room_id"]) ?? "");
@@ -172,6 +173,7 @@ public sealed partial class GameRoom
                     : type == "in.ready" ? room.Wait(socket) : new List<JsonObject> { Rc("out." + (type.StartsWith("in.") ? type[3..] : type), 1) };
                 other = room.Paired && type != "in.ready" ? room._sockets[1 - index] : null;
                 relayed = other == null ? new List<JsonObject>() : room.Relay(replies, type, message);
+                watchers.AddRange(room._watching.Select(w => (w.Socket, room.Watched(replies, w.Side))));
                 replies = room.View(replies, false);
             }
         }
@@ -186,6 +188,13 @@ public sealed partial class GameRoom
         foreach (JsonObject reply in relayed)
         {
             await other!.SendAsync(reply, stopping);
+        }
+        foreach ((MainSocket watcher, List<JsonObject> messages) in watchers)
+        {
+            foreach (JsonObject reply in messages)
+            {
+                await watcher.SendAsync(reply, stopping);
+            }
         }
     }
 

@@ -98,6 +98,9 @@ public sealed partial class GameRoom
     }
     private int _spectators;
 
+    /// <summary>The spectate sockets and the side each watches; they get each move's pushes (see <see cref="Watched"/>).</summary>
+    private readonly List<(MainSocket Socket, int Side)> _watching = new();
+
     /// <summary>
     /// A message of the spectate socket: in.spectatorconnect {room_id, user_id, access_key} with the room's key
     /// answers out.spectatorconnect {rc, index, spectator_count, show_cards, planet} and the match as it stands
@@ -106,6 +109,7 @@ public sealed partial class GameRoom
     public static async Task SpectateAsync(MainSocket socket, string type, JsonObject message, CancellationToken stopping)
     {
         var replies = new List<JsonObject>();
+        var players = new List<MainSocket>();
         if (type == "in.spectatorconnect")
         {
             GameRoom? room = Find(LobbyReplies.Text(message["room_id"]) ?? "");
@@ -121,6 +125,8 @@ public sealed partial class GameRoom
                 {
                     room._spectators++;
                     room._viewer = userId == room.UserId ? 0 : 1;
+                    room._watching.Add((socket, room._viewer));
+                    players.AddRange(room._sockets.OfType<MainSocket>());
                     replies.Add(new JsonObject
                     {
                         ["type"] = "out.spectatorconnect",
@@ -142,5 +148,20 @@ public sealed partial class GameRoom
         {
             await socket.SendAsync(reply, stopping);
         }
+        // The players see how many watch them.
+        foreach (MainSocket player in players)
+        {
+            await player.SendAsync(new JsonObject { ["type"] = "out.updatespectatorcount", ["count"] = replies.Count > 0 ? (int?)replies[0]["spectator_count"] : 0 }, stopping);
+        }
+    }
+
+    /// <summary>What a spectator of a side sees of a move: the pushes that follow it in that side's view, without its moves.</summary>
+    private List<JsonObject> Watched(List<JsonObject> replies, int side)
+    {
+        int mover = _viewer;
+        _viewer = side;
+        List<JsonObject> watched = View(replies.Where(r => (string?)r["type"] is { } t && !t.StartsWith("out.") && t is not ("starthand" or "selection" or "heromessage" or "variants")).ToList(), true);
+        _viewer = mover;
+        return watched;
     }
 }
