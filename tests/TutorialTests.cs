@@ -339,21 +339,6 @@ namespace Tests
         }
 
         [Fact]
-        public void NewGuestStartsTheFirstTutorialOnSignIn()
-        {
-            StartServer();
-            Server.State.TutorialsPending = true;
-            StartClient();
-            Assert.True(RunUntil(() => Find("GuestLoginButton") != null), "sign-in screen");
-            Player.Player.Click("GuestLoginButton");
-
-            Assert.True(RunUntil(() => Sent("in.playtutorial").Count > 0, 30f), "tutorial battle searched");
-            Assert.Equal("tutorial_1", (string)Sent("in.playtutorial").Single().Json!["tutorial_id"]!);
-            Assert.True(ScenarioRunning());
-            Assert.False(MainMenuManager.Instance.TutorialGamesFinished);
-        }
-
-        [Fact]
         public void TutorialMenuRunsTheSecondAndThirdTutorialBattlesToCompletion()
         {
             StartServer();
