@@ -50,11 +50,13 @@ namespace Assets.Scripts.Engine.Scenes
         { }
 
         /// <summary>
-        /// Raises Logout when the loader is created, so state is reset at startup.
+        /// Raises Logout when the loader is created, so state is reset at startup; the connection
+        /// initializer is created first, so the connectors of the previous session are closed.
         /// </summary>
         protected override void LateAwake()
         {
             base.LateAwake();
+            SimpleSingleton<ClientServerInitializer>.Instance.EmptyMethodToCreateInstance();
             GlobalRoot.Instance.EventsManager.Notify(EventTypes.Logout);
         }
         public void LoadNextScene()
