@@ -44,5 +44,23 @@ namespace Tests
             Assert.Equal(mailer.Uid, Sent("in.dailyquests").Last().AccountUid);
             Assert.Null(Object.FindObjectOfType<DisconnectPopup>());
         }
+
+        [Fact]
+        public void ClosingTheDisconnectPopupAfterTheServerCameBackLeadsToANewSignIn()
+        {
+            OnHomeScreen();
+            int port = Server.Port;
+
+            Server.Dispose();
+            Assert.True(RunUntil(() => Object.FindObjectOfType<DisconnectPopup>() != null), "disconnect popup");
+            Server = GameServer.GameServerHost.Start(port, false, LogLevel.Warning);
+            Player.Player.Click("CloseButton");
+
+            Assert.True(RunUntil(() => Find("GuestLoginButton") != null), "sign-in screen");
+            Player.Player.Click("GuestLoginButton");
+            Assert.True(RunUntil(() => ActiveScene == "HomeScene" && Sent("in.authorization").Count == 1), "signed in again");
+            Assert.Equal(Server.State.Accounts[0].Name, TextOf("Name"));
+            Assert.Null(Object.FindObjectOfType<DisconnectPopup>());
+        }
     }
 }
