@@ -98,6 +98,15 @@ namespace Player
                     composite.Unit = composite.FriendlyUnit;
                 }
             });
+            // The card preview's parent card is the card it is bound to at run time (InitParentCard), none in the prefab.
+            EngineLoop.RegisterContent(typeof(GameCardPreview), c =>
+            {
+                UnityEngine.Object.DestroyImmediate(((GameCardPreview)c).ParentCard.transform.parent.gameObject);
+                ((GameCardPreview)c).ParentCard = null;
+            });
+            // A unit's effect nodes are made from the effect container when shown: it holds none (the board's hero panels'
+            // units lie below the wiring's depth).
+            EngineLoop.RegisterContent(typeof(GameUnitEffects), c => ((GameUnitEffects)c).EffectsParent = new GameObject[0]);
             // Profile (issue 12): the commanders' tab holds one faction toggle per faction with a commander, shown
             // through the faction carousel, whose carousel is the tab's own.
             EngineLoop.RegisterContent(typeof(Assets.Scripts.Popups.PlayerProfile.Progress.ProfileInfoMenuComponent), c =>
@@ -225,15 +234,6 @@ namespace Player
                 check.transform.SetParent(codeInput.transform.parent, false);
                 check.AddComponent<UnityEngine.UI.Button>();
                 check.AddComponent<PromoCodeCheckButton>();
-            });
-            EngineLoop.RegisterContent(typeof(Assets.Scripts.UI.SceneContollers.BoosterOpener.PackSceneController), c =>
-            {
-                var table = (Assets.Scripts.UI.SceneContollers.BoosterOpener.PackSceneController)c;
-                if (table.Pack != null && table.Pack.PackSceneController != null)
-                {
-                    UnityEngine.Object.DestroyImmediate(table.Pack.PackSceneController.transform.parent.gameObject);
-                    table.Pack.PackSceneController = table;
-                }
             });
 
             // Battle (issue 8): the game scene held GameManager.IsSimulator false (battles against the server).

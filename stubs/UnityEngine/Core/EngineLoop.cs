@@ -27,7 +27,7 @@ namespace UnityEngine
         private static readonly Dictionary<string, MethodInfo> MethodCache = new Dictionary<string, MethodInfo>();
         private static readonly Dictionary<Coroutine, int> WaitFrames = new Dictionary<Coroutine, int>();
         private static int _pendingRequests;
-        private static int _wireDepth;
+        private static readonly List<Behaviour> Wiring = new List<Behaviour>();
         private static string _dataPath;
 
         static EngineLoop()
@@ -522,18 +522,18 @@ namespace UnityEngine
         /// <summary>Fills the still-null serialized fields as a scene or prefab would have.</summary>
         private static void Wire(Behaviour component)
         {
-            if (_wireDepth >= MaxWireDepth)
+            if (Wiring.Count >= MaxWireDepth)
             {
                 return;
             }
-            _wireDepth++;
+            Wiring.Add(component);
             try
             {
                 FillFields(component, component.GetType(), component.transform, 0);
             }
             finally
             {
-                _wireDepth--;
+                Wiring.RemoveAt(Wiring.Count - 1);
             }
         }
 
@@ -605,6 +605,15 @@ namespace UnityEngine
                 if (ft.IsAbstract || ft.ContainsGenericParameters)
                 {
                     return null;
+                }
+                // A reference to a component of the kind being wired above it is the prefab's own one: a prefab holds
+                // no copy of itself (which would nest copies in copies).
+                foreach (Behaviour outer in Wiring)
+                {
+                    if (ft.IsInstanceOfType(outer) && owner.IsChildOf(outer.transform))
+                    {
+                        return outer;
+                    }
                 }
                 Component wired = NewChild(f.Name, owner).AddComponent(ft);
                 if (wired.transform is RectTransform)
