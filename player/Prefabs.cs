@@ -63,6 +63,8 @@ namespace Player
 
             // Deck builder (issue 6): the enlarged card that a right click or a long touch shows.
             Resources.RegisterPrefab("CardPreviewPopup", typeof(Assets.Scripts.Game.PopupControllers.DeckCardPreviewPopupController));
+            // Deck builder (issue 18): the lock effect under a collection card's limit image (in the deck, or all copies in it).
+            Resources.RegisterPrefab("EffectLock", typeof(Assets.A_A_Test_place.Script.EffectSkeleton), typeof(Assets.Scripts.Game.LockSpriteSelector));
 
             // Shop (issue 7): the purchase progress popup and its close button.
             Resources.RegisterPrefab(PopupsConsts.PurchaseInProgressPopupName, typeof(PurchaseInProgressPopup), typeof(PurchaseInProgressButtons));
