@@ -42,9 +42,13 @@ namespace Player
                     var slot = new GameObject("Module" + (i + 1));
                     slot.transform.SetParent(c.transform, false);
                     slots[i] = slot.AddComponent<GameAbility>();
+                    // A click on a slot takes its module out of the deck.
+                    slot.AddComponent<Button>().onClick.AddPersistentListener<GameObject>(((DeckEditor)c).RemoveModule, slot);
                 }
                 SetField(c, "_deckModules", slots);
             });
+            // A row of the deck's card list: a click takes its card out of the deck.
+            EngineLoop.RegisterContent(typeof(CreateCardButton), c => Bind(c.GetComponent<Button>().onClick, new UnityAction(((CreateCardButton)c).OnClick)));
             EngineLoop.RegisterContent(typeof(DeckBuilderCardField), c =>
             {
                 // The collection grid measures its canvas, which fills the screen.
@@ -64,6 +68,14 @@ namespace Player
                     toggle.AddComponent<UnityEngine.UI.Toggle>();
                     ui.FactionToggles[i] = toggle.AddComponent<FactionFilterButton>();
                     SetField(ui.FactionToggles[i], "_factionFilterValue", factions[i]);
+                }
+                // The row of cost toggles: every cost, then 0 to 7 (7 takes the costs above it too).
+                ui.SupplyToggles = new ManaFilterButton[9];
+                for (int i = 0; i < ui.SupplyToggles.Length; i++)
+                {
+                    Toggle toggle = AddChild<Toggle>(c, i == 0 ? "AllManaToggle" : "Mana" + (i - 1) + "Toggle");
+                    ui.SupplyToggles[i] = toggle.gameObject.AddComponent<ManaFilterButton>();
+                    ui.SupplyToggles[i].ManaFilterValue = i - 1;
                 }
             });
             EngineLoop.RegisterContent(typeof(FilterPanel), c =>

@@ -225,6 +225,45 @@ namespace Tests
             Assert.Same(card.Card.Card, preview.Card);
         }
 
+        [Fact]
+        public void DeckListRowAndModuleSlotTakeTheirCardAndModuleOutOfAnEditedDeck()
+        {
+            OpenDeckBuilder();
+            DeckState deck = Account.Decks[0];
+            int cards = deck.Cards.Count;
+            int queued = Infinario.Infinario.GetInstance().QueuedEvents.Count;
+            Player.Player.Execute("wait 1");
+            Player.Player.Click("_editDeckButton");
+
+            Player.Player.Click("CardButtonPrefab(Clone)");
+            Player.Player.Click("Module1");
+            Assert.Empty(DeckManager.Instance.CurrentDeck.ModulesList);
+            Player.Player.Click("BackButton");
+            Player.Player.Click("YesButton");
+
+            Assert.True(RunUntil(() => deck.Cards.Count == cards - 1), "the card's removal saved");
+            Assert.Contains(Infinario.Infinario.GetInstance().QueuedEvents.Skip(queued), e => e.Type == "deck_saved_client");
+        }
+
+        [Fact]
+        public void CostToggleShowsOnlyTheCardsOfThatCost()
+        {
+            var exceptions = new List<string>();
+            Action<LogType, string> record = (type, text) => { if (type == LogType.Exception) exceptions.Add(text); };
+            Debug.LogWritten += record;
+            OpenDeckBuilder();
+            Debug.LogWritten -= record;
+            Assert.Contains(GridCards(), c => c.Card.Card.CompressedCard.Cost != 2);
+
+            Player.Player.Click("Mana2Toggle");
+
+            Assert.NotEmpty(GridCards());
+            Assert.All(GridCards(), c => Assert.Equal(2, c.Card.Card.CompressedCard.Cost));
+            // The scene's cards are built without an exception and leave nothing at the scene's root.
+            Assert.Empty(exceptions);
+            Assert.Null(GameObject.Find("Minion Parent"));
+        }
+
         private static void StartNewDeck(bool chooseCommander = true)
         {
             Player.Player.Click("CreateDeckButton");
