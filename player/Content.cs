@@ -42,9 +42,13 @@ namespace Player
                     var slot = new GameObject("Module" + (i + 1));
                     slot.transform.SetParent(c.transform, false);
                     slots[i] = slot.AddComponent<GameAbility>();
+                    // A click on a slot takes its module out of the deck.
+                    slot.AddComponent<Button>().onClick.AddPersistentListener<GameObject>(((DeckEditor)c).RemoveModule, slot);
                 }
                 SetField(c, "_deckModules", slots);
             });
+            // A row of the deck's card list: a click takes its card out of the deck.
+            EngineLoop.RegisterContent(typeof(CreateCardButton), c => Bind(c.GetComponent<Button>().onClick, new UnityAction(((CreateCardButton)c).OnClick)));
             EngineLoop.RegisterContent(typeof(DeckBuilderCardField), c =>
             {
                 // The collection grid measures its canvas, which fills the screen.
@@ -64,6 +68,14 @@ namespace Player
                     toggle.AddComponent<UnityEngine.UI.Toggle>();
                     ui.FactionToggles[i] = toggle.AddComponent<FactionFilterButton>();
                     SetField(ui.FactionToggles[i], "_factionFilterValue", factions[i]);
+                }
+                // The row of cost toggles: every cost, then 0 to 7 (7 takes the costs above it too).
+                ui.SupplyToggles = new ManaFilterButton[9];
+                for (int i = 0; i < ui.SupplyToggles.Length; i++)
+                {
+                    Toggle toggle = AddChild<Toggle>(c, i == 0 ? "AllManaToggle" : "Mana" + (i - 1) + "Toggle");
+                    ui.SupplyToggles[i] = toggle.gameObject.AddComponent<ManaFilterButton>();
+                    ui.SupplyToggles[i].ManaFilterValue = i - 1;
                 }
             });
             EngineLoop.RegisterContent(typeof(FilterPanel), c =>
@@ -98,6 +110,15 @@ namespace Player
                     composite.Unit = composite.FriendlyUnit;
                 }
             });
+            // The card preview's parent card is the card it is bound to at run time (InitParentCard), none in the prefab.
+            EngineLoop.RegisterContent(typeof(GameCardPreview), c =>
+            {
+                UnityEngine.Object.DestroyImmediate(((GameCardPreview)c).ParentCard.transform.parent.gameObject);
+                ((GameCardPreview)c).ParentCard = null;
+            });
+            // A unit's effect nodes are made from the effect container when shown: it holds none (the board's hero panels'
+            // units lie below the wiring's depth).
+            EngineLoop.RegisterContent(typeof(GameUnitEffects), c => ((GameUnitEffects)c).EffectsParent = new GameObject[0]);
             // Profile (issue 12): the commanders' tab holds one faction toggle per faction with a commander, shown
             // through the faction carousel, whose carousel is the tab's own.
             EngineLoop.RegisterContent(typeof(Assets.Scripts.Popups.PlayerProfile.Progress.ProfileInfoMenuComponent), c =>
@@ -225,15 +246,6 @@ namespace Player
                 check.transform.SetParent(codeInput.transform.parent, false);
                 check.AddComponent<UnityEngine.UI.Button>();
                 check.AddComponent<PromoCodeCheckButton>();
-            });
-            EngineLoop.RegisterContent(typeof(Assets.Scripts.UI.SceneContollers.BoosterOpener.PackSceneController), c =>
-            {
-                var table = (Assets.Scripts.UI.SceneContollers.BoosterOpener.PackSceneController)c;
-                if (table.Pack != null && table.Pack.PackSceneController != null)
-                {
-                    UnityEngine.Object.DestroyImmediate(table.Pack.PackSceneController.transform.parent.gameObject);
-                    table.Pack.PackSceneController = table;
-                }
             });
 
             // Battle (issue 8): the game scene held GameManager.IsSimulator false (battles against the server).
