@@ -377,7 +377,7 @@ namespace Tests
         }
     
         [Fact]
-        public void ATacticOnTheFieldAimsAtItsTargetsAndTellsTheOpponent()
+        public void ATacticOnTheFieldAimsAtItsTargetsAndIsCastAtTheOneClicked()
         {
             GameManager game = StartPlaying();
             EndTurn(game);
@@ -393,6 +393,16 @@ namespace Tests
             Input.PointAt(null);
             Assert.Contains(Sent("in.tacticactivity"), m => m.Text.Contains("\"_from\":\"" + barrage.Id + "\""));
             Assert.True(RunUntil(() => Sent("in.tacticactivity").Concat(Sent("in.unitactivity")).Any(m => m.Text.Contains("\"_to\":\"hero1\"")), 10f), "the aim is sent to the opponent");
+
+            // The commander's module is not a target of the card: nothing is sent, the aim goes on.
+            ClickOn(game.BoardGameObject.PlayerHeroPanel.Ability[0].gameObject);
+            Assert.NotNull(game.BattlecryTargetList);
+            ClickOn(game.BoardGameObject.EnemyHeroPanel.Hero.gameObject);
+
+            Assert.True(RunUntil(() => Sent("in.putcard").Count == 1, 10f), "putcard sent");
+            Assert.Contains("\"card\":\"" + barrage.Id + "\"", Sent("in.putcard")[0].Text);
+            Assert.Contains("\"target\":\"hero1\"", Sent("in.putcard")[0].Text);
+            Assert.True(RunUntil(() => game.BoardState.Heroes[1 - game.PlayerIndex].Health == GameRoom.HeroHealth - 3, 10f), "the enemy hero took the damage");
         }
     }
 }

@@ -349,8 +349,8 @@ public sealed partial class GameRoom
 
     /// <summary>
     /// in.putcard {card, position, target, choice, signature}: a card of the hand whose supply the hero has.
-    /// A unit goes to the board at the position; a tactic hits its target (its power as damage, or
-    /// destroys a unit when it has no power).
+    /// A unit goes to the board at the position; a tactic, or a unit that deals damage when deployed, hits its
+    /// target (its power as damage, or destroys a unit when it has no power).
     /// </summary>
     private List<JsonObject> PutCard(JsonObject message)
     {
@@ -360,7 +360,7 @@ public sealed partial class GameRoom
         CardState? card = Me.Hand.FirstOrDefault(c => c.Id == id);
         string? target = LobbyReplies.Text(message["target"]);
         bool isUnit = card?.CardType == "unit";
-        bool targetOk = isUnit || target == null ? true : Targets(Me).Contains(target);
+        bool targetOk = target == null || Targets(Me).Contains(target);
         if (_finished || _current != Me.Index || card == null || card.Cost > Me.Mana || !targetOk || (isUnit && Me.Units.Count >= 7))
         {
             replies.Add(new JsonObject { ["type"] = "out.putcard", ["rc"] = 1, ["signature"] = signature });
@@ -391,7 +391,7 @@ public sealed partial class GameRoom
                 _selection = Me.Deck.Take(3).ToList();
             }
         }
-        else if (target != null)
+        if (target != null)
         {
             int power = card.Power;
             if (power > 0 && card.Description.StartsWith("Heals") && _sides.Any(h => h.HeroId == target))
@@ -820,7 +820,7 @@ public sealed partial class GameRoom
 
     private JsonObject CardJson(CardState card)
     {
-        bool targeted = card.CardType != "unit";
+        bool targeted = card.CardType != "unit" || card.Description.StartsWith("Deals");
         return new JsonObject
         {
             ["type"] = "card",

@@ -218,10 +218,37 @@ namespace Assets.Scripts.Game
 		}
 
 		/// <summary>
-		/// Runs the unit's own activation; Succeed and Done are the same result.
+		/// Runs the unit's own activation; Succeed and Done are the same result. While a target is
+		/// picked for the selected card, one in its list plays the card at it (a unit deployed for it
+		/// keeps its slot until the server answers), and any other is refused while the pick goes on.
 		/// </summary>
 		public GameUnitOperationResult TryActivate(bool onTheField, int positionOnField, BaseGameUnit target, ref BaseGameUnit nextGameUnit)
 		{
+			var gameManager = NoSingleton<GameManager>.Instance;
+			if (gameManager.BattlecryTargetList != null && gameManager.SelectedCard != null)
+			{
+				if (target == null || !gameManager.BattlecryTargetList.Contains(target.Id))
+				{
+					return GameUnitOperationResult.MoreOperationsNeeded;
+				}
+				var card = gameManager.SelectedCard.Card.Card;
+				var minion = gameManager.SelectedUnit as GameUnit;
+				if (minion != null)
+				{
+					minion.WaitingForServerResponse = true;
+					positionOnField = minion.UnitBoardIndex;
+				}
+				if (card.ParentId != null)
+				{
+					gameManager.ConnectionHandler.PutCard(card.ParentId, positionOnField, card.ParentIndex, target.Id, card.Id);
+				}
+				else
+				{
+					gameManager.ConnectionHandler.PutCard(card.Id, positionOnField, target.Id);
+				}
+				gameManager.ReleaseSelectedCard();
+				return GameUnitOperationResult.Done;
+			}
 			return TryActivateInternal(onTheField, positionOnField, target, ref nextGameUnit);
 		}
 

@@ -33,6 +33,10 @@ namespace Assets.Scripts.Game.SocketControllers
 
 		void PutCard(string cardId, int placePosition, int choice);
 
+		void PutCard(string cardId, int placePosition, int choice, string target, string realId);
+
+		void PutCard(string cardId, int placePosition, string abilityTarget);
+
 		void MakeAction(AvailableAction action, string signature);
 
 		void SelectCard(string id);
