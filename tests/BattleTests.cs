@@ -283,8 +283,7 @@ namespace Tests
             var button = history.GetComponentsInChildren<Assets.Scripts.Game.History.HistoryButton>().First(b => b.gameObject.activeSelf);
             Assert.Equal("log.putcard", button.Action.Type);
 
-            button.SendMessage("OnMouseDown");
-            EngineLoop.Step();
+            Player.Player.Click("HistoryButton(Clone)");
 
             Assert.True(history.HistoryElement.FadeObject.activeSelf, "the history view is open over the board");
             Assert.True(history.HistoryElement.Parent.transform.childCount > 0, "it shows the played card");

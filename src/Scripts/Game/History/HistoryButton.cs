@@ -5,7 +5,7 @@ namespace Assets.Scripts.Game.History
 {
     /// <summary>
     /// One button of the move-history fan: it shows the icon of its move, and a click opens the history
-    /// element with that move.
+    /// element with that move (on the release, as a press would close it again in the same frame).
     /// </summary>
     public class HistoryButton : MonoBehaviour
     {
@@ -27,7 +27,7 @@ namespace Assets.Scripts.Game.History
             }
         }
 
-        private void OnMouseDown()
+        private void OnMouseUpAsButton()
         {
             if (HistoryVisualizer != null && HistoryVisualizer.HistoryElement != null)
             {
