@@ -507,7 +507,7 @@ public sealed partial class GameRoom
         return new[] { BoardState(), Hand(), Variants() };
     }
 
-    /// <summary>A side's turn: its supply grows by one (to 10) and refills, its units wake, it draws a card.</summary>
+    /// <summary>A side's turn: its supply grows by one (to 10) and refills, its units wake, it draws a card; its clock starts.</summary>
     private IEnumerable<JsonObject> BeginTurn(int index)
     {
         Side side = _sides[index];
@@ -516,6 +516,7 @@ public sealed partial class GameRoom
         side.MaxMana = Math.Min(10, side.MaxMana + 1);
         side.Mana = side.MaxMana;
         side.SkillUsed = false;
+        StartClock();
         foreach (UnitState unit in side.Units)
         {
             unit.Sleep = false;
