@@ -87,7 +87,7 @@ public sealed partial class GameRoom
     {
         Catalogue catalogue = state.Catalogue;
         var room = new GameRoom(state, "r" + Guid.NewGuid().ToString("N")[..12], account.Uid);
-        room._sides[0] = new Side(0, account.Uid, account.Name, account.Avatar, account.CurrentShirt, account.Rank, deck.Hero, deck.Skills.FirstOrDefault());
+        room._sides[0] = new Side(0, account.Uid, account.Name, account.Avatar, account.CurrentShirt, account.Rank, deck.Hero, deck.Skills.FirstOrDefault()) { Collection = deck.Uid };
         foreach (string card in deck.Cards)
         {
             room.Player.Deck.Add(room.NewCard(catalogue, card));
@@ -153,7 +153,7 @@ public sealed partial class GameRoom
                     ["rc"] = ok ? 0 : 1,
                     ["mode"] = found?.Mode,
                     ["signature"] = found?.RoomId,
-                    ["collection_id"] = null,
+                    ["collection_id"] = found?._sides[LobbyReplies.Text(message["user_id"]) == found.UserId ? 0 : 1].Collection,
                     ["first_login"] = false,
                 },
             };
@@ -887,6 +887,8 @@ public sealed partial class GameRoom
         public int Rank { get; }
         public string Hero { get; }
         public string? Skill { get; }
+        /// <summary>The deck (collection) the side's player plays.</summary>
+        public string? Collection { get; init; }
         public string HeroId => "hero" + Index;
         public string SkillId => "skill" + Index;
         public JsonObject? SkillInfo { get; set; }

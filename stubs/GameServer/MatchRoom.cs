@@ -57,7 +57,7 @@ public sealed partial class GameRoom
         {
             SecondUserId = account.Uid;
             Waiting = false;
-            var side = new Side(1, account.Uid, account.Name, account.Avatar, account.CurrentShirt, account.Rank, deck.Hero, deck.Skills.FirstOrDefault());
+            var side = new Side(1, account.Uid, account.Name, account.Avatar, account.CurrentShirt, account.Rank, deck.Hero, deck.Skills.FirstOrDefault()) { Collection = deck.Uid };
             Catalogue catalogue = _state.Catalogue;
             foreach (string card in deck.Cards)
             {
