@@ -87,7 +87,7 @@ public sealed partial class GameRoom
     {
         Catalogue catalogue = state.Catalogue;
         var room = new GameRoom(state, "r" + Guid.NewGuid().ToString("N")[..12], account.Uid);
-        room._sides[0] = new Side(0, account.Uid, account.Name, account.Avatar, account.CurrentShirt, account.Rank, deck.Hero, deck.Skills.FirstOrDefault());
+        room._sides[0] = new Side(0, account.Uid, account.Name, account.Avatar, account.CurrentShirt, account.Rank, deck.Hero, deck.Skills.FirstOrDefault()) { Collection = deck.Uid };
         foreach (string card in deck.Cards)
         {
             room.Player.Deck.Add(room.NewCard(catalogue, card));
@@ -153,7 +153,7 @@ public sealed partial class GameRoom
                     ["rc"] = ok ? 0 : 1,
                     ["mode"] = found?.Mode,
                     ["signature"] = found?.RoomId,
-                    ["collection_id"] = null,
+                    ["collection_id"] = found?._sides[LobbyReplies.Text(message["user_id"]) == found.UserId ? 0 : 1].Collection,
                     ["first_login"] = false,
                 },
             };
@@ -349,8 +349,8 @@ public sealed partial class GameRoom
 
     /// <summary>
     /// in.putcard {card, position, target, choice, signature}: a card of the hand whose supply the hero has.
-    /// A unit goes to the board at the position; a tactic hits its target (its power as damage, or
-    /// destroys a unit when it has no power).
+    /// A unit goes to the board at the position; a tactic, or a unit that deals damage when deployed, hits its
+    /// target (its power as damage, or destroys a unit when it has no power).
     /// </summary>
     private List<JsonObject> PutCard(JsonObject message)
     {
@@ -360,7 +360,7 @@ public sealed partial class GameRoom
         CardState? card = Me.Hand.FirstOrDefault(c => c.Id == id);
         string? target = LobbyReplies.Text(message["target"]);
         bool isUnit = card?.CardType == "unit";
-        bool targetOk = isUnit || target == null ? true : Targets(Me).Contains(target);
+        bool targetOk = target == null || Targets(Me).Contains(target);
         if (_finished || _current != Me.Index || card == null || card.Cost > Me.Mana || !targetOk || (isUnit && Me.Units.Count >= 7))
         {
             replies.Add(new JsonObject { ["type"] = "out.putcard", ["rc"] = 1, ["signature"] = signature });
@@ -391,7 +391,7 @@ public sealed partial class GameRoom
                 _selection = Me.Deck.Take(3).ToList();
             }
         }
-        else if (target != null)
+        if (target != null)
         {
             int power = card.Power;
             if (power > 0 && card.Description.StartsWith("Heals") && _sides.Any(h => h.HeroId == target))
@@ -507,7 +507,7 @@ public sealed partial class GameRoom
         return new[] { BoardState(), Hand(), Variants() };
     }
 
-    /// <summary>A side's turn: its supply grows by one (to 10) and refills, its units wake, it draws a card.</summary>
+    /// <summary>A side's turn: its supply grows by one (to 10) and refills, its units wake, it draws a card; its clock starts.</summary>
     private IEnumerable<JsonObject> BeginTurn(int index)
     {
         Side side = _sides[index];
@@ -516,6 +516,7 @@ public sealed partial class GameRoom
         side.MaxMana = Math.Min(10, side.MaxMana + 1);
         side.Mana = side.MaxMana;
         side.SkillUsed = false;
+        StartClock();
         foreach (UnitState unit in side.Units)
         {
             unit.Sleep = false;
@@ -820,7 +821,7 @@ public sealed partial class GameRoom
 
     private JsonObject CardJson(CardState card)
     {
-        bool targeted = card.CardType != "unit";
+        bool targeted = card.CardType != "unit" || card.Description.StartsWith("Deals");
         return new JsonObject
         {
             ["type"] = "card",
@@ -886,6 +887,8 @@ public sealed partial class GameRoom
         public int Rank { get; }
         public string Hero { get; }
         public string? Skill { get; }
+        /// <summary>The deck (collection) the side's player plays.</summary>
+        public string? Collection { get; init; }
         public string HeroId => "hero" + Index;
         public string SkillId => "skill" + Index;
         public JsonObject? SkillInfo { get; set; }
