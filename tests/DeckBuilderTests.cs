@@ -198,12 +198,13 @@ namespace Tests
                 Assert.True(RunUntil(() => Account.Cards[card.StringId] == crafted), "crafted on the server");
             }
             int scrap = Account.Money["scrap"];
-            int surplus = card.CountInUserCollection - card.MaxCount;
+            // Every card's copies over its limit are dispersed (the starter's spare copies too).
+            int surplus = Collection().Sum(c => Math.Max(0, c.CountInUserCollection - c.MaxCount) * c.DisenchantCost);
 
             Player.Player.Click("DisperseAllButton");
 
             Assert.True(RunUntil(() => Account.Cards[card.StringId] == card.MaxCount), "surplus disenchanted on the server");
-            Assert.Equal(scrap + surplus * card.DisenchantCost, Account.Money["scrap"]);
+            Assert.Equal(scrap + surplus, Account.Money["scrap"]);
             Assert.Equal(card.MaxCount, card.CountInUserCollection);
             Assert.True(RunUntil(() => State.GetMoneyBudget("scrap") == Account.Money["scrap"]), "the client shows the server's scrap");
         }

@@ -88,9 +88,13 @@ namespace Tests
         {
             OnHomeScreen();
             string uid = Server.State.Accounts.Single(a => a.Name == UserName()).Uid;
-            Server.State.Update(uid, a => a.Shirts.Add("shirt_terran"));
-            UnitySingleton<MainMenuManager>.Instance.ConnectionHandler.GetAllShirts();
+            // The promo code that opens the Terran card back, typed in the settings' special codes; the settings opened again show it.
+            SettingsPopupController settings = OpenSettings();
+            Player.Player.Execute("type _codes_codeInput CARDBACK");
+            Player.Player.Click("CheckCodeButton");
             Assert.True(RunUntil(() => AvailableShirts.Instance.IsUnlocked("shirt_terran"), 10f));
+            Player.Player.Click("NextButton");
+            settings.Close();
             OpenSettings();
 
             Player.Player.Click("RightShirtArrow");

@@ -82,8 +82,8 @@ namespace Tests
 
             Assert.Single(Sent("in.openbooster"));
             string[] cards = ((OpenPackResponse)SimpleSingleton<GlobalManager>.Instance.Requests["out.openbooster"]).OpenCards.ToArray();
-            Assert.Equal(5, cards.Length);
-            Assert.Equal(5, table.CardsAnchor.childCount);
+            Assert.Equal(6, cards.Length);
+            Assert.Equal(6, table.CardsAnchor.childCount);
             Assert.Equal(boosters - 1, Me.Boosters);
             Assert.Equal(boosters - 1, User.BoostersCount);
             var now = ((PlayerCards)SimpleSingleton<GlobalManager>.Instance.Requests["out.mycards"]).CountInCollection;

@@ -250,13 +250,8 @@ namespace Tests
         public void CraftingTutorialLeadsFromTheHomeScreenToCraftingTheAttacheAndIsCompleted()
         {
             OnHomeScreen();
-            // A player with spare copies to disperse and no Attache yet, whose crafting tutorial is still to play.
-            Server.State.Update(_uid, account =>
-            {
-                account.Tutorials.Find(t => t.Id == "tutorial_6").Completed = false;
-                account.Cards["neut_u_Attache"] = 0;
-                account.Cards["neu_scout"] = 5;
-            });
+            // A new player (the starter gives spare copies to disperse and one Attache) whose crafting tutorial is still to play.
+            Server.State.Update(_uid, account => account.Tutorials.Find(t => t.Id == "tutorial_6").Completed = false);
             Restart();
             Player.Player.Click("GuestLoginButton");
             Assert.True(RunUntil(() => ActiveScene == "HomeScene" && ScenarioRunning(), 30f), "tutorial started");
@@ -287,7 +282,7 @@ namespace Tests
 
             Assert.True(RunUntil(() => !ScenarioRunning(), 10f), "tutorial finished");
             Assert.True(RunUntil(() => Completed("tutorial_6"), 10f), "completion recorded on the server");
-            Assert.Equal(1, Server.State.Read(st => st.FindByUid(_uid).Cards["neut_u_Attache"]));
+            Assert.Equal(2, Server.State.Read(st => st.FindByUid(_uid).Cards["neut_u_Attache"]));
         }
 
         [Fact]

@@ -7,7 +7,7 @@ namespace GameServer;
 
 /// <summary>
 /// The static game data: cards, heroes, hero skills and their descriptions, factions, modes,
-/// default decks, store items, quest templates, achievements, texts and what a new account starts
+/// default decks, store items, weekly offers, quest templates, achievements, texts and what a new account starts
 /// with. Every accessor returns a fresh copy, so callers may change what they get.
 /// </summary>
 public sealed class Catalogue
@@ -73,6 +73,9 @@ public sealed class Catalogue
     public JsonObject Store => Object("store");
 
     public JsonObject PromoCodes => Object("promocodes");
+
+    /// <summary>The weekly card offers every account is given, each in the shape CardOffer reads (without expires_in).</summary>
+    public JsonArray Offers => Array("offers");
 
     public int BoosterSize => (int)_root["booster_size"]!;
 

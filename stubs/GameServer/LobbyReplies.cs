@@ -39,7 +39,7 @@ public static class LobbyReplies
             ["in.referralstatus"] = c => SocialReplies.ReferralStatus(c.State, c.Account),
             ["in.achievement.list"] = Achievements,
             ["in.getstore"] = Store,
-            ["in.getoffers"] = c => new JsonObject { ["type"] = "out.getoffers", ["offers"] = Copy(c.Account.Offers) },
+            ["in.getoffers"] = Offers,
             ["in.getrooms"] = c => new JsonObject { ["type"] = "out.getrooms", ["rooms"] = new JsonArray() },
             ["in.getonline"] = Online,
             ["in.leaderboard"] = Leaderboard,
@@ -163,7 +163,10 @@ public static class LobbyReplies
         return new JsonObject { ["type"] = "out.availableobjects", ["version"] = catalogue.Version, ["objects"] = objects };
     }
 
-    /// <summary>Default decks carry their hero as a hero object: they arrive before the player's heroes do.</summary>
+    /// <summary>
+    /// Default decks carry their hero as a hero object: they arrive before the player's heroes do. They carry no uid
+    /// (the catalogue's names them for the starter): a deck made from one is a new deck, not one of the player's.
+    /// </summary>
     private static JsonArray DefaultCollections(Catalogue catalogue)
     {
         var collections = new JsonArray();
@@ -171,6 +174,7 @@ public static class LobbyReplies
         {
             JsonObject copy = (JsonObject)deck.DeepClone();
             copy["hero"] = HeroJson(catalogue, new HeroState { Id = (string)deck["hero"]! });
+            copy.Remove("uid");
             collections.Add(copy);
         }
         return collections;
@@ -202,7 +206,7 @@ public static class LobbyReplies
         return reply;
     }
 
-    private static JsonObject AvailableShirts(RequestContext context)
+    public static JsonObject AvailableShirts(RequestContext context)
     {
         var shirts = new JsonArray();
         foreach (string shirt in context.Catalogue.Shirts)
@@ -233,6 +237,19 @@ public static class LobbyReplies
             list.Add(new JsonObject { ["uid"] = uid, ["is_finished"] = current >= target, ["current"] = current, ["target"] = target });
         }
         return Reply("out.achievement.list", context, ("list", list));
+    }
+
+    /// <summary>The account's weekly card offers; they run until the next Monday, 00:00 UTC (expires_in, in seconds).</summary>
+    private static JsonObject Offers(RequestContext context)
+    {
+        DateTime now = DateTime.UtcNow;
+        int expiresIn = (int)(now.Date.AddDays(((int)DayOfWeek.Monday - (int)now.DayOfWeek + 6) % 7 + 1) - now).TotalSeconds;
+        JsonArray offers = Copy(context.Account.Offers);
+        foreach (JsonObject offer in offers.OfType<JsonObject>())
+        {
+            offer["expires_in"] = expiresIn;
+        }
+        return new JsonObject { ["type"] = "out.getoffers", ["offers"] = offers };
     }
 
     /// <summary>Store items; an item that lists "markets" is offered only on those markets.</summary>

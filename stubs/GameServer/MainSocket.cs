@@ -163,7 +163,7 @@ public sealed class MainSocket
                 ["version"] = state.Catalogue.Version,
                 ["connection_id"] = state.NewConnectionId(),
                 ["first_login"] = account.FirstLogin,
-                ["current_season"] = state.Catalogue.CurrentSeason,
+                ["current_season"] = state.Season,
             };
             account.FirstLogin = false;
             return answer;

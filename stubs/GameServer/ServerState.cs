@@ -26,6 +26,7 @@ public sealed class ServerState
     {
         Catalogue = catalogue;
         _locked = locked;
+        Season = catalogue.CurrentSeason;
     }
 
     public Catalogue Catalogue { get; }
@@ -35,6 +36,12 @@ public sealed class ServerState
 
     /// <summary>When set (by a test's own call or --tutorials), new accounts start with every tutorial still to play.</summary>
     public bool TutorialsPending { get; set; }
+
+    /// <summary>
+    /// The season the server is in (out.authorization's current_season): the catalogue's, unless a test or --season N
+    /// sets a later one; accounts register in the catalogue's season, so theirs is then over.
+    /// </summary>
+    public int Season { get; set; }
 
     /// <summary>The main socket of each signed-in account.</summary>
     public System.Collections.Concurrent.ConcurrentDictionary<string, MainSocket> Sockets { get; } = new();
@@ -148,10 +155,11 @@ public sealed class ServerState
             {
                 account.Tutorials.Add(new TutorialState { Id = tutorial, Opened = true, Completed = !TutorialsPending });
             }
+            // Every card in cards_each copies, but those that the starter's "cards" counts otherwise.
             int copies = (int)starter["cards_each"]!;
             foreach (string card in Catalogue.CardIds)
             {
-                account.Cards[card] = copies;
+                account.Cards[card] = (int?)starter["cards"]?[card] ?? copies;
             }
             foreach (KeyValuePair<string, JsonNode?> skill in starter["hero_skills"]!.AsObject())
             {
@@ -180,6 +188,7 @@ public sealed class ServerState
             {
                 account.Quests.Add(new QuestState { Uid = "q" + (++_nextQuest), QuestId = (string)quest! });
             }
+            account.Offers.AddRange(Catalogue.Offers.OfType<JsonObject>());
             _accounts[uid] = account;
             _byLogin[(kind, Key(kind, login))] = uid;
             return account;

@@ -1,4 +1,4 @@
-// Stand-in for the game's server: the shop's replies (purchases with the account's money, boosters, promo codes, e-mail grant).
+// Stand-in for the game's server: the shop's replies (purchases with the account's money, weekly card offers, boosters, promo codes, e-mail grant).
 using System.Text.Json.Nodes;
 
 namespace GameServer;
@@ -22,7 +22,8 @@ public static class ShopReplies
 
     /// <summary>
     /// An order {id,count} of a store item; the reply's "result" is the nested reward message
-    /// (boosterreward) and "odd_money" the money left.
+    /// (boosterreward) and "odd_money" the money left. An order of a weekly offer (offer_id) buys
+    /// its card once, and out.buyoffer follows with the same rc.
     /// </summary>
     private static JsonObject BuyItem(RequestContext context)
     {
@@ -30,13 +31,17 @@ public static class ShopReplies
         JsonObject? order = context.Request["order"] as JsonObject;
         string? id = LobbyReplies.Text(order?["id"]);
         int count = order?["count"] is JsonValue value && value.TryGetValue(out int n) ? n : 1;
-        string type = order?["offer_id"] != null ? "out.buyoffer" : "out.buyitem";
+        string? offerId = LobbyReplies.Text(order?["offer_id"]);
+        JsonObject? offer = account.Offers.FirstOrDefault(o => offerId != null && LobbyReplies.Text(o["offer_id"]) == offerId
+            && LobbyReplies.Text(o["item_id"]) == id && (bool?)o["purchasable"] == true);
         JsonObject? item = id == null ? null : context.Catalogue.Store[id] as JsonObject;
         string currency = (string?)item?["currency"] ?? "";
         int price = ((int?)item?["price"] ?? 0) * count;
-        if (item == null || count <= 0 || (string?)item["charge_type"] != "credits" || account.Money.GetValueOrDefault(currency) < price)
+        if (item == null || count <= 0 || (string?)item["charge_type"] != "credits" || account.Money.GetValueOrDefault(currency) < price
+            || ((offerId != null || (string?)item["items_type"] == "cards") && offer == null))
         {
-            return new JsonObject { ["type"] = type, ["rc"] = RcRefused, ["itemid"] = id, ["odd_money"] = Money(account) };
+            BuyOffer(context, offerId, RcRefused);
+            return new JsonObject { ["type"] = "out.buyitem", ["rc"] = RcRefused, ["itemid"] = id, ["odd_money"] = Money(account) };
         }
         account.Money[currency] -= price;
         int quantity = ((int?)item["quantity"] ?? 1) * count;
@@ -50,8 +55,23 @@ public static class ShopReplies
             case "raid_keys":
                 account.RaidTickets += quantity;
                 break;
+            case "cards":
+                string card = (string)offer!["item_data"]!["uniquestringid"]!;
+                account.Cards[card] = account.Cards.GetValueOrDefault(card) + quantity;
+                offer["purchasable"] = false;
+                break;
         }
-        return new JsonObject { ["type"] = type, ["rc"] = 0, ["itemid"] = id, ["odd_money"] = Money(account), ["result"] = result };
+        BuyOffer(context, offerId, 0);
+        return new JsonObject { ["type"] = "out.buyitem", ["rc"] = 0, ["itemid"] = id, ["odd_money"] = Money(account), ["result"] = result };
+    }
+
+    /// <summary>Pushes out.buyoffer after an offer's order: rc 0 has the client reload its cards, another rc the offers.</summary>
+    private static void BuyOffer(RequestContext context, string? offerId, int rc)
+    {
+        if (offerId != null)
+        {
+            context.State.Push(context.Account.Uid, new JsonObject { ["type"] = "out.buyoffer", ["rc"] = rc });
+        }
     }
 
     /// <summary>Opens one of the account's boosters: booster_size cards drawn from the catalogue join the collection.</summary>
@@ -74,26 +94,43 @@ public static class ShopReplies
         return new JsonObject { ["type"] = "out.openbooster", ["rc"] = 0, ["cards"] = cards };
     }
 
-    /// <summary>A code of the catalogue's promocodes, once per account: rc 1 an unknown code, rc 2 one already used.</summary>
+    /// <summary>
+    /// A code of the catalogue's promocodes, once per account: rc 1 an unknown code, rc 2 one already used. Rewards
+    /// are money, boosters, card backs ("shirts", pushed as out.availableshirts) or a referral status. Another
+    /// account's referral code is answered as one (out.usereferralcode).
+    /// </summary>
     private static JsonObject UsePromoCode(RequestContext context)
     {
         Account account = context.Account;
         string code = LobbyReplies.Text(context.Request["promocode"]) ?? "";
         JsonObject? rewards = context.Catalogue.PromoCodes[code] as JsonObject;
+        Account? mentor = rewards == null ? context.State.Accounts.FirstOrDefault(a => SocialReplies.ReferralCode(a) == code) : null;
+        if (mentor != null)
+        {
+            return SocialReplies.UseReferralCode(context, mentor);
+        }
         int rc = rewards == null ? 1 : account.UsedPromoCodes.Contains(code) ? 2 : 0;
         if (rc == 0)
         {
             account.UsedPromoCodes.Add(code);
             foreach (KeyValuePair<string, JsonNode?> reward in rewards!)
             {
-                int amount = (int?)reward.Value ?? 0;
-                if (reward.Key == "boosters")
+                if (reward.Key == "shirts")
                 {
-                    account.Boosters += amount;
+                    account.Shirts.UnionWith(reward.Value!.AsArray().Select(s => (string)s!));
+                    context.State.Push(account.Uid, LobbyReplies.AvailableShirts(context));
+                }
+                else if (reward.Key == "referral_status")
+                {
+                    account.ReferralStatus = (string)reward.Value!;
+                }
+                else if (reward.Key == "boosters")
+                {
+                    account.Boosters += (int)reward.Value!;
                 }
                 else
                 {
-                    account.Money[reward.Key] = account.Money.GetValueOrDefault(reward.Key) + amount;
+                    account.Money[reward.Key] = account.Money.GetValueOrDefault(reward.Key) + (int)reward.Value!;
                 }
             }
         }

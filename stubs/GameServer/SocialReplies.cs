@@ -145,13 +145,26 @@ public static class SocialReplies
         return true;
     }
 
+    /// <summary>
+    /// A referral code used as a promo code (ShopReplies): a newbie becomes the professional's trainee (rc 0), an account
+    /// that is no newbie is refused with rc 2 (SorryTraineePopup), a mentor that takes none with rc 1.
+    /// </summary>
+    public static JsonObject UseReferralCode(RequestContext c, Account mentor)
+    {
+        int rc = c.Account.ReferralStatus != "newbiestatus" ? 2 : BecomeTrainee(c.State, c.Account.Uid, mentor.Uid) ? 0 : 1;
+        return new JsonObject { ["type"] = "out.usereferralcode", ["rc"] = rc, ["referral_status"] = ReferralStatus(c.State, c.Account) };
+    }
+
+    /// <summary>A professional's referral code: R and its uid.</summary>
+    public static string ReferralCode(Account account) => "R" + account.Uid.ToUpperInvariant();
+
     /// <summary>The account's referral status message: a professional's code, slots and trainees; a trainee's mentor and deadline.</summary>
     public static JsonObject ReferralStatus(ServerState state, Account account)
     {
         var reply = new JsonObject { ["type"] = account.ReferralStatus, ["rc"] = 0 };
         if (account.ReferralStatus == "professionalstatus")
         {
-            reply["referral_code"] = "R" + account.Uid.ToUpperInvariant();
+            reply["referral_code"] = ReferralCode(account);
             reply["slots_count"] = state.Catalogue.Referral["slots_count"]!.DeepClone();
             var trainees = new JsonArray();
             foreach (Account trainee in state.Accounts.Where(a => a.Mentor == account.Uid))
