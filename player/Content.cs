@@ -389,6 +389,18 @@ namespace Player
                 SetField(c, "_comissarButtons", new[] { button.gameObject });
                 SetField(c, "_activeElements", new GameObject[0]);
             });
+            // The season's end (issue 20): the popup's buttons, bound in the editor to its click handlers.
+            EngineLoop.RegisterContent(typeof(SeasonFinishPopup), c =>
+            {
+                var popup = (SeasonFinishPopup)c;
+                Bind(AddChild<Button>(c, "ChangeLogButton").onClick, new UnityAction(popup.ChangeLogClick));
+                Bind(AddChild<Button>(c, "CloseButton").onClick, new UnityAction(popup.CloseClick));
+            });
+            // Referral codes (issue 20): the mentorship confirmation's button, bound in the editor to its OK handler.
+            EngineLoop.RegisterContent(typeof(MentorshipConfirmedPopup), c =>
+            {
+                Bind(AddChild<Button>(c, "OkButton").onClick, new UnityAction(((MentorshipConfirmedPopup)c).OnOkButtonClicked));
+            });
         }
 
         /// <summary>

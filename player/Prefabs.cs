@@ -82,6 +82,12 @@ namespace Player
             // Matchmaking (issue 9): the running games list and its rows.
             Resources.RegisterPrefab(PopupsConsts.GamesListPopupName, typeof(Assets.Scripts.Game.PopupControllers.GamesListPopupController));
             Resources.RegisterPrefab("Duel", typeof(Assets.Scripts.Game.PopupControllers.GameContent));
+
+            // Weekly card offers and the season's end (issue 20): their popups.
+            Resources.RegisterPrefab(PopupsConsts.SpecialOffersPopup, typeof(Assets.Scripts.UI.SceneContollers.Popups.WeeklyCardsPopupRoot));
+            Resources.RegisterPrefab(PopupsConsts.FinishSeasonPopupName, typeof(SeasonFinishPopup));
+            // Referral codes (issue 20): the popup that confirms the mentorship.
+            Resources.RegisterPrefab(PopupsConsts.MentorshipConfirmedPopupName, typeof(MentorshipConfirmedPopup));
         }
     }
 
