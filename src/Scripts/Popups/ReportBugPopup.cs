@@ -57,9 +57,6 @@ namespace Assets.Scripts.Popups
         public void Awake()
         {
 			EmailField.text = SimpleSingleton<GlobalManager>.Instance.Prefs.Login;
-            // The submit binding that the prefab holds: the button in the form's block.
-            foreach (var button in GetComponentsInChildren<Button>(true))
-                button.onClick.AddListener(Submit);
 		}
 
 		public void UpdateBlock()
