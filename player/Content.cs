@@ -115,14 +115,16 @@ namespace Player
                     toggles.Add(button);
                 }
             });
-            // Tooling (issue 13): the report-bug popup's submit button, shown with the form.
+            // Tooling (issue 13): the report-bug popup's submit button, shown with the form; the thank-you view that
+            // Submit shows instead (issue 18).
             EngineLoop.RegisterContent(typeof(Assets.Scripts.Popups.ReportBugPopup), c =>
             {
                 var popup = (Assets.Scripts.Popups.ReportBugPopup)c;
                 var submit = new GameObject("SubmitButton");
                 submit.transform.SetParent(popup.transform, false);
-                submit.AddComponent<UnityEngine.UI.Button>();
-                popup.MainBlock = new[] { submit };
+                Bind(submit.AddComponent<UnityEngine.UI.Button>().onClick, new UnityAction(popup.Submit));
+                popup.MainBlock = new[] { submit, popup.TextField.transform.parent.gameObject, popup.SignToggle.transform.parent.gameObject };
+                popup.ThankYouBlock = new[] { ThankYouBlock(c) };
             });
 
             // Home screen, popups and settings (issue 5): the buttons the prefabs bind in the editor to methods that
@@ -253,14 +255,10 @@ namespace Player
             // Battle (issue 8): the prizes popup's visuals of a match result (shown one after another, hidden until then).
             EngineLoop.RegisterContent(typeof(Assets.Scripts.Game.UserStateModification.UserStateModificationPopupController), c =>
             {
-                foreach (string visual in new[] { "Victory", "Defeat", "Credits" })
-                {
-                    var child = new GameObject(visual);
-                    child.transform.SetParent(c.transform, false);
-                    child.SetActive(false);
-                }
-                // Raid (issue 10): the raid's prizes (the planet captured caption, the systems' scrap and credits).
-                RewardVisuals(c, true, "Text");
+                // Every state change that the code queues for it (issue 18): a match's result and rewards, the raid's
+                // prizes, a promo code's and a DLC's rewards, each with the text of its value.
+                RewardVisuals(c, true, "Victory", "Defeat", "Rank", "HeroExp", "Credits", "Scrap", "NewCard", "Text", "AdditionalRewards",
+                    "Fleets", "Boosters", "DLCRewards", "NewShirt", "CommandersLevelUp", "RaidPass");
             });
             // Raid (issue 10): the planet captured popup's reward visuals (its animator shows them), each showing its item's value.
             EngineLoop.RegisterContent(typeof(SalvagePopupController), c => RewardVisuals(c, false, "Credits", "Scrap", "Fleets", "NewCard", "AdditionalRewards"));
@@ -282,13 +280,16 @@ namespace Player
             // Battle (issue 8): the history visualizer sat under an anchor of the game board, not under its own child.
             EngineLoop.RegisterContent(typeof(Assets.Scripts.Game.History.HistoryVisualizer), c => ((Assets.Scripts.Game.History.HistoryVisualizer)c).Anchor = new GameObject("HistoryAnchor").transform);
 
-            // Matchmaking (issue 9): the duel popups' buttons (the invitation received, the challenge to a friend).
-            EngineLoop.RegisterContent(typeof(Assets.Scripts.Game.DuelInvitePopupController), c =>
+            // Matchmaking (issue 9): the duel popups' buttons (the invitation received, the challenge to a friend); a
+            // friend request's popup answers with the same buttons (issue 18).
+            Action<Component> answers = c =>
             {
                 ButtonTo(c, "AcceptButton", "Accept");
                 ButtonTo(c, "DeclineButton", "Decline");
                 ButtonTo(c, "BlockButton", "Block");
-            });
+            };
+            EngineLoop.RegisterContent(typeof(Assets.Scripts.Game.DuelInvitePopupController), answers);
+            EngineLoop.RegisterContent(typeof(Assets.Scripts.Game.FriendInvitePopupController), answers);
             EngineLoop.RegisterContent(typeof(Assets.Scripts.Game.Friends.DuelInviteController), c =>
             {
                 ButtonTo(c, "ConfirmButton", "ConfirmClick");
@@ -389,6 +390,57 @@ namespace Player
                 SetField(c, "_comissarButtons", new[] { button.gameObject });
                 SetField(c, "_activeElements", new GameObject[0]);
             });
+
+            // Popups (issue 18): the buttons that the popup prefabs bind in the editor to methods no field reaches.
+            // Friends: the add-friend popup's search, confirm and cancel (the friend request's answers are with the duel
+            // invitation's, above); the removal's confirmation; the chat's send; the friends window's last opponent row,
+            // whose button asks the last opponent as a friend.
+            EngineLoop.RegisterContent(typeof(Assets.Scripts.Game.Friends.AddFriendWindowController), c =>
+            {
+                ButtonTo(c, "SearchButton", "SearchClick");
+                ButtonTo(c, "ConfirmButton", "ConfirmClick");
+                ButtonTo(c, "CancelButton", "CancelClick");
+            });
+            EngineLoop.RegisterContent(typeof(Assets.Scripts.Game.Friends.RemoveFriendWindowController), c =>
+            {
+                ButtonTo(c, "AcceptButton", "AcceptClick");
+                ButtonTo(c, "CancelButton", "CancelClick");
+            });
+            EngineLoop.RegisterContent(typeof(Assets.Scripts.Game.Friends.ChatWindowController), c =>
+            {
+                Bind(AddChild<Button>(c, "SendButton").onClick, new UnityAction(((Assets.Scripts.Game.Friends.ChatWindowController)c).SendChatMessage));
+            });
+            EngineLoop.RegisterContent(typeof(Assets.Scripts.Game.Friends.FriendsWindowController), c =>
+            {
+                var opponent = ((Assets.Scripts.Game.Friends.FriendsWindowController)c).LastOpponent;
+                Bind(AddChild<Button>(opponent, "AddOpponentButton").onClick, new UnityAction(opponent.AddFriendClick));
+            });
+            // Raid tickets: the raid popup's buy buttons, in credits and in real money.
+            EngineLoop.RegisterContent(typeof(Assets.Scripts.Popups.RaidEnterPopup), c =>
+            {
+                var popup = (Assets.Scripts.Popups.RaidEnterPopup)c;
+                Bind(popup.BuyRaidTicketButton.onClick, new UnityAction(popup.BuyTicketClick));
+                Bind(popup.RealMoneyBuyRaidTicketButton.onClick, new UnityAction(popup.BuyTicketForRealMoneyClick));
+            });
+            // Password recovery: the send-code and set-password buttons.
+            EngineLoop.RegisterContent(typeof(Assets.Scripts.Popups.RestorePopupController), c =>
+            {
+                var popup = (Assets.Scripts.Popups.RestorePopupController)c;
+                Bind(popup.SendEmailButton.onClick, new UnityAction(popup.Stage0Apply));
+                Bind(popup.RestorePassButton.onClick, new UnityAction(popup.Stage2Apply));
+            });
+            // The tip popups (the rarity tip, the lore's history): a close button.
+            EngineLoop.RegisterContent(typeof(Assets.Scripts.UI.SceneContollers.Popups.RarityPopupRoot), c =>
+            {
+                Bind(AddChild<Button>(c, "CloseButton").onClick, new UnityAction(((Assets.Scripts.UI.SceneContollers.Popups.RarityPopupRoot)c).Close));
+            });
+            // Feedback: the form and the thank-you view that Submit shows instead.
+            EngineLoop.RegisterContent(typeof(Assets.Scripts.Popups.LeaveFeedbackPopup), c =>
+            {
+                var popup = (Assets.Scripts.Popups.LeaveFeedbackPopup)c;
+                popup.MainBlock = new[] { Field<Button>(c, "_submitButton").transform.parent.gameObject, popup.TextField.transform.parent.gameObject, popup.SignToggle.transform.parent.gameObject };
+                popup.ThankYouBlock = new[] { ThankYouBlock(c) };
+            });
         }
 
         /// <summary>
@@ -441,6 +493,14 @@ namespace Player
                 child.AddComponent<Assets.Scripts.Game.UserStateModification.BaseGameObjectModificationController>();
                 child.SetActive(!hidden);
             }
+        }
+
+        /// <summary>Popups (issue 18): a feedback popup's thank-you view, hidden until the form is sent.</summary>
+        private static GameObject ThankYouBlock(Component popup)
+        {
+            GameObject block = AddChild<RectTransform>(popup, "ThankYouBlock").gameObject;
+            block.SetActive(false);
+            return block;
         }
 
         /// <summary>The commander choice's faction toggles, one a faction, in one row.</summary>

@@ -82,6 +82,9 @@ namespace Player
             // Matchmaking (issue 9): the running games list and its rows.
             Resources.RegisterPrefab(PopupsConsts.GamesListPopupName, typeof(Assets.Scripts.Game.PopupControllers.GamesListPopupController));
             Resources.RegisterPrefab("Duel", typeof(Assets.Scripts.Game.PopupControllers.GameContent));
+
+            // Lore (issue 18): the history popup, a tip that closes like the other popups (Escape, a press outside, its close button).
+            Resources.RegisterPrefab(PopupsConsts.HistoryPopupName, typeof(Assets.Scripts.UI.SceneContollers.Popups.RarityPopupRoot));
         }
     }
 

@@ -127,6 +127,7 @@ namespace Tests
 
             Assert.True(RunUntil(() => Sent("in.sendfeedback").Count == 1, 10f));
             Assert.Equal("The map is great", LobbyText(Sent("in.sendfeedback").Single(), "message"));
+            Assert.True(Find("ThankYouBlock") != null && Find("TextField") == null, "the thank-you view instead of the form");
         }
 
         [Fact]

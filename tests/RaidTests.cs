@@ -47,6 +47,15 @@ namespace Tests
             Assert.True(RunUntil(() => SimpleSingleton<AvailableModes>.Instance.IsUnlocked("raid")));
         }
 
+        /// <summary>No ticket left: the raid button opens the popup that sells one.</summary>
+        private void OpenRaidWithoutATicket()
+        {
+            OnHomeWithRaidOpen();
+            Server.State.Update(MyUid, a => a.RaidTickets = 0);
+            ((UserState)SimpleSingleton<GlobalManager>.Instance.Requests["userstate"]).RaidKeysCount = 0;
+            Player.Player.Click("_raidButton");
+        }
+
         private void StartWithTicket()
         {
             OnHomeWithRaidOpen();
@@ -121,19 +130,27 @@ namespace Tests
         [Fact]
         public void H1_WithoutATicketTheRaidIsPaidInCredits()
         {
-            OnHomeWithRaidOpen();
-            Server.State.Update(MyUid, a => a.RaidTickets = 0);
-            ((UserState)SimpleSingleton<GlobalManager>.Instance.Requests["userstate"]).RaidKeysCount = 0;
-
-            Player.Player.Click("_raidButton");
+            OpenRaidWithoutATicket();
             Assert.True(RunUntil(() => Popups.HasPopup<RaidEnterPopup>(), 5f));
             RaidEnterPopup popup = Popups.Get<RaidEnterPopup>();
             Assert.True(popup.BuyRaidTicketButton.interactable);
-            popup.BuyTicketClick();
+            Player.Player.Click("BuyRaidTicketButton");
 
             Assert.True(RunUntil(() => ActiveScene == "RaidScene" && Raid.SelectingHero));
             Assert.Equal(350, Server.State.Read(s => s.FindByUid(MyUid)!.Money["credits"]));
             Assert.Equal(350, ((UserState)SimpleSingleton<GlobalManager>.Instance.Requests["userstate"]).GetMoneyBudget("credits"));
+        }
+
+        [Fact]
+        public void H1_ATicketForRealMoneyEndsUnpaid()
+        {
+            OpenRaidWithoutATicket();
+            Player.Player.Click("RealMoneyBuyRaidTicketButton");
+
+            Assert.True(RunUntil(() => Sent("in.startraid").Count == 1 && ActiveScene == "HomeScene" && Raid.CurrentState == RaidState.NotStarted));
+            Assert.Equal("raid_key_5", (string)Sent("in.startraid").Single().Json["itemid"]!);
+            Assert.Null(ServerRaid);
+            Assert.Equal(500, Server.State.Read(s => s.FindByUid(MyUid)!.Money["credits"]));
         }
 
         [Fact]

@@ -162,6 +162,20 @@ namespace Tests
             Assert.Equal(credits + 100, User.GetMoneyBudget("credits"));
             Assert.Equal(boosters + 1, User.BoostersCount);
             Assert.Equal(credits + 100, Me.Money["credits"]);
+            // The prizes popup shows each reward with its value, one after another as the player goes on.
+            Assert.True(RunUntil(() => Prize("Credits") == "+100" || Next(), 20f), "the credits shown");
+            Assert.True(RunUntil(() => Prize("Boosters") == "+1" || Next(), 20f), "the booster shown");
+        }
+
+        private static string Prize(string visual)
+        {
+            return Find("PrizesPopup(Clone)/" + visual + "/ValueTextPanel/ValueText")?.GetComponent<UnityEngine.UI.Text>().text;
+        }
+
+        private static bool Next()
+        {
+            Player.Player.Click("PrizesPopup(Clone)/NextButtonPanel/NextButton");
+            return false;
         }
 
         [Fact]

@@ -254,12 +254,12 @@ namespace Tests
             Player.Player.Click("RestorePassButton");
             Assert.True(RunUntil(() => Find("EmailField") != null));
             Player.Player.Execute("type EmailField " + Email);
-            Player.Player.Execute("key Return");
+            Player.Player.Click("SendEmailButton");
             Assert.True(RunUntil(() => Server.State.FindByLogin("mail", Email).RecoveryToken != null && Find("CodeField") != null));
             Player.Player.Execute("type CodeField " + Server.State.FindByLogin("mail", Email).RecoveryToken);
             Player.Player.Execute("type Pass1Field new-secret");
             Player.Player.Execute("type Pass2Field new-secret");
-            Player.Player.Execute("key Return");
+            Player.Player.Click("RestorePasswordPopup(Clone)/RestorePassButtonPanel/RestorePassButton");
 
             Assert.True(RunUntil(() => Find("ContentText") != null && TextOf("ContentText") == "new_pass_set"));
             Assert.Equal("new-secret", Server.State.FindByLogin("mail", Email).Password);

@@ -21,8 +21,6 @@ namespace Tests
     /// Daily quests, achievements, mode counters (J1-J7); friends, chat, black list (K1-K6); leaderboard, profile
     /// and nickname (K8, K13, B13). The client is one player; the other player is an account of the
     /// server stand-in whose actions (a request, an acceptance, a message) the server pushes through SocialReplies.
-    /// Buttons that only the prefab binds (no field in the code: search, confirm, accept, block) are pressed by
-    /// calling the method the prefab binds them to.
     /// </summary>
     public class SocialTests : ClientTest
     {
@@ -86,12 +84,12 @@ namespace Tests
             Assert.True(RunUntil(() => Popups.HasPopup<AddFriendWindowController>(), 5f));
             Player.Player.Execute("type SearchInput bob");
             AddFriendWindowController add = Popups.Get<AddFriendWindowController>();
-            add.SearchClick();
+            Player.Player.Click("SearchButton");
             Assert.True(RunUntil(() => add.FriendsListContent.transform.childCount == 1 && Row(add.FriendsListContent, 0).gameObject.activeSelf));
             Assert.Equal("Bobby", Row(add.FriendsListContent, 0).Name.text);
 
-            Row(add.FriendsListContent, 0).GetComponent<Toggle>().isOn = true;
-            add.ConfirmClick();
+            UiInput.Click(Row(add.FriendsListContent, 0).gameObject);
+            Player.Player.Click("ConfirmButton");
 
             Assert.True(RunUntil(() => Sent("in.friendrequest").Count == 1));
             Assert.True(RunUntil(() => Server.State.Read(s => s.FindByUid(other.Uid)!.FriendRequests.Contains(MyUid))));
@@ -109,7 +107,7 @@ namespace Tests
             RunUntil(() => false, 0.2f);
             Assert.True(invite.Message.text.Contains("Carol"), invite.Message.text);
 
-            invite.Accept();
+            Player.Player.Click("AcceptButton");
 
             Assert.True(RunUntil(() => Server.State.Read(s => s.FindByUid(other.Uid)!.Friends.Contains(MyUid))));
             Assert.Contains(other.Uid, Server.State.FindByUid(MyUid)!.Friends);
@@ -127,7 +125,7 @@ namespace Tests
 
             Player.Player.Click("RemoveFriendButton");
             Assert.True(RunUntil(() => Popups.HasPopup<RemoveFriendWindowController>(), 5f));
-            Popups.Get<RemoveFriendWindowController>().AcceptClick();
+            Player.Player.Click("AcceptButton");
 
             Assert.True(RunUntil(() => Sent("in.deletefriend").Count == 1));
             Assert.True(RunUntil(() => !Server.State.Read(s => s.FindByUid(other.Uid)!.Friends.Contains(MyUid))));
@@ -141,7 +139,7 @@ namespace Tests
             Assert.True(RunUntil(() => Popups.HasPopup<FriendInvitePopupController>()));
             RunUntil(() => false, 0.2f);
 
-            Popups.Get<FriendInvitePopupController>().Block();
+            Player.Player.Click("BlockButton");
             Player.Player.Click("YesButton");
 
             Assert.True(RunUntil(() => Server.State.Read(s => s.FindByUid(MyUid)!.Banned.Contains(other.Uid))));
@@ -170,7 +168,7 @@ namespace Tests
             Row(window.FriendsList, 0).GetComponent<Toggle>().isOn = true;
             Assert.True(RunUntil(() => Popups.HasPopup<ChatWindowController>(), 5f));
             Player.Player.Execute("type MessageInput hello Fay");
-            Player.Player.Execute("key Return");
+            Player.Player.Click("SendButton");
 
             Assert.True(RunUntil(() => Sent("in.sendmessage").Count == 1));
             Assert.Contains("hello Fay", Sent("in.sendmessage")[0].Text);

@@ -103,6 +103,7 @@ namespace Tests
             Player.Player.Execute("type TextField the deck builder froze");
             Player.Player.Click("SubmitButton");
             Assert.Empty(Account.CrashReports);
+            Assert.True(Find("ThankYouBlock") != null && Find("TextField") == null, "the thank-you view instead of the form");
 
             Restart();
             Player.Player.Click("GuestLoginButton");
