@@ -415,12 +415,16 @@ namespace Player
                 var opponent = ((Assets.Scripts.Game.Friends.FriendsWindowController)c).LastOpponent;
                 Bind(AddChild<Button>(opponent, "AddOpponentButton").onClick, new UnityAction(opponent.AddFriendClick));
             });
-            // Raid tickets: the raid popup's buy buttons, in credits and in real money.
+            // Raid tickets: the raid popup's buy buttons, in credits and in real money, each showing its price, and its
+            // close button.
             EngineLoop.RegisterContent(typeof(Assets.Scripts.Popups.RaidEnterPopup), c =>
             {
                 var popup = (Assets.Scripts.Popups.RaidEnterPopup)c;
                 Bind(popup.BuyRaidTicketButton.onClick, new UnityAction(popup.BuyTicketClick));
                 Bind(popup.RealMoneyBuyRaidTicketButton.onClick, new UnityAction(popup.BuyTicketForRealMoneyClick));
+                popup.RaidPriceText = new[] { AddChild<Text>(popup.BuyRaidTicketButton, "PriceText") };
+                popup.RealMoneyRaidPriceText = new[] { AddChild<Text>(popup.RealMoneyBuyRaidTicketButton, "PriceText") };
+                Bind(AddChild<Button>(c, "CloseButton").onClick, new UnityAction(popup.CloseClick));
             });
             // Password recovery: the send-code and set-password buttons.
             EngineLoop.RegisterContent(typeof(Assets.Scripts.Popups.RestorePopupController), c =>

@@ -83,6 +83,14 @@ namespace Player
             Resources.RegisterPrefab(PopupsConsts.GamesListPopupName, typeof(Assets.Scripts.Game.PopupControllers.GamesListPopupController));
             Resources.RegisterPrefab("Duel", typeof(Assets.Scripts.Game.PopupControllers.GameContent));
 
+            // Friends (issue 18): the social popups (the friends window, adding and removing a friend, the chat), the
+            // friend request and a row of their lists.
+            Resources.RegisterPrefab(PopupsConsts.SocialMainWindowPopupName, typeof(Assets.Scripts.Game.Friends.FriendsWindowController));
+            Resources.RegisterPrefab(PopupsConsts.SocialAddFriendPopupName, typeof(Assets.Scripts.Game.Friends.AddFriendWindowController));
+            Resources.RegisterPrefab(PopupsConsts.SocialRemoveFriendPopupName, typeof(Assets.Scripts.Game.Friends.RemoveFriendWindowController));
+            Resources.RegisterPrefab(PopupsConsts.SocialChatWindowPopupName, typeof(RectTransform), typeof(Assets.Scripts.Game.Friends.ChatWindowController));
+            Resources.RegisterPrefab(PopupsConsts.FriendInvitePopupName, typeof(Assets.Scripts.Game.FriendInvitePopupController));
+            Resources.RegisterPrefab("FriendPrefab", typeof(UnityEngine.UI.Toggle), typeof(Assets.Scripts.Game.Friends.FriendInfo));
             // Lore (issue 18): the history popup, a tip that closes like the other popups (Escape, a press outside, its close button).
             Resources.RegisterPrefab(PopupsConsts.HistoryPopupName, typeof(Assets.Scripts.UI.SceneContollers.Popups.RarityPopupRoot));
         }

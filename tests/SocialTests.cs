@@ -97,12 +97,26 @@ namespace Tests
         }
 
         [Fact]
+        public void K2_TheLastOpponentIsAskedAsAFriendFromItsRow()
+        {
+            Account other = SignInWithOther("Opal");
+            // What a finished match's result keeps: the opponent.
+            UnitySingleton<MainMenuManager>.Instance.LastOpponent = (UserState)SimpleSingleton<GlobalManager>.Instance.Requests["userstate"]
+                .Create(new JSONObject(LobbyReplies.User(Server.State, other).ToJsonString()), false);
+            OpenSocialWindow();
+
+            Player.Player.Click("AddOpponentButton");
+
+            Assert.True(RunUntil(() => Server.State.Read(s => s.FindByUid(other.Uid)!.FriendRequests.Contains(MyUid))));
+        }
+
+        [Fact]
         public void K3_AnIncomingRequestIsShownAndAcceptingMakesBothFriends()
         {
             Account other = SignInWithOther("Carol");
 
             Assert.True(SocialReplies.FriendRequestFrom(Server.State, other.Uid, MyUid));
-            Assert.True(RunUntil(() => Popups.HasPopup<FriendInvitePopupController>()));
+            Assert.True(RunUntil(() => Find("Pop_Up_FriendRequest(Clone)/AcceptButton") != null));
             FriendInvitePopupController invite = Popups.Get<FriendInvitePopupController>();
             RunUntil(() => false, 0.2f);
             Assert.True(invite.Message.text.Contains("Carol"), invite.Message.text);

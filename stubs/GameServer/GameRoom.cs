@@ -554,6 +554,7 @@ public sealed partial class GameRoom
         foreach (Side side in _sides.Where(s => s.Uid != null))
         {
             string uid = side.Uid!;
+            string? enemy = _sides.First(s => s != side).Uid;
             bool won = loser != side;
             int credits = won ? WinCredits : 0;
             JsonObject? raidRewards = Mode == "raid" ? RaidReplies.BattleFinished(_state, uid, won) : null;
@@ -571,7 +572,7 @@ public sealed partial class GameRoom
                     ["raiting"] = account.Elo,
                     ["old_rank"] = new JsonObject { ["rank"] = account.Rank, ["stars"] = account.Stars, ["stars_max"] = account.StarsMax },
                     ["new_rank"] = new JsonObject { ["rank"] = account.Rank, ["stars"] = account.Stars, ["stars_max"] = account.StarsMax },
-                    ["enemy"] = null,
+                    ["enemy"] = enemy == null ? null : LobbyReplies.User(_state, _state.FindByUid(enemy)!),
                 };
             });
             if (won && Mode != "raid" && Mode != "tutorial")
