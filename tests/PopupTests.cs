@@ -1,7 +1,6 @@
 using Assets.Scripts.Engine;
 using Assets.Scripts.Missions.NewMissions;
 using Assets.Scripts.Popups;
-using Assets.Scripts.UI.SceneContollers.Popups;
 using Xunit;
 using Object = UnityEngine.Object;
 
