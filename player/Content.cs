@@ -389,6 +389,9 @@ namespace Player
                 SetField(c, "_comissarButtons", new[] { button.gameObject });
                 SetField(c, "_activeElements", new GameObject[0]);
             });
+            // Home quests (issue 21): the quest list's row template is hidden; the list shows a copy per quest.
+            EngineLoop.RegisterContent(typeof(Assets.Scripts.UI.SceneContollers.Home.MissionContainer),
+                c => Field<Assets.Scripts.Missions.MissionItem>(c, "_missionItem").gameObject.SetActive(false));
         }
 
         /// <summary>

@@ -5,7 +5,6 @@ using Assets.Scripts.Game.Data;
 using Assets.Scripts.Game.Data.DailyQuests;
 using Assets.Scripts.Game.Data.Referals;
 using Assets.Scripts.Game.Friends;
-using Assets.Scripts.Missions;
 using Assets.Scripts.Missions.NewMissions;
 using Assets.Scripts.Popups;
 using Assets.Scripts.Popups.PlayerProfile.Common;
@@ -223,25 +222,22 @@ namespace Tests
             SignInAsGuest();
             Assert.True(RunUntil(() => Quests.ListReceived));
             Quest first = Quests.DailyQuests[0];
-            // The home list's mission item (its prefab is not in the code): its change button runs ChangeQuests.
-            var item = new GameObject("MissionItem").AddComponent<MissionItem>();
-            item.CurrentMission = first;
-
-            Player.Player.Click("ChangeButton");
+            // The home list's row of the first quest: its change button runs ChangeQuests.
+            Player.Player.Click("_missionItem(Clone)/ChangeButtonPanel/ChangeButton[1]");
 
             Assert.True(RunUntil(() => Quests.DailyQuests.Count == 3 && Quests.DailyQuests[0].Uid != first.Uid));
             Assert.Equal(0, Quests.Changes);
             Assert.DoesNotContain(Server.State.FindByUid(Me.Uid)!.Quests, q => q.Uid == first.Uid);
             Assert.Equal("quest_play_terran", Server.State.FindByUid(Me.Uid)!.Quests[0].QuestId);
-            Assert.True(RunUntil(() => !Find("_missionsText").GetComponent<Text>().text.Contains("Win 3 games")));
+            Assert.True(RunUntil(() => Find("_missionItem(Clone)/DescriptionPanel/Description[1]").GetComponent<Text>().text == "Win 2 games as Terran 0/2 (70)"));
 
-            item.CurrentMission = Quests.DailyQuests[1];
-            Player.Player.Click("ChangeButton");
+            Quest second = Quests.DailyQuests[1];
+            Player.Player.Click("_missionItem(Clone)/ChangeButtonPanel/ChangeButton[2]");
             Assert.True(RunUntil(() => Sent("in.changequest").Count == 2));
             // No change is left: the server refuses and the client gives its spent change back.
             Assert.True(RunUntil(() => Quests.Changes == 0));
-            Assert.Equal(item.CurrentMission.Uid, Quests.DailyQuests[1].Uid);
-            Assert.Equal(item.CurrentMission.Uid, Server.State.FindByUid(Me.Uid)!.Quests[1].Uid);
+            Assert.Equal(second.Uid, Quests.DailyQuests[1].Uid);
+            Assert.Equal(second.Uid, Server.State.FindByUid(Me.Uid)!.Quests[1].Uid);
         }
 
         [Fact]

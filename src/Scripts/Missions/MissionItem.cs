@@ -8,11 +8,13 @@ using UnityEngine.UI;
 namespace Assets.Scripts.Missions
 {
     /// <summary>
-    /// One mission in a missions list; its change button asks for another mission in its place.
+    /// One mission in a missions list, showing its mission; its change button asks for another
+    /// mission in its place.
     /// </summary>
     public class MissionItem : MonoBehaviour
     {
         public Button ChangeButton;
+        public Text Description;
 
         public Quest CurrentMission { get; set; }
 

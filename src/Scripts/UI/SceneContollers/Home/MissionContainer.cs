@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Assets.Scripts.Game.Data;
 using Assets.Scripts.Game.Data.DailyQuests;
+using Assets.Scripts.Missions;
 using Assets.Scripts.UI.Core;
 using UnityEngine;
 using UnityEngine.UI;
@@ -10,8 +11,9 @@ namespace Assets.Scripts.UI.SceneContollers.Home
 {
     /// <summary>
     /// The daily missions block of the home screen: one line per active daily quest with its
-    /// progress and reward, the number of finished quests, and a placeholder object while there is
-    /// no active quest. It follows the quests list every frame.
+    /// progress and reward, a row (copied from the row template) per active quest, the number of
+    /// finished quests, and a placeholder object while there is no active quest. It follows the
+    /// quests list every frame.
     /// </summary>
     public class MissionContainer : MonoBehaviour
     {
@@ -23,6 +25,11 @@ namespace Assets.Scripts.UI.SceneContollers.Home
 
         [SerializeField]
         private GameObject _noMissionsObject;
+
+        [SerializeField]
+        private MissionItem _missionItem;
+
+        private readonly List<MissionItem> _missionItems = new List<MissionItem>();
 
         private AllQuests _quests;
         private AllQuests _dailyQuests;
@@ -43,10 +50,22 @@ namespace Assets.Scripts.UI.SceneContollers.Home
 
             List<Quest> active = _dailyQuests.DailyQuests;
 
-            var missions = string.Join("\n", active.Select(q => q.Description + " " + q.Progress + "/" + q.Target + " (" + q.Reward + ")").ToArray());
+            string[] lines = active.Select(q => q.Description + " " + q.Progress + "/" + q.Target + " (" + q.Reward + ")").ToArray();
+            var missions = string.Join("\n", lines);
             if (_missionsText != null && _missionsText.text != missions)
             {
                 _missionsText.text = missions;
+            }
+
+            while (_missionItem != null && _missionItems.Count < active.Count)
+            {
+                _missionItems.Add(Instantiate(_missionItem, _missionItem.transform.parent));
+            }
+            for (int i = 0; i < _missionItems.Count; i++)
+            {
+                _missionItems[i].CurrentMission = i < active.Count ? active[i] : null;
+                _missionItems[i].Description.text = i < active.Count ? lines[i] : "";
+                _missionItems[i].gameObject.SetActive(i < active.Count);
             }
 
             var finished = _dailyQuests.DailyFinishedQuests.Count.ToString();
