@@ -136,6 +136,24 @@ namespace Tests
         }
 
         [Fact]
+        public void TheDeckChosenInTheDeckBuilderIsSelectedOnTheModeSelection()
+        {
+            SignInAsGuest();
+            Server.State.Update(MyUid, a => a.Decks.Add(new DeckState { Uid = "second", Name = "Second", Hero = a.Decks[0].Hero }));
+            MainMenuManager.Instance.ConnectionHandler.GetAllDecks();
+            Assert.True(RunUntil(() => ((AvailableDecks)SimpleSingleton<GlobalManager>.Instance.Requests["out.availablecollections"]).AllDecks.Count == 2, 10f), "two decks");
+            Player.Player.Click("_decksButton");
+            Assert.True(RunUntil(() => ActiveScene == "DeckBuilderScene", 20f), "deck builder");
+
+            Player.Player.Click("NextDeckButton");
+            Player.Player.Click("BackButton");
+            Player.Player.Click("_playButton");
+
+            Assert.True(RunUntil(() => ActiveScene == "ModeSelectionScene" && MainMenuManager.Instance.SelectedDeck != null, 20f), "mode selection");
+            Assert.Equal("second", MainMenuManager.Instance.SelectedDeck.Deck.Id);
+        }
+
+        [Fact]
         public void TwoCasualSearchesMeetInOneRoom()
         {
             OnModeSelection();

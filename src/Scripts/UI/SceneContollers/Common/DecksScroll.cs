@@ -100,9 +100,11 @@ namespace Assets.Scripts.UI.SceneContollers.Common
 			}
 			_selectedDeckButton = null;
 			int index = IndexOfDeck(selectedId);
-			if (index < 0 && UnitySingleton<MainMenuManager>.Instance.SelectedDeck != null && UnitySingleton<MainMenuManager>.Instance.SelectedDeck.Deck != null)
+			// The deck chosen on another screen: its button went with that screen's scene (and reads as null), its deck stays.
+			SelectDeckButton chosen = UnitySingleton<MainMenuManager>.Instance.SelectedDeck;
+			if (index < 0 && !ReferenceEquals(chosen, null) && chosen.Deck != null)
 			{
-				index = IndexOfDeck(UnitySingleton<MainMenuManager>.Instance.SelectedDeck.Deck.Id);
+				index = IndexOfDeck(chosen.Deck.Id);
 			}
 			if (index < 0 && _buttons.Count > 0)
 			{
