@@ -105,7 +105,8 @@ namespace Tests
             PurchaseInProgressPopup purchase = Buy("BoosterTile3");
 
             Assert.True(purchase.Failed.activeSelf);
-            Assert.Equal("booster_15", (string)Sent("in.buyitem").Single().Json!["order"]!["id"]!);
+            // Real money goes to the store's billing (Google Play's, unavailable here), not to the server.
+            Assert.Empty(Sent("in.buyitem"));
             Assert.Equal(credits, Me.Money["credits"]);
             Player.Player.Click("Pop_Up_Purchase(Clone)/CloseButtonPanel/CloseButton");
             Assert.True(RunUntil(() => Object.FindObjectOfType<PurchaseInProgressPopup>() == null, 5f));

@@ -55,7 +55,7 @@ public static class RaidReplies
         else
         {
             JsonObject? item = itemId == null ? null : context.Catalogue.Store[itemId] as JsonObject;
-            string currency = (string?)item?["currency"] ?? "";
+            string currency = (string?)item?["charge_type"] ?? "";
             int price = (int?)item?["price"] ?? 0;
             if (item == null || (string?)item["items_type"] != "raid_keys" || (string?)item["charge_type"] != "credits" || account.Money.GetValueOrDefault(currency) < price)
             {

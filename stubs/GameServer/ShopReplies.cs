@@ -32,7 +32,7 @@ public static class ShopReplies
         int count = order?["count"] is JsonValue value && value.TryGetValue(out int n) ? n : 1;
         string type = order?["offer_id"] != null ? "out.buyoffer" : "out.buyitem";
         JsonObject? item = id == null ? null : context.Catalogue.Store[id] as JsonObject;
-        string currency = (string?)item?["currency"] ?? "";
+        string currency = (string?)item?["charge_type"] ?? "";
         int price = ((int?)item?["price"] ?? 0) * count;
         if (item == null || count <= 0 || (string?)item["charge_type"] != "credits" || account.Money.GetValueOrDefault(currency) < price)
         {

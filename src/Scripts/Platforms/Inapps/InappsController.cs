@@ -27,9 +27,9 @@ namespace Assets.Scripts.Platforms.Inapps
             if (_handler != null)
                 return;
             GlobalRoot.Instance.EventsManager.Subscribe(EventTypes.MainSocketDisconnect, OnDisconnect);
-            // The handler of the platform PlatformsConsts selects: a build with no store symbol
-            // (the desktop player) gets the other handler.
-            _handler = new OtherInappsHandler();
+            // Always creates the Android handler. The Steam and other handlers are not chosen
+            // here.
+            _handler = new AndroidInappsHandler();
             _handler.Init();
         }
 
