@@ -9,11 +9,14 @@ namespace Player
 {
     /// <summary>
     /// Plays the Unity player: registers the scenes, loads the launcher scene and runs the frame loop, taking
-    /// typed commands between frames (click, drag, type, key, wait, show, quit).
+    /// typed commands between frames (click, drag, type, key, wait, show, quit; hold, rclick, console, add).
     /// </summary>
     public static class Player
     {
         private const float FindTimeout = 30f;
+
+        /// <summary>The object a hold still presses (until the next command other than show).</summary>
+        private static GameObject _held;
 
         public static int Main(string[] args)
         {
@@ -85,9 +88,21 @@ namespace Player
             {
                 return;
             }
+            if (_held != null && parts[0] != "show")
+            {
+                Release();
+            }
             switch (parts[0])
             {
                 case "click": Click(Arg(parts, 1)); break;
+                case "rclick": RightClick(Arg(parts, 1)); break;
+                case "hold": Hold(Arg(parts, 1), float.Parse(Arg(parts, 2), System.Globalization.CultureInfo.InvariantCulture)); break;
+                case "console":
+                    string answer = Assets.Scripts.Console.ConsoleCommandsRepository.Instance.ExecuteCommand(command.Trim().Substring(parts[0].Length));
+                    Console.WriteLine("> " + (answer ?? "unknown console command"));
+                    EngineLoop.Step();
+                    break;
+                case "add": Add(Arg(parts, 1)); break;
                 case "drag": Drag(Arg(parts, 1), Arg(parts, 2)); break;
                 case "type":
                     GameObject field = WaitFor(Arg(parts, 1));
@@ -152,6 +167,71 @@ namespace Player
             target.SendMessage("OnMouseUpAsButton", SendMessageOptions.DontRequireReceiver);
             EngineLoop.Step();
             Input.PointAt(null);
+        }
+
+        /// <summary>A right click on the object: the pointer is over it for a frame with the right mouse button pressed and released.</summary>
+        public static void RightClick(string name)
+        {
+            GameObject target = WaitFor(name);
+            if (target == null)
+            {
+                Report(false, "rclick " + name);
+                return;
+            }
+            Input.PointAt(target);
+            Input.Press(KeyCode.Mouse1, true);
+            EngineLoop.Step();
+            EngineLoop.Step();
+            Input.PointAt(null);
+        }
+
+        /// <summary>A long press: the mouse button is held over the object for that many seconds; it is released before
+        /// the next command other than show, so that show sees what the press opened.</summary>
+        public static void Hold(string name, float seconds)
+        {
+            GameObject target = WaitFor(name);
+            if (target == null)
+            {
+                Report(false, "hold " + name);
+                return;
+            }
+            _held = target;
+            Input.PointAt(target);
+            Input.Press(KeyCode.Mouse0, false);
+            target.SendMessage("OnMouseDown", SendMessageOptions.DontRequireReceiver);
+            ExecuteOn<IPointerDownHandler>(target, h => h.OnPointerDown(Pointer(target)));
+            EngineLoop.RunFor(seconds);
+        }
+
+        private static void Release()
+        {
+            GameObject target = _held;
+            _held = null;
+            Input.Release(KeyCode.Mouse0);
+            target.SendMessage("OnMouseUp", SendMessageOptions.DontRequireReceiver);
+            ExecuteOn<IPointerUpHandler>(target, h => h.OnPointerUp(Pointer(target)));
+            EngineLoop.Step();
+            Input.PointAt(null);
+        }
+
+        private static PointerEventData Pointer(GameObject target)
+        {
+            return new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left, pointerPress = target };
+        }
+
+        /// <summary>Puts a component of the game's code on a new object of the loaded scene, as a developer drops a script
+        /// on an object in the editor.</summary>
+        public static void Add(string typeName)
+        {
+            Type type = typeof(Assets.Scripts.Engine.InitialLoaderScript).Assembly.GetTypes()
+                .FirstOrDefault(t => (t.Name == typeName || t.FullName == typeName) && typeof(MonoBehaviour).IsAssignableFrom(t) && !t.IsAbstract && !t.ContainsGenericParameters);
+            if (type == null)
+            {
+                Console.WriteLine("> no component: " + typeName);
+                return;
+            }
+            SceneManager.AddRoot(type, SceneManager.GetActiveScene().name);
+            EngineLoop.Step();
         }
 
         /// <summary>Presses over one object, moves over frames and releases over the other.</summary>

@@ -170,6 +170,17 @@ namespace UnityEngine.SceneManagement
             }
         }
 
+        /// <summary>A root object of a loaded scene holding that component, as the scene file holds its objects (the start
+        /// program's roots, and the components a developer drops on an object of the scene).</summary>
+        public static GameObject AddRoot(Type componentType, string sceneName)
+        {
+            GameObject root = new GameObject(componentType.Name, false);
+            root.SceneName = sceneName;
+            root.IsPlaceholder = true;
+            root.AddComponent(componentType);
+            return root;
+        }
+
         /// <summary>Loads a registered scene at once: the start program uses it for the first scene.</summary>
         public static void LoadNow(string sceneName, LoadSceneMode mode)
         {
@@ -192,10 +203,7 @@ namespace UnityEngine.SceneManagement
             }
             foreach (Type rootType in Table[sceneName])
             {
-                GameObject root = new GameObject(rootType.Name, false);
-                root.SceneName = sceneName;
-                root.IsPlaceholder = true;
-                root.AddComponent(rootType);
+                AddRoot(rootType, sceneName);
             }
             Action<Scene, LoadSceneMode> handler = sceneLoaded;
             if (handler != null)
