@@ -359,10 +359,10 @@ namespace Tests
             // What the settings' account button (bound in the prefab) does.
             Popups.ShowChangeNickNamePopup();
             Assert.True(RunUntil(() => Find("NameField") != null, 5f));
-            Assert.False(Find("ChangeButton").GetComponent<Button>().interactable);
+            Assert.False(Find("Pop_Up_ChangeNickname(Clone)/ChangeButtonPanel/ChangeButton").GetComponent<Button>().interactable);
 
             Player.Player.Execute("type NameField Maverick");
-            Player.Player.Click("ChangeButton");
+            Player.Player.Click("Pop_Up_ChangeNickname(Clone)/ChangeButtonPanel/ChangeButton");
 
             Assert.True(RunUntil(() => Me.Name == "Maverick"));
             Assert.Equal("Maverick", Server.State.FindByUid(Me.Uid)!.Name);
