@@ -469,6 +469,9 @@ namespace Player
                 popup.MainBlock = new[] { Field<Button>(c, "_submitButton").transform.parent.gameObject, popup.TextField.transform.parent.gameObject, popup.SignToggle.transform.parent.gameObject };
                 popup.ThankYouBlock = new[] { ThankYouBlock(c) };
             });
+            // Home quests (issue 21): the quest list's row template is hidden; the list shows a copy per quest.
+            EngineLoop.RegisterContent(typeof(Assets.Scripts.UI.SceneContollers.Home.MissionContainer),
+                c => Field<Assets.Scripts.Missions.MissionItem>(c, "_missionItem").gameObject.SetActive(false));
         }
 
         /// <summary>

@@ -35,7 +35,7 @@ public static class ShopReplies
         JsonObject? offer = account.Offers.FirstOrDefault(o => offerId != null && LobbyReplies.Text(o["offer_id"]) == offerId
             && LobbyReplies.Text(o["item_id"]) == id && (bool?)o["purchasable"] == true);
         JsonObject? item = id == null ? null : context.Catalogue.Store[id] as JsonObject;
-        string currency = (string?)item?["currency"] ?? "";
+        string currency = (string?)item?["charge_type"] ?? "";
         int price = ((int?)item?["price"] ?? 0) * count;
         if (item == null || count <= 0 || (string?)item["charge_type"] != "credits" || account.Money.GetValueOrDefault(currency) < price
             || ((offerId != null || (string?)item["items_type"] == "cards") && offer == null))
