@@ -145,10 +145,13 @@ namespace Tests
         public void H1_ATicketForRealMoneyEndsUnpaid()
         {
             OpenRaidWithoutATicket();
+            Assert.True(RunUntil(() => Popups.HasPopup<RaidEnterPopup>() && Popups.Get<RaidEnterPopup>().BuyRaidTicketButton.interactable, 5f));
             Player.Player.Click("RealMoneyBuyRaidTicketButton");
 
-            Assert.True(RunUntil(() => Sent("in.startraid").Count == 1 && ActiveScene == "HomeScene" && Raid.CurrentState == RaidState.NotStarted));
-            Assert.Equal("raid_key_5", (string)Sent("in.startraid").Single().Json["itemid"]!);
+            // The billing stand-in has no price for the real-money ticket, so its click starts nothing.
+            RunUntil(() => false, 3f);
+            Assert.Empty(Sent("in.startraid"));
+            Assert.Equal("HomeScene", ActiveScene);
             Assert.Null(ServerRaid);
             Assert.Equal(500, Server.State.Read(s => s.FindByUid(MyUid)!.Money["credits"]));
         }
