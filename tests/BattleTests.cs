@@ -3,6 +3,7 @@ using Assets.Scripts.Engine;
 using Assets.Scripts.Events;
 using Assets.Scripts.Game;
 using Assets.Scripts.Game.Data;
+using Assets.Scripts.Game.Data.DailyQuests;
 using Assets.Scripts.UI.Core.ButtonCommands;
 using GameServer;
 using UnityEngine;
@@ -225,11 +226,30 @@ namespace Tests
             GameObject popup = Object.FindObjectOfType<Assets.Scripts.Popups.PrizesPopup>().gameObject;
             Assert.True(RunUntil(() => popup.transform.Find("Victory").gameObject.activeSelf, 5f), "victory shown");
             Assert.Equal("winner", ((Result)SimpleSingleton<GlobalManager>.Instance.Requests["result"]).Res);
-            Assert.Equal(credits + GameRoom.WinCredits, Server.State.FindByUid(UnitySingleton<MainMenuManager>.Instance.LastUserId).Money["credits"]);
+            // The first win also reaches the first_victory achievement (J6), whose reward the client is paid with it.
+            int total = credits + GameRoom.WinCredits + (int)Server.Catalogue.Achievements.Single(a => (string)a["uid"] == "first_victory")["reward"];
+            Assert.Equal(total, Server.State.FindByUid(UnitySingleton<MainMenuManager>.Instance.LastUserId).Money["credits"]);
+            Assert.True(RunUntil(() => ((UserState)SimpleSingleton<GlobalManager>.Instance.Requests["userstate"]).GetMoneyBudget(UserState.CREDITS_KEY) == total, 5f), "achievement paid");
             // The win was the one the raid asks for before it opens.
             Assert.True(RunUntil(() => SimpleSingleton<AvailableModes>.Instance.IsUnlocked("raid"), 5f), "raid unlocked");
         }
     
+        [Fact]
+        public void TheDeployThatFinishesAQuestCompletesItAndPaysItsReward()
+        {
+            GameManager game = StartPlaying();
+            var quests = (AllQuests)SimpleSingleton<GlobalManager>.Instance.Requests["out.dailyquests"];
+            Quest quest = quests.DailyQuests.Single(q => q.Uniquestringid == "quest_play_units");
+            Server.State.Update(UnitySingleton<MainMenuManager>.Instance.LastUserId, a => a.Quests.Single(q => q.Uid == quest.Uid).Progress = quest.Target - 1);
+            int credits = ((UserState)SimpleSingleton<GlobalManager>.Instance.Requests["userstate"]).GetMoneyBudget(UserState.CREDITS_KEY);
+
+            DragOnto(InHand(game, "ter_marine").Card.gameObject, game.BoardGameObject.PlayerHeroPanel.Field);
+
+            Assert.True(RunUntil(() => Sent("in.completequest").Count == 1, 10f), "quest completed");
+            Assert.Equal(quest.Uid, (string)Sent("in.completequest").Single().Json["uid"]);
+            Assert.True(RunUntil(() => ((UserState)SimpleSingleton<GlobalManager>.Instance.Requests["userstate"]).GetMoneyBudget(UserState.CREDITS_KEY) == credits + quest.Reward, 10f), "reward paid");
+        }
+
         [Fact]
         public void AScoutLetsThePlayerChooseTheCardItDraws()
         {

@@ -248,8 +248,6 @@ namespace Tests
         public void RssTesterListsTheServersNewsUnderItsContent()
         {
             SignInAsGuest();
-            string uid = Server.State.Accounts.Single().Uid;
-            Server.State.Update(uid, a => a.Notifications.Add(new System.Text.Json.Nodes.JsonObject { ["uid"] = "n1", ["description"] = new System.Text.Json.Nodes.JsonObject { ["en"] = "Season two begins" }, ["is_news"] = true, ["read"] = false, ["news_url"] = "http://news.example/season-two" }));
             GameObject tester = new GameObject("rss");
             tester.SetActive(false);
             rsstester rss = tester.AddComponent<rsstester>();
@@ -260,7 +258,7 @@ namespace Tests
             Assert.True(RunUntil(() => rss.Content.transform.childCount == 1, 10f));
             Assert.Equal("News", rss.rowNews.title);
             Assets.Scripts.Rss.RssFeed feed = rss.Content.transform.GetChild(0).GetComponent<Assets.Scripts.Rss.RssFeed>();
-            Assert.Equal("Season two begins", feed.TitleText.text);
+            Assert.Equal("Season 3 has begun: new ranks and rewards", feed.TitleText.text);
             Assert.True(rss.Content.transform.GetChild(0).gameObject.activeSelf);
         }
 

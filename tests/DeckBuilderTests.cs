@@ -181,7 +181,7 @@ namespace Tests
             RunCoroutine(utils.DisperseCoroutine(card, c => Nothing()));
             Assert.True(RunUntil(() => Account.Cards[card.StringId] == owned), "disenchanted on the server");
             Assert.Equal(scrap - card.CreateCost + card.DisenchantCost, Account.Money["scrap"]);
-            Assert.Equal(owned, card.CountInUserCollection);
+            Assert.True(RunUntil(() => card.CountInUserCollection == owned, 10f), "disenchanted in the collection");
         }
 
         [Fact]

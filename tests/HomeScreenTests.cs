@@ -137,33 +137,27 @@ namespace Tests
         }
 
         [Fact]
-        public void NewsPushedByTheServerIsListedAndOpeningItMarksItRead()
+        public void TheServersNewsIsListedAndOpeningItMarksItRead()
         {
             OnHomeScreen();
-            JsonObject notice = new JsonObject { ["uid"] = "n1", ["description"] = new JsonObject { ["en"] = "Season two begins" }, ["is_news"] = true, ["read"] = false, ["news_url"] = "" };
-            Server.State.Update(Uid(), a => a.Notifications.Add(notice));
 
-            Server.State.Push(Uid(), new JsonObject { ["type"] = "updatenotifications", ["sys_notifications"] = new JsonArray(notice.DeepClone()) });
             Assert.True(RunUntil(() => Object.FindObjectOfType<NewsElement>() != null && Object.FindObjectOfType<NewsElement>().Notification != null, 10f));
-            Assert.Equal("Season two begins", Object.FindObjectOfType<NewsElement>().TitleText.text);
+            Assert.Equal("Season 3 has begun: new ranks and rewards", Object.FindObjectOfType<NewsElement>().TitleText.text);
             EngineLoop.Step();
             Player.Player.Click("NewsPrefab2(Clone)");
 
             Assert.NotNull(Object.FindObjectOfType<ShowFullMessagePopup>());
             Assert.True(RunUntil(() => Sent("in.readnotice").Count == 1, 10f));
-            Assert.True((bool)Server.State.FindByUid(Uid()).Notifications.Single()["read"]!);
+            Assert.True((bool)Server.State.FindByUid(Uid()).Notifications.Single(n => (bool?)n["is_news"] == true)["read"]!);
         }
 
         [Fact]
-        public void SystemNoticePushedByTheServerScrollsByInTheBanner()
+        public void TheServersNoticesScrollByInTheBannerAfterSigningIn()
         {
             OnHomeScreen();
-            JsonObject notice = new JsonObject { ["uid"] = "n2", ["description"] = new JsonObject { ["en"] = "Servers restart at noon" }, ["read"] = false };
 
-            Server.State.Push(Uid(), new JsonObject { ["type"] = "updatenotifications", ["sys_notifications"] = new JsonArray(notice) });
             InstantNotificationMessage banner = Object.FindObjectOfType<InstantNotificationMessage>();
-            Assert.True(RunUntil(() => banner.Animator.gameObject.activeSelf, 10f));
-            Assert.Equal("Servers restart at noon", banner.message.text);
+            Assert.True(RunUntil(() => banner.Animator.gameObject.activeSelf && banner.message.text == "Servers restart for maintenance at 04:00 UTC", 30f));
 
             Assert.True(RunUntil(() => !banner.Animator.gameObject.activeSelf, 15f));
             Assert.Empty(SimpleSingleton<InstantNotificationMessageCenter>.Instance.Notifications);

@@ -326,16 +326,25 @@ namespace Tests
         }
 
         [Fact]
-        public void TheGamesListShowsTheRunningGames()
+        public void TheOpenGamesListShowsAGameWhileItRuns()
         {
-            StartServer();
+            SignInAsGuest();
             using var first = new Rival(Server, "First");
             using var second = new Rival(Server, "Second");
-            OpenGamesListOfTwoRivals(first, second);
+            Assert.True(RunUntil(() => Object.FindObjectOfType<Assets.Scripts.Missions.NewMissions.NewMissionsListPopup>() != null, 10f));
+            Object.FindObjectOfType<Assets.Scripts.Missions.NewMissions.NewMissionsListPopup>().Close();
+            Player.Player.Click("_gamesListButton");
 
+            string room = TwoRivalsPlaying(first, second);
+            Assert.True(RunUntil(() => Object.FindObjectOfType<Assets.Scripts.Game.PopupControllers.GameContent>() != null, 10f), "the game listed");
             var row = Object.FindObjectOfType<Assets.Scripts.Game.PopupControllers.GameContent>();
             Assert.Equal("First", row.FirstPlayerName.text);
             Assert.Equal("Second", row.SecondPlayerName.text);
+
+            second.EnterRoom(room);
+            second.Send(new JsonObject { ["type"] = "in.surrender" }, true);
+            Assert.True(second.Await("result"), "match ended");
+            Assert.True(RunUntil(() => Object.FindObjectOfType<Assets.Scripts.Game.PopupControllers.GameContent>() == null, 10f), "the game gone");
         }
 
         [Fact]

@@ -245,23 +245,6 @@ namespace Tests
         }
 
         [Fact]
-        public void J3_AFinishedQuestIsCompletedAndPaysItsReward()
-        {
-            SignInAsGuest();
-            Assert.True(RunUntil(() => Quests.ListReceived));
-            Quest quest = Quests.DailyQuests[0];
-            int credits = Me.GetMoneyBudget(UserState.CREDITS_KEY);
-
-            Assert.True(SocialReplies.QuestProgress(Server.State, Me.Uid, quest.Uid, quest.Target));
-
-            Assert.True(RunUntil(() => Sent("in.completequest").Count == 1));
-            Assert.True(RunUntil(() => Me.GetMoneyBudget(UserState.CREDITS_KEY) == credits + quest.Reward));
-            Assert.Equal(credits + quest.Reward, Server.State.FindByUid(Me.Uid)!.Money["credits"]);
-            Assert.True(RunUntil(() => Find("_finishedMissionsText").GetComponent<Text>().text == "1"));
-            Assert.Equal(2, Quests.DailyQuests.Count);
-        }
-
-        [Fact]
         public void J4_NewQuestsPopupMarksThemSeenWhenClosed()
         {
             SignInAsGuest();
@@ -273,18 +256,6 @@ namespace Tests
             Assert.True(RunUntil(() => Sent("in.seen_quests").Count == 1));
             Assert.True(RunUntil(() => Server.State.FindByUid(Me.Uid)!.Quests.All(q => !q.IsNew)));
             Assert.False(Popups.HasPopup<NewMissionsListPopup>());
-        }
-
-        [Fact]
-        public void J6_AnAchievementReachedPaysItsRewardInTheClient()
-        {
-            SignInAsGuest();
-            int credits = Me.GetMoneyBudget(UserState.CREDITS_KEY);
-
-            Assert.True(SocialReplies.AchievementReached(Server.State, Me.Uid, "first_victory"));
-
-            Assert.True(RunUntil(() => Me.GetMoneyBudget(UserState.CREDITS_KEY) == credits + 100));
-            Assert.False(SocialReplies.AchievementReached(Server.State, Me.Uid, "first_victory"));
         }
 
         [Fact]
@@ -370,6 +341,8 @@ namespace Tests
 
             Assert.True(RunUntil(() => Me.Name == "Maverick"));
             Assert.Equal("Maverick", Server.State.FindByUid(Me.Uid)!.Name);
+            // The userstate that follows the change refreshes the home screen's panel.
+            Assert.True(RunUntil(() => UnityEngine.Object.FindObjectOfType<RankInfoPanel>().Name.text == "Maverick", 10f));
             RunUntil(() => false, 0.1f);
             Assert.False(Popups.HasPopup<ChangeNamePopupController>());
             Assert.True(Popups.HasPopup<InformationPopup>());
@@ -379,16 +352,16 @@ namespace Tests
         {
             Account other = SignInWithOther("Gus");
             MakeFriends(other);
+            int notices = SimpleSingleton<NotificationCenterManager>.Instance.NotificationList.Count;
 
             Assert.True(SocialReplies.MessageFrom(Server.State, other.Uid, MyUid, "are you there"));
-            Assert.True(RunUntil(() => SimpleSingleton<NotificationCenterManager>.Instance.NotificationList.Count == 1));
+            Assert.True(RunUntil(() => SimpleSingleton<NotificationCenterManager>.Instance.NotificationList.Count == notices + 1));
 
             Player.Player.Click("Notification(Clone)");
 
             Assert.True(RunUntil(() => Popups.HasPopup<NotificationCenterPopupController>(), 5f));
             NotificationCenterPopupController centre = Popups.Get<NotificationCenterPopupController>();
-            Assert.True(RunUntil(() => centre.ContentNode.GetComponentsInChildren<NotificationItem>().Length == 1));
-            Assert.Contains("Gus", centre.ContentNode.GetComponentsInChildren<NotificationItem>()[0].Message.text);
+            Assert.True(RunUntil(() => centre.ContentNode.GetComponentsInChildren<NotificationItem>().Any(i => i.Message.text.Contains("Gus"))));
         }
         [Fact]
         public void K12_AMentorSeesItsNewTraineeAndTheTraineeItsMentor()

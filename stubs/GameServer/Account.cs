@@ -87,6 +87,9 @@ public sealed class Account
     /// <summary>Achievement uid to progress.</summary>
     public Dictionary<string, int> Achievements { get; } = new();
 
+    /// <summary>Battles won (the rating form is asked for after some).</summary>
+    public int Wins { get; set; }
+
     /// <summary>Referral status message type: newbiestatus, traineestatus or professionalstatus.</summary>
     public string ReferralStatus { get; set; } = "newbiestatus";
 

@@ -88,6 +88,12 @@ public sealed class Catalogue
 
     public JsonArray Videos => Array("videos");
 
+    /// <summary>The news and notices that every account is sent once, on signing in.</summary>
+    public JsonArray Notices => Array("notices");
+
+    /// <summary>The won battle after which the server asks the player to rate the game.</summary>
+    public int RateAfterWins => (int)_root["rate_after_wins"]!;
+
     public IEnumerable<string> CardIds => Cards.Select(c => (string)c!["uniquestringid"]!);
 
     public JsonObject? FindCard(string id) => FindBy(Cards, id);

@@ -161,7 +161,7 @@ public static class DeckReplies
 
     private static JsonObject ScrapReply(RequestContext context, string type, int rc)
     {
-        return Reply(type, rc, ("scrap", context.Account.Money.GetValueOrDefault(Scrap)), ("signature", LobbyReplies.Text(context.Request["signature"])));
+        return LobbyReplies.WithUserState(context, Reply(type, rc, ("scrap", context.Account.Money.GetValueOrDefault(Scrap)), ("signature", LobbyReplies.Text(context.Request["signature"]))));
     }
 
     private static JsonObject Reply(string type, int rc, params (string Key, JsonNode? Value)[] fields)

@@ -171,6 +171,7 @@ public sealed partial class GameRoom
                 // A room waiting for its second player answers only the wait (and the ping); a move is refused.
                 replies = !room.Waiting || type == "in.ping" ? room.Scripted(type, room.Answer(type, message))
                     : type == "in.ready" ? room.Wait(socket) : new List<JsonObject> { Rc("out." + (type.StartsWith("in.") ? type[3..] : type), 1) };
+                room.Counted(replies);
                 other = room.Paired && type != "in.ready" ? room._sockets[1 - index] : null;
                 relayed = other == null ? new List<JsonObject>() : room.Relay(replies, type, message);
                 watchers.AddRange(room._watching.Select(w => (w.Socket, room.Watched(replies, w.Side))));
@@ -551,6 +552,7 @@ public sealed partial class GameRoom
     private List<JsonObject> Finish(Side loser)
     {
         _finished = true;
+        Ended(loser);
         foreach (Side side in _sides.Where(s => s.Uid != null))
         {
             string uid = side.Uid!;

@@ -1,4 +1,4 @@
-// Stand-in for the game's server: the replies to the home screen's and the settings' requests (card back, hand privacy, feedback, rating, news).
+// Stand-in for the game's server: the replies to the home screen's and the settings' requests (card back, hand privacy, feedback, rating, news and notices).
 using System.Text.Json.Nodes;
 
 namespace GameServer;
@@ -59,6 +59,31 @@ public static class HomeReplies
             notice["read"] = true;
         }
         return Verified("out.readnotice", notice != null);
+    }
+
+    /// <summary>The catalogue's news and notices that the account was not sent yet: now held by it, and pushed as updatenotifications (null when none).</summary>
+    public static JsonObject? NewNotices(ServerState state, Account account)
+    {
+        var notices = new JsonArray();
+        foreach (JsonObject notice in state.Catalogue.Notices.OfType<JsonObject>()
+            .Where(n => account.Notifications.All(o => LobbyReplies.Text(o["uid"]) != LobbyReplies.Text(n["uid"]))).ToList())
+        {
+            account.Notifications.Add(notice);
+            notices.Add(notice.DeepClone());
+        }
+        return notices.Count == 0 ? null : new JsonObject { ["type"] = "updatenotifications", ["sys_notifications"] = notices };
+    }
+
+    /// <summary>The account won a battle: at the catalogue's rate_after_wins-th win the server asks for a rating (out.showrateform).</summary>
+    public static bool Won(ServerState state, string uid)
+    {
+        bool ask = state.Read(s =>
+        {
+            Account account = s.FindByUid(uid)!;
+            account.Wins++;
+            return account.Wins == s.Catalogue.RateAfterWins;
+        });
+        return ask && state.Push(uid, new JsonObject { ["type"] = "out.showrateform" });
     }
 
     private static JsonObject Verified(string type, bool ok)

@@ -76,6 +76,17 @@ public static class LobbyReplies
         return node is JsonValue value && value.TryGetValue(out string? text) ? text : null;
     }
 
+    /// <summary>A reply that changed the account's money or name: when it succeeded it is sent, then the account's userstate (the client's panels refresh on it).</summary>
+    public static JsonObject WithUserState(RequestContext context, JsonObject reply)
+    {
+        if ((int?)reply["rc"] != 0)
+        {
+            return reply;
+        }
+        context.State.Push(context.Account.Uid, reply);
+        return UserState(context.State, context.Account);
+    }
+
     /// <summary>The account as the "userstate" push describes it to its owner.</summary>
     public static JsonObject UserState(ServerState state, Account account)
     {

@@ -126,7 +126,7 @@ public sealed class MainSocket
     /// <summary>
     /// in.authorization {sid, version, platform, language} (or the unused {hid, ...}): answers
     /// out.authorization {rc, version, connection_id, first_login, current_season}; on rc 0 pushes
-    /// "userstate". An unknown sid gets rc 3 (session expired).
+    /// "userstate", then the news and notices the account was not sent yet ("updatenotifications"). An unknown sid gets rc 3 (session expired).
     /// </summary>
     private async Task AuthorizeAsync(JsonObject message, CancellationToken stopping)
     {
@@ -170,6 +170,11 @@ public sealed class MainSocket
         });
         await SendAsync(reply, stopping);
         await SendAsync(_state.Read(state => LobbyReplies.UserState(state, account)), stopping);
+        JsonObject? notices = _state.Read(state => HomeReplies.NewNotices(state, account));
+        if (notices != null)
+        {
+            await SendAsync(notices, stopping);
+        }
     }
 
     /// <summary>Sends one message as a text frame; sends on one socket never overlap.</summary>

@@ -14,7 +14,8 @@ namespace GameServer;
 /// "calltobattle" push {user, room_id} to the friend (rc 1: the friend is not online). in.preparelobbyroom
 /// {room_id, collection}: joins a waiting room, out.preparelobbyroom {rc, room_id, user_id}.
 /// in.refusebattle {uid}: the invited player declines (or the challenger, with no uid, cancels); the other
-/// gets "cancelbattle" {loser}. in.getrooms lists the open rooms; in.getspectatorkey gives a key to watch one.
+/// gets "cancelbattle" {loser}. in.getrooms lists the open rooms (a two-player room's start and end are pushed as addrooms and deleterooms);
+/// in.getspectatorkey gives a key to watch one.
 /// </summary>
 public static class MatchReplies
 {
@@ -224,18 +225,33 @@ public static class MatchReplies
         var rooms = new JsonArray();
         foreach (GameRoom room in GameRoom.OpenIn(context.State))
         {
-            var users = new JsonArray();
-            foreach (string? uid in new[] { room.UserId, room.SecondUserId })
-            {
-                Account? player = uid == null ? null : context.State.FindByUid(uid);
-                if (player != null)
-                {
-                    users.Add(new JsonObject { ["type"] = "userinfo", ["uid"] = player.Uid, ["name"] = player.Name });
-                }
-            }
-            rooms.Add(new JsonObject { ["type"] = "lobbyroom", ["room_id"] = room.RoomId, ["users"] = users });
+            rooms.Add(RoomJson(context.State, room));
         }
         return new JsonObject { ["type"] = "out.getrooms", ["rooms"] = rooms };
+    }
+
+    private static JsonObject RoomJson(ServerState state, GameRoom room)
+    {
+        var users = new JsonArray();
+        foreach (string? uid in new[] { room.UserId, room.SecondUserId })
+        {
+            Account? player = uid == null ? null : state.FindByUid(uid);
+            if (player != null)
+            {
+                users.Add(new JsonObject { ["type"] = "userinfo", ["uid"] = player.Uid, ["name"] = player.Name });
+            }
+        }
+        return new JsonObject { ["type"] = "lobbyroom", ["room_id"] = room.RoomId, ["users"] = users };
+    }
+
+    /// <summary>A two-player room started ("addrooms") or ended ("deleterooms"): every player online is told, for its rooms list.</summary>
+    public static void RoomsChanged(ServerState state, string type, GameRoom room)
+    {
+        JsonObject rooms = new JsonObject { ["type"] = type, ["rooms"] = new JsonArray(RoomJson(state, room)) };
+        foreach (string uid in state.OnlineUids)
+        {
+            state.Push(uid, (JsonObject)rooms.DeepClone());
+        }
     }
 
     /// <summary>

@@ -88,6 +88,7 @@ public sealed partial class GameRoom
                 socket.SendAsync(reply, CancellationToken.None).GetAwaiter().GetResult();
             }
         }
+        MatchReplies.RoomsChanged(_state, "addrooms", this);
     }
 
     /// <summary>The search or the challenge ended before the match: the room is gone.</summary>
@@ -152,6 +153,39 @@ public sealed partial class GameRoom
         foreach (MainSocket player in players)
         {
             await player.SendAsync(new JsonObject { ["type"] = "out.updatespectatorcount", ["count"] = replies.Count > 0 ? (int?)replies[0]["spectator_count"] : 0 }, stopping);
+        }
+    }
+
+    /// <summary>What the mover's move did counts for its quests: each unit it deployed, the damage it dealt to the enemy commander.</summary>
+    private void Counted(List<JsonObject> replies)
+    {
+        foreach (JsonObject message in replies.Where(r => (string?)r["type"] == "listofmessages").SelectMany(r => r["messages"]!.AsArray().OfType<JsonObject>()))
+        {
+            if (Me.Uid != null && (string?)message["type"] == "deploy" && (int?)message["_to"]?["y"] == Me.Index)
+            {
+                SocialReplies.Advance(_state, Me.Uid, "units", 1);
+            }
+            else if (Me.Uid != null && (string?)message["type"] == "damage" && (string?)message["target"] == Foe.HeroId)
+            {
+                SocialReplies.Advance(_state, Me.Uid, "hero_damage", (int?)message["power"] ?? 0);
+            }
+        }
+    }
+
+    /// <summary>
+    /// The match ends: a won game (not a raid's or a tutorial's battle) counts for the winner's quests and achievements
+    /// (before its result, which tells the money) and may ask it for a rating; a two-player room leaves the games list.
+    /// </summary>
+    private void Ended(Side loser)
+    {
+        foreach (Side side in _sides.Where(s => s.Uid != null && s != loser && Mode != "raid" && Mode != "tutorial"))
+        {
+            SocialReplies.Advance(_state, side.Uid!, "wins", 1);
+            HomeReplies.Won(_state, side.Uid!);
+        }
+        if (Paired)
+        {
+            MatchReplies.RoomsChanged(_state, "deleterooms", this);
         }
     }
 

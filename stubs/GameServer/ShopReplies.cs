@@ -51,7 +51,7 @@ public static class ShopReplies
                 account.RaidTickets += quantity;
                 break;
         }
-        return new JsonObject { ["type"] = type, ["rc"] = 0, ["itemid"] = id, ["odd_money"] = Money(account), ["result"] = result };
+        return LobbyReplies.WithUserState(context, new JsonObject { ["type"] = type, ["rc"] = 0, ["itemid"] = id, ["odd_money"] = Money(account), ["result"] = result });
     }
 
     /// <summary>Opens one of the account's boosters: booster_size cards drawn from the catalogue join the collection.</summary>
@@ -97,13 +97,13 @@ public static class ShopReplies
                 }
             }
         }
-        return new JsonObject
+        return LobbyReplies.WithUserState(context, new JsonObject
         {
             ["type"] = "out.usepromocode",
             ["rc"] = rc,
             ["rewards"] = rc == 0 ? rewards!.DeepClone() : new JsonObject(),
             ["signature"] = LobbyReplies.Text(context.Request["signature"]),
-        };
+        });
     }
 
     /// <summary>Grants an e-mail address to the account when it looks like one.</summary>

@@ -103,6 +103,36 @@ public static class SocialReplies
         return push != null && state.Push(uid, push);
     }
 
+    /// <summary>
+    /// What a battle did (the catalogue's "counts" of quests and achievements: wins, units deployed, hero_damage dealt)
+    /// advances the account's quests of that kind (updatequest) and its achievements (achievementcall when one is reached).
+    /// </summary>
+    public static void Advance(ServerState state, string uid, string counts, int amount)
+    {
+        List<(string Uid, int Progress)> quests = state.Read(s => s.FindByUid(uid)!.Quests
+            .Select(q => (q, s.Catalogue.FindQuest(q.QuestId)))
+            .Where(q => (string?)q.Item2?["counts"] == counts && q.q.Progress < (int)q.Item2!["target"]!)
+            .Select(q => (q.q.Uid, Math.Min(q.q.Progress + amount, (int)q.Item2!["target"]!))).ToList());
+        foreach ((string questUid, int progress) in quests)
+        {
+            QuestProgress(state, uid, questUid, progress);
+        }
+        List<(string Uid, int Progress, int Target)> achievements = state.Read(s => s.Catalogue.Achievements.OfType<JsonObject>()
+            .Where(a => (string?)a["counts"] == counts)
+            .Select(a => ((string)a["uid"]!, s.FindByUid(uid)!.Achievements.GetValueOrDefault((string)a["uid"]!) + amount, (int)a["target"]!)).ToList());
+        foreach ((string achievementUid, int progress, int target) in achievements)
+        {
+            if (progress < target)
+            {
+                state.Update(uid, a => a.Achievements[achievementUid] = progress);
+            }
+            else
+            {
+                AchievementReached(state, uid, achievementUid);
+            }
+        }
+    }
+
     /// <summary>The games a mode still asks for before it opens change: updatemodecounter, and out.modesunlocked when none is left.</summary>
     public static bool ModeCounter(ServerState state, string uid, string mode, int left)
     {
@@ -441,7 +471,7 @@ public static class SocialReplies
         {
             c.Account.Name = name;
         }
-        return new JsonObject { ["type"] = "out.setname", ["rc"] = rc, ["signature"] = name };
+        return LobbyReplies.WithUserState(c, new JsonObject { ["type"] = "out.setname", ["rc"] = rc, ["signature"] = name });
     }
 
     /// <summary>in.viewcollections {uid} (ClientServerConst names it; no client method sends it): a friend's decks, rc 1 for a non-friend.</summary>
