@@ -235,15 +235,17 @@ namespace Tests
         }
     
         [Fact]
-        public void TheDeployThatFinishesAQuestCompletesItAndPaysItsReward()
+        public void AQuestThatTheMatchsDeploysFinishIsCompletedAndPaysItsReward()
         {
-            GameManager game = StartPlaying();
+            WithAUnitOnTheBoard();
             var quests = (AllQuests)SimpleSingleton<GlobalManager>.Instance.Requests["out.dailyquests"];
             Quest quest = quests.DailyQuests.Single(q => q.Uniquestringid == "quest_play_units");
             Server.State.Update(UnitySingleton<MainMenuManager>.Instance.LastUserId, a => a.Quests.Single(q => q.Uid == quest.Uid).Progress = quest.Target - 1);
             int credits = ((UserState)SimpleSingleton<GlobalManager>.Instance.Requests["userstate"]).GetMoneyBudget(UserState.CREDITS_KEY);
 
-            DragOnto(InHand(game, "ter_marine").Card.gameObject, game.BoardGameObject.PlayerHeroPanel.Field);
+            Player.Player.Click("_optionsButton");
+            Player.Player.Click("SurrenderButton");
+            Player.Player.Click("SurrenderExdendedNode");
 
             Assert.True(RunUntil(() => Sent("in.completequest").Count == 1, 10f), "quest completed");
             Assert.Equal(quest.Uid, (string)Sent("in.completequest").Single().Json["uid"]);

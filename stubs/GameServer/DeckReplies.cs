@@ -94,7 +94,7 @@ public static class DeckReplies
         }
         account.Money[Scrap] = account.Money.GetValueOrDefault(Scrap) - cost;
         holding[id] = holding.GetValueOrDefault(id) + count;
-        return ScrapReply(context, "out.createcard", 0);
+        return LobbyReplies.WithUserState(context, ScrapReply(context, "out.createcard", 0));
     }
 
     /// <summary>Turns owned copies into their disenchant cost in scrap.</summary>
@@ -110,7 +110,7 @@ public static class DeckReplies
         }
         holding[id] -= count;
         account.Money[Scrap] = account.Money.GetValueOrDefault(Scrap) + ((int?)card["disenchant_cost"] ?? 0) * count;
-        return ScrapReply(context, "out.disenchantcard", 0);
+        return LobbyReplies.WithUserState(context, ScrapReply(context, "out.disenchantcard", 0));
     }
 
     /// <summary>Disenchants every copy above a card's max_count (a hero skill's is one).</summary>
@@ -133,6 +133,7 @@ public static class DeckReplies
             gained += surplus * (skill == null ? 0 : (int?)skill["disenchant_cost"] ?? 0);
         }
         account.Money[Scrap] = account.Money.GetValueOrDefault(Scrap) + gained;
+        // No userstate after it: the crafting tutorial ends with it, and a userstate before the tutorial's completion starts it again.
         return ScrapReply(context, "out.autodisenchant", 0);
     }
 
@@ -161,7 +162,7 @@ public static class DeckReplies
 
     private static JsonObject ScrapReply(RequestContext context, string type, int rc)
     {
-        return LobbyReplies.WithUserState(context, Reply(type, rc, ("scrap", context.Account.Money.GetValueOrDefault(Scrap)), ("signature", LobbyReplies.Text(context.Request["signature"]))));
+        return Reply(type, rc, ("scrap", context.Account.Money.GetValueOrDefault(Scrap)), ("signature", LobbyReplies.Text(context.Request["signature"])));
     }
 
     private static JsonObject Reply(string type, int rc, params (string Key, JsonNode? Value)[] fields)

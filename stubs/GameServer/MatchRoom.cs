@@ -156,28 +156,38 @@ public sealed partial class GameRoom
         }
     }
 
-    /// <summary>What the mover's move did counts for its quests: each unit it deployed, the damage it dealt to the enemy commander.</summary>
+    /// <summary>What each side's moves did, for its quests when the match ends: units deployed, damage dealt to the enemy commander.</summary>
+    private readonly Dictionary<(int Side, string Counts), int> _counted = new();
+
     private void Counted(List<JsonObject> replies)
     {
         foreach (JsonObject message in replies.Where(r => (string?)r["type"] == "listofmessages").SelectMany(r => r["messages"]!.AsArray().OfType<JsonObject>()))
         {
-            if (Me.Uid != null && (string?)message["type"] == "deploy" && (int?)message["_to"]?["y"] == Me.Index)
+            if ((string?)message["type"] == "deploy" && (int?)message["_to"]?["y"] == Me.Index)
             {
-                SocialReplies.Advance(_state, Me.Uid, "units", 1);
+                _counted[(Me.Index, "units")] = _counted.GetValueOrDefault((Me.Index, "units")) + 1;
             }
-            else if (Me.Uid != null && (string?)message["type"] == "damage" && (string?)message["target"] == Foe.HeroId)
+            else if ((string?)message["type"] == "damage" && (string?)message["target"] == Foe.HeroId)
             {
-                SocialReplies.Advance(_state, Me.Uid, "hero_damage", (int?)message["power"] ?? 0);
+                _counted[(Me.Index, "hero_damage")] = _counted.GetValueOrDefault((Me.Index, "hero_damage")) + ((int?)message["power"] ?? 0);
             }
         }
     }
 
     /// <summary>
-    /// The match ends: a won game (not a raid's or a tutorial's battle) counts for the winner's quests and achievements
-    /// (before its result, which tells the money) and may ask it for a rating; a two-player room leaves the games list.
+    /// The match ends (before the results, which tell the money): each player's moves count for its quests; a won game
+    /// (not a raid's or a tutorial's battle) for the winner's quests and achievements, and may ask it for a rating; a
+    /// two-player room leaves the games list.
     /// </summary>
     private void Ended(Side loser)
     {
+        foreach (Side side in _sides.Where(s => s.Uid != null))
+        {
+            foreach (KeyValuePair<(int Side, string Counts), int> counted in _counted.Where(c => c.Key.Side == side.Index))
+            {
+                SocialReplies.Advance(_state, side.Uid!, counted.Key.Counts, counted.Value);
+            }
+        }
         foreach (Side side in _sides.Where(s => s.Uid != null && s != loser && Mode != "raid" && Mode != "tutorial"))
         {
             SocialReplies.Advance(_state, side.Uid!, "wins", 1);
