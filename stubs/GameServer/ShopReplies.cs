@@ -62,7 +62,7 @@ public static class ShopReplies
                 break;
         }
         BuyOffer(context, offerId, 0);
-        return new JsonObject { ["type"] = "out.buyitem", ["rc"] = 0, ["itemid"] = id, ["odd_money"] = Money(account), ["result"] = result };
+        return LobbyReplies.WithUserState(context, new JsonObject { ["type"] = "out.buyitem", ["rc"] = 0, ["itemid"] = id, ["odd_money"] = Money(account), ["result"] = result });
     }
 
     /// <summary>Pushes out.buyoffer after an offer's order: rc 0 has the client reload its cards, another rc the offers.</summary>
@@ -134,13 +134,13 @@ public static class ShopReplies
                 }
             }
         }
-        return new JsonObject
+        return LobbyReplies.WithUserState(context, new JsonObject
         {
             ["type"] = "out.usepromocode",
             ["rc"] = rc,
             ["rewards"] = rc == 0 ? rewards!.DeepClone() : new JsonObject(),
             ["signature"] = LobbyReplies.Text(context.Request["signature"]),
-        };
+        });
     }
 
     /// <summary>Grants an e-mail address to the account when it looks like one.</summary>
