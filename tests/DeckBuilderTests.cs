@@ -197,6 +197,8 @@ namespace Tests
                 int crafted = card.CountInUserCollection;
                 Assert.True(RunUntil(() => Account.Cards[card.StringId] == crafted), "crafted on the server");
             }
+            // The userstate after the last craft reloads the collection; the player disperses once it is shown.
+            RunUntil(() => false, 1f);
             int scrap = Account.Money["scrap"];
             // Every card's copies over its limit are dispersed (the starter's spare copies too).
             int surplus = Collection().Sum(c => Math.Max(0, c.CountInUserCollection - c.MaxCount) * c.DisenchantCost);
@@ -205,7 +207,7 @@ namespace Tests
 
             Assert.True(RunUntil(() => Account.Cards[card.StringId] == card.MaxCount), "surplus disenchanted on the server");
             Assert.Equal(scrap + surplus, Account.Money["scrap"]);
-            Assert.Equal(card.MaxCount, card.CountInUserCollection);
+            Assert.True(RunUntil(() => Collection().First(c => c.StringId == card.StringId).CountInUserCollection == card.MaxCount), "the client holds the limit");
             Assert.True(RunUntil(() => State.GetMoneyBudget("scrap") == Account.Money["scrap"]), "the client shows the server's scrap");
         }
 
