@@ -161,6 +161,12 @@ namespace Player
                 Bind(AddChild<Button>(c, "RestartButton").onClick, new UnityAction(popup.Restart));
                 Bind(AddChild<Button>(c, "NotNowButton").onClick, new UnityAction(popup.NotNow));
             });
+            // The loading popup's close button (shown on a sign-in error) logs out or runs the update.
+            EngineLoop.RegisterContent(typeof(Assets.Scripts.Game.LoadingPopup), c =>
+            {
+                var popup = (Assets.Scripts.Game.LoadingPopup)c;
+                Bind(popup.CloseButton.onClick, new UnityAction(popup.Logout));
+            });
             EngineLoop.RegisterContent(typeof(Assets.Scripts.Game.NewsWindow), c =>
             {
                 ((Assets.Scripts.Game.NewsWindow)c).Content.GetComponent<RectTransform>().sizeDelta = new Vector2(400f, 600f);
@@ -271,6 +277,9 @@ namespace Player
                 // prizes, a promo code's and a DLC's rewards, each with the text of its value.
                 RewardVisuals(c, true, "Victory", "Defeat", "Rank", "HeroExp", "Credits", "Scrap", "NewCard", "Text", "AdditionalRewards",
                     "Fleets", "Boosters", "DLCRewards", "NewShirt", "CommandersLevelUp", "RaidPass");
+                // Its next button shows the next change.
+                var prizes = (Assets.Scripts.Game.UserStateModification.UserStateModificationPopupController)c;
+                Bind(prizes.NextButton.onClick, new UnityAction(prizes.Next));
             });
             // Raid (issue 10): the planet captured popup's reward visuals (its animator shows them), each showing its item's value.
             EngineLoop.RegisterContent(typeof(SalvagePopupController), c => RewardVisuals(c, false, "Credits", "Scrap", "Fleets", "NewCard", "AdditionalRewards"));
@@ -306,6 +315,12 @@ namespace Player
             {
                 ButtonTo(c, "ConfirmButton", "ConfirmClick");
                 ButtonTo(c, "CancelButton", "CancelClick");
+            });
+            // Matchmaking (issue 9): a row of the running games list: its button watches the game.
+            EngineLoop.RegisterContent(typeof(Assets.Scripts.Game.PopupControllers.GameContent), c =>
+            {
+                var game = (Assets.Scripts.Game.PopupControllers.GameContent)c;
+                Bind(game.SpectateButton.onClick, new UnityAction(game.SpectateClick));
             });
             // Matchmaking (issue 9): the deck screens' play button carried its play-button state.
             EngineLoop.RegisterContent(typeof(Assets.Scripts.UI.SceneContollers.Common.CommonDeckRelatedUi), c =>
@@ -377,6 +392,14 @@ namespace Player
                     toggle.transform.SetParent(ui.FactionsFilterGroup.transform, false);
                 }
             });
+            // The new-deck popup's buttons: empty deck, the faction's base deck, cancel.
+            EngineLoop.RegisterContent(typeof(CreateDeckPopupController), c =>
+            {
+                var popup = (CreateDeckPopupController)c;
+                Bind(popup.EmptyButton.onClick, new UnityAction(popup.EmptyClick));
+                Bind(popup.BaseButton.onClick, new UnityAction(popup.BaseClick));
+                Bind(popup.CancelButton.onClick, new UnityAction(popup.CancelClick));
+            });
             // The options popup's skip-tutorial window: its confirm button.
             EngineLoop.RegisterContent(typeof(OptionsPopupController), c =>
             {
@@ -424,6 +447,8 @@ namespace Player
                 ButtonTo(c, "SearchButton", "SearchClick");
                 ButtonTo(c, "ConfirmButton", "ConfirmClick");
                 ButtonTo(c, "CancelButton", "CancelClick");
+                // Its row template is hidden; the list shows a copy per user found.
+                ((Assets.Scripts.Game.Friends.AddFriendWindowController)c).FriendPrefab.gameObject.SetActive(false);
             });
             EngineLoop.RegisterContent(typeof(Assets.Scripts.Game.Friends.RemoveFriendWindowController), c =>
             {
@@ -436,8 +461,35 @@ namespace Player
             });
             EngineLoop.RegisterContent(typeof(Assets.Scripts.Game.Friends.FriendsWindowController), c =>
             {
-                var opponent = ((Assets.Scripts.Game.Friends.FriendsWindowController)c).LastOpponent;
+                var window = (Assets.Scripts.Game.Friends.FriendsWindowController)c;
+                var opponent = window.LastOpponent;
                 Bind(AddChild<Button>(opponent, "AddOpponentButton").onClick, new UnityAction(opponent.AddFriendClick));
+                // The tabs are one group with the friends tab on, the row templates are hidden, the add and remove
+                // buttons and the tabs call their handlers.
+                var tabs = c.gameObject.AddComponent<ToggleGroup>();
+                window.FriendsToggle.group = window.BlacklistToggle.group = window.FacebookToggle.group = window.NearToggle.group = tabs;
+                window.FriendsToggle.isOn = true;
+                window.FriendPrefab.gameObject.SetActive(false);
+                opponent.gameObject.SetActive(false);
+                Bind(window.AddFriendButton.onClick, new UnityAction(window.AddFriendClick));
+                Bind(window.RemoveFriendButton.onClick, new UnityAction(window.RemoveFriendClick));
+                window.FriendsToggle.gameObject.AddComponent<PrefabClick>().Method = "FriendsClick";
+                window.BlacklistToggle.gameObject.AddComponent<PrefabClick>().Method = "BlacklistClick";
+                window.FacebookToggle.gameObject.AddComponent<PrefabClick>().Method = "FacebookClick";
+                window.NearToggle.gameObject.AddComponent<PrefabClick>().Method = "NearbyClick";
+            });
+            // A row of the friends lists: its toggle opens the chat, its buttons duel, spectate and unblock.
+            EngineLoop.RegisterContent(typeof(Assets.Scripts.Game.Friends.FriendInfo), c =>
+            {
+                var row = (Assets.Scripts.Game.Friends.FriendInfo)c;
+                Toggle toggle = c.GetComponent<Toggle>();
+                if (toggle != null)
+                {
+                    Bind(toggle.onValueChanged, new UnityAction<bool>(row.OpenChatClick));
+                }
+                Bind(row.DuelButton.onClick, new UnityAction(row.DuelClick));
+                Bind(row.SpectateButton.onClick, new UnityAction(row.SpectateClick));
+                Bind(row.RemoveButton.onClick, new UnityAction(row.ShowBlackListPopup));
             });
             // Raid tickets: the raid popup's buy buttons, in credits and in real money, each showing its price, and its
             // close button.
@@ -462,10 +514,13 @@ namespace Player
             {
                 Bind(AddChild<Button>(c, "CloseButton").onClick, new UnityAction(((Assets.Scripts.UI.SceneContollers.Popups.RarityPopupRoot)c).Close));
             });
-            // Feedback: the form and the thank-you view that Submit shows instead.
+            // Feedback: the form (its text calls OnTextChanged, its submit button Submit) and the thank-you view that
+            // Submit shows instead.
             EngineLoop.RegisterContent(typeof(Assets.Scripts.Popups.LeaveFeedbackPopup), c =>
             {
                 var popup = (Assets.Scripts.Popups.LeaveFeedbackPopup)c;
+                popup.TextField.gameObject.AddComponent<PrefabClick>().Method = "OnTextChanged";
+                Bind(Field<Button>(c, "_submitButton").onClick, new UnityAction(popup.Submit));
                 popup.MainBlock = new[] { Field<Button>(c, "_submitButton").transform.parent.gameObject, popup.TextField.transform.parent.gameObject, popup.SignToggle.transform.parent.gameObject };
                 popup.ThankYouBlock = new[] { ThankYouBlock(c) };
             });
@@ -562,8 +617,9 @@ namespace Player
         }
 
         /// <summary>
-        /// Matchmaking (issue 9): the call that a prefab's button held in its onClick (a method of the popup's root, by
-        /// name), kept by the prefab's copies.
+        /// Matchmaking (issue 9): the call that a prefab's button held in its onClick (a toggle's or text field's in its
+        /// onValueChanged), a method of the popup's root by name, kept by the prefab's copies. The root is the first
+        /// object above with a script (a wired control sits in a panel of its own).
         /// </summary>
         public sealed class PrefabClick : MonoBehaviour
         {
@@ -571,7 +627,30 @@ namespace Player
 
             private void Awake()
             {
-                GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() => transform.parent.gameObject.SendMessage(Method));
+                Toggle toggle = GetComponent<Toggle>();
+                InputField field = GetComponent<InputField>();
+                if (toggle != null)
+                {
+                    toggle.onValueChanged.AddListener(on => Send());
+                }
+                else if (field != null)
+                {
+                    field.onValueChanged.AddListener(text => Send());
+                }
+                else
+                {
+                    GetComponent<UnityEngine.UI.Button>().onClick.AddListener(Send);
+                }
+            }
+
+            private void Send()
+            {
+                Transform root = transform.parent;
+                while (root.GetComponent<MonoBehaviour>() == null)
+                {
+                    root = root.parent;
+                }
+                root.gameObject.SendMessage(Method);
             }
         }
 

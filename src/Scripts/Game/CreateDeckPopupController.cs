@@ -15,13 +15,6 @@ namespace Assets.Scripts.Game
 		public Button CancelButton;
 		public Camera Camera;
 
-		public void Start()
-		{
-			EmptyButton.onClick.AddListener(EmptyClick);
-			BaseButton.onClick.AddListener(BaseClick);
-			CancelButton.onClick.AddListener(CancelClick);
-		}
-
 		public void EmptyClick()
 		{
 			CreateDeck(true);

@@ -34,7 +34,6 @@ namespace Assets.Scripts.Game
             // shows the button.
             MessageText.rectTransform.anchoredPosition = new Vector2(0, 37);
             CloseButton.gameObject.SetActive(false);
-            CloseButton.onClick.AddListener(Logout);
         }
 
         static public bool AnyErrors()

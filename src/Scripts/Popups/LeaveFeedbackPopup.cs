@@ -45,10 +45,6 @@ namespace Assets.Scripts.Popups
 			}
 			CustomPlayerPrefs.SetInt("leavefeedbacktoggle", 1);
 
-            // The form's bindings that the prefab holds.
-            TextField.onValueChanged.AddListener(text => OnTextChanged());
-            _submitButton.onClick.AddListener(Submit);
-
             // Runs once at start so the submit button begins disabled while the text field is
             // empty.
             OnTextChanged();

@@ -97,7 +97,6 @@ namespace Assets.Scripts.Game.Friends
 
 		public void Init()
 		{
-			FriendPrefab.gameObject.SetActive(false);
 			ManageFriendsPrefabs();
 			CounterText.text = string.Empty;
 			// Before any search the list gets a fixed height of 320.

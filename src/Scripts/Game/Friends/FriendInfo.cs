@@ -65,11 +65,6 @@ namespace Assets.Scripts.Game.Friends
         {
             _clickTimer = new TimerUnit(false);
             _clickTimer.Start();
-            // The prefab's bindings: the row toggle opens the chat, the buttons duel, spectate and unblock.
-            GetComponent<Toggle>().onValueChanged.AddListener(OpenChatClick);
-            DuelButton.onClick.AddListener(DuelClick);
-            SpectateButton.onClick.AddListener(SpectateClick);
-            RemoveButton.onClick.AddListener(ShowBlackListPopup);
         }
 
         // Update is called once per frame

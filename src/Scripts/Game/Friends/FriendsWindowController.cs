@@ -66,20 +66,6 @@ namespace Assets.Scripts.Game.Friends
       // friends toggle is moved into it after the Facebook and nearby toggles are hidden.
       _firstTogglePosition = FacebookToggle.GetComponent<RectTransform>().anchoredPosition;
       _secondTogglePosition = FriendsToggle.GetComponent<RectTransform>().anchoredPosition;
-
-      // The prefab's state and bindings: the tabs are one group with the friends tab on, the row
-      // templates are hidden, the buttons and tabs call their handlers.
-      var tabs = gameObject.AddComponent<ToggleGroup>();
-      FriendsToggle.group = BlacklistToggle.group = FacebookToggle.group = NearToggle.group = tabs;
-      FriendsToggle.isOn = true;
-      FriendPrefab.gameObject.SetActive(false);
-      LastOpponent.gameObject.SetActive(false);
-      AddFriendButton.onClick.AddListener(AddFriendClick);
-      RemoveFriendButton.onClick.AddListener(RemoveFriendClick);
-      FriendsToggle.onValueChanged.AddListener(on => FriendsClick());
-      BlacklistToggle.onValueChanged.AddListener(on => BlacklistClick());
-      FacebookToggle.onValueChanged.AddListener(on => FacebookClick());
-      NearToggle.onValueChanged.AddListener(on => NearbyClick());
     }
 
     public void CloseWindowClick()

@@ -21,8 +21,6 @@ namespace Assets.Scripts.Game.PopupControllers
             _room = room;
             FirstPlayerName.text = room.Players.Count > 0 ? room.Players[0].Name : string.Empty;
             SecondPlayerName.text = room.Players.Count > 1 ? room.Players[1].Name : string.Empty;
-            SpectateButton.onClick.RemoveListener(SpectateClick);
-            SpectateButton.onClick.AddListener(SpectateClick);
         }
 
         /// <summary>

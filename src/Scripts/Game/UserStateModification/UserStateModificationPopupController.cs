@@ -24,10 +24,6 @@ namespace Assets.Scripts.Game.UserStateModification
 
         private void Start()
         {
-            if (NextButton != null)
-            {
-                NextButton.onClick.AddListener(Next);
-            }
             StartCoroutine(ShowItemsCoroutine());
         }
 
