@@ -63,22 +63,6 @@ namespace Tests
             return game;
         }
 
-        /// <summary>A drag from one board object to another, as the player's drag does.</summary>
-        private static void DragOnto(GameObject source, GameObject target)
-        {
-            Input.PointAt(source);
-            Input.Press(KeyCode.Mouse0, false);
-            for (int i = 0; i < 4; i++)
-            {
-                EngineLoop.Step();
-            }
-            Input.PointAt(target);
-            EngineLoop.Step();
-            Input.Release(KeyCode.Mouse0);
-            EngineLoop.Step();
-            Input.PointAt(null);
-        }
-
         private static GameCompositeCard InHand(GameManager game, string cardId)
         {
             return Hand(game).First(c => c.Card.Card.StringId == cardId);

@@ -64,6 +64,22 @@ namespace Tests
             return EngineLoop.RunUntil(condition, seconds);
         }
 
+        /// <summary>A drag from one board object to another, as the player's drag does.</summary>
+        protected static void DragOnto(GameObject source, GameObject target)
+        {
+            Input.PointAt(source);
+            Input.Press(KeyCode.Mouse0, false);
+            for (int i = 0; i < 4; i++)
+            {
+                EngineLoop.Step();
+            }
+            Input.PointAt(target);
+            EngineLoop.Step();
+            Input.Release(KeyCode.Mouse0);
+            EngineLoop.Step();
+            Input.PointAt(null);
+        }
+
         protected static GameObject Find(string name)
         {
             return Player.Player.Find(name);

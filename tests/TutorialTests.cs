@@ -101,22 +101,6 @@ namespace Tests
             return text == null ? null : text.GetComponent<UnityEngine.UI.Text>().text;
         }
 
-        /// <summary>A drag from one board object to another, as the player's drag does.</summary>
-        private static void DragOnto(GameObject source, GameObject target)
-        {
-            Input.PointAt(source);
-            Input.Press(KeyCode.Mouse0, false);
-            for (int i = 0; i < 4; i++)
-            {
-                EngineLoop.Step();
-            }
-            Input.PointAt(target);
-            EngineLoop.Step();
-            Input.Release(KeyCode.Mouse0);
-            EngineLoop.Step();
-            Input.PointAt(null);
-        }
-
         /// <summary>
         /// Plays a tutorial battle as its steps ask: "ok" on the commissar's first two messages, keep the start hand,
         /// play a card, end the turn, attack the enemy commander with the unit; the battle is won.
@@ -147,6 +131,18 @@ namespace Tests
         }
 
         /// <summary>The prizes of the battle, then "next" until they close; the player leaves the battle.</summary>
+        /// <summary>A new guest on a server whose new accounts have every tutorial to play: the first tutorial battle starts.</summary>
+        private void SignInAsANewPlayerOfTheTutorials()
+        {
+            StartServer();
+            Server.State.TutorialsPending = true;
+            StartClient();
+            Assert.True(RunUntil(() => Find("GuestLoginButton") != null), "sign-in screen");
+            Player.Player.Click("GuestLoginButton");
+            Assert.True(RunUntil(() => Sent("in.playtutorial").Count > 0, 30f));
+            _uid = Server.State.Accounts[0].Uid;
+        }
+
         private static void LeaveTheBattle()
         {
             Assert.True(RunUntil(() => Object.FindObjectOfType<Assets.Scripts.Popups.PrizesPopup>() != null, 20f), "prizes popup");
@@ -161,13 +157,7 @@ namespace Tests
         [Fact]
         public void FirstTutorialBattleRunsThroughItsStepsAndItsCompletionIsRecorded()
         {
-            StartServer();
-            Server.State.TutorialsPending = true;
-            StartClient();
-            Assert.True(RunUntil(() => Find("GuestLoginButton") != null), "sign-in screen");
-            Player.Player.Click("GuestLoginButton");
-            Assert.True(RunUntil(() => Sent("in.playtutorial").Count > 0, 30f));
-            _uid = Server.State.Accounts[0].Uid;
+            SignInAsANewPlayerOfTheTutorials();
 
             PlayTutorialBattle("1");
             Assert.True(RunUntil(() => Completed("tutorial_1"), 10f), "completion recorded on the server");
@@ -336,13 +326,7 @@ namespace Tests
         [Fact]
         public void TutorialMenuRunsTheSecondAndThirdTutorialBattlesToCompletion()
         {
-            StartServer();
-            Server.State.TutorialsPending = true;
-            StartClient();
-            Assert.True(RunUntil(() => Find("GuestLoginButton") != null), "sign-in screen");
-            Player.Player.Click("GuestLoginButton");
-            Assert.True(RunUntil(() => Sent("in.playtutorial").Count > 0, 30f));
-            _uid = Server.State.Accounts[0].Uid;
+            SignInAsANewPlayerOfTheTutorials();
             Server.State.Update(_uid, account => account.Tutorials.Find(t => t.Id == "tutorial_1").Completed = true);
             Restart();
             Player.Player.Click("GuestLoginButton");
