@@ -80,8 +80,21 @@ namespace Player
             EngineLoop.Quit();
         }
 
-        /// <summary>Runs one typed command; what it did goes to the console.</summary>
+        /// <summary>Runs one typed command; what it did goes to the console. An exception in it is logged and the frames
+        /// go on, as the Unity player does with an exception in a script.</summary>
         public static void Execute(string command)
+        {
+            try
+            {
+                Perform(command);
+            }
+            catch (Exception e)
+            {
+                Debug.LogException(e);
+            }
+        }
+
+        private static void Perform(string command)
         {
             string[] parts = command.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
             if (parts.Length == 0 || parts[0].StartsWith("#"))
@@ -169,7 +182,8 @@ namespace Player
             Input.PointAt(null);
         }
 
-        /// <summary>A right click on the object: the pointer is over it for a frame with the right mouse button pressed and released.</summary>
+        /// <summary>A right click on the object: the pointer is over it for a frame with the right mouse button pressed and released,
+        /// and the object gets a right-button pointer click.</summary>
         public static void RightClick(string name)
         {
             GameObject target = WaitFor(name);
@@ -181,12 +195,14 @@ namespace Player
             Input.PointAt(target);
             Input.Press(KeyCode.Mouse1, true);
             EngineLoop.Step();
+            UiInput.Click(target, PointerEventData.InputButton.Right);
             EngineLoop.Step();
             Input.PointAt(null);
         }
 
-        /// <summary>A long press: the mouse button is held over the object for that many seconds; it is released before
-        /// the next command other than show, so that show sees what the press opened.</summary>
+        /// <summary>A long press: the mouse button is held over the object for that many seconds, simulated and real (the
+        /// frames are paced, as gestures are timed with a real clock); it is released before the next command other than
+        /// show, so that show sees what the press opened.</summary>
         public static void Hold(string name, float seconds)
         {
             GameObject target = WaitFor(name);
@@ -200,7 +216,13 @@ namespace Player
             Input.Press(KeyCode.Mouse0, false);
             target.SendMessage("OnMouseDown", SendMessageOptions.DontRequireReceiver);
             ExecuteOn<IPointerDownHandler>(target, h => h.OnPointerDown(Pointer(target)));
-            EngineLoop.RunFor(seconds);
+            float start = Time.unscaledTime;
+            var clock = System.Diagnostics.Stopwatch.StartNew();
+            while (!EngineLoop.QuitRequested && Time.unscaledTime - start < seconds)
+            {
+                EngineLoop.Step();
+                Thread.Sleep(Math.Max(0, (int)((Time.unscaledTime - start) * 1000 - clock.ElapsedMilliseconds)));
+            }
         }
 
         private static void Release()

@@ -7,11 +7,11 @@ namespace UnityEngine.UI
 {
     public static class UiInput
     {
-        /// <summary>Clicks the object with the left button: the pointer enters it, presses, releases and leaves; each event
+        /// <summary>Clicks the object with the left button (or the given one): the pointer enters it, presses, releases and leaves; each event
         /// goes to the handlers on the object or its nearest parent that has some. Pressing something other than the
         /// selected object deselects it first. Returns whether a click handler took the click (for a Button, Toggle or
         /// other control: only when it is active and interactable).</summary>
-        public static bool Click(GameObject go)
+        public static bool Click(GameObject go, PointerEventData.InputButton button = PointerEventData.InputButton.Left)
         {
             if (go == null || !go.activeInHierarchy || !EventDispatch.ReceivesRaycasts(go))
             {
@@ -23,7 +23,7 @@ namespace UnityEngine.UI
 
             EventSystem system = EventSystem.current;
             PointerEventData data = new PointerEventData(system);
-            data.button = PointerEventData.InputButton.Left;
+            data.button = button;
             data.position = Input.mousePosition;
             data.pressPosition = data.position;
             data.clickCount = 1;
@@ -50,8 +50,9 @@ namespace UnityEngine.UI
 
         /// <summary>Types into the InputField on the object as a user would: the field is selected and focused, the text
         /// replaces what was there character by character (each through the content type, onValidateInput and the
-        /// character limit, raising onValueChanged), and Enter ends the edit (onEndEdit). A newline in the text stops
-        /// typing there. Returns false when the object has no active, interactable InputField.</summary>
+        /// character limit, raising onValueChanged), and Enter ends the edit (onEndEdit). Empty text deletes what was
+        /// there, as Backspace on the selected text does. A newline in the text stops typing there. Returns false when the
+        /// object has no active, interactable InputField.</summary>
         public static bool Type(GameObject go, string text)
         {
             InputField field = go == null ? null : (InputField)go.FindComponent(typeof(InputField));
@@ -64,6 +65,10 @@ namespace UnityEngine.UI
                 field.Select();
             }
             field.ActivateInputField();
+            if (string.IsNullOrEmpty(text) && !field.readOnly)
+            {
+                field.text = "";
+            }
             bool replace = true;
             foreach (char c in text ?? "")
             {

@@ -2,7 +2,8 @@ namespace Assets.Scripts.Engine.InputHandlers
 {
     /// <summary>
     /// Phases of a key or mouse button action. InputActions raises Down, Hold and Up for keys and
-    /// buttons, and Over for the pointer every frame.
+    /// buttons, and Over for the pointer every frame. Press is the Down phase under the name that
+    /// the popups' listeners read.
     /// </summary>
     public enum ActionTypes
     {
@@ -10,6 +11,6 @@ namespace Assets.Scripts.Engine.InputHandlers
         Hold,
         Up,
         Over,
-        Press
+        Press = Down
     }
 }

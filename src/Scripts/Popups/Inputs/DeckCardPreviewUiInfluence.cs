@@ -6,9 +6,9 @@ using UnityEngine;
 namespace Assets.Scripts.Popups.Inputs
 {
     /// <summary>
-    /// Input of the card preview popup: while the popup exists its own UI element is on top of the
-    /// stack, and the preview card binds its touches through ActionBinder. Camera is the popup
-    /// camera that shows the preview.
+    /// Input of the card preview popup: the preview card binds its touches through ActionBinder, whose
+    /// UI element is put on top by hand and not pushed, so the popup's own element stays on top of the
+    /// stack and a press still closes the popup. Camera is the popup camera that shows the preview.
     /// </summary>
     public class DeckCardPreviewUiInfluence : MonoBehaviour
     {
@@ -23,7 +23,7 @@ namespace Assets.Scripts.Popups.Inputs
             {
                 if (_actionBinder == null)
                 {
-                    _uiElement = new AutoPushableStackableUiElement();
+                    _uiElement = new StackableUiElement { IsOnTop = true };
                     _actionBinder = new UserActionsBinder(_uiElement, GlobalRoot.Instance.ButtonCommandsStorage);
                 }
                 return _actionBinder;
