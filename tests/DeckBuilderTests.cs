@@ -64,6 +64,10 @@ namespace Tests
             EngineLoop.Step();
 
             Assert.All(GridCards(), c => Assert.Contains(name, c.Card.Card.CompressedCard.Name));
+
+            Player.Player.Execute("type SearchStringFilterButton");
+
+            Assert.Contains(GridCards(), c => !c.Card.Card.CompressedCard.Name.Contains(name));
         }
 
         [Fact]
@@ -226,6 +230,36 @@ namespace Tests
             DeckCardPreviewPopupController popup = UnityEngine.Object.FindObjectOfType<DeckCardPreviewPopupController>();
             GameCardPreview preview = popup.GetComponentsInChildren<GameCardPreview>().Single(p => p.transform.parent == popup.transform);
             Assert.Same(card.Card.Card, preview.Card);
+
+            Player.Player.Execute("key Escape");
+
+            Assert.Null(UnityEngine.Object.FindObjectOfType<DeckCardPreviewPopupController>());
+        }
+
+        [Fact]
+        public void HoldOnACollectionCardShowsItsPreviewAndAClickElsewhereClosesIt()
+        {
+            OpenDeckBuilder();
+
+            Player.Player.Execute("hold CardPrefab(Clone)/CardPanel/Card 1");
+
+            Assert.NotNull(UnityEngine.Object.FindObjectOfType<DeckCardPreviewPopupController>());
+            Player.Player.Click("BG(Clone)");
+            Assert.Null(UnityEngine.Object.FindObjectOfType<DeckCardPreviewPopupController>());
+        }
+
+        [Fact]
+        public void RightClickOnADeckRowShowsItsCardInTheCollection()
+        {
+            OpenDeckBuilder();
+            Player.Player.Execute("wait 1");
+            Player.Player.Click("_editDeckButton");
+            CompressedCard card = Find("CardButtonPrefab(Clone)").GetComponent<CreateCardButton>().CurrentCard;
+            Assert.DoesNotContain(GridCards(), c => c.Card.Card.CompressedCard.StringId == card.StringId);
+
+            Player.Player.Execute("rclick CardButtonPrefab(Clone)");
+
+            Assert.Contains(GridCards(), c => c.Card.Card.CompressedCard.StringId == card.StringId);
         }
 
         [Fact]

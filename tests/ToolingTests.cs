@@ -143,6 +143,20 @@ namespace Tests
         }
 
         [Fact]
+        public void ConsoleCommandThatThrowsIsLoggedAndThePlayerGoesOn()
+        {
+            SignInAsGuest();
+            var exceptions = new List<string>();
+            Action<LogType, string> record = (type, text) => { if (type == LogType.Exception) exceptions.Add(text); };
+            Debug.LogWritten += record;
+
+            Player.Player.Execute("console jsonm {\"type\":\"nosuchtype\"}");
+
+            Debug.LogWritten -= record;
+            Assert.Contains(exceptions, e => e.Contains("KeyNotFoundException"));
+        }
+
+        [Fact]
         public void DebugLobbyWindowPollsTheOnlinePlayersWhenEnabled()
         {
             OnHomeScreen();
