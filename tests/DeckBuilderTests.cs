@@ -242,10 +242,11 @@ namespace Tests
             OpenDeckBuilder();
 
             Player.Player.Execute("hold CardPrefab(Clone)/CardPanel/Card 1");
-
-            Assert.NotNull(UnityEngine.Object.FindObjectOfType<DeckCardPreviewPopupController>());
+            DeckCardPreviewPopupController popup = UnityEngine.Object.FindObjectOfType<DeckCardPreviewPopupController>();
+            Assert.NotNull(popup);
             Player.Player.Click("BG(Clone)");
-            Assert.Null(UnityEngine.Object.FindObjectOfType<DeckCardPreviewPopupController>());
+
+            Assert.True(popup == null, "the preview closed");
         }
 
         [Fact]
