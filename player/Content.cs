@@ -400,10 +400,12 @@ namespace Player
                 Bind(popup.BaseButton.onClick, new UnityAction(popup.BaseClick));
                 Bind(popup.CancelButton.onClick, new UnityAction(popup.CancelClick));
             });
-            // The options popup's skip-tutorial window: its confirm button.
+            // The options popup's confirmation windows, hidden until a Show...Extended method shows one; the skip-tutorial
+            // window's confirm button.
             EngineLoop.RegisterContent(typeof(OptionsPopupController), c =>
             {
                 var popup = (OptionsPopupController)c;
+                popup.HideExtendedWindows();
                 var confirm = new GameObject("SkipTutorialConfirmButton");
                 confirm.transform.SetParent(popup.SkipTutorialExdendedNode.transform, false);
                 Bind(confirm.AddComponent<Button>().onClick, new UnityAction(popup.SkipTutorialClick));
