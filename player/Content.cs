@@ -526,6 +526,13 @@ namespace Player
                 popup.MainBlock = new[] { Field<Button>(c, "_submitButton").transform.parent.gameObject, popup.TextField.transform.parent.gameObject, popup.SignToggle.transform.parent.gameObject };
                 popup.ThankYouBlock = new[] { ThankYouBlock(c) };
             });
+            // News: the full message popup's close button and its browser button, bound in the editor.
+            EngineLoop.RegisterContent(typeof(ShowFullMessagePopup), c =>
+            {
+                var popup = (ShowFullMessagePopup)c;
+                Bind(AddChild<Button>(c, "CloseButton").onClick, new UnityAction(popup.Close));
+                Bind(Field<GameObject>(c, "_browserButton").AddComponent<Button>().onClick, new UnityAction(popup.OnBrowserButtonClicked));
+            });
             // Home quests (issue 21): the quest list's row template is hidden; the list shows a copy per quest.
             EngineLoop.RegisterContent(typeof(Assets.Scripts.UI.SceneContollers.Home.MissionContainer),
                 c => Field<Assets.Scripts.Missions.MissionItem>(c, "_missionItem").gameObject.SetActive(false));
