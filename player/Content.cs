@@ -511,7 +511,7 @@ namespace Player
                 Bind(popup.SendEmailButton.onClick, new UnityAction(popup.Stage0Apply));
                 Bind(popup.RestorePassButton.onClick, new UnityAction(popup.Stage2Apply));
             });
-            // The tip popups (the rarity tip, the lore's history): a close button.
+            // The tip popups (the rarity tip, the lore's history, the change log): a close button.
             EngineLoop.RegisterContent(typeof(Assets.Scripts.UI.SceneContollers.Popups.RarityPopupRoot), c =>
             {
                 Bind(AddChild<Button>(c, "CloseButton").onClick, new UnityAction(((Assets.Scripts.UI.SceneContollers.Popups.RarityPopupRoot)c).Close));

@@ -100,6 +100,8 @@ namespace Player
             Resources.RegisterPrefab("FriendPrefab", typeof(UnityEngine.UI.Toggle), typeof(Assets.Scripts.Game.Friends.FriendInfo));
             // Lore (issue 18): the history popup, a tip that closes like the other popups (Escape, a press outside, its close button).
             Resources.RegisterPrefab(PopupsConsts.HistoryPopupName, typeof(Assets.Scripts.UI.SceneContollers.Popups.RarityPopupRoot));
+            // The season's end (issue 24): the change log that the season-finish popup opens, a tip that closes the same way.
+            Resources.RegisterPrefab(PopupsConsts.ChangeLogPopupName, typeof(Assets.Scripts.UI.SceneContollers.Popups.RarityPopupRoot));
         }
     }
 
