@@ -504,12 +504,22 @@ namespace Player
                 popup.RealMoneyRaidPriceText = new[] { AddChild<Text>(popup.RealMoneyBuyRaidTicketButton, "PriceText") };
                 Bind(AddChild<Button>(c, "CloseButton").onClick, new UnityAction(popup.CloseClick));
             });
-            // Password recovery: the send-code and set-password buttons.
+            // Password recovery: the send-code and set-password buttons, each with its stage's fields under the stage, and
+            // the close button.
             EngineLoop.RegisterContent(typeof(Assets.Scripts.Popups.RestorePopupController), c =>
             {
                 var popup = (Assets.Scripts.Popups.RestorePopupController)c;
                 Bind(popup.SendEmailButton.onClick, new UnityAction(popup.Stage0Apply));
                 Bind(popup.RestorePassButton.onClick, new UnityAction(popup.Stage2Apply));
+                foreach (Component part in new Component[] { popup.EmailField, popup.SendEmailButton })
+                {
+                    part.transform.parent.SetParent(popup.Stage0.transform, false);
+                }
+                foreach (Component part in new Component[] { popup.CodeField, popup.Pass1Field, popup.Pass2Field, popup.RestorePassButton })
+                {
+                    part.transform.parent.SetParent(popup.Stage2.transform, false);
+                }
+                Bind(AddChild<Button>(c, "CloseButton").onClick, new UnityAction(popup.Close));
             });
             // The tip popups (the rarity tip, the lore's history, the change log): a close button.
             EngineLoop.RegisterContent(typeof(Assets.Scripts.UI.SceneContollers.Popups.RarityPopupRoot), c =>

@@ -270,8 +270,8 @@ namespace Tests
             Assets.Scripts.Engine.GatesScript gates = new GameObject("gates").AddComponent<Assets.Scripts.Engine.GatesScript>();
 
             Player.Player.Click("_optionsButton");
-            Player.Player.Click("LogoutButton");
-            Player.Player.Click("LogoutExdendedNode");
+            Player.Player.Click("LoginButton");
+            Player.Player.Click("LoginExdendedNode");
             Assert.True(RunUntil(() => Find("GuestLoginButton") != null));
 
             Assert.True(gates == null);

@@ -149,6 +149,12 @@ namespace Tests
             Assert.NotNull(Object.FindObjectOfType<ShowFullMessagePopup>());
             Assert.True(RunUntil(() => Sent("in.readnotice").Count == 1, 10f));
             Assert.True((bool)Server.State.FindByUid(Uid()).Notifications.Single(n => (bool?)n["is_news"] == true)["read"]!);
+            var opened = new List<string>();
+            Debug.LogWritten += (type, text) => { if (text.StartsWith("OpenURL: ")) opened.Add(text); };
+            Player.Player.Click("_browserButton");
+            Assert.Equal("OpenURL: http://news.example/season-3", Assert.Single(opened));
+            Player.Player.Click("SystemMessagePopup(Clone)/CloseButton");
+            Assert.Null(Object.FindObjectOfType<ShowFullMessagePopup>());
         }
 
         [Fact]

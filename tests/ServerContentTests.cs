@@ -51,6 +51,9 @@ namespace Tests
             Assert.True(RunUntil(() => Object.FindObjectOfType<NewMissionsListPopup>() != null || Object.FindObjectOfType<SeasonFinishPopup>() != null, 30f));
             Object.FindObjectOfType<NewMissionsListPopup>()?.Close();
             Assert.True(RunUntil(() => Object.FindObjectOfType<SeasonFinishPopup>() != null, 30f), "season finish popup");
+            Player.Player.Click("ChangeLogButton");
+            Player.Player.Click("Pop_Up_ChangeLog(Clone)/CloseButton");
+            Assert.Null(Find("Pop_Up_ChangeLog(Clone)"));
             Player.Player.Click("Pop_Up_SeasonFinish(Clone)/CloseButton");
             Assert.Null(Object.FindObjectOfType<SeasonFinishPopup>());
             Assert.Equal(Server.State.Season, SeasonFinishPopup.MaxSeason);

@@ -124,9 +124,12 @@ namespace Tests
         {
             SignInAsGuest();
 
+            // A guest's options offer to log in to an account; only the confirmation of the button clicked shows.
             Player.Player.Click("_optionsButton");
-            Player.Player.Click("LogoutButton");
-            Player.Player.Click("LogoutExdendedNode");
+            Player.Player.Click("LoginButton");
+            Assert.Null(Find("SurrenderExdendedNode"));
+            Assert.Null(Find("LogoutExdendedNode"));
+            Player.Player.Click("LoginExdendedNode");
 
             Assert.True(RunUntil(() => Find("GuestLoginButton") != null));
             Assert.Equal(string.Empty, SimpleSingleton<GlobalManager>.Instance.Prefs.Sid);
@@ -253,16 +256,32 @@ namespace Tests
 
             Player.Player.Click("RestorePassButton");
             Assert.True(RunUntil(() => Find("EmailField") != null));
+            Assert.Null(Find("CodeField"));
             Player.Player.Execute("type EmailField " + Email);
             Player.Player.Click("SendEmailButton");
             Assert.True(RunUntil(() => Server.State.FindByLogin("mail", Email).RecoveryToken != null && Find("CodeField") != null));
             Player.Player.Execute("type CodeField " + Server.State.FindByLogin("mail", Email).RecoveryToken);
             Player.Player.Execute("type Pass1Field new-secret");
             Player.Player.Execute("type Pass2Field new-secret");
-            Player.Player.Click("RestorePasswordPopup(Clone)/RestorePassButtonPanel/RestorePassButton");
+            Assert.Null(Find("EmailField"));
+            Player.Player.Click("Stage2/RestorePassButtonPanel/RestorePassButton");
 
             Assert.True(RunUntil(() => Find("ContentText") != null && TextOf("ContentText") == "new_pass_set"));
             Assert.Equal("new-secret", Server.State.FindByLogin("mail", Email).Password);
+        }
+
+        [Fact]
+        public void PasswordRecoveryClosesOnItsCloseButtonOnceConfirmed()
+        {
+            StartServer();
+            StartClient();
+            Assert.True(RunUntil(() => Find("RestorePassButton") != null));
+            Player.Player.Click("RestorePassButton");
+
+            Player.Player.Click("RestorePasswordPopup(Clone)/CloseButton");
+            Player.Player.Click("YesButton");
+
+            Assert.Null(Find("RestorePasswordPopup(Clone)"));
         }
 
         [Fact]
