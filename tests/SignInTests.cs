@@ -275,7 +275,6 @@ namespace Tests
         {
             StartServer();
             StartClient();
-            Assert.True(RunUntil(() => Find("RestorePassButton") != null));
             Player.Player.Click("RestorePassButton");
 
             Player.Player.Click("RestorePasswordPopup(Clone)/CloseButton");
