@@ -400,10 +400,12 @@ namespace Player
                 Bind(popup.BaseButton.onClick, new UnityAction(popup.BaseClick));
                 Bind(popup.CancelButton.onClick, new UnityAction(popup.CancelClick));
             });
-            // The options popup's skip-tutorial window: its confirm button.
+            // The options popup's confirmation windows, hidden until a Show...Extended method shows one; the skip-tutorial
+            // window's confirm button.
             EngineLoop.RegisterContent(typeof(OptionsPopupController), c =>
             {
                 var popup = (OptionsPopupController)c;
+                popup.HideExtendedWindows();
                 var confirm = new GameObject("SkipTutorialConfirmButton");
                 confirm.transform.SetParent(popup.SkipTutorialExdendedNode.transform, false);
                 Bind(confirm.AddComponent<Button>().onClick, new UnityAction(popup.SkipTutorialClick));
@@ -502,14 +504,24 @@ namespace Player
                 popup.RealMoneyRaidPriceText = new[] { AddChild<Text>(popup.RealMoneyBuyRaidTicketButton, "PriceText") };
                 Bind(AddChild<Button>(c, "CloseButton").onClick, new UnityAction(popup.CloseClick));
             });
-            // Password recovery: the send-code and set-password buttons.
+            // Password recovery: the send-code and set-password buttons, each with its stage's fields under the stage, and
+            // the close button.
             EngineLoop.RegisterContent(typeof(Assets.Scripts.Popups.RestorePopupController), c =>
             {
                 var popup = (Assets.Scripts.Popups.RestorePopupController)c;
                 Bind(popup.SendEmailButton.onClick, new UnityAction(popup.Stage0Apply));
                 Bind(popup.RestorePassButton.onClick, new UnityAction(popup.Stage2Apply));
+                foreach (Component part in new Component[] { popup.EmailField, popup.SendEmailButton })
+                {
+                    part.transform.parent.SetParent(popup.Stage0.transform, false);
+                }
+                foreach (Component part in new Component[] { popup.CodeField, popup.Pass1Field, popup.Pass2Field, popup.RestorePassButton })
+                {
+                    part.transform.parent.SetParent(popup.Stage2.transform, false);
+                }
+                Bind(AddChild<Button>(c, "CloseButton").onClick, new UnityAction(popup.Close));
             });
-            // The tip popups (the rarity tip, the lore's history): a close button.
+            // The tip popups (the rarity tip, the lore's history, the change log): a close button.
             EngineLoop.RegisterContent(typeof(Assets.Scripts.UI.SceneContollers.Popups.RarityPopupRoot), c =>
             {
                 Bind(AddChild<Button>(c, "CloseButton").onClick, new UnityAction(((Assets.Scripts.UI.SceneContollers.Popups.RarityPopupRoot)c).Close));
@@ -523,6 +535,13 @@ namespace Player
                 Bind(Field<Button>(c, "_submitButton").onClick, new UnityAction(popup.Submit));
                 popup.MainBlock = new[] { Field<Button>(c, "_submitButton").transform.parent.gameObject, popup.TextField.transform.parent.gameObject, popup.SignToggle.transform.parent.gameObject };
                 popup.ThankYouBlock = new[] { ThankYouBlock(c) };
+            });
+            // News: the full message popup's close button and its browser button, bound in the editor.
+            EngineLoop.RegisterContent(typeof(ShowFullMessagePopup), c =>
+            {
+                var popup = (ShowFullMessagePopup)c;
+                Bind(AddChild<Button>(c, "CloseButton").onClick, new UnityAction(popup.Close));
+                Bind(Field<GameObject>(c, "_browserButton").AddComponent<Button>().onClick, new UnityAction(popup.OnBrowserButtonClicked));
             });
             // Home quests (issue 21): the quest list's row template is hidden; the list shows a copy per quest.
             EngineLoop.RegisterContent(typeof(Assets.Scripts.UI.SceneContollers.Home.MissionContainer),
