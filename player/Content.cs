@@ -87,6 +87,15 @@ namespace Player
                     c.gameObject.SetActive(false);
                 }
             });
+            // The deck builder's own faction carousels (FactionCarousel, ChooseHeroFactionCarousel) are part of the phone
+            // layout only too; the desktop layout's stay inactive (the commander screen's carousel is set up with it).
+            EngineLoop.RegisterContent(typeof(FactionsCarousel), c =>
+            {
+                if (!Assets.Scripts.Versions.IsSmallScreen && c.transform.parent.parent.GetComponents<DeckBuilderUi>().Length > 0)
+                {
+                    c.gameObject.SetActive(false);
+                }
+            });
             EngineLoop.RegisterContent(typeof(GameCompositeCard), c =>
             {
                 // The card prefab's face holds its GameCard and the collider that a click or touch picks, nothing more

@@ -584,6 +584,11 @@ namespace UnityEngine
                 }
                 return set;
             }
+            if (ft == typeof(Material))
+            {
+                // A scene's material: a blank one named after the field, as the art placeholders are.
+                return new Material { name = f.Name };
+            }
             if (ft.IsArray)
             {
                 return Array.CreateInstance(ft.GetElementType(), 0);
@@ -594,7 +599,8 @@ namespace UnityEngine
             }
             if (ft == typeof(GameObject))
             {
-                return NewChild(f.Name, owner);
+                // It sits in a UI rectangle, its panel: a UI object, whose transform is a RectTransform.
+                return ReplaceWithRectTransform(NewChild(f.Name, owner)).gameObject;
             }
             if (typeof(Component).IsAssignableFrom(ft))
             {
