@@ -81,6 +81,8 @@ namespace Player
             Resources.RegisterPrefab(PopupsConsts.EditDeckPopupName, typeof(Assets.Scripts.Game.EditDeckPopupController));
             Resources.RegisterPrefab(PopupsConsts.DuelInvitePopupName, typeof(Assets.Scripts.Game.DuelInvitePopupController));
             Resources.RegisterPrefab(PopupsConsts.SocialDuelInvitePopupName, typeof(Assets.Scripts.Game.Friends.DuelInviteController));
+            // Matchmaking: the wait for the challenged friend in the game scene (a probe for the chat window grows no chat on it).
+            Resources.RegisterPrefab(PopupsConsts.LoadingPopup2Name, typeof(Assets.Scripts.Game.LoadingPopup2));
             // Matchmaking (issue 9): the running games list and its rows.
             Resources.RegisterPrefab(PopupsConsts.GamesListPopupName, typeof(Assets.Scripts.Game.PopupControllers.GamesListPopupController));
             Resources.RegisterPrefab("Duel", typeof(Assets.Scripts.Game.PopupControllers.GameContent));

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using Assets.Scripts.Game;
 using Assets.Scripts.Game.Data;
 using Assets.Scripts.Game.Data.DailyQuests;
 using Assets.Scripts.Missions;
@@ -13,7 +14,7 @@ namespace Assets.Scripts.UI.SceneContollers.Home
     /// The daily missions block of the home screen: one line per active daily quest with its
     /// progress and reward, a row (copied from the row template) per active quest, the number of
     /// finished quests, and a placeholder object while there is no active quest. It follows the
-    /// quests list every frame.
+    /// latest quests list every frame (a later out.dailyquests makes a new one).
     /// </summary>
     public class MissionContainer : MonoBehaviour
     {
@@ -47,6 +48,7 @@ namespace Assets.Scripts.UI.SceneContollers.Home
             {
                 return;
             }
+            _quests = _dailyQuests = (AllQuests)GlobalManager.Instance.Requests["out.dailyquests"];
 
             List<Quest> active = _dailyQuests.DailyQuests;
 
