@@ -80,6 +80,17 @@ namespace Tests
             Input.PointAt(null);
         }
 
+        /// <summary>The exception traces that the client logs from now on (the test's end stops the recording).</summary>
+        protected List<string> RecordExceptions()
+        {
+            var exceptions = new List<string>();
+            _recorder = (type, text) => { if (type == LogType.Exception) exceptions.Add(text); };
+            Debug.LogWritten += _recorder;
+            return exceptions;
+        }
+
+        private Action<LogType, string> _recorder;
+
         protected static GameObject Find(string name)
         {
             return Player.Player.Find(name);
@@ -93,6 +104,7 @@ namespace Tests
         public override void Dispose()
         {
             base.Dispose();
+            Debug.LogWritten -= _recorder;
             Server?.Dispose();
             EngineLoop.GameServer = null;
         }

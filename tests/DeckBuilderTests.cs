@@ -185,6 +185,22 @@ namespace Tests
         }
 
         [Fact]
+        public void FusionModeTurnedOffAndTheWayBackHomeLogNoException()
+        {
+            OpenDeckBuilder();
+            List<string> exceptions = RecordExceptions();
+
+            Player.Player.Click("FusionButtonToggle");
+            Player.Player.Click("FusionButtonToggle");
+            Assert.Equal(DeckManager.DeckScreenStates.SelectDeck, DeckManager.Instance.CurrentState);
+            RunUntil(() => false, 1f);
+            Player.Player.Click("BackButton");
+
+            Assert.True(RunUntil(() => ActiveScene == "HomeScene"), "home screen");
+            Assert.Empty(exceptions);
+        }
+
+        [Fact]
         public void DisperseAllTurnsTheSurplusCopiesIntoScrapOnBothSides()
         {
             OpenDeckBuilder();

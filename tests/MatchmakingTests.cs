@@ -289,6 +289,24 @@ namespace Tests
         }
 
         [Fact]
+        public void TheSocialWindowLogsNoExceptionWhileTheChallengerWaitsInTheGameScene()
+        {
+            SignInAsGuest();
+            using var rival = new Rival(Server, "Rival");
+            Player.Player.Click("_chatButton");
+            List<string> exceptions = RecordExceptions();
+            SimpleSingleton<PopupController>.Instance.ShowSocialDuelInvitePopup().GetComponent<DuelInviteController>().Init(AsFriend(rival));
+            Player.Player.Click("ConfirmButton");
+            Assert.True(RunUntil(() => ActiveScene == "ModeSelectionScene" && MainMenuManager.Instance.SelectedDeck != null, 20f), "duel screen");
+
+            Player.Player.Click("PlayButton2");
+
+            Assert.True(RunUntil(() => Find("LoadingPopup2(Clone)") != null, 20f), "waiting for the friend");
+            RunUntil(() => false, 1f);
+            Assert.Empty(exceptions);
+        }
+
+        [Fact]
         public void ADuelInvitationIsAcceptedAndAnotherDeclined()
         {
             SignInAsGuest();

@@ -253,6 +253,20 @@ namespace Tests
         }
 
         [Fact]
+        public void J2_TheHomeQuestRowsFollowALaterQuestsList()
+        {
+            SignInAsGuest();
+            Assert.True(RunUntil(() => Quests.ListReceived));
+            AllQuests first = Quests;
+            Player.Player.Execute("console sendm {\"type\":\"in.dailyquests\"}");
+            Assert.True(RunUntil(() => Quests != first && Quests.ListReceived));
+
+            Player.Player.Click("_missionItem(Clone)/ChangeButtonPanel/ChangeButton[1]");
+
+            Assert.True(RunUntil(() => Find("_missionItem(Clone)/DescriptionPanel/Description[1]").GetComponent<Text>().text == "Win 2 games as Terran 0/2 (70)"));
+        }
+
+        [Fact]
         public void J4_NewQuestsPopupMarksThemSeenWhenClosed()
         {
             SignInAsGuest();

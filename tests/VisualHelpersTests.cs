@@ -35,6 +35,19 @@ namespace Tests
         }
 
         [Fact]
+        public void WaveBlendsItsRendererFromTheFirstMaterialToTheSecond()
+        {
+            GameObject wave = new GameObject("wave");
+            Renderer renderer = wave.AddComponent<MeshRenderer>();
+            WaveScript script = wave.AddComponent<WaveScript>();
+            script.LifeTime = 1f;
+            script.material1.color = Color.black;
+
+            EngineLoop.RunFor(0.5f);
+            Assert.InRange(renderer.material.color.r, 0.4f, 0.6f);
+        }
+
+        [Fact]
         public void FadeRaisesAlphaAfterTheDelayThenDestroysTheObject()
         {
             GameObject glow = new GameObject("glow");
