@@ -415,6 +415,16 @@ namespace Player
             {
                 var popup = (OptionsPopupController)c;
                 popup.HideExtendedWindows();
+                // Each account button opens its confirmation node, whose button does the action.
+                Bind(popup.LogoutButton.AddComponent<Button>().onClick, new UnityAction(popup.ShowLogoutExtended));
+                Bind(popup.LoginButton.AddComponent<Button>().onClick, new UnityAction(popup.ShowLoginExtended));
+                Bind(popup.ExitButton.AddComponent<Button>().onClick, new UnityAction(popup.ShowExitExtended));
+                Bind(popup.LogoutExdendedNode.AddComponent<Button>().onClick, new UnityAction(popup.Logout));
+                Bind(popup.LoginExdendedNode.AddComponent<Button>().onClick, new UnityAction(popup.Login));
+                Bind(popup.ExitExdendedNode.AddComponent<Button>().onClick, new UnityAction(popup.ExitGame));
+                Bind(popup.SurrenderExdendedNode.AddComponent<Button>().onClick, new UnityAction(popup.Surrender));
+                Bind(popup.OptionsButton.onClick, new UnityAction(popup.Settings));
+                Bind(Field<Button>(popup, "_reportBugButton").onClick, new UnityAction(popup.OpenReportBugPopup));
                 var confirm = new GameObject("SkipTutorialConfirmButton");
                 confirm.transform.SetParent(popup.SkipTutorialExdendedNode.transform, false);
                 Bind(confirm.AddComponent<Button>().onClick, new UnityAction(popup.SkipTutorialClick));

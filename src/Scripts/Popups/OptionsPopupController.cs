@@ -98,17 +98,6 @@ namespace Assets.Scripts.Popups
             if (isGameScreen)
                 ChangeWindowsParams(false);
 
-            // Each account button opens its confirmation node, whose button does the action.
-            LogoutButton.GetComponent<Button>().onClick.AddListener(ShowLogoutExtended);
-            LoginButton.GetComponent<Button>().onClick.AddListener(ShowLoginExtended);
-            ExitButton.GetComponent<Button>().onClick.AddListener(ShowExitExtended);
-            LogoutExdendedNode.GetComponentInChildren<Button>(true).onClick.AddListener(Logout);
-            LoginExdendedNode.GetComponentInChildren<Button>(true).onClick.AddListener(Login);
-            ExitExdendedNode.GetComponentInChildren<Button>(true).onClick.AddListener(ExitGame);
-            SurrenderExdendedNode.GetComponentInChildren<Button>(true).onClick.AddListener(Surrender);
-            OptionsButton.onClick.AddListener(Settings);
-            _reportBugButton.onClick.AddListener(OpenReportBugPopup);
-
             // All account buttons start hidden, and the block below shows exactly one of login or
             // logout.
             LogoutButton.SetActive(false);
