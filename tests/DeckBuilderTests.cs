@@ -185,6 +185,28 @@ namespace Tests
         }
 
         [Fact]
+        public void CardsCraftedAndDisenchantedWithTheButtonsShowTheServersCountsAfterTheirEffect()
+        {
+            OpenDeckBuilder();
+            Player.Player.Click("FusionButtonToggle");
+            foreach (string button in new[] { "DisperseButton", "CreateButton" })
+            {
+                // A surplus copy is dispersed without asking; a card under its limit can be crafted.
+                GameCompositeCard shown = GridCards().First(c => button == "DisperseButton" ? c.Card.Card.CompressedCard.CountInUserCollection > c.Card.Card.CompressedCard.MaxCount
+                    : c.Card.Card.CompressedCard.CountInUserCollection > 0 && c.Card.Card.CompressedCard.CountInUserCollection < c.Card.Card.CompressedCard.MaxCount);
+                string id = shown.Card.Card.CompressedCard.StringId;
+                int owned = Account.Cards[id];
+                ClickObject(shown.Card.gameObject);
+                Player.Player.Click(button);
+
+                Assert.True(RunUntil(() => Account.Cards[id] != owned), "changed on the server");
+                RunUntil(() => false, 3f);
+                Assert.Equal(Account.Cards[id], Collection().First(c => c.StringId == id).CountInUserCollection);
+                Assert.Equal(Account.Money["scrap"], State.GetMoneyBudget("scrap"));
+            }
+        }
+
+        [Fact]
         public void DisperseAllTurnsTheSurplusCopiesIntoScrapOnBothSides()
         {
             OpenDeckBuilder();
@@ -197,8 +219,6 @@ namespace Tests
                 int crafted = card.CountInUserCollection;
                 Assert.True(RunUntil(() => Account.Cards[card.StringId] == crafted), "crafted on the server");
             }
-            // The userstate after the last craft reloads the collection; the player disperses once it is shown.
-            RunUntil(() => false, 1f);
             int scrap = Account.Money["scrap"];
             // Every card's copies over its limit are dispersed (the starter's spare copies too).
             int surplus = Collection().Sum(c => Math.Max(0, c.CountInUserCollection - c.MaxCount) * c.DisenchantCost);

@@ -6,7 +6,8 @@ namespace GameServer;
 /// <summary>
 /// Deck requests (in.newcollection, in.renamecollection, in.deletecollection) and the scrap
 /// exchange (in.createcard, in.disenchantcard, in.autodisenchant). A card id names a card or a
-/// hero skill (module) of the catalogue; a hero skill is held at most once.
+/// hero skill (module) of the catalogue; a hero skill is held at most once. No userstate follows the
+/// exchange: the client keeps its own counts and scrap after it, and a userstate would reload them under it.
 /// </summary>
 public static class DeckReplies
 {
@@ -94,7 +95,7 @@ public static class DeckReplies
         }
         account.Money[Scrap] = account.Money.GetValueOrDefault(Scrap) - cost;
         holding[id] = holding.GetValueOrDefault(id) + count;
-        return LobbyReplies.WithUserState(context, ScrapReply(context, "out.createcard", 0));
+        return ScrapReply(context, "out.createcard", 0);
     }
 
     /// <summary>Turns owned copies into their disenchant cost in scrap.</summary>
@@ -110,7 +111,7 @@ public static class DeckReplies
         }
         holding[id] -= count;
         account.Money[Scrap] = account.Money.GetValueOrDefault(Scrap) + ((int?)card["disenchant_cost"] ?? 0) * count;
-        return LobbyReplies.WithUserState(context, ScrapReply(context, "out.disenchantcard", 0));
+        return ScrapReply(context, "out.disenchantcard", 0);
     }
 
     /// <summary>Disenchants every copy above a card's max_count (a hero skill's is one).</summary>
@@ -133,7 +134,6 @@ public static class DeckReplies
             gained += surplus * (skill == null ? 0 : (int?)skill["disenchant_cost"] ?? 0);
         }
         account.Money[Scrap] = account.Money.GetValueOrDefault(Scrap) + gained;
-        // No userstate after it: the crafting tutorial ends with it, and a userstate before the tutorial's completion starts it again.
         return ScrapReply(context, "out.autodisenchant", 0);
     }
 
