@@ -214,6 +214,8 @@ namespace Tests
             int total = credits + GameRoom.WinCredits + (int)Server.Catalogue.Achievements.Single(a => (string)a["uid"] == "first_victory")["reward"];
             Assert.Equal(total, Server.State.FindByUid(UnitySingleton<MainMenuManager>.Instance.LastUserId).Money["credits"]);
             Assert.True(RunUntil(() => ((UserState)SimpleSingleton<GlobalManager>.Instance.Requests["userstate"]).GetMoneyBudget(UserState.CREDITS_KEY) == total, 5f), "achievement paid");
+            // The winning attack's damage counts for the damage quest.
+            Assert.Equal(1, Server.State.FindByUid(UnitySingleton<MainMenuManager>.Instance.LastUserId).Quests.Single(q => q.QuestId == "quest_deal_damage").Progress);
             // The win was the one the raid asks for before it opens.
             Assert.True(RunUntil(() => SimpleSingleton<AvailableModes>.Instance.IsUnlocked("raid"), 5f), "raid unlocked");
         }

@@ -171,7 +171,6 @@ public sealed partial class GameRoom
                 // A room waiting for its second player answers only the wait (and the ping); a move is refused.
                 replies = !room.Waiting || type == "in.ping" ? room.Scripted(type, room.Answer(type, message))
                     : type == "in.ready" ? room.Wait(socket) : new List<JsonObject> { Rc("out." + (type.StartsWith("in.") ? type[3..] : type), 1) };
-                room.Counted(replies);
                 other = room.Paired && type != "in.ready" ? room._sockets[1 - index] : null;
                 relayed = other == null ? new List<JsonObject>() : room.Relay(replies, type, message);
                 watchers.AddRange(room._watching.Select(w => (w.Socket, room.Watched(replies, w.Side))));
@@ -411,6 +410,7 @@ public sealed partial class GameRoom
         }
         replies.Add(new JsonObject { ["type"] = "out.putcard", ["rc"] = 0, ["signature"] = signature });
         replies.Add(new JsonObject { ["type"] = "listofmessages", ["messages"] = messages });
+        Counted(replies);
         replies.AddRange(AfterMove());
         if (_selection != null && !_finished)
         {
@@ -462,6 +462,7 @@ public sealed partial class GameRoom
         if (ok)
         {
             replies.Add(new JsonObject { ["type"] = "listofmessages", ["messages"] = messages });
+            Counted(replies);
         }
         replies.AddRange(AfterMove());
         return replies;
