@@ -158,6 +158,11 @@ namespace Tests
             Assert.Contains("\"_to\":\"hero1\"", Sent("in.makeaction")[0].Text);
             Assert.True(RunUntil(() => game.BoardState.Heroes[1 - game.PlayerIndex].Health == GameRoom.HeroHealth - 1, 10f), "the enemy hero took the damage");
             Assert.Equal(GameRoom.HeroHealth - 1, Room.Bot.Health);
+            // The attack's history entry shows the commander's health after it and the damage it took.
+            Assert.True(RunUntil(() => Assets.Scripts.Game.History.HistoryVisualizer.Instance.HistoryButtonCount == 2, 10f), "history entry");
+            Player.Player.Click("HistoryButton(Clone)[2]");
+            Assert.Equal((GameRoom.HeroHealth - 1).ToString(), Object.FindObjectOfType<Assets.Scripts.Game.History.HistoryHeroUnit>().Health.text);
+            Assert.Equal("1", Object.FindObjectOfType<BoomEffect>().BoomEffText.text);
         }
     
         [Fact]
@@ -383,6 +388,25 @@ namespace Tests
             }
         }
     
+        [Fact]
+        public void FieldRepairAimedAtADamagedUnitHealsIt()
+        {
+            GameManager game = WithAUnitOnTheBoard();
+            EndTurn(game);
+            Room.Player.Units[0].Health = 1;
+            GameUnit unit = game.UnitsList[game.PlayerIndex][0].Unit;
+
+            DragOnto(InHand(game, "neu_repair").Card.gameObject, game.BoardGameObject.PlayerHeroPanel.Field);
+            ClickOn(unit.gameObject);
+
+            Assert.True(RunUntil(() => Sent("in.putcard").Count == 2, 10f), "putcard sent");
+            Assert.True(RunUntil(() => Assets.Scripts.Game.History.HistoryVisualizer.Instance.HistoryButtonCount == 2, 10f), "history entry");
+            Assert.True(RunUntil(() => unit.Hp == Room.Player.Units[0].MaxHealth, 10f), "the unit healed");
+            // The card's history entry shows the healed unit as its target.
+            Player.Player.Click("HistoryButton(Clone)[2]");
+            Assert.Equal(2, Assets.Scripts.Game.History.HistoryVisualizer.Instance.HistoryElement.Parent.GetComponentsInChildren<Assets.Scripts.Prefabs.HistoryCard>().Length);
+        }
+
         [Fact]
         public void ATacticOnTheFieldAimsAtItsTargetsAndIsCastAtTheOneClicked()
         {

@@ -14,7 +14,7 @@ namespace GameServer;
 /// with their replies and the pushes that show what they did (deploy, attack, damage, destroy, board state,
 /// hand, turn time, the moves now possible). No game rules beyond that: a card costs its supply, a unit
 /// deals its damage and takes the target's, a tactic deals its power to its target (or destroys it when it
-/// has none; one that heals heals a hero), a unit that draws a card offers the next three of the deck to choose
+/// has none; one that heals heals a unit or a hero), a unit that draws a card offers the next three of the deck to choose
 /// from (selection, in.select), a hero at 0 health loses, the bot only passes (and answers an emote in kind).
 /// A socket that comes back to a match under way is told "reconnected" before the state that in.ready sends.
 /// </summary>
@@ -370,7 +370,8 @@ public sealed partial class GameRoom
         Me.Hand.Remove(card);
         Me.Mana -= card.Cost;
         var messages = new JsonArray();
-        messages.Add(Log("log.putcard", CardJson(card)));
+        JsonObject log = Log("log.putcard", CardJson(card));
+        messages.Add(log);
         if (isUnit)
         {
             int position = Math.Clamp((int?)message["position"] ?? Me.Units.Count, 0, Me.Units.Count);
@@ -394,18 +395,21 @@ public sealed partial class GameRoom
         if (target != null)
         {
             int power = card.Power;
-            if (power > 0 && card.Description.StartsWith("Heals") && _sides.Any(h => h.HeroId == target))
+            int taken = 0;
+            if (power > 0 && card.Description.StartsWith("Heals"))
             {
                 messages.Add(Heal(card.Id, target, power));
             }
             else if (power > 0)
             {
                 messages.Add(Damage(card.Id, target, power));
+                taken = power;
             }
             else if (FindUnit(target) is { } hit)
             {
                 hit.Unit.Health = 0;
             }
+            log["result"] = new JsonArray(ObjLog(ObjectJson(target), taken));
             AddDeaths(messages);
         }
         replies.Add(new JsonObject { ["type"] = "out.putcard", ["rc"] = 0, ["signature"] = signature });
@@ -444,7 +448,7 @@ public sealed partial class GameRoom
                 {
                     messages.Add(Damage(to, from!, defender.Unit.Damage));
                 }
-                messages.Add(Log("log.attack", UnitJson(attacker), null, FindUnit(to) is { } hit ? UnitJson(hit.Unit) : HeroJson(_sides.First(s => s.HeroId == to))));
+                messages.Add(Log("log.attack", UnitJson(attacker), null, ObjectJson(to), FindUnit(to)?.Unit.Damage ?? 0, attacker.Damage));
             }
             else if (from == Me.SkillId && Me.Skill != null && !Me.SkillUsed && Me.SkillCost <= Me.Mana
                 && SkillTargets(Me).Contains(to))
@@ -620,25 +624,43 @@ public sealed partial class GameRoom
 
     private JsonObject Heal(string from, string target, int power)
     {
-        Side hero = _sides.First(s => s.HeroId == target);
-        hero.Health = Math.Min(HeroHealth, hero.Health + power);
+        if (FindUnit(target) is { } hit)
+        {
+            hit.Unit.Health = Math.Min(hit.Unit.MaxHealth, hit.Unit.Health + power);
+        }
+        else if (_sides.FirstOrDefault(s => s.HeroId == target) is { } hero)
+        {
+            hero.Health = Math.Min(HeroHealth, hero.Health + power);
+        }
         return new JsonObject { ["type"] = "heal", ["power"] = power, ["target"] = target, ["_from"] = from };
     }
 
-    /// <summary>A history entry: what acted (an object log of the card, unit or hero), the module used, what it hit.</summary>
-    private static JsonObject Log(string type, JsonObject subject, JsonObject? module = null, JsonObject? target = null)
+    /// <summary>A history entry: what acted (an object log of the card, unit or hero), the module used, what it hit; each with the damage it took.</summary>
+    private static JsonObject Log(string type, JsonObject subject, JsonObject? module = null, JsonObject? target = null, int subjectTaken = 0, int targetTaken = 0)
     {
         var log = new JsonObject
         {
             ["type"] = type,
-            ["subject"] = new JsonObject { ["type"] = "objlog", ["_object"] = subject },
-            ["result"] = target == null ? new JsonArray() : new JsonArray(new JsonObject { ["type"] = "objlog", ["_object"] = target }),
+            ["subject"] = ObjLog(subject, subjectTaken),
+            ["result"] = target == null ? new JsonArray() : new JsonArray(ObjLog(target, targetTaken)),
         };
         if (module != null)
         {
             log["module"] = module;
         }
         return log;
+    }
+
+    /// <summary>An object in a history entry: its health after the move and the damage it took are read from the entry itself.</summary>
+    private static JsonObject ObjLog(JsonObject subject, int taken)
+    {
+        return new JsonObject { ["type"] = "objlog", ["_object"] = subject, ["health"] = subject["health"]?.DeepClone(), ["actual_damage"] = taken };
+    }
+
+    /// <summary>A unit or hero of the board as the messages describe it.</summary>
+    private JsonObject ObjectJson(string id)
+    {
+        return FindUnit(id) is { } hit ? UnitJson(hit.Unit) : HeroJson(_sides.First(s => s.HeroId == id));
     }
 
     private (Side Side, UnitState Unit)? FindUnit(string id)
