@@ -254,9 +254,14 @@ namespace Tests
             Player.Player.Click("RestorePassButton");
             Assert.True(RunUntil(() => Find("EmailField") != null));
             Player.Player.Execute("type EmailField " + Email);
+            // The code comes in the mail that the server writes to its console.
+            var console = new StringWriter();
+            TextWriter output = Console.Out;
+            Console.SetOut(console);
             Player.Player.Click("SendEmailButton");
-            Assert.True(RunUntil(() => Server.State.FindByLogin("mail", Email).RecoveryToken != null && Find("CodeField") != null));
-            Player.Player.Execute("type CodeField " + Server.State.FindByLogin("mail", Email).RecoveryToken);
+            Assert.True(RunUntil(() => console.ToString().Contains("Mail to " + Email + ": your password recovery code is ") && Find("CodeField") != null));
+            Console.SetOut(output);
+            Player.Player.Execute("type CodeField " + console.ToString().Split("recovery code is ")[1].Split('\n')[0].Trim());
             Player.Player.Execute("type Pass1Field new-secret");
             Player.Player.Execute("type Pass2Field new-secret");
             Player.Player.Click("RestorePasswordPopup(Clone)/RestorePassButtonPanel/RestorePassButton");

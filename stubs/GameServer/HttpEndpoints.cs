@@ -161,7 +161,8 @@ public static partial class HttpEndpoints
     /// in.finishRecoveryPassword {email, token, new_password}: rc 1 unknown e-mail, 2 wrong code.
     /// in.startMergeEmailProfile {email} and in.finishMergeEmailProfile {email, token} with the
     /// form's "sid": rc 2 unknown e-mail or wrong code, 3 unknown sid, 4 e-mail already joined.
-    /// The codes that would go by e-mail are on the account (RecoveryToken, MergeToken).
+    /// The codes that would go by e-mail are on the account (RecoveryToken, MergeToken); the recovery mail is
+    /// written to the console.
     /// </summary>
     private static JsonObject MailServices(ServerState state, ILogger logger, JsonObject urls, Dictionary<string, string> form)
     {
@@ -189,6 +190,8 @@ public static partial class HttpEndpoints
                         return Rc(1);
                     }
                     byEmail.RecoveryToken = NewToken();
+                    // The mail stand-in: the mail that would go to the address, written to the console.
+                    Console.WriteLine("Mail to " + email + ": your password recovery code is " + byEmail.RecoveryToken);
                     return Rc(0);
                 case "in.finishRecoveryPassword":
                     if (byEmail == null)
