@@ -190,7 +190,9 @@ namespace Tests
             Assert.Equal("loser", ((Result)SimpleSingleton<GlobalManager>.Instance.Requests["result"]).Res);
             Assert.Null(Server.State.FindByUid(UnitySingleton<MainMenuManager>.Instance.LastUserId).OpenedRoom);
             // The match's statistics reach the analytics (N2).
-            Assert.Contains(Infinario.Infinario.GetInstance().QueuedEvents.Skip(queued), e => e.Type == "match_end_client");
+            Infinario.QueuedEvent end = Infinario.Infinario.GetInstance().QueuedEvents.Skip(queued).Single(e => e.Type == "match_end_client");
+            // The deck's average rarity: the first deck's cards are two each of qualities 2, 3, 4, 2, 3 and 2.
+            Assert.Equal(16f / 6, (float)end.Properties["average_rarity"]);
         }
 
         [Fact]
@@ -203,6 +205,8 @@ namespace Tests
             Assert.True(RunUntil(() => game.BoardState.StepNumber == 3 && ((Variants)SimpleSingleton<GlobalManager>.Instance.Requests["variants"]).Actions.Count > 0, 10f), "the unit can attack");
             Room.Bot.Health = 1;
             int credits = Server.State.FindByUid(UnitySingleton<MainMenuManager>.Instance.LastUserId).Money["credits"];
+            // The quest that "change quest" brings (J2) counts wins with a Terran commander, as the first deck's is.
+            Server.State.Update(UnitySingleton<MainMenuManager>.Instance.LastUserId, a => a.Quests.Add(new QuestState { Uid = "terran", QuestId = "quest_play_terran" }));
 
             DragOnto(game.UnitsList[game.PlayerIndex][0].Unit.gameObject, game.BoardGameObject.EnemyHeroPanel.Hero.gameObject);
 
@@ -216,6 +220,7 @@ namespace Tests
             Assert.True(RunUntil(() => ((UserState)SimpleSingleton<GlobalManager>.Instance.Requests["userstate"]).GetMoneyBudget(UserState.CREDITS_KEY) == total, 5f), "achievement paid");
             // The win was the one the raid asks for before it opens.
             Assert.True(RunUntil(() => SimpleSingleton<AvailableModes>.Instance.IsUnlocked("raid"), 5f), "raid unlocked");
+            Assert.Equal(1, Server.State.FindByUid(UnitySingleton<MainMenuManager>.Instance.LastUserId).Quests.Single(q => q.Uid == "terran").Progress);
         }
     
         [Fact]

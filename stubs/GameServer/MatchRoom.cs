@@ -176,8 +176,8 @@ public sealed partial class GameRoom
 
     /// <summary>
     /// The match ends (before the results, which tell the money): each player's moves count for its quests; a won game
-    /// (not a raid's or a tutorial's battle) for the winner's quests and achievements, and may ask it for a rating; a
-    /// two-player room leaves the games list.
+    /// (not a raid's or a tutorial's battle) for the winner's quests and achievements (and those of its commander's faction's
+    /// wins), and may ask it for a rating; a two-player room leaves the games list.
     /// </summary>
     private void Ended(Side loser)
     {
@@ -191,6 +191,7 @@ public sealed partial class GameRoom
         foreach (Side side in _sides.Where(s => s.Uid != null && s != loser && Mode != "raid" && Mode != "tutorial"))
         {
             SocialReplies.Advance(_state, side.Uid!, "wins", 1);
+            SocialReplies.Advance(_state, side.Uid!, "wins_" + (string?)_state.Catalogue.FindHero(side.Hero)?["faction"], 1);
             HomeReplies.Won(_state, side.Uid!);
         }
         if (Paired)

@@ -104,7 +104,7 @@ public static class SocialReplies
     }
 
     /// <summary>
-    /// What a battle did (the catalogue's "counts" of quests and achievements: wins, units deployed, hero_damage dealt)
+    /// What a battle did (the catalogue's "counts" of quests and achievements: wins, wins_Terran with a Terran commander, units deployed, hero_damage dealt)
     /// advances the account's quests of that kind (updatequest) and its achievements (achievementcall when one is reached).
     /// </summary>
     public static void Advance(ServerState state, string uid, string counts, int amount)
