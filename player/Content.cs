@@ -186,6 +186,9 @@ namespace Player
                 c.GetComponent<RectTransform>().sizeDelta = new Vector2(400f, 100f);
                 Bind(c.gameObject.AddComponent<Button>().onClick, new UnityAction(news.OpenNews));
             });
+            // A row of the notification center opens its notice.
+            EngineLoop.RegisterContent(typeof(Assets.Scripts.Game.Friends.NotificationItem), c =>
+                Bind(c.gameObject.AddComponent<Button>().onClick, new UnityAction(((Assets.Scripts.Game.Friends.NotificationItem)c).OnClick)));
             // The tutorial popup's window starts hidden (the banner waits while it shows).
             EngineLoop.RegisterContent(typeof(Assets.Scripts.Game.Tutorial.TutorialPopup), c => Field<GameObject>(c, "_popup").SetActive(false));
             EngineLoop.RegisterContent(typeof(RateMePopup), c =>
@@ -389,6 +392,9 @@ namespace Player
             EngineLoop.RegisterContent(typeof(DeckBuilderUi), c =>
             {
                 var ui = (DeckBuilderUi)c;
+                // The fusion button is the fusion-mode toggle itself (Back leaves fusion mode by switching it off).
+                UnityEngine.Object.DestroyImmediate(ui.FusionButton.gameObject);
+                ui.FusionButton = ui.FusionButtonToggle;
                 ui.NewDeckGameObjects = new[] { AddChild<RectTransform>(c, "NewDeckPanel").gameObject, ui.CreateDeckButton.gameObject };
                 // The collection's cards and modules tabs.
                 Toggle cards = AddChild<Toggle>(c, "CardsTabToggle");

@@ -286,17 +286,58 @@ namespace Tests
         }
 
         [Fact]
-        public void RightClickOnADeckRowShowsItsCardInTheCollection()
+        public void RightClickOnADeckRowShowsItsCardOnItsPageOfTheCollection()
         {
             OpenDeckBuilder();
             Player.Player.Execute("wait 1");
             Player.Player.Click("_editDeckButton");
-            CompressedCard card = Find("CardButtonPrefab(Clone)").GetComponent<CreateCardButton>().CurrentCard;
-            Assert.DoesNotContain(GridCards(), c => c.Card.Card.CompressedCard.StringId == card.StringId);
+            // The first card of the neutral faction's second page goes into the deck.
+            Player.Player.Click("neutralFactionToggle");
+            Player.Player.Click("_nextButton");
+            string id = GridCards().First().Card.Card.CompressedCard.StringId;
+            ClickObject(GridCards().First().Card.gameObject);
+            Player.Player.Click("terranFactionToggle");
+            List<CreateCardButton> rows = UnityEngine.Object.FindObjectsOfType<CreateCardButton>().Where(b => b.gameObject.activeInHierarchy).ToList();
 
-            Player.Player.Execute("rclick CardButtonPrefab(Clone)");
+            Player.Player.Execute("rclick CardButtonPrefab(Clone)[" + (rows.FindIndex(b => b.CurrentCard.StringId == id) + 1) + "]");
 
-            Assert.Contains(GridCards(), c => c.Card.Card.CompressedCard.StringId == card.StringId);
+            Assert.Equal("Page 2/2", Find("_pageText").GetComponent<UnityEngine.UI.Text>().text);
+            Assert.Contains(GridCards(), c => c.Card.Card.CompressedCard.StringId == id);
+        }
+
+        [Fact]
+        public void NewDeckFromABaseDeckLosesACardAndIsDeleted()
+        {
+            OpenDeckBuilder();
+            Player.Player.Click("CreateDeckButton");
+            Player.Player.Click("BaseButton");
+            Player.Player.Click("_selectHeroButton");
+            int cards = DeckManager.Instance.CurrentDeck.Count();
+
+            Player.Player.Click("CardButtonPrefab(Clone)");
+            Assert.Equal(cards - 1, DeckManager.Instance.CurrentDeck.Count());
+            Player.Player.Click("BackButton");
+            Assert.True(RunUntil(() => Account.Decks.Count == 2 && Decks.Count() == 2), "saved");
+            Player.Player.Click("_deleteDeckButton");
+            Player.Player.Click("ConfirmButton");
+
+            Assert.True(RunUntil(() => Account.Decks.Count == 1), "deleted on the server");
+        }
+
+        [Fact]
+        public void BackAndEscapeLeaveFusionMode()
+        {
+            OpenDeckBuilder();
+            foreach (string leave in new[] { "click BackButton", "key Escape" })
+            {
+                Player.Player.Click("FusionButtonToggle");
+                Assert.Equal(DeckManager.DeckScreenStates.Dispersion, DeckManager.Instance.CurrentState);
+
+                Player.Player.Execute(leave);
+
+                Assert.Equal(DeckManager.DeckScreenStates.SelectDeck, DeckManager.Instance.CurrentState);
+                Assert.False(Find("FusionButtonToggle").GetComponent<UnityEngine.UI.Toggle>().isOn);
+            }
         }
 
         [Fact]

@@ -137,6 +137,22 @@ namespace Tests
         }
 
         [Fact]
+        public void ARowOfTheNotificationCenterOpensItsNoticeAndMarksItRead()
+        {
+            OnHomeScreen();
+            Player.Player.Click("Notification(Clone)");
+            Assets.Scripts.Game.Friends.NotificationItem row = Player.Player.WaitFor("NotificationSystemPrefab(Clone)").GetComponent<Assets.Scripts.Game.Friends.NotificationItem>();
+
+            Player.Player.Click("NotificationSystemPrefab(Clone)");
+
+            Assert.NotNull(Object.FindObjectOfType<ShowFullMessagePopup>());
+            Assert.True(RunUntil(() => Sent("in.readnotice").Count == 1, 10f));
+            Assert.Equal(0.6f, row.Group.alpha);
+            Player.Player.Click("SystemMessagePopup(Clone)/CloseButton");
+            Assert.Null(Object.FindObjectOfType<ShowFullMessagePopup>());
+        }
+
+        [Fact]
         public void TheServersNewsIsListedAndOpeningItMarksItRead()
         {
             OnHomeScreen();

@@ -381,12 +381,12 @@ namespace Assets.Scripts.UI.SceneContollers.DeckBuilder
 
         public void SearchCardRightClick(CreateCardButton button)
         {
-            SearchCardRightClick(button.CurrentCard.Faction, button.CurrentCard.Name);
+            SearchCardRightClick(button.CurrentCard.Faction, button.CurrentCard.StringId);
         }
 
         public void SearchModuleRightClick(GameAbility button)
         {
-            SearchCardRightClick(button.Skill.Faction, button.Skill.Name);
+            SearchCardRightClick(button.Skill.Faction, button.Skill.StringId);
         }
 
         private void UpdateCardPreview()
