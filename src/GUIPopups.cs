@@ -66,8 +66,8 @@ public class GUIPopups : UnitySingleton<GUIPopups>
     public void Update()
     {
         // Everything below, including the refresh timer, the quest countdown and the notification
-        // tick, pauses while the lobby is disabled.
-        if (!LobbyEnabled)
+        // tick, pauses while the lobby, friends, leaderboard and quests windows are all closed.
+        if (!LobbyEnabled && !FriendsEnabled && !LeaderboardEnabled && !DailyQuestsEnabled)
         {
             return;
         }
@@ -536,7 +536,7 @@ public class GUIPopups : UnitySingleton<GUIPopups>
                 }
                 else
                 {
-                    if (GUILayout.Button("Duel"))
+                    if (GUILayout.Button("Duel") && UnitySingleton<MainMenuManager>.Instance.SelectedDeck != null)
                     {
                         UnitySingleton<MainMenuManager>.Instance.ConnectionHandler.RequestDuel(list.FriendsList[i].Uid, UnitySingleton<MainMenuManager>.Instance.SelectedDeck.Deck.Id);
                     }
