@@ -34,7 +34,7 @@ public class Observable : IObservable
 			return wr.IsAlive == false;
 		});
 		// Target is checked again because an observer can be collected after the prune above.
-		foreach (WeakReference current in _observers)
+		foreach (WeakReference current in new List<WeakReference>(_observers))
 		{
 			IObserver observer = current.Target as IObserver;
 			if (observer != null)
