@@ -110,7 +110,7 @@ namespace Assets.Scripts.Analytics
 		    _playedWithFriend = false;
             _interactionEnabled = false;
 
-            _deck.Clear();
+            _deck = new List<string>();
             _deckSize = 0;
             _enemyDeckSize = 0;
             _isFirstTurn = false;
