@@ -226,9 +226,9 @@ namespace Assets.Scripts.AssetManagement {
 				if ((pack.State & ResourceFlags.PACKED_TO_BUNDLE) == 0)
 					continue;
 				AssetBundleManager.UnloadAssetBundle(Name + m_Host.TagManager.GetShortNamedString(resourcePack.Key), false);
-				// Clearing both flags treats the pack as local and not ready, so TryGetPack skips
+				// Clearing the ready flag keeps the pack bundled but not ready, so TryGetPack skips
 				// it until it is made ready again.
-				pack.State &= ~ResourceFlags.PACKED_TO_BUNDLE & ~ResourceFlags.READY_FOR_USE;
+				pack.State &= ~ResourceFlags.READY_FOR_USE;
 			}
 		}
 
