@@ -44,14 +44,16 @@ namespace Assets.Scripts.AssetManagement
             State = AsyncOperationState.InProgress;
 
             // wait for the manifest bundles to be downloaded
+            bool manifestWasLoading = false;
             while (AssetBundleManager.IsLoadingStartedForAssetBundle(AssetBundleManager.GetManifestAssetBundleName()))
             {
+                manifestWasLoading = true;
                 yield return null;
             }
 
-            // A manifest failure fails this operation without setting Error, so callers see a
-            // Failed state with a null message.
-            if (AssetBundleManager.AnyErrorsForBundle(AssetBundleManager.GetManifestAssetBundleName()))
+            // A manifest failure seen while waiting fails this operation without setting Error, so
+            // callers see a Failed state with a null message.
+            if (manifestWasLoading && AssetBundleManager.AnyErrorsForBundle(AssetBundleManager.GetManifestAssetBundleName()))
             {
                 State = AsyncOperationState.Failed;
 
