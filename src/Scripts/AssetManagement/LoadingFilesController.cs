@@ -45,7 +45,7 @@ namespace Assets.Scripts.AssetManagement
             // An immediate Update sets the text and can close the screen at once if no bundles are
             // requested.
             Update();
-            if(UnitySingleton<PrefsManager>.Instance.DEVMODE)
+            if(UnitySingleton<PrefsManager>.Instance.DEVMODE && Instance == this)
                 Show();
         }
 
