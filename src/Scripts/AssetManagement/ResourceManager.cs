@@ -353,8 +353,8 @@ namespace Assets.Scripts.AssetManagement
 
         public string[] GetCollectionKeys(int tagsMask, string collection, ResourceType type = ResourceType.UNDEFINED)
         {
-            // Pack names are compared lower-cased here, but LoadConfig stores pack keys as
-            // written, so a pack name containing capitals is never matched.
+            // Pack names are compared lower-cased here, and LoadConfig stores pack keys
+            // lower-cased as well.
             collection = collection.ToLower();
             if (CollectionPacks.ContainsKey(collection))
             {
@@ -528,7 +528,7 @@ namespace Assets.Scripts.AssetManagement
                     {
                         collections[j] = stream.ReadLine().ToLower();
                     }
-                    CollectionPacks.Add(packName, collections);
+                    CollectionPacks.Add(packName.ToLower(), collections);
                     foreach (string col in collections)
                     {
                         // Every pack member must already exist as a collection, or the indexer
