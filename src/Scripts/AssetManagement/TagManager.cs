@@ -121,11 +121,11 @@ namespace Assets.Scripts.AssetManagement
 				};
 				m_Tags.Add(tag, value);
 			}
-			// An existing local tag is not converted; its short name is still written at its local
-			// weight, which is 16 or more.
+			// An existing local tag is not converted and no short name is recorded for it.
 			if ((value.Flags & TagFlags.LOCAL_TAG) != 0)
 			{
 				Debug.LogError("ResourceManager->TagManager> local tag passed as global. Convertation not allowed");
+				return;
 			}
 			m_GlobalShortNames[value.Weight] = ((!string.IsNullOrEmpty(shortname)) ? shortname : tag);
 		}
