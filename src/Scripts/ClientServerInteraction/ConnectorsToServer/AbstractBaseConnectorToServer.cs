@@ -141,6 +141,7 @@ namespace Assets.Scripts.ClientServerInteraction.ConnectorsToServer
                 AuthorizationInProcess = false;
                 yield return 0;
             }
+            AlreadyLoaded = true;
         }
 
         protected virtual IEnumerator PrepareForConnectCoroutine()
