@@ -56,6 +56,7 @@ namespace Assets.Scripts.Engine
             _curFileName = UnitySingleton<ClientServerAnalytics>.Instance.CurrentPack.Path + "/game" + time + ".txt";
             _curGame = new JSONObject(new JSONObject[0]);
             _gameStartTime = time;
+            Directory.CreateDirectory(UnitySingleton<ClientServerAnalytics>.Instance.CurrentPack.Path);
             _fileStream = new StreamWriter(_curFileName);
         }
 
