@@ -182,7 +182,7 @@ namespace Tests
             Assert.Equal(RaidReplies.Modules, raid.Skills.Count);
             Assert.Equal(10, raid.Cards.Count);
             Assert.Equal(10, Raid.Deck.Count());
-            Assert.Equal(RaidReplies.Modules, Raid.Deck.ModulesList.Count);
+            Assert.Equal(RaidReplies.Modules, Raid.Deck.ModulesIdList.Count);
             Assert.True(RunUntil(() => Find("_finishDeckCreationButton") != null, 5f));
         }
 

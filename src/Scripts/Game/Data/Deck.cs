@@ -102,9 +102,7 @@ namespace Assets.Scripts.Game.Data
                 if (notFromCollection ||
                     ((_modulesList[CheckModule(skill.StringId)].Count < skill.MaxCount) && (_modulesList[CheckModule(skill.StringId)].Count < skill.CountInUserCollection)))
                 {
-                    var s = skill.Clone();
-                    s.Count += 1;
-                    _modulesList.Add(s);
+                    _modulesList[CheckModule(skill.StringId)].Count += 1;
                 }
             }
         }
@@ -328,8 +326,8 @@ namespace Assets.Scripts.Game.Data
         }
 
         /// <summary>
-        /// Rewrites only cards, skills and name in ResponseJson. Cards are written one id per copy,
-        /// while modules are written one id per list entry.
+        /// Rewrites only cards, skills and name in ResponseJson. Cards and modules are both written
+        /// one id per copy.
         /// </summary>
         public void UpdateResponseJson()
         {
@@ -346,7 +344,8 @@ namespace Assets.Scripts.Game.Data
             var modulesJson = new JSONObject();
             for (int i = 0; i < ModulesList.Count; i++)
             {
-                modulesJson.Add(ModulesList[i].StringId);
+                for (int j = 0; j < ModulesList[i].Count; j++)
+                    modulesJson.Add(ModulesList[i].StringId);
             }
             ResponseJson.AddField(TYPE_KEY_CARDS, cardsJson);
             ResponseJson.AddField(TYPE_KEY_SKILLS, modulesJson);
@@ -534,8 +533,7 @@ namespace Assets.Scripts.Game.Data
         }
 
         /// <summary>
-        /// Orders decks by card count. Equal counts return -1 both ways, so the order is not
-        /// symmetric for ties.
+        /// Orders decks by card count. Equal counts compare as 0.
         /// </summary>
         public int CompareTo(object obj)
         {
@@ -545,7 +543,7 @@ namespace Assets.Scripts.Game.Data
                 return 1;
             var tD = obj as Deck;
             if (tD != null)
-                return Count() <= tD.Count() ? -1 : 1;
+                return Count().CompareTo(tD.Count());
             return 1;
         }
 
