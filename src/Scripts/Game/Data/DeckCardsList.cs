@@ -19,7 +19,7 @@ namespace Assets.Scripts.Game.Data
         public override IResponse Init(JSONObject json)
         {
             // Every card is given Count 1 on its first sighting; later entries with the same id
-            // are dropped rather than counted.
+            // add one to that stack's Count.
             for (int i = 0; i < json.Count; i++)
             {
                 var item = (CompressedCard)GlobalManager.Instance.Requests["compressedcard"].Create(json[i], false);
@@ -27,6 +27,10 @@ namespace Assets.Scripts.Game.Data
                 {
                     item.Count += 1;
                     _cardsList.Add(item);
+                }
+                else
+                {
+                    _cardsList[CheckCard(item.StringId)].Count += 1;
                 }
             }
             json.GetField(ref _type, TYPE_KEY_TYPE, s => _type = null);         
