@@ -94,8 +94,8 @@ namespace Assets.Scripts.Game.Data
 			// from the skill's response data.
 			_skill = AvailableSkills.Instance.FindSkillById(_id);
 
-			// An unknown id leaves the skill null and this line throws.
-			if (_skill.ResponseJson != null)
+			// An unknown id leaves the skill null, which takes the empty branch below.
+			if (_skill != null && _skill.ResponseJson != null)
 			{
 				_description = new ParametrizedString(
 					_skill.ResponseJson[TYPE_KEY_DESCRIPTION], json[TYPE_KEY_PARAMS]);
