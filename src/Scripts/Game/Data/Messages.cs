@@ -21,7 +21,7 @@ namespace Assets.Scripts.Game.Data
 		{
 			var msgs = json[TYPE_KEY_MESSAGES];
 
-			// A message without a type gets a null key, and ContainsKey throws on a null key.
+			// A message without a type gets a null key, which is logged and dropped like an unknown type.
 			for (var i = 0; i < msgs.Count; ++i)
 			{
 				var messageType = string.Empty;
@@ -33,7 +33,7 @@ namespace Assets.Scripts.Game.Data
 
 				ScLogger.I(string.Empty + msgs[i], ScLogger.ModuleType.GameSocket);
 
-				if (SimpleSingleton<GlobalManager>.Instance.Requests.ContainsKey(messageType))
+				if (messageType != null && SimpleSingleton<GlobalManager>.Instance.Requests.ContainsKey(messageType))
 				{
 					var response = SimpleSingleton<GlobalManager>.Instance.Requests[messageType];
 					var json2 = msgs[i];
