@@ -38,7 +38,7 @@ namespace Assets.Scripts.Game.Data.Referals
             var traineeListObject = obj["trainees"];
             // When "trainees" is not an array the list stays empty; Init appends to it, so calling
             // Init twice duplicates entries.
-            if (traineeListObject.IsArray)
+            if (traineeListObject != null && traineeListObject.IsArray)
             {
                 for (var i = 0; i < traineeListObject.Count; i++)
                 {
