@@ -65,7 +65,7 @@ namespace Assets.Scripts.Game.Data
 		{
 			// An empty hand shows nothing and tells the connection handler to select the start
 			// hand.
-			if (CardsList.Count == 0)
+			if (_cardsList == null || CardsList.Count == 0)
 			{
 				NoSingleton<GameManager>.Instance.ConnectionHandler.SelectStartHand();
 				return;
