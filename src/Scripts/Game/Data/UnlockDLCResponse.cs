@@ -224,10 +224,8 @@ namespace Assets.Scripts.Game.Data
                            // A level above zero unlocks every hero first, so that the level set on
                            // the next line applies to all of them.
                            availableHeroes.UnlockAllHeroes();
+                           availableHeroes.SetAllHeroesLevel(_heroesLevel);
                        }
-                       // This runs even when _heroesLevel is 0, so every hero's level is set to 0
-                       // in that case.
-                       availableHeroes.SetAllHeroesLevel(_heroesLevel);
 
                        foreach (var cardObj in _cards)
                        {
