@@ -25,11 +25,11 @@ namespace Assets.Scripts.Game.Data
         {
             Actions.Clear();
 
-            // There is no presence check on the actions field; each entry is parsed by the
+            // A missing actions field leaves the list empty; each entry is parsed by the
             // registered action prototype.
             JSONObject jArray = json[TYPE_KEY_ACTIONS];
 
-            for (int i = 0; i < jArray.Count; ++i)
+            for (int i = 0; jArray != null && i < jArray.Count; ++i)
             {
                 Actions.Add((AvailableAction) GlobalManager.Instance.Requests[TYPE_KEY_ACTION].Create(jArray[i], false));
             }
