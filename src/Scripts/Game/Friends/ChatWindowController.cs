@@ -44,6 +44,8 @@ namespace Assets.Scripts.Game.Friends
 
     private float _contentSize;
 
+    private bool _closedForRemovedFriend;
+
     /// <summary>
     /// Reuses the element already on top of the UI stack, so nothing is pushed and the release
     /// method has nothing to undo.
@@ -138,6 +140,10 @@ UnitySingleton<MainMenuManager>.Instance.CurrentChatUser.Uid);
       }
       this.UpdateChatWindow();
       this.CheckYou();
+      if (this._closedForRemovedFriend)
+      {
+        return;
+      }
       this.UpdateFriend();
       this.UpdateWindowPosition();
       if (Input.GetKeyDown(KeyCode.Return))
@@ -172,6 +178,7 @@ UnitySingleton<MainMenuManager>.Instance.CurrentChatUser.Uid);
       if (this.Friend != null && friendsStruct.ListReceived &&
           friendsStruct.FriendsList.Find(fr => fr.Uid == this.Friend.UserState.Uid) == null)
       {
+        this._closedForRemovedFriend = true;
         this.CloseWindow();
       }
     }
@@ -217,6 +224,7 @@ UnitySingleton<MainMenuManager>.Instance.CurrentChatUser.Uid);
     public void Init()
     {
       this._contentSize = 0;
+      this._closedForRemovedFriend = false;
       if (!UnitySingleton<MainMenuManager>.Instance.ChatList.ContainsKey(
             UnitySingleton<MainMenuManager>.Instance.CurrentChatUser.Uid))
       {
