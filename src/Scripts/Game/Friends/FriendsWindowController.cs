@@ -291,7 +291,7 @@ namespace Assets.Scripts.Game.Friends
 
         FriendsList.GetComponent<RectTransform>().sizeDelta =
           new Vector2(FriendsList.GetComponent<RectTransform>().sizeDelta.x,
-            _friendItemSize * 2 + users.Users.Count * _friendItemSize);
+            _friendItemSize * 3 / 4 + users.SteamUsers.Count * _friendItemSize);
         OnlineInfo();
         NoFriendsGameObject.GetComponent<Text>().text = LocalizationHelper.GetString("no_active_users");
         NoFriendsGameObject.SetActive(users.SteamUsers.Count <= 0);
