@@ -256,8 +256,9 @@ namespace Assets.Scripts.Game.Friends
 
     public override void Perfom()
     {
-      // Reachability is recomputed even when rc is not 0.
-      UpdateSystemsCapturedState();
+      // Reachability is recomputed even when rc is not 0, if a start system is known.
+      if (_start != null)
+        UpdateSystemsCapturedState();
       switch (_rc)
       {
         case 0:
