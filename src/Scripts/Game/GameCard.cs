@@ -379,9 +379,9 @@ namespace Assets.Scripts.Game
           }
         }
         // Blockers or preview mode force the plain faction material, or none when
-        // FactionEffectBlocker is set, with no playable highlight. The && binds before ||, so
-        // IsPreview alone is enough.
-        if ((this.TemporaryActiveEffectBlocker || this.ActiveEffectBlocker) && this.ActiveEffect != null || this.IsPreview)
+        // FactionEffectBlocker is set, with no playable highlight. Either blocker or IsPreview
+        // alone is enough, as long as an ActiveEffect is assigned.
+        if ((this.TemporaryActiveEffectBlocker || this.ActiveEffectBlocker || this.IsPreview) && this.ActiveEffect != null)
         {
           if (this.FactionEffectBlocker)
           {
