@@ -303,7 +303,10 @@ namespace Assets.Scripts.Game
                 }
                 var compositeCard = this.GetComponent<GameCompositeCard>();
                 compositeCard.UpdateGameCard(card);
-                compositeCard.Card.ActiveEffect.ActivateFactionGlow(card.Faction);
+                if (card != null)
+                {
+                    compositeCard.Card.ActiveEffect.ActivateFactionGlow(card.Faction);
+                }
 
                 if (rolldown.Count > 0)
                 {
@@ -330,6 +333,10 @@ namespace Assets.Scripts.Game
                         LoreManager.gameObject.SetActive(true);
                     }
                     LoreManager.SetDescription(lore);
+                }
+                else if (LoreManager != null)
+                {
+                    LoreManager.gameObject.SetActive(false);
                 }
                 HasLore = hasLore;
             }
