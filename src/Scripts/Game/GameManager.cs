@@ -4142,7 +4142,7 @@ namespace Assets.Scripts.Game
                 if (targetObj != null)
                 {
                     BaseGameUnit gameUnit = targetObj.GetComponent<BaseGameUnit>();
-                    if (targetObj != null)
+                    if (gameUnit != null)
                     {
                         PlayEffect(gameUnit.Id, action.AnimId, GetEffectSkeletonInfo(gameUnit.Id, action.Initiator));
                     }
