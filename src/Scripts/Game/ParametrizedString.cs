@@ -110,6 +110,10 @@ namespace Assets.Scripts.Game {
 			if (_str != null && _str.HasField(locale))
 			{
 				var str = _str[locale].str;
+				if (str == null)
+				{
+					return string.Empty;
+				}
 				var regex = new Regex("%\\(([\\w]+)\\)s");
 				return regex.Replace(str, new MatchEvaluator(SetParams));
 			}
