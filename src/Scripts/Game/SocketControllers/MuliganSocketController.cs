@@ -189,11 +189,11 @@ namespace Assets.Scripts.Game.SocketControllers
         public void CloseGameConnection() {  }
 
         public void Update () {
-			// _timer is never reset, so once a second has passed, step 5 is sent again on every
-			// later frame.
+			// _timer is reset after each send, so step 5 is sent again at most once per second.
 			_timer += Time.deltaTime;
 			if (_timer > 1f)
 			{
+				_timer = 0f;
 				GlobalManager.Instance.SelfRequest(TutorialSteps[5]);
 			}
         }
