@@ -581,11 +581,11 @@ namespace Assets.Scripts.Game
 
             message.AddField(authKey, jsonObj);
 
-            // Logs every top-level field of the request. The authKey entry holds the caller's
-            // parameters, so whatever they contain reaches the log.
+            // Logs the name of every top-level field of the request. Field values are not
+            // logged, so the caller's parameters do not reach the log.
             foreach (var param in message.ToDictionary())
             {
-                ScLogger.I("Connect Device Account Request Field = " + param.Key + " : " + param.Value);
+                ScLogger.I("Connect Device Account Request Field = " + param.Key);
             }
 
             SendRequest(message);
