@@ -613,15 +613,16 @@ namespace Assets.Scripts.Game.Tutorial
 			// list is empty or its first entry is inactive, as it is while the list is being
 			// refilled.
 			EffectSkeleton arrow;
+			Vector3 modulePosition = NoSingleton<DeckBuilderCardField>.Instance.ModulesList.Count > 0 ? NoSingleton<DeckBuilderCardField>.Instance.ModulesList[0].transform.position : Vector3.zero;
 			if (Versions.IsSmallScreen)
 			{
 				// The offsets are in world units of the builder UI: 100 to the left on small
 				// screens with a 90 degree turn, 200 above on large screens.
-				arrow = UnitySingleton<TutorialPopup>.Instance.AddArrow(NoSingleton<DeckBuilderCardField>.Instance.ModulesList[0].transform.position + Vector3.left * 100f, Vector3.one, new Vector3(0f, 0f, 90f));
+				arrow = UnitySingleton<TutorialPopup>.Instance.AddArrow(modulePosition + Vector3.left * 100f, Vector3.one, new Vector3(0f, 0f, 90f));
 			}
 			else
 			{
-				arrow = UnitySingleton<TutorialPopup>.Instance.AddArrow(NoSingleton<DeckBuilderCardField>.Instance.ModulesList[0].transform.position + Vector3.up * 200f);
+				arrow = UnitySingleton<TutorialPopup>.Instance.AddArrow(modulePosition + Vector3.up * 200f);
 			}
 			UnitySingleton<TutorialPopup>.Instance.OverrideUpdate(delegate
 			{
