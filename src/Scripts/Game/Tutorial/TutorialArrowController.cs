@@ -62,6 +62,7 @@ namespace Assets.Scripts.Game.Tutorial
             _from = from;
             _to = to;
 
+            _tweener?.Kill();
             CreateArrowMoveAnimation();
         }
 
