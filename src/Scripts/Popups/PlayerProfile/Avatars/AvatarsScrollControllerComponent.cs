@@ -34,9 +34,9 @@ namespace Assets.Scripts.Popups.PlayerProfile.Avatars
                 var avatarSprite = ResourceManager.Instance.Load<Sprite>("profile", avatar.UId);
                 if (avatarSprite == null)
                 {
-                    // Stops at the first avatar without a sprite, so it and all later avatars are
+                    // Skips an avatar without a sprite, so only that avatar is
                     // left out of the list.
-                    return;
+                    continue;
                 }
                 
                 GameObject plashka = GameObject.Instantiate((GameObject)ResourceManager.Instance.Load("popups", "Avatar Prototype"));
