@@ -72,6 +72,7 @@ namespace Assets.Scripts.Popups.PlayerProfile.Common
         private void OnDestroy()
         {
             GlobalRoot.Instance.EventsManager.Unsubscribe(Events.EventTypes.MainSocketDisconnect, OnDisconnect);
+            ProfileHeroLevelsInfo.OnReconnectEvent.RemoveListener(OnReconnect);
         }
 
         private void OnDisconnect(Events.CustomObject customObject)
