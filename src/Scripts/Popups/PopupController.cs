@@ -102,7 +102,7 @@ namespace Assets.Scripts.Popups
         {
             var uiblock = ResourceManager.Instance.Instantiate(PopupsConsts.POPUPS_COLLECTION_NAME, PopupsConsts.UIBlockPrefabName);
             var block = ResourceManager.Instance.Instantiate(PopupsConsts.POPUPS_COLLECTION_NAME, PopupsConsts.BlockPrefabName);
-            var target = UnityEngine.Object.Instantiate(prefab) as GameObject;
+            var target = prefab != null ? UnityEngine.Object.Instantiate(prefab) as GameObject : null;
             if (target != null)
             {
                 // The PopupSceneRoot may sit on the root or on a child; one is added when neither
