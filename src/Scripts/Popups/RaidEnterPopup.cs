@@ -2,6 +2,7 @@ namespace Assets.Scripts.Popups
 {
     using System;
     using System.Collections.Generic;
+    using System.Globalization;
     using System.Text;
     using System.Text.RegularExpressions;
     using Game;
@@ -121,9 +122,8 @@ namespace Assets.Scripts.Popups
 
                             var price = InappsController.AdditionalFormattingForPrices(pricesSb.ToString());
                             // The price is stored in hundredths: 1.99 becomes 199. The pattern
-                            // needs at least two digits, so a single-digit price such as "5" finds
-                            // no match.
-                            product.Price = (int)(decimal.Parse(Regex.Match(price, @"[\+\-]?\d+\.?\d+").Value) * 100);
+                            // accepts whole numbers such as "5" as well as decimals.
+                            product.Price = (int)(decimal.Parse(Regex.Match(price, @"[\+\-]?\d+(\.\d+)?").Value, CultureInfo.InvariantCulture) * 100);
                             product.Currency = prod.CurrencyCode;
                             product.PriceWithCurrency = string.Empty;
                         }
