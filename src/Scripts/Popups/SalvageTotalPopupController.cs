@@ -53,7 +53,7 @@ namespace Assets.Scripts.Popups
 
             // Scroll loading depends on the real CardRewards count, not on how many tiles
             // InitCards added.
-            if (_rewards.CardRewards.Count > 0)
+            if (_rewards != null && _rewards.CardRewards.Count > 0)
             {
                 this.GetComponent<CanvasHorizontalScrollController>().LoadCards();
             }
@@ -84,9 +84,8 @@ namespace Assets.Scripts.Popups
                     this.AddCard(AvailableCards.Instance.GetRandomCard().StringId, 1);
                 }
             }
-            else
+            else if (this._rewards != null)
             {
-                // This branch reads _rewards.CardRewards without a null check, unlike InitRewards.
                 foreach (var keyValuePair in this._rewards.CardRewards)
                 {
                     this.AddCard(keyValuePair.Key, keyValuePair.Value);
