@@ -254,6 +254,7 @@ namespace Assets.Scripts.Popups
             // to ScreenMode in UpdateArrowsState and SetScreenMode. The array order must therefore
             // match the enum's numeric values.
             _indexScreenMode = (int) SimpleSingleton<ScreenManager>.Instance.CurrentScreenMode;
+            _prevScreenMode = SimpleSingleton<ScreenManager>.Instance.CurrentScreenMode;
             SetScreenMode();
         }
 
@@ -547,6 +548,7 @@ namespace Assets.Scripts.Popups
         {
             // Passing true also applies the expensive quality changes immediately.
             QualitySettings.SetQualityLevel(_qualityIndex, true);
+            bool closeAfterMove = false;
             if (_resolutions != null)
             {
                 var selectedScreenMode = _arrayScreenModes[_indexScreenMode];
@@ -560,6 +562,7 @@ namespace Assets.Scripts.Popups
                         if (_prevScreenMode == ScreenMode.WindowedFullScreen)
                         {
                             StartCoroutine(CoroutineMoveWindow());
+                            closeAfterMove = true;
                             _prevScreenMode = ScreenMode.Windowed;
                         }
                         else
@@ -586,7 +589,10 @@ namespace Assets.Scripts.Popups
             }
 
             SetResolution();
-            CloseRequest();
+            if (!closeAfterMove)
+            {
+                CloseRequest();
+            }
         }
 
         private IEnumerator ApplyWindowedFullScreenMode()
@@ -609,6 +615,7 @@ namespace Assets.Scripts.Popups
 
             // The window is moved only after both resizes have had a frame to apply.
             BorderlessOptions.MoveWindowBottom(15);
+            CloseRequest();
         }
 
         public void QuitClick()
