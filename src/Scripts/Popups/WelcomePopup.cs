@@ -51,7 +51,7 @@ namespace Assets.Scripts.Popups
 
         public Text FirstText;
         public Text SecondText;
-        private bool _isSecondText = true;
+        private bool _isSecondText = !SHOW_SECOND_TEXT;
 
         /// <summary>
         /// The choice is written and the popup destroyed only once the second text is shown;
