@@ -2,6 +2,7 @@ using Assets.Scripts.Game;
 using Assets.Scripts.Game.PopupControllers;
 using Assets.Scripts.Game.Touches;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 namespace Assets.Scripts.UI.SceneContollers.BoosterOpener
@@ -75,6 +76,18 @@ namespace Assets.Scripts.UI.SceneContollers.BoosterOpener
 
         private void OnMouseExit()
         {
+            _entered = false;
+        }
+
+        public override void OnPointerEnter(PointerEventData eventData)
+        {
+            base.OnPointerEnter(eventData);
+            _entered = true;
+        }
+
+        public override void OnPointerExit(PointerEventData eventData)
+        {
+            base.OnPointerExit(eventData);
             _entered = false;
         }
     }
