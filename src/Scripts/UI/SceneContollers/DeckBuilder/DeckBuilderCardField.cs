@@ -485,8 +485,8 @@ namespace Assets.Scripts.UI.SceneContollers.DeckBuilder
 				{
 					// If the faction can't change, this wraps to the last page. For example, 13
 					// cards at 6 per page gives 13/6 - 0 = 2, and 12 cards gives 12/6 - 1 = 1.
-					// With an empty list the result is -1.
-					_page = filteredList.Count / (Rows * Cols) - ((filteredList.Count % (Rows * Cols) > 0) ? 0 : 1);
+					// With an empty list the result is kept at 0.
+					_page = Mathf.Max(0, filteredList.Count / (Rows * Cols) - ((filteredList.Count % (Rows * Cols) > 0) ? 0 : 1));
 				}
 			}
 
