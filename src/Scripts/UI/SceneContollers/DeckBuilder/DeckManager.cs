@@ -857,7 +857,7 @@ namespace Assets.Scripts.UI.SceneContollers.DeckBuilder
                 if (CurrentState == DeckScreenStates.ManageDeck || CurrentState == DeckScreenStates.Dispersion)
                 {
                     var availableDecks = (AvailableDecks) SimpleSingleton<GlobalManager>.Instance.Requests["out.availablecollections"];
-                    if (CurrentDeck.Count() >= 0 || availableDecks.IsDeckExist(CurrentDeck))
+                    if (CurrentDeck.Count() > 0 || availableDecks.IsDeckExist(CurrentDeck))
                     {
                         SyncDeckWithServer();
                     }
