@@ -72,6 +72,7 @@ namespace Assets.Scripts.UI.SceneContollers.DeckBuilder
       if (!RaycastUtils.GetRaycastedCanvasObjects(mousePosition).All(go => !(go == _filterButton || go.transform.IsChildOf(_filterButton.transform) || go == _filterPanel || go.transform.IsChildOf(_filterPanel.transform))))
         return;
       _filterButton.isOn = false;
+      SwitchState(false);
     }
 
     public void HidePanel()
