@@ -67,7 +67,7 @@ namespace Assets.Scripts.UI.SceneContollers.DeckBuilder
     private void ApplyFilters()
     {
       _filteredList.Clear();
-      foreach (T obj in _allObjects)
+      foreach (T obj in _allObjects ?? new T[0])
       {
         bool flag = false;
         // Filters are checked in order, and the first one that fails rejects the object. With no
