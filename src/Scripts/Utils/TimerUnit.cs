@@ -105,9 +105,15 @@ namespace Assets.Scripts.Utils
 
             // Delayed actions still count down even when the timer is stopped, because only the
             // time accumulation checks _started.
-            _delayedActions.ForEach(
+            var pendingActions = new List<DelayedAction>(_delayedActions);
+            pendingActions.ForEach(
                 delayedAction =>
                 {
+                    if (!_delayedActions.Contains(delayedAction))
+                    {
+                        return;
+                    }
+
                     delayedAction.TimeLeft -= deltaTime;
                     // The test is strictly below zero, so an action added with time 0 fires on the
                     // next update, not right away.
@@ -119,7 +125,8 @@ namespace Assets.Scripts.Utils
 
             // Removal is deferred until after the loop, because changing the list inside ForEach
             // would throw.
-            _delayedActions.RemoveAll(delayedAction => delayedAction.TimeLeft < 0);
+            _delayedActions.RemoveAll(
+                delayedAction => delayedAction.TimeLeft < 0 && pendingActions.Contains(delayedAction));
         }
 
         public void InvokeLater(Action action, float time)
