@@ -84,8 +84,8 @@ public class TimeEditor
                 case AnimationEaseType.ToEndFrame:
                     {
                         int animDuration = frameIndex - realStartIndex;
-                        // An end frame before the start counts a full cycle of FramesCount frames.
-                        int pureEndFrame = EndFrameIndex < realStartIndex ? realStartIndex + FramesCount - realStartIndex : EndFrameIndex - realStartIndex;
+                        // An end frame before the start is reached by wrapping past the last frame.
+                        int pureEndFrame = EndFrameIndex < realStartIndex ? EndFrameIndex + FramesCount - realStartIndex : EndFrameIndex - realStartIndex;
                         if ( pureEndFrame <= animDuration)
                         {
                             // Stops on the end frame once the elapsed frame count reaches it.
