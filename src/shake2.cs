@@ -29,7 +29,7 @@ public class shake2 : MonoBehaviour
     
     void Update()
     {
-        if (shake > 0 && EffectSkeleton.IsEnabled)
+        if (EffectSkeleton.IsEnabled)
         {
             shake = 2.0f;
             // insideUnitSphere gives an offset of up to shakeAmount (0.7) in any direction,
@@ -37,9 +37,10 @@ public class shake2 : MonoBehaviour
             Camera.transform.localPosition = OriginalPos + UnityEngine.Random.insideUnitSphere * shakeAmount;
             shake -= Time.deltaTime * decreaseFactor;
         }
-        // Once shake reaches 0, the first branch cannot run again.
-        if (shake <= 0 || !EffectSkeleton.IsEnabled)
+        // When the effect stops, the camera returns to OriginalPos once.
+        if (shake > 0 && !EffectSkeleton.IsEnabled)
         {
+            Camera.transform.localPosition = OriginalPos;
             shake = 0f;
         }
     }
