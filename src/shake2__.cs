@@ -30,7 +30,7 @@ public class shake2__ : MonoBehaviour
 
         OriginalRot = transform.rotation;
 
-        if (shake > 0 || EffectSkeleton == null || !EffectSkeleton.IsEnabled)
+        if (shake > 0 || (EffectSkeleton != null && EffectSkeleton.IsEnabled))
         {
             Camera.transform.localPosition = OriginalPos + UnityEngine.Random.insideUnitSphere * shakeAmount;
             shake -= Time.deltaTime * decreaseFactor;
