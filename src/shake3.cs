@@ -57,7 +57,7 @@ public class shake3 : MonoBehaviour
         
         // There is no loop, so at most one random offset is applied per enable. Otherwise shake is
         // set to zero.
-        if (shake > 0 || EffectSkeleton == null || !EffectSkeleton.IsEnabled)
+        if (shake > 0 || (EffectSkeleton != null && EffectSkeleton.IsEnabled))
         {
             Camera.transform.localPosition = OriginalPos + UnityEngine.Random.insideUnitSphere * shakeAmount;
             shake -= Time.deltaTime * decreaseFactor;
