@@ -196,8 +196,8 @@ namespace Assets.Scripts.Popups
 					else
 					{
 						// Keeps digits and dots after commas become dots, e.g. "1,99 €" gives
-						// "1.99", then stored in hundredths: 199. The pattern needs at least two
-						// digits, so "5" gives no match and Parse throws.
+						// "1.99", then stored in hundredths: 199. The pattern accepts whole
+						// numbers such as "5" as well as decimals.
 						var sb = new StringBuilder();
 						var preprocessed = product.Price.Replace(',', '.');
 						foreach (var c in preprocessed)
@@ -206,7 +206,7 @@ namespace Assets.Scripts.Popups
 								sb.Append(c);
 						}
 						var filtered = InappsController.AdditionalFormattingForPrices(sb.ToString());
-						shopTabProduct.Price = (int)(decimal.Parse(Regex.Match(filtered, @"[\+\-]?\d+\.?\d+").Value, CultureInfo.InvariantCulture) * 100m);
+						shopTabProduct.Price = (int)(decimal.Parse(Regex.Match(filtered, @"[\+\-]?\d+(\.\d+)?").Value, CultureInfo.InvariantCulture) * 100m);
 						shopTabProduct.Currency = product.CurrencyCode;
 						shopTabProduct.PriceWithCurrency = string.Empty;
 					}
