@@ -136,7 +136,7 @@ namespace Assets.Scripts.Game
 				obj.GetField(ref type, "type", (string s) => type = null);
 				// In the editor unknown types get past this check, so indexing Requests throws for
 				// a type that is not registered.
-				if (SimpleSingleton<GlobalManager>.Instance.Requests.ContainsKey(type) || Application.isEditor)
+				if ((type != null && SimpleSingleton<GlobalManager>.Instance.Requests.ContainsKey(type)) || Application.isEditor)
 				{
 					IResponse response = SimpleSingleton<GlobalManager>.Instance.Requests[type].Create(obj, false);
 					// The stored prototype is replaced with the new response for every type except

@@ -56,7 +56,7 @@ namespace Assets.Scripts.Game
 			// Each known type holds a prototype in the request table, and Create builds the parsed
 			// response from it. Every response except boardstate is stored back, so later code can
 			// read the latest one by type name.
-			if (SimpleSingleton<GlobalManager>.Instance.Requests.ContainsKey(messageType))
+			if (messageType != null && SimpleSingleton<GlobalManager>.Instance.Requests.ContainsKey(messageType))
 			{
                 var response = SimpleSingleton<GlobalManager>.Instance.Requests[messageType].Create(message.Content);
 

@@ -483,7 +483,7 @@ namespace Assets.Scripts.Game
             {
                 type = null;
             });
-            if (!Requests.ContainsKey(type))
+            if (type == null || !Requests.ContainsKey(type))
             {
                 return;
             }

@@ -106,9 +106,8 @@ namespace Assets.Scripts.Game
         {
             string type = null;
 
-            // The callback runs when the field cannot be read and resets type to null. A null key
-            // passed to ContainsKey on a Dictionary throws ArgumentNullException, so a message
-            // without a readable "type" fails there rather than reaching the unknown-type warning.
+            // The callback runs when the field cannot be read and resets type to null, so a
+            // message without a readable "type" reaches the unknown-type warning.
             message.Content.GetField(ref type, "type", s =>
             {
                 type = null;
@@ -118,7 +117,7 @@ namespace Assets.Scripts.Game
             // in the log.
             ScLogger.P(message.Content, ScLogger.ModuleType.MainSocket);
 
-            if (SimpleSingleton<GlobalManager>.Instance.Requests.ContainsKey(type))
+            if (type != null && SimpleSingleton<GlobalManager>.Instance.Requests.ContainsKey(type))
             {
                 var response = SimpleSingleton<GlobalManager>.Instance.Requests[type].Create(message.Content);
                 // The table entry must be replaced before Perfom runs, so anything that reads

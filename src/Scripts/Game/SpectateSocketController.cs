@@ -103,8 +103,7 @@ namespace Assets.Scripts.Game
 
 			ScLogger.P(message.StringContent, ScLogger.ModuleType.GameSocket);
 
-			// A null type reaches ContainsKey, which throws on null keys for a Dictionary.
-			if (SimpleSingleton<GlobalManager>.Instance.Requests.ContainsKey(type))
+			if (type != null && SimpleSingleton<GlobalManager>.Instance.Requests.ContainsKey(type))
 			{
 				IResponse response;
 

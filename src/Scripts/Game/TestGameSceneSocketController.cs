@@ -34,13 +34,12 @@ namespace Assets.Scripts.Game
         void OnMessageReceived(JSONObject message)
         {
             string type = null;
-            // A message without a "type" field leaves type null, so the Requests lookup below runs
-            // with a null key.
+            // A message without a "type" field leaves type null and is not looked up.
             message.GetField(ref type, "type", s => type = null);
             ScLogger.P(message.ToString(),ScLogger.ModuleType.GameEvent);
 
             IResponse response;
-            if (SimpleSingleton<GlobalManager>.Instance.Requests.ContainsKey(type))
+            if (type != null && SimpleSingleton<GlobalManager>.Instance.Requests.ContainsKey(type))
             {
                 // The registered prototype for this type builds a fresh response from the message.
                 response = response = SimpleSingleton<GlobalManager>.Instance.Requests[type].Create(message);

@@ -49,9 +49,8 @@ namespace Assets.Scripts.Game.Data.Tutorials
                 list[i].GetField(ref messageType, TYPE_KEY_TYPE, s => messageType = null);
                 ScLogger.I(string.Empty + list[i].ToString(), Log.ScLogger.ModuleType.GameSocket);
 
-                // A list entry without a type sets messageType to null, and a null key makes
-                // ContainsKey throw.
-                if (SimpleSingleton<GlobalManager>.Instance.Requests.ContainsKey(messageType))
+                // A list entry without a type sets messageType to null and is logged as unknown.
+                if (messageType != null && SimpleSingleton<GlobalManager>.Instance.Requests.ContainsKey(messageType))
                 {
                     var request = SimpleSingleton<GlobalManager>.Instance.Requests[messageType];
                     var data = list[i];
@@ -68,7 +67,7 @@ namespace Assets.Scripts.Game.Data.Tutorials
                 json[TYPE_KEY_ON_CLICK_MESSAGE].GetField(ref messageType, TYPE_KEY_TYPE, s => messageType = null);
                 ScLogger.I(string.Empty + json[TYPE_KEY_ON_CLICK_MESSAGE].ToString(), Log.ScLogger.ModuleType.GameSocket);
 
-                if (SimpleSingleton<GlobalManager>.Instance.Requests.ContainsKey(messageType))
+                if (messageType != null && SimpleSingleton<GlobalManager>.Instance.Requests.ContainsKey(messageType))
                 {
                     var request = SimpleSingleton<GlobalManager>.Instance.Requests[messageType];
                     var data = json[TYPE_KEY_ON_CLICK_MESSAGE];

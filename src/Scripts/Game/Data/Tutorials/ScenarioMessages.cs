@@ -31,7 +31,7 @@ namespace Assets.Scripts.Game.Data.Tutorials
 
                 // Entries with unknown types are logged and skipped, so the rest of the list still
                 // runs.
-                if (SimpleSingleton<GlobalManager>.Instance.Requests.ContainsKey(messageType))
+                if (messageType != null && SimpleSingleton<GlobalManager>.Instance.Requests.ContainsKey(messageType))
                 {
                     var request = SimpleSingleton<GlobalManager>.Instance.Requests[messageType];
                     var data = list[i];

@@ -73,7 +73,7 @@ namespace Assets.Scripts.Game.Data.Tutorials
                 ScLogger.I(string.Empty + messages[i], ScLogger.ModuleType.GameSocket);
                 // In the editor the key check is bypassed, so an unknown type goes on to the
                 // indexer and fails there instead of being skipped.
-                if (SimpleSingleton<GlobalManager>.Instance.Requests.ContainsKey(messageType) ||
+                if ((messageType != null && SimpleSingleton<GlobalManager>.Instance.Requests.ContainsKey(messageType)) ||
                     Application.isEditor)
                 {
                     var response = SimpleSingleton<GlobalManager>.Instance.Requests[messageType];
@@ -93,7 +93,7 @@ namespace Assets.Scripts.Game.Data.Tutorials
                 var messageType = string.Empty;
                 animations[i].GetField(ref messageType, TYPE_KEY_TYPE, delegate { messageType = null; });
                 ScLogger.I(string.Empty + animations[i], ScLogger.ModuleType.GameSocket);
-                if (SimpleSingleton<GlobalManager>.Instance.Requests.ContainsKey(messageType) ||
+                if ((messageType != null && SimpleSingleton<GlobalManager>.Instance.Requests.ContainsKey(messageType)) ||
                     Application.isEditor)
                 {
                     var response = SimpleSingleton<GlobalManager>.Instance.Requests[messageType];
