@@ -17,7 +17,7 @@ namespace Tests
     {
         /// <summary>
         /// Signs in and sends the practice search against a bot with the player's first deck (the request that the
-        /// mode selection's practice play sends with the selected deck; the mode selection scene is issue 9's).
+        /// mode selection's practice play sends with the selected deck).
         /// </summary>
         private GameManager EnterMatch()
         {
@@ -194,7 +194,7 @@ namespace Tests
             Assert.True(RunUntil(() => Object.FindObjectOfType<Assets.Scripts.Popups.PrizesPopup>() != null, 20f), "prizes popup");
             Assert.Equal("loser", ((Result)SimpleSingleton<GlobalManager>.Instance.Requests["result"]).Res);
             Assert.Null(Server.State.FindByUid(UnitySingleton<MainMenuManager>.Instance.LastUserId).OpenedRoom);
-            // The match's statistics reach the analytics (N2).
+            // The match's statistics reach the analytics.
             Infinario.QueuedEvent end = Infinario.Infinario.GetInstance().QueuedEvents.Skip(queued).Single(e => e.Type == "match_end_client");
             // The deck's average rarity: the first deck's cards are two each of qualities 2, 3, 4, 2, 3 and 2.
             Assert.Equal(16f / 6, (float)end.Properties["average_rarity"]);
@@ -210,7 +210,7 @@ namespace Tests
             Assert.True(RunUntil(() => game.BoardState.StepNumber == 3 && ((Variants)SimpleSingleton<GlobalManager>.Instance.Requests["variants"]).Actions.Count > 0, 10f), "the unit can attack");
             Room.Bot.Health = 1;
             int credits = Server.State.FindByUid(UnitySingleton<MainMenuManager>.Instance.LastUserId).Money["credits"];
-            // The quest that "change quest" brings (J2) counts wins with a Terran commander, as the first deck's is.
+            // The quest that "change quest" brings counts wins with a Terran commander, as the first deck's is.
             Server.State.Update(UnitySingleton<MainMenuManager>.Instance.LastUserId, a => a.Quests.Add(new QuestState { Uid = "terran", QuestId = "quest_play_terran" }));
 
             DragOnto(game.UnitsList[game.PlayerIndex][0].Unit.gameObject, game.BoardGameObject.EnemyHeroPanel.Hero.gameObject);
@@ -219,7 +219,7 @@ namespace Tests
             GameObject popup = Object.FindObjectOfType<Assets.Scripts.Popups.PrizesPopup>().gameObject;
             Assert.True(RunUntil(() => popup.transform.Find("Victory").gameObject.activeSelf, 5f), "victory shown");
             Assert.Equal("winner", ((Result)SimpleSingleton<GlobalManager>.Instance.Requests["result"]).Res);
-            // The first win also reaches the first_victory achievement (J6), whose reward the client is paid with it.
+            // The first win also reaches the first_victory achievement, whose reward the client is paid with it.
             int total = credits + GameRoom.WinCredits + (int)Server.Catalogue.Achievements.Single(a => (string)a["uid"] == "first_victory")["reward"];
             Assert.Equal(total, Server.State.FindByUid(UnitySingleton<MainMenuManager>.Instance.LastUserId).Money["credits"]);
             Assert.True(RunUntil(() => ((UserState)SimpleSingleton<GlobalManager>.Instance.Requests["userstate"]).GetMoneyBudget(UserState.CREDITS_KEY) == total, 5f), "achievement paid");
@@ -353,7 +353,7 @@ namespace Tests
             Player.Player.Click("SurrenderButton");
             Player.Player.Click("SurrenderExdendedNode");
             Assert.True(RunUntil(() => Object.FindObjectOfType<Assets.Scripts.Popups.PrizesPopup>() != null, 20f), "result");
-            // Leaving the finished match goes to the mode selection scene, issue 9's; the home screen stands in for it.
+            // Leaving the finished match goes to the mode selection scene; the home screen stands in for it.
             UnitySingleton<Assets.Scripts.Engine.Scenes.SceneLoader>.Instance.GoToNextScene("HomeScene");
             Assert.True(RunUntil(() => ActiveScene == "HomeScene" && UnitySingleton<ReplayController>.Instance.Games.Count == 1, 20f), "the match is recorded");
 

@@ -13,7 +13,7 @@ using Object = UnityEngine.Object;
 
 namespace Tests
 {
-    /// <summary>The test and helper components a scene or the editor adds, each on an object over frames (issues 5, 13).</summary>
+    /// <summary>The test and helper components a scene or the editor adds, each on an object over frames.</summary>
     public class ComponentTests : GameTest
     {
         private static void SetField(object target, string name, object value)

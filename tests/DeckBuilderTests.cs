@@ -12,7 +12,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>The deck builder (issue 6): reached from the home screen's decks button.</summary>
+    /// <summary>The deck builder: reached from the home screen's decks button.</summary>
     public class DeckBuilderTests : ClientTest
     {
         private Account Account

@@ -135,7 +135,7 @@ namespace Tests
         }
 
         [Fact]
-        public void P4_ADeployInABattlePlaysTheBackgroundEffectOfItsRule()
+        public void ADeployInABattlePlaysTheBackgroundEffectOfItsRule()
         {
             SignInAsGuest();
             var decks = (AvailableDecks)SimpleSingleton<GlobalManager>.Instance.Requests["out.availablecollections"];
@@ -161,7 +161,7 @@ namespace Tests
         }
 
         [Fact]
-        public void L12_AFriendRequestWhileTheWindowIsOutOfFocusPlaysTheAlert()
+        public void AFriendRequestWhileTheWindowIsOutOfFocusPlaysTheAlert()
         {
             OnHomeScreen();
             // The settings popup makes the checker (its notifications toggle reads it); the alert is on by default.
@@ -175,7 +175,7 @@ namespace Tests
         }
 
         [Fact]
-        public void P3_TheHomeScreenShowsTheNameOfThePlayersRank()
+        public void TheHomeScreenShowsTheNameOfThePlayersRank()
         {
             OnHomeScreen();
 
@@ -184,7 +184,7 @@ namespace Tests
         }
 
         [Fact]
-        public void P3_TheDeckEditorShowsTheCommandersFactionIconAndTheCardArt()
+        public void TheDeckEditorShowsTheCommandersFactionIconAndTheCardArt()
         {
             SignInAsGuest();
             Player.Player.Click("_decksButton");

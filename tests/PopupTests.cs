@@ -6,11 +6,11 @@ using Object = UnityEngine.Object;
 
 namespace Tests
 {
-    /// <summary>Popups whose prefabs held what the user clicks: the lore's history (C4).</summary>
+    /// <summary>Popups whose prefabs held what the user clicks: the lore's history.</summary>
     public class PopupTests : ClientTest
     {
         [Fact]
-        public void C4_TheLoresHistoryIsOpenedAndClosedLikeTheOtherPopups()
+        public void TheLoresHistoryIsOpenedAndClosedLikeTheOtherPopups()
         {
             SignInAsGuest();
             Assert.True(RunUntil(() => Object.FindObjectOfType<NewMissionsListPopup>() != null, 10f));

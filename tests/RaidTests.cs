@@ -20,7 +20,7 @@ using Object = UnityEngine.Object;
 namespace Tests
 {
     /// <summary>
-    /// Raid mode (H1-H10) from the home screen's raid button: the start with a ticket or credits, the draft of a
+    /// Raid mode from the home screen's raid button: the start with a ticket or credits, the draft of a
     /// commander, modules and cards, the map, the raid battle's start, its outcome as the battle's server pushes it,
     /// rewards, retreat, keep-alive and queue events. Buttons that only the prefab binds (no field in the code: the
     /// ticket popup's OK, the retreat popup's accept, the summary's close) are pressed by calling the method the
@@ -111,7 +111,7 @@ namespace Tests
         }
 
         [Fact]
-        public void H1_RaidButtonWithATicketStartsTheRaidAndOpensTheRaidScene()
+        public void RaidButtonWithATicketStartsTheRaidAndOpensTheRaidScene()
         {
             OnHomeWithRaidOpen();
 
@@ -128,7 +128,7 @@ namespace Tests
         }
 
         [Fact]
-        public void H1_WithoutATicketTheRaidIsPaidInCredits()
+        public void WithoutATicketTheRaidIsPaidInCredits()
         {
             OpenRaidWithoutATicket();
             Assert.True(RunUntil(() => Popups.HasPopup<RaidEnterPopup>(), 5f));
@@ -142,7 +142,7 @@ namespace Tests
         }
 
         [Fact]
-        public void H1_ATicketForRealMoneyEndsUnpaid()
+        public void ATicketForRealMoneyEndsUnpaid()
         {
             OpenRaidWithoutATicket();
             Assert.True(RunUntil(() => Popups.HasPopup<RaidEnterPopup>() && Popups.Get<RaidEnterPopup>().BuyRaidTicketButton.interactable, 5f));
@@ -157,7 +157,7 @@ namespace Tests
         }
 
         [Fact]
-        public void H2_ChoosingACommanderSendsItAndOffersItsModules()
+        public void ChoosingACommanderSendsItAndOffersItsModules()
         {
             StartWithTicket();
 
@@ -171,7 +171,7 @@ namespace Tests
         }
 
         [Fact]
-        public void H3_DraftedChoicesFillTheRaidDeckUntilItMayBeFinished()
+        public void DraftedChoicesFillTheRaidDeckUntilItMayBeFinished()
         {
             StartWithTicket();
             PickCommander("terran");
@@ -187,7 +187,7 @@ namespace Tests
         }
 
         [Fact]
-        public void H3_AnOfferedCardIsShownInItsChoice()
+        public void AnOfferedCardIsShownInItsChoice()
         {
             StartWithTicket();
             PickCommander("terran");
@@ -204,7 +204,7 @@ namespace Tests
         }
 
         [Fact]
-        public void H4_FinishingTheDeckAfterConfirmingStartsTheMap()
+        public void FinishingTheDeckAfterConfirmingStartsTheMap()
         {
             StartWithTicket();
             PickCommander("terran");
@@ -221,7 +221,7 @@ namespace Tests
         }
 
         [Fact]
-        public void H5_ChoosingAReachableSystemAndMovingSendsTheFleetThere()
+        public void ChoosingAReachableSystemAndMovingSendsTheFleetThere()
         {
             OnTheMap();
 
@@ -236,7 +236,7 @@ namespace Tests
         }
 
         [Fact]
-        public void H6_PlayOnAContestedSystemAsksForARaidBattleAndLoadsTheBattle()
+        public void PlayOnAContestedSystemAsksForARaidBattleAndLoadsTheBattle()
         {
             OnTheMap();
             MoveTo("sys_vega");
@@ -250,7 +250,7 @@ namespace Tests
         }
 
         [Fact]
-        public void H6_TheRaidBattleIsPlayedInItsRoomAndItsDefeatCostsAFleet()
+        public void TheRaidBattleIsPlayedInItsRoomAndItsDefeatCostsAFleet()
         {
             OnTheMap();
             MoveTo("sys_vega");
@@ -275,7 +275,7 @@ namespace Tests
         }
 
         [Fact]
-        public void H7_AWonBattleLiberatesTheSystemAndTheRaidSceneShowsItsPrizes()
+        public void AWonBattleLiberatesTheSystemAndTheRaidSceneShowsItsPrizes()
         {
             OnTheMap();
             MoveTo("sys_vega");
@@ -299,7 +299,7 @@ namespace Tests
         }
 
         [Fact]
-        public void H7_LosingTheLastFleetEndsTheRaidWithItsSummary()
+        public void LosingTheLastFleetEndsTheRaidWithItsSummary()
         {
             OnTheMap();
             MoveTo("sys_vega");
@@ -319,7 +319,7 @@ namespace Tests
         }
 
         [Fact]
-        public void H8_RaidRewardsShowTheRaidsTotals()
+        public void RaidRewardsShowTheRaidsTotals()
         {
             OnTheMap();
             MoveTo("sys_vega");
@@ -334,7 +334,7 @@ namespace Tests
         }
 
         [Fact]
-        public void H9_RetreatAfterConfirmingEndsTheRaidAndReturnsHome()
+        public void RetreatAfterConfirmingEndsTheRaidAndReturnsHome()
         {
             StartWithTicket();
             PickCommander("terran");
@@ -353,7 +353,7 @@ namespace Tests
         }
 
         [Fact]
-        public void H10_TheMapPingsTheRaidAndAQueueDropReturnsToTheRaidScene()
+        public void TheMapPingsTheRaidAndAQueueDropReturnsToTheRaidScene()
         {
             OnTheMap();
             RunUntil(() => false, RaidSceneControllerPing + 1f);

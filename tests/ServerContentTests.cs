@@ -12,14 +12,14 @@ using Object = UnityEngine.Object;
 
 namespace Tests
 {
-    /// <summary>The jobs that the server stand-in's content makes reachable (issue 20): weekly offers, the season's end, referral codes, base decks.</summary>
+    /// <summary>The jobs that the server stand-in's content makes reachable: weekly offers, the season's end, referral codes, base decks.</summary>
     public class ServerContentTests : ClientTest
     {
         /// <summary>The signed-in player's account on the server.</summary>
         private Account Me => Server.State.FindByUid(GlobalManager.Instance.GetRequest<UserState>().Uid)!;
 
         [Fact]
-        public void G8_AWeeklyOfferBoughtFromTheHomeScreenTakesItsCreditsAndGivesItsCard()
+        public void AWeeklyOfferBoughtFromTheHomeScreenTakesItsCreditsAndGivesItsCard()
         {
             SignInAsGuest();
             Assert.True(RunUntil(() => Find("_openButton") != null, 10f), "the weekly offers button");
@@ -39,7 +39,7 @@ namespace Tests
         }
 
         [Fact]
-        public void P6_AnAccountOfAnEndedSeasonIsShownTheSeasonFinishPopupOnce()
+        public void AnAccountOfAnEndedSeasonIsShownTheSeasonFinishPopupOnce()
         {
             StartServer();
             Server.State.Season = Server.Catalogue.CurrentSeason + 1;
@@ -60,7 +60,7 @@ namespace Tests
         }
 
         [Fact]
-        public void K12_AnotherAccountsReferralCodeMakesThisAccountItsTrainee()
+        public void AnotherAccountsReferralCodeMakesThisAccountItsTrainee()
         {
             SignInAsGuest();
             Account mentor = Server.State.Create("anonymous", "mentor", "Mentor");
@@ -82,7 +82,7 @@ namespace Tests
         }
 
         [Fact]
-        public void F3_ADeckMadeFromAFactionsBaseDeckIsSavedAsANewDeck()
+        public void ADeckMadeFromAFactionsBaseDeckIsSavedAsANewDeck()
         {
             SignInAsGuest();
             Assert.True(RunUntil(() => Find("MissionsListPopup(Clone)") != null, 10f));

@@ -40,7 +40,7 @@ namespace Tests
         }
 
         [Fact]
-        public void G2_TheShopButtonShowsTheServersBoostersCheapestFirst()
+        public void TheShopButtonShowsTheServersBoostersCheapestFirst()
         {
             OpenShop();
             var tiles = new[] { "BoosterTile1", "BoosterTile2", "BoosterTile3" }.Select(n => Find(n).GetComponent<BoosterInfo>()).ToArray();
@@ -51,7 +51,7 @@ namespace Tests
         }
 
         [Fact]
-        public void G3_ABoosterBoughtWithCreditsLowersTheMoneyAndRaisesTheBoosterCount()
+        public void ABoosterBoughtWithCreditsLowersTheMoneyAndRaisesTheBoosterCount()
         {
             StorePopup shop = OpenShop();
             int boosters = Me.Boosters;
@@ -68,7 +68,7 @@ namespace Tests
         }
 
         [Fact]
-        public void G1_OpeningABoosterShowsItsCardsAndAddsThemToTheCollection()
+        public void OpeningABoosterShowsItsCardsAndAddsThemToTheCollection()
         {
             OpenShop();
             int boosters = Me.Boosters;
@@ -97,7 +97,7 @@ namespace Tests
         }
 
         [Fact]
-        public void G5_ARealMoneyPurchaseIsRefusedAndTheFailureShown()
+        public void ARealMoneyPurchaseIsRefusedAndTheFailureShown()
         {
             OpenShop();
             int credits = Me.Money["credits"];
@@ -114,7 +114,7 @@ namespace Tests
         }
 
         [Fact]
-        public void G3_ACreditsPurchaseTheServerCannotChargeFailsAndShowsTheServersMoney()
+        public void ACreditsPurchaseTheServerCannotChargeFailsAndShowsTheServersMoney()
         {
             OpenShop();
             Server.State.Update(Me.Uid, a => a.Money["credits"] = 40);
@@ -128,7 +128,7 @@ namespace Tests
         }
 
         [Fact]
-        public void G9_TheBoosterOpenersQuestionMarkOpensTheRarityTip()
+        public void TheBoosterOpenersQuestionMarkOpensTheRarityTip()
         {
             OpenShop();
             Player.Player.Click("OpenPackButton");
@@ -149,7 +149,7 @@ namespace Tests
         }
 
         [Fact]
-        public void G10_APromoCodeIsRedeemedForItsRewards()
+        public void APromoCodeIsRedeemedForItsRewards()
         {
             OpenSpecialCodes();
             int credits = User.GetMoneyBudget("credits");
@@ -180,7 +180,7 @@ namespace Tests
         }
 
         [Fact]
-        public void G10_AWrongPromoCodeIsRefused()
+        public void AWrongPromoCodeIsRefused()
         {
             OpenSpecialCodes();
             int credits = User.GetMoneyBudget("credits");
@@ -194,7 +194,7 @@ namespace Tests
         }
 
         [Fact]
-        public void G11_SigningInLoadsTheStoresPriceList()
+        public void SigningInLoadsTheStoresPriceList()
         {
             SignInAsGuest();
             Assert.True(RunUntil(() => Sent("in.pricelist").Count > 0, 10f));
@@ -205,7 +205,7 @@ namespace Tests
         }
 
         [Fact]
-        public void G12_AGrantedEmailBecomesTheAccountsEmail()
+        public void AGrantedEmailBecomesTheAccountsEmail()
         {
             SignInAsGuest();
             UnitySingleton<MainMenuManager>.Instance.ConnectionHandler.GrantEmail("pilot@mail.org");

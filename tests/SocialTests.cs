@@ -17,8 +17,8 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// Daily quests, achievements, mode counters (J1-J7); friends, chat, black list (K1-K6); leaderboard, profile
-    /// and nickname (K8, K13, B13). The client is one player; the other player is an account of the
+    /// Daily quests, achievements, mode counters; friends, chat, black list; leaderboard, profile
+    /// and nickname. The client is one player; the other player is an account of the
     /// server stand-in whose actions (a request, an acceptance, a message) the server pushes through SocialReplies.
     /// </summary>
     public class SocialTests : ClientTest
@@ -58,7 +58,7 @@ namespace Tests
         }
 
         [Fact]
-        public void K1_ChatButtonOpensTheSocialWindowListingFriends()
+        public void ChatButtonOpensTheSocialWindowListingFriends()
         {
             Account other = SignInWithOther("Bob");
             MakeFriends(other);
@@ -74,7 +74,7 @@ namespace Tests
         }
 
         [Fact]
-        public void K2_SearchAPlayerAndSendAFriendRequest()
+        public void SearchAPlayerAndSendAFriendRequest()
         {
             Account other = SignInWithOther("Bobby");
             FriendsWindowController window = OpenSocialWindow();
@@ -96,7 +96,7 @@ namespace Tests
         }
 
         [Fact]
-        public void K2_TheLastOpponentIsAskedAsAFriendFromItsRow()
+        public void TheLastOpponentIsAskedAsAFriendFromItsRow()
         {
             Account other = SignInWithOther("Opal");
             // What a finished match's result keeps: the opponent.
@@ -110,7 +110,7 @@ namespace Tests
         }
 
         [Fact]
-        public void K3_AnIncomingRequestIsShownAndAcceptingMakesBothFriends()
+        public void AnIncomingRequestIsShownAndAcceptingMakesBothFriends()
         {
             Account other = SignInWithOther("Carol");
 
@@ -128,7 +128,7 @@ namespace Tests
         }
 
         [Fact]
-        public void K4_RemoveTheSelectedFriend()
+        public void RemoveTheSelectedFriend()
         {
             Account other = SignInWithOther("Dave");
             MakeFriends(other);
@@ -145,7 +145,7 @@ namespace Tests
         }
 
         [Fact]
-        public void K5_BlockARequesterThenUnblockFromTheBlackList()
+        public void BlockARequesterThenUnblockFromTheBlackList()
         {
             Account other = SignInWithOther("Eve");
             SocialReplies.FriendRequestFrom(Server.State, other.Uid, MyUid);
@@ -172,7 +172,7 @@ namespace Tests
         }
 
         [Fact]
-        public void K6_ChatWithAFriend()
+        public void ChatWithAFriend()
         {
             Account other = SignInWithOther("Fay");
             MakeFriends(other);
@@ -190,11 +190,11 @@ namespace Tests
             Assert.True(RunUntil(() => menu.ChatList[other.Uid].Count == 2));
         }
         /// <summary>
-        /// K11: no window of the client asks for or shows a friend's decks; the reply to the request that
+        /// No window of the client asks for or shows a friend's decks; the reply to the request that
         /// ClientServerConst names (sent as it is) is parsed into the friend's decks and kept among the responses.
         /// </summary>
         [Fact]
-        public void K11_AFriendsDecksAreParsedFromTheViewCollectionsReply()
+        public void AFriendsDecksAreParsedFromTheViewCollectionsReply()
         {
             Account other = SignInWithOther("Erin");
             MakeFriends(other);
@@ -216,7 +216,7 @@ namespace Tests
         private static UserState Me => (UserState)SimpleSingleton<GlobalManager>.Instance.Requests["userstate"];
 
         [Fact]
-        public void J1_TheHomeScreenListsTheDailyQuestsTheServerHolds()
+        public void TheHomeScreenListsTheDailyQuestsTheServerHolds()
         {
             SignInAsGuest();
 
@@ -229,7 +229,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J2_ChangeAQuestForAnotherOnceADay()
+        public void ChangeAQuestForAnotherOnceADay()
         {
             SignInAsGuest();
             Assert.True(RunUntil(() => Quests.ListReceived));
@@ -253,7 +253,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J2_TheHomeQuestRowsFollowALaterQuestsList()
+        public void TheHomeQuestRowsFollowALaterQuestsList()
         {
             SignInAsGuest();
             Assert.True(RunUntil(() => Quests.ListReceived));
@@ -267,7 +267,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J4_NewQuestsPopupMarksThemSeenWhenClosed()
+        public void NewQuestsPopupMarksThemSeenWhenClosed()
         {
             SignInAsGuest();
             Assert.True(RunUntil(() => Popups.HasPopup<NewMissionsListPopup>()));
@@ -281,7 +281,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J7_RaidButtonShowsTheGamesLeftUntilTheModeOpens()
+        public void RaidButtonShowsTheGamesLeftUntilTheModeOpens()
         {
             SignInAsGuest();
             RunUntil(() => false, 2f);
@@ -297,7 +297,7 @@ namespace Tests
             Assert.True(RunUntil(() => SimpleSingleton<AvailableModes>.Instance.IsUnlocked("raid")));
         }
         [Fact]
-        public void K8_RatingButtonShowsTheLeaderboard()
+        public void RatingButtonShowsTheLeaderboard()
         {
             SignInAsGuest();
             Account best = Server.State.Create("anonymous", "other-best", "Ace");
@@ -314,7 +314,7 @@ namespace Tests
         }
 
         [Fact]
-        public void K13_ProfileShowsTheAvatarsAndChangesTheChosenOne()
+        public void ProfileShowsTheAvatarsAndChangesTheChosenOne()
         {
             SignInAsGuest();
             RunUntil(() => false, 2f);
@@ -334,7 +334,7 @@ namespace Tests
             Assert.True(RunUntil(() => Me.Avatar == "avatar_sc_terran"));
         }
         [Fact]
-        public void K14_ProfileShowsTheCommanderLevelAndItsRewardTrack()
+        public void ProfileShowsTheCommanderLevelAndItsRewardTrack()
         {
             SignInAsGuest();
             RunUntil(() => false, 2f);
@@ -349,7 +349,7 @@ namespace Tests
             Assert.All(awards, a => Assert.False(a.GetComponentsInChildren<Image>(true).Single(x => x.name == "_backgroundImage").gameObject.activeSelf));
         }
         [Fact]
-        public void B13_ChangeTheNickname()
+        public void ChangeTheNickname()
         {
             SignInAsGuest();
             RunUntil(() => false, 2f);
@@ -370,7 +370,7 @@ namespace Tests
             Assert.True(Popups.HasPopup<InformationPopup>());
         }
         [Fact]
-        public void K7_AMessageWhileTheChatIsClosedIsListedInTheNotificationCentre()
+        public void AMessageWhileTheChatIsClosedIsListedInTheNotificationCentre()
         {
             Account other = SignInWithOther("Gus");
             MakeFriends(other);
@@ -386,7 +386,7 @@ namespace Tests
             Assert.True(RunUntil(() => centre.ContentNode.GetComponentsInChildren<NotificationItem>().Any(i => i.Message.text.Contains("Gus"))));
         }
         [Fact]
-        public void K12_AMentorSeesItsNewTraineeAndTheTraineeItsMentor()
+        public void AMentorSeesItsNewTraineeAndTheTraineeItsMentor()
         {
             SignInAsGuest();
             Account trainee = Server.State.Create("anonymous", "other-newbie", "Newbie");
@@ -405,7 +405,7 @@ namespace Tests
             Assert.Equal("Pilot1", (string?)status["mentor_name"]);
         }
         [Fact]
-        public void J5_ANewMissionIsShownAndItsGoButtonStartsThePreparation()
+        public void ANewMissionIsShownAndItsGoButtonStartsThePreparation()
         {
             SignInAsGuest();
             Assert.True(RunUntil(() => Popups.HasPopup<NewMissionsListPopup>()));
@@ -415,7 +415,7 @@ namespace Tests
             Assert.True(RunUntil(() => Popups.HasPopup<NewMissionInfoPopup>()));
             Player.Player.Click("_goButton");
 
-            // play_menu ran (it loads the mode selection scene, whose root is not registered yet: issue of that
+            // play_menu ran (it loads the mode selection scene, whose root is not registered yet: a gap of that
             // scene); select_casual waits for that screen.
             Assert.True(RunUntil(() => UnitySingleton<NewMissionsComponent>.Instance.NeedToSelectCasualMode()));
             Assert.True(RunUntil(() => Sent("in.seen_quests").Count == 2));

@@ -11,7 +11,7 @@ using Object = UnityEngine.Object;
 
 namespace Tests
 {
-    /// <summary>Analytics, diagnostics, logging and the developer tooling (issue 13).</summary>
+    /// <summary>Analytics, diagnostics, logging and the developer tooling.</summary>
     public class ToolingTests : ClientTest
     {
         /// <summary>The Infinario client lives as long as the process: only what this test queued counts.</summary>

@@ -229,7 +229,7 @@ namespace Tests
 
             Assert.True(RunUntil(() => !ScenarioRunning(), 10f), "tutorial finished");
             Assert.True(RunUntil(() => Completed("tutorial_5"), 10f), "completion recorded on the server");
-            // The tutorial funnel reaches the analytics (N5): its start, its steps and its end.
+            // The tutorial funnel reaches the analytics: its start, its steps and its end.
             var funnel = Infinario.Infinario.GetInstance().QueuedEvents.Skip(queued).Select(e => e.Type).ToList();
             Assert.Contains("tutorial_start_client", funnel);
             Assert.Contains("tutorial_step_client", funnel);
