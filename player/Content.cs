@@ -19,7 +19,7 @@ namespace Player
     /// </summary>
     public static class Content
     {
-        /// <summary>Battle (issue 8): the player option --simulator runs battles in the offline simulator.</summary>
+        /// <summary>Battle: the player option --simulator runs battles in the offline simulator.</summary>
         public static bool Simulator;
 
         private static bool _registered;
@@ -32,7 +32,7 @@ namespace Player
             }
             _registered = true;
 
-            // Deck builder (issue 6)
+            // Deck builder
             EngineLoop.RegisterContent(typeof(DeckEditor), c =>
             {
                 // The deck editor's module slots: one per module a deck can hold (Config's MaxModulesInDeckCount, 3).
@@ -128,7 +128,7 @@ namespace Player
             // A unit's effect nodes are made from the effect container when shown: it holds none (the board's hero panels'
             // units lie below the wiring's depth).
             EngineLoop.RegisterContent(typeof(GameUnitEffects), c => ((GameUnitEffects)c).EffectsParent = new GameObject[0]);
-            // Profile (issue 12): the commanders' tab holds one faction toggle per faction with a commander, shown
+            // Profile: the commanders' tab holds one faction toggle per faction with a commander, shown
             // through the faction carousel, whose carousel is the tab's own.
             EngineLoop.RegisterContent(typeof(Assets.Scripts.Popups.PlayerProfile.Progress.ProfileInfoMenuComponent), c =>
             {
@@ -145,8 +145,8 @@ namespace Player
                     toggles.Add(button);
                 }
             });
-            // Tooling (issue 13): the report-bug popup's submit button, shown with the form; the thank-you view that
-            // Submit shows instead (issue 18).
+            // Tooling: the report-bug popup's submit button, shown with the form; the thank-you view that
+            // Submit shows instead.
             EngineLoop.RegisterContent(typeof(Assets.Scripts.Popups.ReportBugPopup), c =>
             {
                 var popup = (Assets.Scripts.Popups.ReportBugPopup)c;
@@ -157,7 +157,7 @@ namespace Player
                 popup.ThankYouBlock = new[] { ThankYouBlock(c) };
             });
 
-            // Home screen, popups and settings (issue 5): the buttons the prefabs bind in the editor to methods that
+            // Home screen, popups and settings: the buttons the prefabs bind in the editor to methods that
             // no field reaches, and the settings' tab buttons that CreateButtons looks up by name.
             EngineLoop.RegisterContent(typeof(NewMissionsListPopup), c =>
             {
@@ -230,7 +230,7 @@ namespace Player
                 SetField(c, "_allButtons", tabButtons);
             });
 
-            // Shop (issue 7): the shop's booster tiles in its scroll, one per booster item of the store (three): each
+            // Shop: the shop's booster tiles in its scroll, one per booster item of the store (three): each
             // tile's own toggle is its selection state.
             EngineLoop.RegisterContent(typeof(Assets.Scripts.Popups.StorePopup), c =>
             {
@@ -268,9 +268,9 @@ namespace Player
                 check.AddComponent<PromoCodeCheckButton>();
             });
 
-            // Battle (issue 8): the game scene held GameManager.IsSimulator false (battles against the server).
+            // Battle: the game scene held GameManager.IsSimulator false (battles against the server).
             EngineLoop.RegisterContent(typeof(Assets.Scripts.Game.GameManager), c => ((Assets.Scripts.Game.GameManager)c).IsSimulator = Simulator);
-            // Battle (issue 8): each hero panel held its three module buttons (aimed by dragging: raycasts hit them).
+            // Battle: each hero panel held its three module buttons (aimed by dragging: raycasts hit them).
             EngineLoop.RegisterContent(typeof(Assets.Scripts.Game.PlayerInfoPanel), c =>
             {
                 var modules = Children<Assets.Scripts.Game.GameAbility>(c, "Ability", 3);
@@ -280,12 +280,12 @@ namespace Player
                 }
                 ((Assets.Scripts.Game.PlayerInfoPanel)c).Ability = modules;
             });
-            // Battle (issue 8): a commander's emote menu is closed until the player opens it.
+            // Battle: a commander's emote menu is closed until the player opens it.
             EngineLoop.RegisterContent(typeof(Assets.Scripts.Emotes.VisualEmotesController), c => ((Assets.Scripts.Emotes.VisualEmotesController)c).Choices.SetActive(false));
-            // Battle (issue 8): the prizes popup's visuals of a match result (shown one after another, hidden until then).
+            // Battle: the prizes popup's visuals of a match result (shown one after another, hidden until then).
             EngineLoop.RegisterContent(typeof(Assets.Scripts.Game.UserStateModification.UserStateModificationPopupController), c =>
             {
-                // Every state change that the code queues for it (issue 18): a match's result and rewards, the raid's
+                // Every state change that the code queues for it: a match's result and rewards, the raid's
                 // prizes, a promo code's and a DLC's rewards, each with the text of its value.
                 RewardVisuals(c, true, "Victory", "Defeat", "Rank", "HeroExp", "Credits", "Scrap", "NewCard", "Text", "AdditionalRewards",
                     "Fleets", "Boosters", "DLCRewards", "NewShirt", "CommandersLevelUp", "RaidPass");
@@ -293,9 +293,9 @@ namespace Player
                 var prizes = (Assets.Scripts.Game.UserStateModification.UserStateModificationPopupController)c;
                 Bind(prizes.NextButton.onClick, new UnityAction(prizes.Next));
             });
-            // Raid (issue 10): the planet captured popup's reward visuals (its animator shows them), each showing its item's value.
+            // Raid: the planet captured popup's reward visuals (its animator shows them), each showing its item's value.
             EngineLoop.RegisterContent(typeof(SalvagePopupController), c => RewardVisuals(c, false, "Credits", "Scrap", "Fleets", "NewCard", "AdditionalRewards"));
-            // Battle (issue 8): the offline simulator's messages, text assets of the game scene.
+            // Battle: the offline simulator's messages, text assets of the game scene.
             EngineLoop.RegisterContent(typeof(Assets.Scripts.Game.TestGameSceneInit), c =>
             {
                 var init = (Assets.Scripts.Game.TestGameSceneInit)c;
@@ -310,11 +310,11 @@ namespace Player
                 init.EffectTextAsset = Resources.Load<TextAsset>("Simulator/effect");
                 init.DestroyTextAsset = Resources.Load<TextAsset>("Simulator/destroy");
             });
-            // Battle (issue 8): the history visualizer sat under an anchor of the game board, not under its own child.
+            // Battle: the history visualizer sat under an anchor of the game board, not under its own child.
             EngineLoop.RegisterContent(typeof(Assets.Scripts.Game.History.HistoryVisualizer), c => ((Assets.Scripts.Game.History.HistoryVisualizer)c).Anchor = new GameObject("HistoryAnchor").transform);
 
-            // Matchmaking (issue 9): the duel popups' buttons (the invitation received, the challenge to a friend); a
-            // friend request's popup answers with the same buttons (issue 18).
+            // Matchmaking: the duel popups' buttons (the invitation received, the challenge to a friend); a
+            // friend request's popup answers with the same buttons.
             Action<Component> answers = c =>
             {
                 ButtonTo(c, "AcceptButton", "Accept");
@@ -328,13 +328,13 @@ namespace Player
                 ButtonTo(c, "ConfirmButton", "ConfirmClick");
                 ButtonTo(c, "CancelButton", "CancelClick");
             });
-            // Matchmaking (issue 9): a row of the running games list: its button watches the game.
+            // Matchmaking: a row of the running games list: its button watches the game.
             EngineLoop.RegisterContent(typeof(Assets.Scripts.Game.PopupControllers.GameContent), c =>
             {
                 var game = (Assets.Scripts.Game.PopupControllers.GameContent)c;
                 Bind(game.SpectateButton.onClick, new UnityAction(game.SpectateClick));
             });
-            // Matchmaking (issue 9): the deck screens' play button carried its play-button state.
+            // Matchmaking: the deck screens' play button carried its play-button state.
             EngineLoop.RegisterContent(typeof(Assets.Scripts.UI.SceneContollers.Common.CommonDeckRelatedUi), c =>
             {
                 var ui = (Assets.Scripts.UI.SceneContollers.Common.CommonDeckRelatedUi)c;
@@ -344,9 +344,9 @@ namespace Player
                 }
             });
 
-            // Raid (issue 10)
+            // Raid
             EngineLoop.RegisterContent(typeof(RaidSceneUi), c => RaidScene((RaidSceneUi)c));
-            // Raid (issue 10): the raid popups' buttons that the prefabs bind in the editor to methods no field reaches.
+            // Raid: the raid popups' buttons that the prefabs bind in the editor to methods no field reaches.
             EngineLoop.RegisterContent(typeof(Assets.Scripts.Popups.TicketRaidPopup), c =>
             {
                 var popup = (Assets.Scripts.Popups.TicketRaidPopup)c;
@@ -364,7 +364,7 @@ namespace Player
                 Bind(AddChild<Button>(c, "CloseButton").onClick, new UnityAction(((Assets.Scripts.Popups.RaidSummaryPopup)c).Close));
             });
 
-            // Tutorials (issue 11): the tutorial popup's buttons call its click handlers.
+            // Tutorials: the tutorial popup's buttons call its click handlers.
             EngineLoop.RegisterContent(typeof(Assets.Scripts.Game.Tutorial.TutorialPopup), c =>
             {
                 var popup = (Assets.Scripts.Game.Tutorial.TutorialPopup)c;
@@ -441,7 +441,7 @@ namespace Player
                 var button = (Assets.Scripts.Game.SelectDeckButton)c;
                 button.FactionColors = new[] { AddChild<Image>(button, "FactionFrame") };
             });
-            // Tutorial battles (issue 11, session 3): the commissar popup's bubble (shown with the commissar): its text and
+            // Tutorial battles: the commissar popup's bubble (shown with the commissar): its text and
             // its button, which clicks the tutorial popup's right button.
             EngineLoop.RegisterContent(typeof(Assets.Scripts.Game.Tutorial.TutorialCommissarPopup), c =>
             {
@@ -452,20 +452,20 @@ namespace Player
                 SetField(c, "_comissarButtons", new[] { button.gameObject });
                 SetField(c, "_activeElements", new GameObject[0]);
             });
-            // The season's end (issue 20): the popup's buttons, bound in the editor to its click handlers.
+            // The season's end: the popup's buttons, bound in the editor to its click handlers.
             EngineLoop.RegisterContent(typeof(SeasonFinishPopup), c =>
             {
                 var popup = (SeasonFinishPopup)c;
                 Bind(AddChild<Button>(c, "ChangeLogButton").onClick, new UnityAction(popup.ChangeLogClick));
                 Bind(AddChild<Button>(c, "CloseButton").onClick, new UnityAction(popup.CloseClick));
             });
-            // Referral codes (issue 20): the mentorship confirmation's button, bound in the editor to its OK handler.
+            // Referral codes: the mentorship confirmation's button, bound in the editor to its OK handler.
             EngineLoop.RegisterContent(typeof(MentorshipConfirmedPopup), c =>
             {
                 Bind(AddChild<Button>(c, "OkButton").onClick, new UnityAction(((MentorshipConfirmedPopup)c).OnOkButtonClicked));
             });
 
-            // Popups (issue 18): the buttons that the popup prefabs bind in the editor to methods no field reaches.
+            // Popups: the buttons that the popup prefabs bind in the editor to methods no field reaches.
             // Friends: the add-friend popup's search, confirm and cancel (the friend request's answers are with the duel
             // invitation's, above); the removal's confirmation; the chat's send; the friends window's last opponent row,
             // whose button asks the last opponent as a friend.
@@ -568,7 +568,7 @@ namespace Player
                 Bind(AddChild<Button>(c, "CloseButton").onClick, new UnityAction(popup.Close));
                 Bind(Field<GameObject>(c, "_browserButton").AddComponent<Button>().onClick, new UnityAction(popup.OnBrowserButtonClicked));
             });
-            // Home quests (issue 21): the quest list's row template is hidden; the list shows a copy per quest.
+            // Home quests: the quest list's row template is hidden; the list shows a copy per quest.
             EngineLoop.RegisterContent(typeof(Assets.Scripts.UI.SceneContollers.Home.MissionContainer),
                 c => Field<Assets.Scripts.Missions.MissionItem>(c, "_missionItem").gameObject.SetActive(false));
         }
@@ -612,7 +612,7 @@ namespace Player
             ui.DisplayStatistics.transform.parent.SetParent(map.transform, false);
         }
 
-        /// <summary>Raid (issue 10): a rewards popup's children named after the state changes it shows (hidden until
+        /// <summary>Raid: a rewards popup's children named after the state changes it shows (hidden until
         /// shown if the popup shows them one by one), each with the controller that puts the change's value in its text.</summary>
         private static void RewardVisuals(Component popup, bool hidden, params string[] visuals)
         {
@@ -625,7 +625,7 @@ namespace Player
             }
         }
 
-        /// <summary>Popups (issue 18): a feedback popup's thank-you view, hidden until the form is sent.</summary>
+        /// <summary>Popups: a feedback popup's thank-you view, hidden until the form is sent.</summary>
         private static GameObject ThankYouBlock(Component popup)
         {
             GameObject block = AddChild<RectTransform>(popup, "ThankYouBlock").gameObject;
@@ -651,7 +651,7 @@ namespace Player
             }
         }
 
-        /// <summary>Matchmaking (issue 9): a button that a prefab held, whose click the prefab bound to a method of the component.</summary>
+        /// <summary>Matchmaking: a button that a prefab held, whose click the prefab bound to a method of the component.</summary>
         private static void ButtonTo(Component owner, string name, string method)
         {
             var child = new GameObject(name);
@@ -661,7 +661,7 @@ namespace Player
         }
 
         /// <summary>
-        /// Matchmaking (issue 9): the call that a prefab's button held in its onClick (a toggle's or text field's in its
+        /// Matchmaking: the call that a prefab's button held in its onClick (a toggle's or text field's in its
         /// onValueChanged), a method of the popup's root by name, kept by the prefab's copies. The root is the first
         /// object above with a script (a wired control sits in a panel of its own).
         /// </summary>
@@ -698,7 +698,7 @@ namespace Player
             }
         }
 
-        /// <summary>Battle (issue 8): list entries a scene or prefab held, as children of the component's object.</summary>
+        /// <summary>Battle: list entries a scene or prefab held, as children of the component's object.</summary>
         private static T[] Children<T>(Component owner, string name, int count) where T : Component
         {
             var children = new T[count];

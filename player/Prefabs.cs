@@ -37,20 +37,20 @@ namespace Player
             Resources.RegisterPrefab(PopupsConsts.ChangeNamePopupName, typeof(ChangeNamePopupController));
             Resources.RegisterPrefab(PopupsConsts.NotificationCenterPopupName, typeof(Assets.Scripts.Game.NotificationCenterPopupController));
 
-            // Deck builder (issue 6): a row of the deck's card list.
+            // Deck builder: a row of the deck's card list.
             Resources.RegisterPrefab("CardButtonPrefab", typeof(RectTransform), typeof(UnityEngine.UI.Button),
                 typeof(Assets.Scripts.UI.SceneContollers.DeckBuilder.CreateCardButton));
 
-            // Tooling (issue 13): the starter-pack reward popup that StarterPackPopupTester opens.
+            // Tooling: the starter-pack reward popup that StarterPackPopupTester opens.
             Resources.RegisterPrefab(PopupsConsts.StartPackBoughtPopupName, typeof(StartPackBoughtPopup));
 
-            // Home screen, popups and settings (issue 5)
+            // Home screen, popups and settings
             Resources.RegisterPrefab(PopupsConsts.NewSessionPopupName, typeof(Assets.Scripts.NewSessionPopup));
             Resources.RegisterPrefab(PopupsConsts.RateMe, typeof(RateMePopup));
             Resources.RegisterPrefab(PopupsConsts.SystemMessagePopupName, typeof(ShowFullMessagePopup));
             Resources.RegisterPrefab("NewsPrefab2", typeof(RectTransform), typeof(CanvasGroup), typeof(UnityEngine.UI.ContentSizeFitter), typeof(Assets.Scripts.Game.NewsElement));
 
-            // Raid (issue 10)
+            // Raid
             Resources.RegisterPrefab(PopupsConsts.RaidPopupName, typeof(RaidEnterPopup));
             Resources.RegisterPrefab(PopupsConsts.RaidPopupForKeysName, typeof(TicketRaidPopup));
             Resources.RegisterPrefab(PopupsConsts.RaidExplanationPopupName, typeof(RaidExplanationPopup));
@@ -61,38 +61,38 @@ namespace Player
             Resources.RegisterPrefab("CardPrefab", typeof(Assets.Scripts.Game.GameCardPreview), typeof(Assets.Scripts.Game.GameCompositeCard));
             Resources.RegisterPrefab(PopupsConsts.RaidSalvagePopupName, typeof(SalvageTotalPopupController), typeof(CanvasHorizontalScrollController));
 
-            // Deck builder (issue 6): the enlarged card that a right click or a long touch shows.
+            // Deck builder: the enlarged card that a right click or a long touch shows.
             Resources.RegisterPrefab("CardPreviewPopup", typeof(Assets.Scripts.Game.PopupControllers.DeckCardPreviewPopupController));
-            // Deck builder (issue 18): the lock effect under a collection card's limit image (in the deck, or all copies in it).
+            // Deck builder: the lock effect under a collection card's limit image (in the deck, or all copies in it).
             Resources.RegisterPrefab("EffectLock", typeof(Assets.A_A_Test_place.Script.EffectSkeleton), typeof(Assets.Scripts.Game.LockSpriteSelector));
 
-            // Shop (issue 7): the purchase progress popup and its close button.
+            // Shop: the purchase progress popup and its close button.
             Resources.RegisterPrefab(PopupsConsts.PurchaseInProgressPopupName, typeof(PurchaseInProgressPopup), typeof(PurchaseInProgressButtons));
-            // Rarity tip (issue 7), opened by the booster opener's question mark.
+            // Rarity tip, opened by the booster opener's question mark.
             Resources.RegisterPrefab(PopupsConsts.RarityTipPopup, typeof(Assets.Scripts.UI.SceneContollers.Popups.RarityPopupRoot));
-            // Promo codes (issue 7): the refusal popup (the prizes popup is the raid's, above).
+            // Promo codes: the refusal popup (the prizes popup is the raid's, above).
             Resources.RegisterPrefab(PopupsConsts.IncorrectPromocodePopupName, typeof(IncorrectPromocodePopup));
 
-            // Tutorials (issue 11): the tutorial's pointer arrow effect.
+            // Tutorials: the tutorial's pointer arrow effect.
             Resources.RegisterPrefab("TutorialMenu", typeof(Assets.Scripts.UI.SceneContollers.Splash.TutorialMenuRoot));
             Resources.RegisterPrefab("tire_tutor", typeof(Assets.A_A_Test_place.Script.EffectSkeleton), typeof(Assets.Scripts.Game.Tutorial.TutorialArrowController));
 
-            // Matchmaking (issue 9): the deck-unfit popup of the play commands, the duel invitation.
+            // Matchmaking: the deck-unfit popup of the play commands, the duel invitation.
             Resources.RegisterPrefab(PopupsConsts.EditDeckPopupName, typeof(Assets.Scripts.Game.EditDeckPopupController));
             Resources.RegisterPrefab(PopupsConsts.DuelInvitePopupName, typeof(Assets.Scripts.Game.DuelInvitePopupController));
             Resources.RegisterPrefab(PopupsConsts.SocialDuelInvitePopupName, typeof(Assets.Scripts.Game.Friends.DuelInviteController));
             // Matchmaking: the wait for the challenged friend in the game scene (a probe for the chat window grows no chat on it).
             Resources.RegisterPrefab(PopupsConsts.LoadingPopup2Name, typeof(Assets.Scripts.Game.LoadingPopup2));
-            // Matchmaking (issue 9): the running games list and its rows.
+            // Matchmaking: the running games list and its rows.
             Resources.RegisterPrefab(PopupsConsts.GamesListPopupName, typeof(Assets.Scripts.Game.PopupControllers.GamesListPopupController));
             Resources.RegisterPrefab("Duel", typeof(Assets.Scripts.Game.PopupControllers.GameContent));
 
-            // Weekly card offers and the season's end (issue 20): their popups.
+            // Weekly card offers and the season's end: their popups.
             Resources.RegisterPrefab(PopupsConsts.SpecialOffersPopup, typeof(Assets.Scripts.UI.SceneContollers.Popups.WeeklyCardsPopupRoot));
             Resources.RegisterPrefab(PopupsConsts.FinishSeasonPopupName, typeof(SeasonFinishPopup));
-            // Referral codes (issue 20): the popup that confirms the mentorship.
+            // Referral codes: the popup that confirms the mentorship.
             Resources.RegisterPrefab(PopupsConsts.MentorshipConfirmedPopupName, typeof(MentorshipConfirmedPopup));
-            // Friends (issue 18): the social popups (the friends window, adding and removing a friend, the chat), the
+            // Friends: the social popups (the friends window, adding and removing a friend, the chat), the
             // friend request and a row of their lists.
             Resources.RegisterPrefab(PopupsConsts.SocialMainWindowPopupName, typeof(Assets.Scripts.Game.Friends.FriendsWindowController));
             Resources.RegisterPrefab(PopupsConsts.SocialAddFriendPopupName, typeof(Assets.Scripts.Game.Friends.AddFriendWindowController));
@@ -100,9 +100,9 @@ namespace Player
             Resources.RegisterPrefab(PopupsConsts.SocialChatWindowPopupName, typeof(RectTransform), typeof(Assets.Scripts.Game.Friends.ChatWindowController));
             Resources.RegisterPrefab(PopupsConsts.FriendInvitePopupName, typeof(Assets.Scripts.Game.FriendInvitePopupController));
             Resources.RegisterPrefab("FriendPrefab", typeof(UnityEngine.UI.Toggle), typeof(Assets.Scripts.Game.Friends.FriendInfo));
-            // Lore (issue 18): the history popup, a tip that closes like the other popups (Escape, a press outside, its close button).
+            // Lore: the history popup, a tip that closes like the other popups (Escape, a press outside, its close button).
             Resources.RegisterPrefab(PopupsConsts.HistoryPopupName, typeof(Assets.Scripts.UI.SceneContollers.Popups.RarityPopupRoot));
-            // The season's end (issue 24): the change log that the season-finish popup opens, a tip that closes the same way.
+            // The season's end: the change log that the season-finish popup opens, a tip that closes the same way.
             Resources.RegisterPrefab(PopupsConsts.ChangeLogPopupName, typeof(Assets.Scripts.UI.SceneContollers.Popups.RarityPopupRoot));
         }
     }

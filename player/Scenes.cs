@@ -30,10 +30,10 @@ namespace Player
             EngineLoop.RegisterScene("DeckBuilderScene", typeof(DeckBuilderSceneRoot), typeof(EventSystem));
             EngineLoop.RegisterScene("RaidScene", typeof(RaidSceneRoot), typeof(EventSystem));
             EngineLoop.RegisterScene("BoosterOpenerScene", typeof(BoosterOpenerSceneRoot), typeof(EventSystem));
-            // Battle (issue 8)
+            // Battle
             EngineLoop.RegisterScene("GameScene", typeof(tk2dCamera), typeof(Assets.Scripts.Game.History.HistoryVisualizer), typeof(TestGameSceneInit), typeof(GameSceneRoot), typeof(EventSystem),
-                typeof(Assets.Scripts.Effects.BackgroundEffectsController)); // UI (issue 5, P4): the background effects object of the game scene
-            // Matchmaking (issue 9)
+                typeof(Assets.Scripts.Effects.BackgroundEffectsController)); // UI: the background effects object of the game scene
+            // Matchmaking
             EngineLoop.RegisterScene("ModeSelectionScene", typeof(Assets.Scripts.UI.SceneContollers.ModeSelection.ModeSelectionSceneRoot), typeof(EventSystem));
         }
     }
