@@ -107,7 +107,7 @@ namespace Assets.Scripts.Game
 			{
 				IResponse response;
 
-				response = response = SimpleSingleton<GlobalManager>.Instance.Requests[type].Create(message.Content);
+				response = SimpleSingleton<GlobalManager>.Instance.Requests[type].Create(message.Content);
 
 				// Statefull responses
 				if (type != "boardstate")

@@ -42,7 +42,7 @@ namespace Assets.Scripts.Game
             if (type != null && SimpleSingleton<GlobalManager>.Instance.Requests.ContainsKey(type))
             {
                 // The registered prototype for this type builds a fresh response from the message.
-                response = response = SimpleSingleton<GlobalManager>.Instance.Requests[type].Create(message);
+                response = SimpleSingleton<GlobalManager>.Instance.Requests[type].Create(message);
 
                 // Every other type replaces its registry entry with the newest response, so later
                 // lookups such as "out.availablecards" see the last reply of that kind; board
