@@ -17,7 +17,7 @@ public class TextWithIcon : MonoBehaviour
 	/// </summary>
 	public void Update()
 	{
-		((Component)Text).transform.localPosition = new Vector3(1f + Icon.rectTransform.rect.width / 2f, 0f, 0f);
-		((Component)Icon).transform.localPosition = new Vector3(-2f - Text.preferredWidth / 2f, 0f, 0f);
+		Text.transform.localPosition = new Vector3(1f + Icon.rectTransform.rect.width / 2f, 0f, 0f);
+		Icon.transform.localPosition = new Vector3(-2f - Text.preferredWidth / 2f, 0f, 0f);
 	}
 }

@@ -334,7 +334,7 @@ namespace Assets.Scripts.Game
         }
         if (this.FactionColorImage != null)
         {
-          this.FactionColorImage.color = (Color)SimpleSingleton<UnitTypesColors>.Instance.GetUnitTypeColor(card.GroupId);
+          this.FactionColorImage.color = SimpleSingleton<UnitTypesColors>.Instance.GetUnitTypeColor(card.GroupId);
         }
         if (ActiveEffect != null)
         {

@@ -3104,7 +3104,7 @@ namespace Assets.Scripts.Game
                 {
                     if (u.Unit.Unit.ContainsEffect("SCR"))
                     {
-                        var action2 = (variants as Variants).GetAction(initiatorUnit.Id, u.Unit.Unit.Id);
+                        var action2 = variants.GetAction(initiatorUnit.Id, u.Unit.Unit.Id);
                         if (action2 != null && u.Unit.Unit.Id != targetUnit.Id)
                             isSCR = true;
                     }

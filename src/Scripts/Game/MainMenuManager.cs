@@ -247,7 +247,7 @@ namespace Assets.Scripts.Game
             ConnectionHandler.GetReferralParams();
             ConnectionHandler.GetReferralStatus();
             ConnectionHandler.LoadMobileAchievements();
-            var userState = (UserState)SimpleSingleton<GlobalManager>.Instance.GetRequest<UserState>();
+            var userState = SimpleSingleton<GlobalManager>.Instance.GetRequest<UserState>();
             bool result = TutorialGamesFinished;
             if (TutorialGamesFinished)
             {

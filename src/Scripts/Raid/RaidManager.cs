@@ -67,8 +67,8 @@ namespace Assets.Scripts.Raid
           Deck = null;
           Map = null;
           IsDeckCreationCanBeFinished = false;
-          ((GlobalManager)SimpleSingleton<GlobalManager>.Instance).Requests["raidloss"] = new RaidLoss();
-          ((GlobalManager)SimpleSingleton<GlobalManager>.Instance).Requests["raidwin"] = new RaidWin();
+          SimpleSingleton<GlobalManager>.Instance.Requests["raidloss"] = new RaidLoss();
+          SimpleSingleton<GlobalManager>.Instance.Requests["raidwin"] = new RaidWin();
           _finalRewards = null;
           LookingForGameInProgress = false;
         }
@@ -179,8 +179,8 @@ namespace Assets.Scripts.Raid
       //если текущий обьект состояния равен не стартовал то
       if (CurrentState != RaidState.NotStarted) return;
       //если время запроса еще не закончилось то
-      if (((GlobalManager)SimpleSingleton<GlobalManager>.Instance).Requests["out.startraid"].InProgress) return;
-      ((GlobalManager)SimpleSingleton<GlobalManager>.Instance).Requests["out.startraid"].InProgress = true;
+      if (SimpleSingleton<GlobalManager>.Instance.Requests["out.startraid"].InProgress) return;
+      SimpleSingleton<GlobalManager>.Instance.Requests["out.startraid"].InProgress = true;
       UnitySingleton<MainMenuManager>.Instance.ConnectionHandler.StartRaid(orderId, signature);
     }
 
@@ -192,8 +192,8 @@ namespace Assets.Scripts.Raid
       //если текущий обьект состояния равен стартовал то
       if (CurrentState == RaidState.NotStarted) return;
       //если время запроса еще не закончилось то
-      if (((GlobalManager)SimpleSingleton<GlobalManager>.Instance).Requests["out.stopraid"].InProgress) return;
-      ((GlobalManager)SimpleSingleton<GlobalManager>.Instance).Requests["out.stopraid"].InProgress = true;
+      if (SimpleSingleton<GlobalManager>.Instance.Requests["out.stopraid"].InProgress) return;
+      SimpleSingleton<GlobalManager>.Instance.Requests["out.stopraid"].InProgress = true;
       UnitySingleton<MainMenuManager>.Instance.ConnectionHandler.StopRaid();
     }
 
@@ -204,15 +204,15 @@ namespace Assets.Scripts.Raid
     {
       //Проверяем был запущен ли в игре менеджер
       if (!UnitySingleton<MainMenuManager>.HasInstance()) return;
-      var available = ((GlobalManager)SimpleSingleton<GlobalManager>.Instance).Requests["out.availablecards"] as AvailableCards;
+      var available = SimpleSingleton<GlobalManager>.Instance.Requests["out.availablecards"] as AvailableCards;
       //если карты еще не загрузились то
       if (available.IsLoaded == false) return;
-      var myHero = ((GlobalManager)SimpleSingleton<GlobalManager>.Instance).Requests["out.myheroes"] as AvailableHeroes;
+      var myHero = SimpleSingleton<GlobalManager>.Instance.Requests["out.myheroes"] as AvailableHeroes;
       //если герои еще не загрузились то
       if (myHero.IsLoaded == false) return;
       //Если запрос карт для отряда в процессе ожидания то
-      if (((GlobalManager)SimpleSingleton<GlobalManager>.Instance).Requests["out.raidchoice"].InProgress) return;
-      ((GlobalManager)SimpleSingleton<GlobalManager>.Instance).Requests["out.raidchoice"].InProgress = true;
+      if (SimpleSingleton<GlobalManager>.Instance.Requests["out.raidchoice"].InProgress) return;
+      SimpleSingleton<GlobalManager>.Instance.Requests["out.raidchoice"].InProgress = true;
       UnitySingleton<MainMenuManager>.Instance.ConnectionHandler.RaidChoice();
     }
 
@@ -224,8 +224,8 @@ namespace Assets.Scripts.Raid
       //если текущее состояние не рейд то
       if (CurrentState != RaidState.Playing) return;
       //Если запрос карты для отряда в процессе ожидания то
-      if (((GlobalManager)SimpleSingleton<GlobalManager>.Instance).Requests["out.raidmap"].InProgress) return;
-      ((GlobalManager)SimpleSingleton<GlobalManager>.Instance).Requests["out.raidmap"].InProgress = true;
+      if (SimpleSingleton<GlobalManager>.Instance.Requests["out.raidmap"].InProgress) return;
+      SimpleSingleton<GlobalManager>.Instance.Requests["out.raidmap"].InProgress = true;
       UnitySingleton<MainMenuManager>.Instance.ConnectionHandler.RaidMap();
     }
 
@@ -237,8 +237,8 @@ namespace Assets.Scripts.Raid
       // Finalizing is only allowed while the deck is being picked.
       if (CurrentState != RaidState.SelectingDeck) return;
       //Если запрос финализации выбора для отряда в процессе ожидания то
-      if (((GlobalManager)SimpleSingleton<GlobalManager>.Instance).Requests["out.finalizechoice"].InProgress) return;
-      ((GlobalManager)SimpleSingleton<GlobalManager>.Instance).Requests["out.finalizechoice"].InProgress = true;
+      if (SimpleSingleton<GlobalManager>.Instance.Requests["out.finalizechoice"].InProgress) return;
+      SimpleSingleton<GlobalManager>.Instance.Requests["out.finalizechoice"].InProgress = true;
       UnitySingleton<MainMenuManager>.Instance.ConnectionHandler.RaidFinalizeChoice();
     }
 
@@ -249,8 +249,8 @@ namespace Assets.Scripts.Raid
       if (!UnitySingleton<MainMenuManager>.HasInstance()) return;
       if (CurrentState != RaidState.SelectingDeck) return;
       //Если запрос выбора для отряда в процессе ожидания то
-      if (((GlobalManager)SimpleSingleton<GlobalManager>.Instance).Requests["out.raidmakechoice"].InProgress) return;
-      ((GlobalManager)SimpleSingleton<GlobalManager>.Instance).Requests["out.raidmakechoice"].InProgress = true;
+      if (SimpleSingleton<GlobalManager>.Instance.Requests["out.raidmakechoice"].InProgress) return;
+      SimpleSingleton<GlobalManager>.Instance.Requests["out.raidmakechoice"].InProgress = true;
       // The local deck is updated before the server answers, so the UI shows the pick at once. A
       // uid matching none of the three types changes nothing but the sort.
       if (Deck != null)
@@ -275,8 +275,8 @@ namespace Assets.Scripts.Raid
       if (!UnitySingleton<MainMenuManager>.HasInstance()) return;
       if (CurrentState != RaidState.Playing) return;
       //Если запрос передвижения для отряда в процессе ожидания то
-      if (((GlobalManager)SimpleSingleton<GlobalManager>.Instance).Requests["out.raidmove"].InProgress) return;
-      ((GlobalManager)SimpleSingleton<GlobalManager>.Instance).Requests["out.raidmove"].InProgress = true;
+      if (SimpleSingleton<GlobalManager>.Instance.Requests["out.raidmove"].InProgress) return;
+      SimpleSingleton<GlobalManager>.Instance.Requests["out.raidmove"].InProgress = true;
       UnitySingleton<MainMenuManager>.Instance.ConnectionHandler.RaidMove(uid);
     }
 
@@ -287,8 +287,8 @@ namespace Assets.Scripts.Raid
       if (!UnitySingleton<MainMenuManager>.HasInstance()) return;
       if (CurrentState != RaidState.Playing) return;
       //Если запрос пинга для отряда в процессе ожидания то
-      if (((GlobalManager)SimpleSingleton<GlobalManager>.Instance).Requests["out.pingraid"].InProgress) return;
-      ((GlobalManager)SimpleSingleton<GlobalManager>.Instance).Requests["out.pingraid"].InProgress = true;
+      if (SimpleSingleton<GlobalManager>.Instance.Requests["out.pingraid"].InProgress) return;
+      SimpleSingleton<GlobalManager>.Instance.Requests["out.pingraid"].InProgress = true;
       UnitySingleton<MainMenuManager>.Instance.ConnectionHandler.RaidPing();
     }
 
@@ -298,8 +298,8 @@ namespace Assets.Scripts.Raid
       //Проверяем был запущен ли в игре менеджер
       if (!UnitySingleton<MainMenuManager>.HasInstance()) return;
       if (CurrentState != RaidState.Playing) return;
-      if (((GlobalManager)SimpleSingleton<GlobalManager>.Instance).Requests["out.raidsearchgame"].InProgress) return;
-      ((GlobalManager)SimpleSingleton<GlobalManager>.Instance).Requests["out.raidsearchgame"].InProgress = true;
+      if (SimpleSingleton<GlobalManager>.Instance.Requests["out.raidsearchgame"].InProgress) return;
+      SimpleSingleton<GlobalManager>.Instance.Requests["out.raidsearchgame"].InProgress = true;
       // The search timer starts before the request, so the measured wait includes the round trip.
       SimpleSingleton<SearchGameTime>.Instance.Start();
       UnitySingleton<MainMenuManager>.Instance.ConnectionHandler.SearchRaidGame();
@@ -323,14 +323,14 @@ namespace Assets.Scripts.Raid
     {
       //Проверяем был запущен ли в игре менеджер
       if (!UnitySingleton<MainMenuManager>.HasInstance()) return;
-      var available = ((GlobalManager)SimpleSingleton<GlobalManager>.Instance).Requests["out.availablecards"] as AvailableCards;
+      var available = SimpleSingleton<GlobalManager>.Instance.Requests["out.availablecards"] as AvailableCards;
       //Проверяем загрузились карты или еще нет
       if (available.IsLoaded == false) return;
-      var myHero = ((GlobalManager)SimpleSingleton<GlobalManager>.Instance).Requests["out.myheroes"] as AvailableHeroes;
+      var myHero = SimpleSingleton<GlobalManager>.Instance.Requests["out.myheroes"] as AvailableHeroes;
       if (myHero.IsLoaded == false) return;
       //Если запрос коллекции рейда в процессе ожидания то
-      if (((GlobalManager)SimpleSingleton<GlobalManager>.Instance).Requests["out.getraidcollection"].InProgress) return;
-      ((GlobalManager)SimpleSingleton<GlobalManager>.Instance).Requests["out.getraidcollection"].InProgress = true;
+      if (SimpleSingleton<GlobalManager>.Instance.Requests["out.getraidcollection"].InProgress) return;
+      SimpleSingleton<GlobalManager>.Instance.Requests["out.getraidcollection"].InProgress = true;
       //COMMAND = GET_RAID_COLLECTION
       UnitySingleton<MainMenuManager>.Instance.ConnectionHandler.GetRaidCollection();
     }

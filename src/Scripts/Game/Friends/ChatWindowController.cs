@@ -86,7 +86,7 @@ namespace Assets.Scripts.Game.Friends
     {
       // Characters below 32, such as control keys or newline, are turned into '\0' and so never
       // enter the text.
-      return addedChar >= 32 ? addedChar : (char) '\0';
+      return addedChar >= 32 ? addedChar : '\0';
     }
 
     public void SendChatMessage()

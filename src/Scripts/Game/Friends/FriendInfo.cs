@@ -200,7 +200,7 @@ namespace Assets.Scripts.Game.Friends
         public void DoWhenMouseButtonPressed(Vector2 mousePosition)
         {
             _totalDistance = 0;
-            _initialMousePosition = (Vector2) mousePosition;
+            _initialMousePosition = mousePosition;
             _isLongClick = false;
             _clickTimer.Reset();
             _clickTimer.InvokeLater(DoOnLongTouch,

@@ -34,20 +34,20 @@ namespace Assets.Scripts.Popups.Settings
         // 2-4 and 22-24 use "days_left_2_3_4", anything else uses "days_left_many". The num1 / 10
         // == 1 test only excludes 10-19, so 111 or 112 still take the x1 or 2_3_4 form.
         str = num1 != 1 ? (num1 % 10 != 1 || num1 / 10 == 1 ? (num1 % 10 < 2 || num1 % 10 > 4 || num1 / 10 == 1 ? "days_left_many" : "days_left_2_3_4") : "days_left_x1") : "days_left_1";
-        this._days.text = string.Format(SimpleSingleton<Strings>.Instance.GetString(str), (object) num1.ToString());
+        this._days.text = string.Format(SimpleSingleton<Strings>.Instance.GetString(str), num1.ToString());
       }
       else if (num2 > 0)
       {
         str = num2 != 1 ? (num2 % 10 != 1 || num2 / 10 == 1 ? (num2 % 10 < 2 || num2 % 10 > 4 || num2 / 10 == 1 ? "hours_left_many" : "hours_left_2_3_4") : "hours_left_x1") : "hours_left_1";
-        this._days.text = string.Format(SimpleSingleton<Strings>.Instance.GetString(str), (object) num2.ToString());
+        this._days.text = string.Format(SimpleSingleton<Strings>.Instance.GetString(str), num2.ToString());
       }
       else if (num3 > 0)
       {
         str = num3 != 1 ? (num3 % 10 != 1 || num3 / 10 == 1 ? (num3 % 10 < 2 || num3 % 10 > 4 || num3 / 10 == 1 ? "minutes_left_many" : "minutes_left_2_3_4") : "minutes_left_x1") : "minutes_left_1";
-        this._days.text = string.Format(SimpleSingleton<Strings>.Instance.GetString(str), (object) num3.ToString());
+        this._days.text = string.Format(SimpleSingleton<Strings>.Instance.GetString(str), num3.ToString());
       }
       else if (secondsToEnd > 0)
-        this._days.text = string.Format(SimpleSingleton<Strings>.Instance.GetString("minutes_left_1"), (object) 1);
+        this._days.text = string.Format(SimpleSingleton<Strings>.Instance.GetString("minutes_left_1"), 1);
       else
         this._days.text = string.Empty;
     }

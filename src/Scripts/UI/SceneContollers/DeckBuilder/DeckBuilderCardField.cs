@@ -604,7 +604,7 @@ namespace Assets.Scripts.UI.SceneContollers.DeckBuilder
 			_currentRectWidth = rect.rect.width;
 			// Canvas width normalized to a height of 1536 units. For example, 1920x1080 gives
 			// about 2731.
-			float rawWidth = 1536f / ((RectTransform)rect).rect.height * ((RectTransform)rect).rect.width;
+			float rawWidth = 1536f / rect.rect.height * rect.rect.width;
 
 			// For example, with width 2731 and the default offset -2048 and card width 300, the
 			// result is 683 / 300 = 2 columns. Zero columns takes the "1/1" label branch.

@@ -118,9 +118,9 @@ namespace Assets.Scripts.UI.SceneContollers.DeckBuilder
 			base.RegisterUiInfluences();
 			// Registered after OnConstruct has created the deck manager, because it binds that
 			// manager's methods directly.
-			base.UserActionsBinder.OverrideUiInfluenceListener((IUiInfluence)new ButtonPressedUiInfluence(this._uiOnScene.BackButton), new Action(this._deckManager.BackAndCancelButtonClick));
-			base.UserActionsBinder.OverrideUiInfluenceListener((IUiInfluence)new ButtonPressedUiInfluence(this._uiOnScene.OpenBoosterOpenerButton), ButtonCommandTypes.OpenPacksScene);
-			base.UserActionsBinder.OverrideUiInfluenceListener((IUiInfluence)new ButtonPressedUiInfluence(this._uiOnScene.CreateDeckButton), delegate
+			base.UserActionsBinder.OverrideUiInfluenceListener(new ButtonPressedUiInfluence(this._uiOnScene.BackButton), new Action(this._deckManager.BackAndCancelButtonClick));
+			base.UserActionsBinder.OverrideUiInfluenceListener(new ButtonPressedUiInfluence(this._uiOnScene.OpenBoosterOpenerButton), ButtonCommandTypes.OpenPacksScene);
+			base.UserActionsBinder.OverrideUiInfluenceListener(new ButtonPressedUiInfluence(this._uiOnScene.CreateDeckButton), delegate
 			{
 				SimpleSingleton<PopupController>.Instance.ShowCreateDeckPopup(this._deckManager);
 			});
