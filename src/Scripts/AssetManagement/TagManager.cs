@@ -63,17 +63,17 @@ namespace Assets.Scripts.AssetManagement
 		public TagManager()
 		{
 			LocalTagsBitMask = 0;
-			for (int i = 16; i <= 23; i++)
+			for (int i = LOCAL_TAG_START; i <= LOCAL_TAG_END; i++)
 			{
 				LocalTagsBitMask |= 1 << i;
 			}
 			GlobalTagsBitMask = 0;
-			for (int j = 0; j <= 15; j++)
+			for (int j = GLOBAL_TAG_START; j <= GLOBAL_TAG_END; j++)
 			{
 				GlobalTagsBitMask |= 1 << j;
 			}
 			LangCodeBitMask = 0;
-			for (int k = 24; k <= 31; k++)
+			for (int k = LANG_CODE_START; k <= LANG_CODE_END; k++)
 			{
 				LangCodeBitMask |= 1 << k;
 			}
@@ -110,7 +110,7 @@ namespace Assets.Scripts.AssetManagement
 			if (!m_Tags.TryGetValue(tag, out value))
 			{
 				// At most 16 global tags (weights 0-15); further new tags are logged and dropped.
-				if (m_GlobalTagBit > 15)
+				if (m_GlobalTagBit > GLOBAL_TAG_END)
 				{
 					Debug.LogError("ResourceManager->TagManager> global scope depleted. Registration of " + tag + " canceled");
 					return;
@@ -134,14 +134,14 @@ namespace Assets.Scripts.AssetManagement
 		{
 			// The code is shifted into the top byte and masked, so only its low 8 bits survive,
 			// e.g. code 3 becomes 0x03000000.
-			m_LangCodes.Add(lang, (code << 24) & LangCodeBitMask);
+			m_LangCodes.Add(lang, (code << LANG_CODE_START) & LangCodeBitMask);
 		}
 
 		public void RegisterLocalTagsSet(string[] tagsSet)
 		{
 			// Local weights restart at 16 for every set, so tags from different sets can share a
 			// bit.
-			byte nextWeight = 16;
+			byte nextWeight = LOCAL_TAG_START;
 			string[] array = tagsSet;
 			foreach (string text in array)
 			{
@@ -157,7 +157,7 @@ namespace Assets.Scripts.AssetManagement
 				}
 				// At most 8 new local tags per set (weights 16-23); the rest are logged and
 				// skipped.
-				if (nextWeight > 23)
+				if (nextWeight > LOCAL_TAG_END)
 				{
 					Debug.LogError("ResourceManager->TagManager> local scope depleted. Registration of " + key + " canceled");
 					continue;
@@ -297,7 +297,7 @@ namespace Assets.Scripts.AssetManagement
 			}
 			// Local bits are shifted down to 0-255 and appended as a number, omitted when zero;
 			// the uint cast keeps the shift unsigned.
-			long localTags = ((uint)(tagMask & LocalTagsBitMask)) >> 16;
+			long localTags = ((uint)(tagMask & LocalTagsBitMask)) >> LOCAL_TAG_START;
 			return text + ((localTags <= 0) ? string.Empty : localTags.ToString());
 		}
 	}

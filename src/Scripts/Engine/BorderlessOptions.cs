@@ -7,7 +7,7 @@ namespace Assets.Scripts.Engine
 {
 	/// <summary>
 	/// Win32 helpers that strip the frame from the active window and place it. The flags below are
-	/// the standard window-style bits; the method bodies use their literal values.
+	/// the standard window-style bits.
 	/// </summary>
 	public static class BorderlessOptions
 	{
@@ -50,8 +50,8 @@ namespace Assets.Scripts.Engine
 		/// </summary>
 		public static void QuickDisableBorders()
 		{
-			uint style = (uint)GetWindowLong((IntPtr)GetActiveWindow(), -16);
-			uint[] bitsToRemove = new uint[5] { 12582912u, 262144u, 536870912u, 16777216u, 524288u };
+			uint style = (uint)GetWindowLong((IntPtr)GetActiveWindow(), GWL_STYLE);
+			uint[] bitsToRemove = new uint[5] { WS_CAPTION, WS_THICKFRAME, WS_MINIMIZE, WS_MAXIMIZE, WS_SYSMENU };
 			// Clearing a bit that is not set changes nothing, so the order of the bits does not
 			// matter.
 			foreach (uint bits in bitsToRemove)
@@ -63,7 +63,7 @@ namespace Assets.Scripts.Engine
 			}
 			// The new style must be written back before SetWindowPos, so that the repositioned
 			// window is laid out without the removed frame.
-			SetWindowLong((IntPtr)GetActiveWindow(), -16, (int)style);
+			SetWindowLong((IntPtr)GetActiveWindow(), GWL_STYLE, (int)style);
 			SetWindowPos(GetActiveWindow(), -2, 0, 0, Screen.currentResolution.width, Screen.currentResolution.height, 0);
 		}
 

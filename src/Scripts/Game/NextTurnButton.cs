@@ -82,7 +82,7 @@ namespace Assets.Scripts.Game
 				// Maps slider y to arrow life. y = -290 gives 0 and y = 389 (-290 + 679) gives
 				// -0.5. It writes through the GameManager's end-turn button, not necessarily this
 				// instance.
-				NoSingleton<GameManager>.Instance.EndTurnButton.GetComponent<NextTurnButton>().ArrowMask.ArrowLife = -0.5f * (y - -290f) / 679f;
+				NoSingleton<GameManager>.Instance.EndTurnButton.GetComponent<NextTurnButton>().ArrowMask.ArrowLife = -0.5f * (y - _minPosY) / 679f;
 			}
 			// Below about one sixth of the timer remaining, the end-turn hint shows once.
 			// _showWarning re-arms only after the fill rises again.
