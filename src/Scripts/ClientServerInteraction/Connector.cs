@@ -196,7 +196,7 @@ namespace Assets.Scripts.ClientServerInteraction
 						_connectionAttemptsCount++;
 
 						// Если несколько подряд подключения неудачны, то выдаем ошибку, а автоконнект выключаем
-						if (_connectionAttemptsCount >= 5)
+						if (_connectionAttemptsCount >= ClientServerConst.MAX_CONNECTION_ATTEMPTS_COUNT)
 						{
 							_connectionAttemptsCount = 0;
 							IsAutoconnectEnabled = false;

@@ -348,7 +348,7 @@ namespace Assets.Scripts.Game
 				// slower click restarts the timer as a new first click.
 				if (_clicksTimer.IsRunning)
 				{
-					if (_clicksTimer.ElapsedMilliseconds <= 200)
+					if (_clicksTimer.ElapsedMilliseconds <= Touches.TouchesConsts.DoubleClickMilliseconds)
 					{ 
 						if (Deck!=null) 
 							EditDeck(); 
