@@ -125,7 +125,7 @@ public class GUIPopups : UnitySingleton<GUIPopups>
             {
                 UnitySingleton<MainMenuManager>.Instance.ConnectionHandler.GetOnlineUsers();
             }
-            UnitySingleton<MainMenuManager>.Instance.ConnectionHandler.RequestLeaderboard(100);
+            UnitySingleton<MainMenuManager>.Instance.ConnectionHandler.RequestLeaderboard(MainMenuManager.LEADERBOARD_SIZE);
 
             var friendList = (GetFriends) SimpleSingleton<GlobalManager>.Instance.Requests["out.getfriends"];
             // Friends and quests are requested only until a list has arrived. After that, this
