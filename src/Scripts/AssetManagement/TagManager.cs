@@ -142,8 +142,7 @@ namespace Assets.Scripts.AssetManagement
 			// Local weights restart at 16 for every set, so tags from different sets can share a
 			// bit.
 			byte nextWeight = LOCAL_TAG_START;
-			string[] array = tagsSet;
-			foreach (string text in array)
+			foreach (string text in tagsSet)
 			{
 				string key = text.ToLower();
 				TagDescriptor value = null;
@@ -222,8 +221,7 @@ namespace Assets.Scripts.AssetManagement
 		public int GetMask(string[] tag)
 		{
 			int mask = 0;
-			string[] array = tag;
-			foreach (string singleTag in array)
+			foreach (string singleTag in tag)
 			{
 				mask |= GetMask(singleTag);
 			}
@@ -277,12 +275,11 @@ namespace Assets.Scripts.AssetManagement
 		{
 			int index = 0;
 			string text = string.Empty;
-			string[] array = m_GlobalShortNames;
-			foreach (string value in array)
+			foreach (string value in m_GlobalShortNames)
 			{
 				if (!string.IsNullOrEmpty(value) && (1 << index & tagMask) != 0)
 				{
-					text = text + "_" + m_GlobalShortNames[0 + index];
+					text = text + "_" + m_GlobalShortNames[GLOBAL_TAG_START + index];
 				}
 				index++;
 			}
