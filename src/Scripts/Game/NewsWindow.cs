@@ -36,16 +36,16 @@ namespace Assets.Scripts.Game
 		/// </summary>
 		private void Update()
 		{
-			float num = 0f;
+			float positionY = 0f;
 			for (int i = 0; i < this._elements.Count; i++)
 			{
 				float y = this._elements[i].RectTransform.sizeDelta.y;
-				num -= y / 2f + 20f;
-				this._elements[i].RectTransform.anchoredPosition = new Vector3(0f, num, 0f);
-				num -= y / 2f + 10f;
-				float num2 = Mathf.Abs(num);
+				positionY -= y / 2f + 20f;
+				this._elements[i].RectTransform.anchoredPosition = new Vector3(0f, positionY, 0f);
+				positionY -= y / 2f + 10f;
+				float distance = Mathf.Abs(positionY);
 				float height = this._contentRectTransform.rect.height;
-				if (num2 > height || this._elements[i].Notification == null || (i > 0 && !this._allowMultipleNews) || !(0f < y))
+				if (distance > height || this._elements[i].Notification == null || (i > 0 && !this._allowMultipleNews) || !(0f < y))
 				{
 					this._elements[i].CanvasGroup.alpha = 0f;
 					this._elements[i].CanvasGroup.interactable = false;
@@ -62,7 +62,7 @@ namespace Assets.Scripts.Game
 		{
 			// The whole panel becomes invisible when there is no news.
 			base.GetComponent<CanvasGroup>().alpha = (float)((this.NewsCount <= 0) ? 0 : 1);
-			int num = 0;
+			int elementIndex = 0;
 			this.ManageNews();
 			foreach (Notification notification in SimpleSingleton<NotificationCenterManager>.Instance.NotificationList)
 			{
@@ -70,13 +70,13 @@ namespace Assets.Scripts.Game
 				{
 					if (notification.Content.IsNews)
 					{
-						if (num < this._elements.Count)
+						if (elementIndex < this._elements.Count)
 						{
-							this._elements[num].GetComponent<ContentSizeFitter>().enabled = true;
+							this._elements[elementIndex].GetComponent<ContentSizeFitter>().enabled = true;
 							// A row uses single, taller mode when multiple news is off or there is
 							// exactly one news item.
-							this._elements[num].Init(notification, !this._allowMultipleNews || this.NewsCount == 1);
-							num++;
+							this._elements[elementIndex].Init(notification, !this._allowMultipleNews || this.NewsCount == 1);
+							elementIndex++;
 						}
 					}
 				}
@@ -90,9 +90,9 @@ namespace Assets.Scripts.Game
 		public void ManageNews()
 		{
 			int newsCount = this.NewsCount;
-			float num = 0f;
-			int num2 = newsCount - this._elements.Count;
-			for (int i = 0; i < num2; i++)
+			float positionY = 0f;
+			int missingCount = newsCount - this._elements.Count;
+			for (int i = 0; i < missingCount; i++)
 			{
 				GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(SimpleSingleton<ResourceLoader>.Instance.LoadDpiSensitive<GameObject>("NewsPrefab2"));
 				gameObject.transform.parent = this.Content.transform;
@@ -101,9 +101,9 @@ namespace Assets.Scripts.Game
 			}
 			for (int j = 0; j < this._elements.Count; j++)
 			{
-				num -= this._elements[j].RectTransform.sizeDelta.y / 2f + 20f;
-				this._elements[j].transform.localPosition = new Vector3(0f, num, 0f);
-				num -= this._elements[j].RectTransform.sizeDelta.y / 2f + 10f;
+				positionY -= this._elements[j].RectTransform.sizeDelta.y / 2f + 20f;
+				this._elements[j].transform.localPosition = new Vector3(0f, positionY, 0f);
+				positionY -= this._elements[j].RectTransform.sizeDelta.y / 2f + 10f;
 				this._elements[j].Reset();
 				this._elements[j].CanvasGroup.alpha = 0f;
 				this._elements[j].CanvasGroup.interactable = false;

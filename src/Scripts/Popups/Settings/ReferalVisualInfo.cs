@@ -22,29 +22,29 @@ namespace Assets.Scripts.Popups.Settings
     public void Init(string rank, string name, int secondsToEnd)
     {
       this._rank_and_name.text = rank + " " + name;
-      int num1 = ReferralsConsts.SecondsToDays(secondsToEnd);
-      int num2 = ReferralsConsts.SecondsToHours(secondsToEnd);
-      int num3 = ReferralsConsts.SecondsToMinutes(secondsToEnd);
+      int days = ReferralsConsts.SecondsToDays(secondsToEnd);
+      int hours = ReferralsConsts.SecondsToHours(secondsToEnd);
+      int minutes = ReferralsConsts.SecondsToMinutes(secondsToEnd);
       string str = string.Empty;
       // Only the largest nonzero unit is shown, so the three helper results are checked from days
       // down to minutes.
-      if (num1 > 0)
+      if (days > 0)
       {
         // Picks the plural form from the count: 1 uses "days_left_1", 21 or 31 use "days_left_x1",
-        // 2-4 and 22-24 use "days_left_2_3_4", anything else uses "days_left_many". The num1 / 10
+        // 2-4 and 22-24 use "days_left_2_3_4", anything else uses "days_left_many". The days / 10
         // == 1 test only excludes 10-19, so 111 or 112 still take the x1 or 2_3_4 form.
-        str = num1 != 1 ? (num1 % 10 != 1 || num1 / 10 == 1 ? (num1 % 10 < 2 || num1 % 10 > 4 || num1 / 10 == 1 ? "days_left_many" : "days_left_2_3_4") : "days_left_x1") : "days_left_1";
-        this._days.text = string.Format(SimpleSingleton<Strings>.Instance.GetString(str), num1.ToString());
+        str = days != 1 ? (days % 10 != 1 || days / 10 == 1 ? (days % 10 < 2 || days % 10 > 4 || days / 10 == 1 ? "days_left_many" : "days_left_2_3_4") : "days_left_x1") : "days_left_1";
+        this._days.text = string.Format(SimpleSingleton<Strings>.Instance.GetString(str), days.ToString());
       }
-      else if (num2 > 0)
+      else if (hours > 0)
       {
-        str = num2 != 1 ? (num2 % 10 != 1 || num2 / 10 == 1 ? (num2 % 10 < 2 || num2 % 10 > 4 || num2 / 10 == 1 ? "hours_left_many" : "hours_left_2_3_4") : "hours_left_x1") : "hours_left_1";
-        this._days.text = string.Format(SimpleSingleton<Strings>.Instance.GetString(str), num2.ToString());
+        str = hours != 1 ? (hours % 10 != 1 || hours / 10 == 1 ? (hours % 10 < 2 || hours % 10 > 4 || hours / 10 == 1 ? "hours_left_many" : "hours_left_2_3_4") : "hours_left_x1") : "hours_left_1";
+        this._days.text = string.Format(SimpleSingleton<Strings>.Instance.GetString(str), hours.ToString());
       }
-      else if (num3 > 0)
+      else if (minutes > 0)
       {
-        str = num3 != 1 ? (num3 % 10 != 1 || num3 / 10 == 1 ? (num3 % 10 < 2 || num3 % 10 > 4 || num3 / 10 == 1 ? "minutes_left_many" : "minutes_left_2_3_4") : "minutes_left_x1") : "minutes_left_1";
-        this._days.text = string.Format(SimpleSingleton<Strings>.Instance.GetString(str), num3.ToString());
+        str = minutes != 1 ? (minutes % 10 != 1 || minutes / 10 == 1 ? (minutes % 10 < 2 || minutes % 10 > 4 || minutes / 10 == 1 ? "minutes_left_many" : "minutes_left_2_3_4") : "minutes_left_x1") : "minutes_left_1";
+        this._days.text = string.Format(SimpleSingleton<Strings>.Instance.GetString(str), minutes.ToString());
       }
       else if (secondsToEnd > 0)
         this._days.text = string.Format(SimpleSingleton<Strings>.Instance.GetString("minutes_left_1"), 1);

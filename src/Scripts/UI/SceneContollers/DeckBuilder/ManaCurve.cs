@@ -56,23 +56,23 @@ namespace Assets.Scripts.UI.SceneContollers.DeckBuilder
       }
       else
         Values = new int[8];
-      float num1 = 0.0f;
+      float maxValue = 0.0f;
       for (int index = 0; index < Values.Length; ++index)
       {
-        if (Values[index] > num1)
-          num1 = Values[index];
+        if (Values[index] > maxValue)
+          maxValue = Values[index];
       }
-      float num2 = Values.Length <= 0 ? 0.0f : Width / Values.Length;
+      float barWidth = Values.Length <= 0 ? 0.0f : Width / Values.Length;
       // The tallest bar fills 19/20 of Height, and 1/20 is added to any non-zero bar. For example,
       // with Height 100 and a max of 4, 2 cards give 5 + 23.75×2 = 52.5.
-      float num3 = num1 <= 0.0f ? 0.0f : Height * 19f / 20f / num1;
+      float heightPerCard = maxValue <= 0.0f ? 0.0f : Height * 19f / 20f / maxValue;
       for (int index = 0; index < Values.Length; ++index)
       {
         // The object needs at least Values.Length children, one bar per cost slot.
         GameObject gameObject = base.transform.GetChild(index).gameObject;
         RectTransform transform = gameObject.transform as RectTransform;
         // Empty slots get height 0 rather than the minimum stub.
-        transform.sizeDelta = new Vector2(transform.sizeDelta.x, Values[index] != 0 ? Height / 20f + num3 * Values[index] : 0.0f);
+        transform.sizeDelta = new Vector2(transform.sizeDelta.x, Values[index] != 0 ? Height / 20f + heightPerCard * Values[index] : 0.0f);
       }
     }
   }
