@@ -30,8 +30,16 @@ public class shake3 : MonoBehaviour
         StartEffect();
     }
 
+    /// <summary>
+    /// Puts the camera back where the shake found it, so the next enable starts from there.
+    /// </summary>
     void OnDisable()
     {
+        if (!IsPlayed)
+        {
+            Camera.transform.position = OriginalPos;
+        }
+
         IsPlayed = false;
     }
 

@@ -186,6 +186,38 @@ namespace Tests
 
             Assert.All(tip.Texts, t => Assert.Equal("Scrap old cards for new ones", t.text));
         }
+
+        [Fact]
+        public void AUnitEffectSeenForTheFirstTimeIsEnabledByTheCommit()
+        {
+            GameUnitEffects effects = new GameObject("unit").AddComponent<GameUnitEffects>();
+
+            Assets.A_A_Test_place.Script.EffectSkeleton shield = effects.ActivateUnitEffect("fx_shield");
+            effects.CommitEffects();
+
+            Assert.True(shield.IsEnabled);
+            Assert.Same(effects.transform, shield.transform.parent);
+        }
+
+        [Fact]
+        public void TheCameraShakeReturnsTheCameraWhenItsEffectIsDisabled()
+        {
+            GameObject effect = new GameObject("effect");
+            shake3 shaker = effect.AddComponent<shake3>();
+            Transform eye = shaker.Camera.transform;
+            eye.position = new Vector3(1f, 2f, 3f);
+
+            for (int i = 0; i < 3; i++)
+            {
+                shaker.shake = 1f;
+                effect.SetActive(true);
+                EngineLoop.Step();
+                EngineLoop.Step();
+                effect.SetActive(false);
+            }
+
+            Assert.Equal(new Vector3(1f, 2f, 3f), eye.position);
+        }
     }
 
     /// <summary>The test components that reach the signed-in client's popups and UI stack.</summary>

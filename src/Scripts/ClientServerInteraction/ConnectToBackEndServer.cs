@@ -102,15 +102,11 @@ namespace Assets.Scripts.ClientServerInteraction
 
 			string authToken = null;
 			bool inProgress = true;
-			// The callback ignores a null token, so inProgress stays true and the loop below keeps
-			// waiting until a non-null token arrives.
+			// A failed request answers with a null token, which ends the wait as well.
 			SteamAuthTicketReceiver.Instance.RequestAuthTicket(token =>
 			{
-				if (token != null)
-				{
-					authToken = token;
-					inProgress = false;
-				}
+				authToken = token;
+				inProgress = false;
 			});
 
 			while (inProgress)
@@ -118,7 +114,7 @@ namespace Assets.Scripts.ClientServerInteraction
 				yield return null;
 			}
 
-			// Only reached with a token, since the wait loop ends only when one is set.
+			// A failed ticket request shows the connection error.
 			if (authToken == null)
 			{
 				var popup = SimpleSingleton<PopupController>.Instance.ShowInvalidLoginPopup().GetComponent<InformationPopup>();

@@ -80,15 +80,14 @@ namespace Assets.Scripts.Game
 				EffectContainer.Instance.gameObject.transform.localPosition = new Vector3(0, 0, 0);
                 EffectContainer.Instance.gameObject.transform.localScale = new Vector3(1, 1, 1);
 				var effectSkeleton = EffectContainer.Instance.GetEffect(name, IsEnemyEffects, effectInfo);
-				effectSkeleton.MinionPicture = MinionPicture;
 				if (effectSkeleton != null)
 				{
-					
+					effectSkeleton.MinionPicture = MinionPicture;
 					effectSkeleton.transform.parent = transform;
 					_objectsWithEffects[name] = effectSkeleton;
-					// A newly registered effect starts inactive, so it stays off until a later
-					// activate call marks it before a commit.
-					_effectsActiveState[name] = false;
+					// A newly registered effect is marked active like a known one, so the next
+					// commit enables it.
+					_effectsActiveState[name] = true;
 				}
 				EffectContainer.Instance.gameObject.transform.parent = null;
 				return effectSkeleton;
@@ -122,9 +121,9 @@ namespace Assets.Scripts.Game
 				EffectContainer.Instance.gameObject.transform.localPosition = new Vector3(0, 0, 0);
 				EffectContainer.Instance.gameObject.transform.localScale = new Vector3(1, 1, 1);
 				var effectSkeleton = EffectContainer.Instance.GetEffect(name, IsEnemyEffects, effectInfo);
-				effectSkeleton.MinionPicture = MinionPicture;
 				if (effectSkeleton != null)
 				{
+					effectSkeleton.MinionPicture = MinionPicture;
 					effectSkeleton.transform.parent = transform;
 					if (setEulerAngles)
 					{

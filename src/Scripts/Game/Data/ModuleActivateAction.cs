@@ -13,9 +13,6 @@ namespace Assets.Scripts.Game.Data
 
 		private HeroSkill _card;
 
-		/// <summary>
-		/// _index is never assigned here, so it stays 0.
-		/// </summary>
 		private int _index;
 
 		public ModuleActivateAction()
@@ -40,6 +37,10 @@ namespace Assets.Scripts.Game.Data
 			json.GetField(ref this._type, TYPE_KEY_TYPE, delegate
 			{
 				this._type = null;
+			});
+			json.GetField(ref this._index, TYPE_KEY_INDEX, delegate
+			{
+				this._index = 0;
 			});
 
 			return this;

@@ -79,7 +79,7 @@ namespace Assets.Scripts.UI.SceneContollers.Home
             var missonsTransformUnit = new RectTransformUnit(_openMissionsGameObject.GetComponent<RectTransform>());
 
             // State 0 is the hidden offset and state 1 the resting position; the delayed call
-            // moves the missions button to state 1.
+            // moves the missions button to state 0.
             TheAnimator missionsTransform = new TheAnimator(new List<IAnimatorStateUnit>
                                                                 {
                                                                     new TransformAnimatorStateUnit(
@@ -94,7 +94,7 @@ namespace Assets.Scripts.UI.SceneContollers.Home
                                                                         true)
                                                                 });
 
-            _timerUnit.InvokeLater(()=>missionsTransform.TransiteToNextState(1, _hidingButtonsTime, EaseType.EaseOutSine), _delayBeforeHidingButtons);
+            _timerUnit.InvokeLater(()=>missionsTransform.TransiteToNextState(0, _hidingButtonsTime, EaseType.EaseOutSine), _delayBeforeHidingButtons);
 
             var newsContainerTransformUnit = new RectTransformUnit(_newsContainer.GetComponent<RectTransform>());
 
